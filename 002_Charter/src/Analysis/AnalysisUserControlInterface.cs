@@ -1,0 +1,8 @@
+namespace Charter.Analysis
+{
+    internal interface AnalysisUserControlInterface
+    {
+        string GraphParent { get; set; }
+        void SetDataSourceList();
+    }
+}

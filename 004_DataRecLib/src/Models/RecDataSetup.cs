@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using System.Windows.Media;
+
+using CharterLib;
+
+namespace DataRecLib.Models
+{
+    public class RecDataSetup
+    {
+        public class Vector
+        {
+            public int CanCode { get; }
+            /// <summary>
+            /// Defaults stay as Transparent and "None" when only a CAN code is given.
+            /// </summary>
+            public Color Color { get; } = Colors.Transparent;
+            public bool IsScatter { get; }
+            public string Measure_1 { get; } = "None";
+            public string Measure_2 { get; } = "None";
+            public double Gain { get; set; } = 1;
+
+            public Vector(int canCode)
+            {
+                CanCode = canCode;
+            }
+
+            public Vector(int canCode, Color color, string measure_1, string measure_2, bool isScatter = false)
+            {
+                CanCode = canCode;
+                Color = color;
+                IsScatter = isScatter;
+                Measure_1 = measure_1;
+                Measure_2 = measure_2;
+            }
+        }
+        public class Chart
+        {
+            public string Name { get; }
+            public List<Vector> Params { get; }
+            public int ChartX_Axis { get; }
+            public bool IsEqualScale { get; set; }
+            public bool IsShowMeasurements { get; set; }
+
+            /// <summary>
+            /// Params keeps the passed list itself, so later changes to that list show up in the
+            /// chart.
+            /// </summary>
+            public Chart(string name, List<Vector> recParams, int chartX_axis = 0)
+            {
+                Name = name;
+                Params = recParams;
+                ChartX_Axis = chartX_axis;
+            }
+        }
+
+        public double Period;
+        public double Gap;
+
+        /// <summary>
+        /// -1 is the initial value, before any resolution is set.
+        /// </summary>
+        public double Resolution = -1;
+        public bool UseActiveAxis = true;
+        public TriggerParamsMgr TriggersParamsMgr { get; set; } = new TriggerParamsMgr(1);
+
+        public readonly List<Chart> ChartsData = new List<Chart>();
+    }
+}

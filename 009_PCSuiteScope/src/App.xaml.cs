@@ -1,0 +1,6 @@
+namespace PCSuiteScope
+{
+    public partial class App : GeneralServices.PCSuiteApplication
+    {
+    }
+}

@@ -1,0 +1,22 @@
+/*
+ * Wraps a styled user control whose markup has no content; the constructor only loads that XAML
+ * through InitializeComponent.
+ */
+using MindFusion.Diagramming.Wpf;
+using PCSuiteCommons;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DrawControl.Views
+{
+    /// <summary>
+    /// Interaction logic for DCDiagramControlV.xaml
+    /// </summary>
+    public partial class DCDiagramControlV : StyledUserControl
+    {
+        public DCDiagramControlV()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using SyvaZo;
+using SyvaZo.Services;
+using PCSuiteCommons.CustomControls;
+using System;
+using System.Windows.Threading;
+
+namespace GeneralComms
+{
+    /// <summary>
+    /// Restores a text box to the value the controller currently holds.
+    /// </summary>
+    public class CancelSmartIntTextBox
+    {
+        private SmartIntTextBox _SmartIntTextBox;
+        private double _Gain;
+        private double _Offset;
+        public void CancelParam(string axis, SmartIntTextBox smartIntTextBox, double gain = 1, double offset = 0)
+        {
+            _SmartIntTextBox = smartIntTextBox;
+            _Gain = gain;
+            _Offset = offset;
+            APISendWrapper apiSendWrapper = new APISendWrapper(true);
+            apiSendWrapper.ServiceEndedEvent += CancelParamOnServiceEndedEvent;
+            apiSendWrapper.SendMessage(
+                string.IsNullOrEmpty(axis) ? "A" : axis, 
+                _SmartIntTextBox.ParamName);
+        }
+
+        private void CancelParamOnServiceEndedEvent(object sender, SyvaZoEventArgs e)
+        {
+            _SmartIntTextBox.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
+                (Action)(() =>
+                {
+                    if (int.TryParse(e.MsgReceived, out int val))
+                    {
+                        // This reverses the scaling used when applying. For example, 26 with
+                        // offset 1 and gain 10 shows 3 (2.5 rounds to even).
+                        val = (int)Math.Round((val - _Offset) / _Gain);
+                        _SmartIntTextBox.Text = val.ToString();
+                    }
+                    else
+                        _SmartIntTextBox.Text = e.MsgReceived;
+                    _SmartIntTextBox.SetNormalForeground();
+                }));
+        }
+    }
+}

@@ -1,0 +1,74 @@
+/*
+ * Loads shared brushes, colours and a tool width from two XAML resource dictionaries packaged in
+ * this assembly and exposes them as read-only static properties. Every value is fetched once, in
+ * the static constructor, the first time any member of the class is touched, so callers can read
+ * them from anywhere without a setup call.
+ */
+using System;
+
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Controls;
+using System.Windows.Markup;
+
+namespace PCSuiteCommons
+{
+    public static class Commons
+    {
+        /// <summary>
+        /// Always true; reading it is a cheap way to force the static constructor to run, and so to
+        /// surface any resource-loading failure, at a moment the caller chooses.
+        /// </summary>
+        public static bool Init { get; }
+
+        public static SolidColorBrush CLR_TextBoxBG { get; }
+        public static SolidColorBrush CLR_TextBlack { get; }
+        public static SolidColorBrush CLR_TextBlue { get; }
+        public static SolidColorBrush CLR_TextYellow { get; }
+        public static SolidColorBrush CLR_RedDark { get; }
+        public static SolidColorBrush CLR_Tomato { get; }
+        public static SolidColorBrush CLR_ActionBtn { get; }
+        public static SolidColorBrush CLR_Blue { get; }
+        public static SolidColorBrush CLR_GreenDark { get; }
+        public static SolidColorBrush CLR_Orange { get; }
+        public static SolidColorBrush CLR_Yellow { get; }
+        public static SolidColorBrush CLR_DarkGray { get; }
+        public static Color CLR_MainTop { get; }
+        public static Color CLR_GridLine { get; }
+        public static string CLR_MainTopStr { get; }
+
+        public static double FixedToolWidth { get; }
+
+        static Commons()
+        {
+            Init = true;
+
+            ResourceDictionary CLRerSD = new ResourceDictionary() { Source = new Uri($"/PCSuiteCommons;component/Styles/DefaultStyles.xaml", UriKind.RelativeOrAbsolute) };
+
+            CLR_TextBoxBG = (SolidColorBrush)CLRerSD["CLR_TextBoxBG"];
+            CLR_TextBlack = (SolidColorBrush)CLRerSD["CLR_TextBlack"];
+            CLR_TextBlue = (SolidColorBrush)CLRerSD["CLR_TextBlue"];
+            CLR_TextYellow = (SolidColorBrush)CLRerSD["CLR_TextYellow"];
+            CLR_RedDark = (SolidColorBrush)CLRerSD["CLR_RedDark"];
+            CLR_Tomato = (SolidColorBrush)CLRerSD["CLR_Tomato"];
+            CLR_ActionBtn = (SolidColorBrush)CLRerSD["CLR_ActionButton"];
+            // Built from a literal colour string, so editing the style dictionary does not change
+            // this brush.
+            CLR_Blue = (SolidColorBrush)new BrushConverter().ConvertFrom("#FF4169E1");
+            CLR_GreenDark = (SolidColorBrush)CLRerSD["CLR_GreenDark"];
+            CLR_Orange = (SolidColorBrush)CLRerSD["CLR_Orange"];
+            CLR_Yellow = (SolidColorBrush)CLRerSD["CLR_Yellow"];
+            CLR_DarkGray = (SolidColorBrush)CLRerSD["CLR_DarkGray"];
+            // The brush casts above yield null for a missing key, but unboxing to the Color value
+            // type throws instead. Any exception in this constructor makes every later use of the
+            // class fail with TypeInitializationException.
+            CLR_MainTop = (Color)CLRerSD["CLR_MainTop"];
+            CLR_GridLine = (Color)CLRerSD["CLR_GridLine"];
+            CLR_MainTopStr = CLR_MainTop.ToString();
+
+            ResourceDictionary SFsd = new ResourceDictionary() { Source = new Uri($"/PCSuiteCommons;component/Styles/SizesAndFormats.xaml", UriKind.RelativeOrAbsolute) };
+            FixedToolWidth = (double)SFsd["FixedToolWidth"];
+        }
+
+    }
+}

@@ -1,0 +1,190 @@
+/*
+ * Shows a row of read-only, non-focusable TextBoxes in a uniform grid that act as tab-like
+ * buttons, each identified by its text. Clicking one, or calling ClickButton with its text,
+ * restores every button to the control's background, tints the chosen one and raises
+ * ButtonClickedEvent with its text. Only one button is highlighted at a time.
+ */
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using GeneralServices;
+
+namespace PCSuiteControls
+{
+    /// <summary>
+    /// Interaction logic for TabLikeButtonsBar.xaml
+    /// </summary>
+    public partial class TabLikeButtonsBar : UserControl
+    {
+        #region Properties
+
+        /// <summary>
+        /// Holds the text of the button clicked last; RemoveButton, RenameButton and ClearButtons
+        /// leave it unchanged.
+        /// </summary>
+        public string SelectedText { get; set; }
+
+        #endregion
+        
+        #region Events
+
+        public event SimpleEvent ButtonClickedEvent;
+
+        #endregion
+
+        #region Do's-n-Don'ts
+
+        private static readonly Thickness _BorderThickness = new Thickness(0.5);
+        /// <summary>
+        /// A single shared brush marks the selected button.
+        /// </summary>
+        private static readonly SolidColorBrush _SelectedButtonColor = new SolidColorBrush { Color = Colors.SteelBlue, Opacity = 0.5 };
+
+        #endregion
+
+        #region Set
+
+        /// <summary>
+        /// This setter is write-only: it adds the button if it is new and then selects it, which
+        /// also raises ButtonClickedEvent.
+        /// </summary>
+        public string SetSingleButtonText
+        {
+            set
+            {
+                AddButton(value);
+                ClickButton(value);
+            }
+        }
+
+        #endregion
+
+        #region Constructor
+
+        public TabLikeButtonsBar()
+        {
+            InitializeComponent();
+        }
+
+        #endregion
+
+        #region Functions
+
+        /// <summary>
+        /// Text is the identity, so a duplicate text is ignored; the cast assumes BAR_Main holds
+        /// only TextBoxes.
+        /// </summary>
+        public void AddButton(string buttonText)
+        {
+            foreach (var child in BAR_Main.Children)
+            {
+                if (((TextBox)child).Text == buttonText)
+                {
+                    return;
+                }
+            }
+
+            // Each new button copies the control's Background at this moment; ClickedEvent later
+            // resets every button to the control's current Background.
+            TextBox newTextBox = new TextBox()
+            {
+                Text = buttonText,
+                HorizontalContentAlignment = HorizontalAlignment.Center,
+                VerticalContentAlignment = VerticalAlignment.Center,
+                IsReadOnly = true,
+                Focusable = false,
+                BorderBrush = Brushes.DarkGray,
+                BorderThickness = _BorderThickness,
+                Background = Background,
+            };
+            // The tunneling Preview event fires before the TextBox handles the press itself.
+            newTextBox.PreviewMouseLeftButtonDown += ClickedEvent;
+            // Shows an arrow instead of the text cursor over the read-only box.
+            newTextBox.MouseEnter += TextBox_MouseEnter;
+
+            BAR_Main.Children.Add(newTextBox);
+        }
+
+        public void RenameButton(string oldName, string newName)
+        {
+            foreach (TextBox child in BAR_Main.Children)
+            {
+                if (child.Text == oldName)
+                {
+                    child.Text = newName;
+                    return;
+                }
+            }
+        }
+
+
+        /// <summary>
+        /// Returning right after Remove is needed because changing Children while the foreach is
+        /// still running throws.
+        /// </summary>
+        public void RemoveButton(string buttonText)
+        {
+            foreach (TextBox child in BAR_Main.Children)
+            {
+                if (child.Text == buttonText)
+                {
+                    BAR_Main.Children.Remove(child);
+                    return;
+                }
+            }
+        }
+
+        public void ClearButtons()
+        {
+            BAR_Main.Children.Clear();
+        }
+
+        /// <summary>
+        /// Calls the handler directly with null arguments, so the outcome is the same as a real
+        /// click; unknown text does nothing.
+        /// </summary>
+        public void ClickButton(string buttonText)
+        {
+            foreach (TextBox child in BAR_Main.Children)
+            {
+                if (child.Text == buttonText)
+                {
+                    ClickedEvent(child, null);
+                    return;
+                }
+            }
+        }
+
+        #endregion
+
+
+        #region TextBox Event Handling
+
+        /// <summary>
+        /// The event fires even when the clicked button was already selected.
+        /// </summary>
+        private void ClickedEvent(object sender, MouseButtonEventArgs e)
+        {
+            if (!(sender is TextBox currentText))
+            {
+                return;
+            }
+
+            foreach (TextBox child in BAR_Main.Children)
+            {
+                child.Background = Background;
+            }
+
+            SelectedText = currentText.Text;
+            currentText.Background = _SelectedButtonColor;
+            ButtonClickedEvent?.Invoke(this, new SimpleEvent_EventArgs(currentText.Text));
+        }
+
+        private void TextBox_MouseEnter(object sender, MouseEventArgs e)
+        {
+            ((Control)sender).Cursor = Cursors.Arrow;
+        }
+        #endregion
+    }
+}

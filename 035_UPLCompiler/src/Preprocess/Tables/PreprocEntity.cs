@@ -1,0 +1,12 @@
+namespace UPLCompiler.Preprocess.Tables
+{
+    enum PreprocEntity
+    {
+        Task,
+        Function,
+        Definevar,
+        Define,
+        Label,
+        DefineUserParam
+    }
+}
