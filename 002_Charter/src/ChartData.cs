@@ -1,5 +1,4 @@
 using Charter.BitsSelection;
-using Charter.ChartsGraph;
 using Charter.ZGraphWrapper;
 using GeneralServices;
 using System;
@@ -31,6 +30,11 @@ namespace Charter
         public const string MultiDesignGP = "Multi_design_graph_parent";
         public const string TimeResponseGP = "Design_TimeResponse";
         public const string NicholsGP = "Design_Nichols";
+
+        /// <summary>
+        /// The index of a gain or phase chart in a frequency-response graph.
+        /// </summary>
+        public enum ChartType { Gain, Phase }
 
         public const int ModelIdx = 0;
         public const string ModelFreqStr = FreqStr + "_0";
@@ -380,10 +384,37 @@ namespace Charter
     {
         public const string TitleIdxSeparator = "_!#!_";
         public const string RefPostfix = "_REF";
+        /// <summary>
+        /// A model line is named after its measured line with the model's index, e.g. "Gain_0".
+        /// </summary>
+        public const string ModelPostfix = "_0";
+
+        /// <summary>
+        /// The kinds of line in a design's frequency-response set; their names are part of the titles.
+        /// </summary>
+        public enum AxisTypes { Frequency, Gain, Phase }
+
+        /// <summary>
+        /// The default line colours, taken in turn.
+        /// </summary>
+        public static readonly List<Color> ColorsList = new List<Color>
+        {
+            Colors.Red, Colors.Blue, Colors.Green, Colors.Purple, Colors.Orange, Colors.Black
+        };
+
+        public static Color GetColor(int index) => ColorsList[index % ColorsList.Count];
 
         public bool IsReference => Title.EndsWith(RefPostfix);
         public List<double> Data { get; set; }
         public string Title { get; set; }
+        /// <summary>
+        /// The name shown for the line in design charts; the title when empty.
+        /// </summary>
+        public string DesignTitle { get; set; }
+        /// <summary>
+        /// The line has its own X axis but is named without it.
+        /// </summary>
+        public bool TitleNoAxis { get; set; }
         public ChartLine XAxis { get; set; }
         public System.Drawing.Drawing2D.DashStyle LineStyle { get; set; }
         public bool IsScatter { get; set; }
@@ -444,6 +475,11 @@ namespace Charter
 
         public ChartLine()
         {
+        }
+
+        public ChartLine(string title)
+        {
+            Title = title;
         }
 
         /// <summary>
@@ -576,6 +612,8 @@ namespace Charter
 
         public override string ToString()
         {
+            if (!string.IsNullOrEmpty(DesignTitle))
+                return DesignTitle;
             var i = Title.IndexOf(TitleIdxSeparator, StringComparison.InvariantCulture);
             var ret = i > 0 ? Title.Substring(0, i) : Title;
             // Reference lines, whose titles end with "_REF", are shown with a leading '#'.

@@ -17,6 +17,10 @@ namespace Charter
 	{
 		Horizontal,
 		Vertical,
-		Matrix
+		Matrix,
+		LeftRight,
+		TabsInOneChart,
+		Timing_Attitude,
+		Just_2_charts
 	}
 }

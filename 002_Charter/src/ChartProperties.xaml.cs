@@ -13,7 +13,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using GeneralServices.MUI_Units;
-using PCSuiteCommons.Charter;
 using ZedGraph;
 using Color = System.Windows.Media.Color;
 

@@ -87,6 +87,15 @@ namespace Charter
             }
         }
 
+        /// <summary>
+        /// Replaces the chart in the wrapper at the chart's own index.
+        /// </summary>
+        public void SetChartDataByIndex(ChartData chartData)
+        {
+            if (chartData.ChartIndex >= 0 && chartData.ChartIndex < _ChartContainers.Count)
+                _ChartContainers[chartData.ChartIndex].SetChartData(chartData, true, _ChartContainers.Count == 1);
+        }
+
         public void InitiateCharts()
         {
             if (!GraphsHandler.Instance.Contains(GraphParent))
@@ -231,6 +240,7 @@ namespace Charter
                 // Columns set to the chart count with Rows at 0 puts all charts in a single row of
                 // equal cells.
                 case ChartsOrder.Vertical:
+                case ChartsOrder.LeftRight:
                     UGRID_Main.Columns = _ChartContainers.Count;
                     UGRID_Main.Rows = 0;
                     break;
@@ -241,6 +251,9 @@ namespace Charter
                     break;
 
                 case ChartsOrder.Matrix:
+                case ChartsOrder.TabsInOneChart:
+                case ChartsOrder.Timing_Attitude:
+                case ChartsOrder.Just_2_charts:
                     // One or two charts are stacked in rows instead of making a grid.
                     if (_ChartContainers.Count <= 2)
                     {
@@ -339,7 +352,7 @@ namespace Charter
             switch (args.Type)
             {
                 case AnalyzeTypes.PSD:
-                case AnalyzeTypes.PS:
+                case AnalyzeTypes.FFT:
                 case AnalyzeTypes.CPS:
                     ShowFrequencyWindow(args);
                     break;
@@ -508,7 +521,7 @@ namespace Charter
             ShowChart(args.GraphParentType() + "Graph", title, title, lines, dsList, xLine, zoomRect, false);
         }
 
-        private static void ShowChart(string gp, string wndTitle, string chartTitle, List<ChartLine> chartLines,
+        internal static void ShowChart(string gp, string wndTitle, string chartTitle, List<ChartLine> chartLines,
             List<ChartLine> dsList, ChartLine x, ChartZoomRect zoomRect, bool isLog)
         {
             // When no line produced output, this logs a failure and opens no window.

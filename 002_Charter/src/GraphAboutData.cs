@@ -31,6 +31,23 @@ namespace Charter
 		/// </summary>
 		public const string FRT_Ident = "Plant";
 		public const string FRT_Design = "Plant";
+		public const string FRT_DualStr = "Plant Dual";
+		public const string FRT_ForceStr = "Plant Force";
+		public const string FRT_ForcePivStr = "Plant Force PIV";
+		public const string FRT_GantryDualLinear = "Plant Gantry Dual Linear";
+		public const string FRT_GantryDualYaw = "Plant Gantry Dual Yaw";
+		/// <summary>
+		/// The smoothing applied to an identification result, kept with the file.
+		/// </summary>
+		public int PostProcessAmount { get; set; }
+
+		public bool IsPlant => FrequencyResponseType?.StartsWith(FRT_Ident) == true;
+		public bool IsForceAny => FrequencyResponseType == FRT_ForceStr || FrequencyResponseType == FRT_ForcePivStr;
+		public bool IsGantry => FrequencyResponseType?.Contains("Gantry") == true;
+		/// <summary>
+		/// Dual data: a plain dual-loop plant, a force plant, or the linear axis of a dual-loop gantry.
+		/// </summary>
+		public bool IsDual => FrequencyResponseType == FRT_DualStr || IsForceAny || FrequencyResponseType == FRT_GantryDualLinear;
 
 		public GraphAboutData()
 		{

@@ -722,6 +722,8 @@ namespace Charter
                 FrequencyResponseType = GetVal(xml, "FrequencyResponseType"),
                 TransferFunctionType = GetVal(xml, "TransferFunctionType")
             };
+            int.TryParse(GetVal(xml, "PostProcessAmount"), out var postProcessAmount);
+            ret.PostProcessAmount = postProcessAmount;
 
             // An empty ChartOrder keeps the default order; an unknown name throws.
             string chartOrder = GetVal(xml, "ChartOrder");
@@ -738,6 +740,7 @@ namespace Charter
                 ret.Design = new DesignData()
                 {
                     PlantNotes = plantNotesXmlList[0].InnerText,
+                    ControllerData = new Design.DesignControllerData(xml)
                 };
                 plantNotesXmlList = xml.GetXmlNodeByName("Graph/ShowModel");
                 bool showModel = false;
@@ -973,6 +976,7 @@ namespace Charter
                 // alongside it.
                 textWriter.WriteNode("PlantNotes", about.Design.PlantNotes, 1, true);
                 textWriter.WriteNode("ShowModel", about.Design.ShowModel.ToString(), 1, false);
+                about.Design.ControllerData?.WriteToXml(textWriter);
             }
 
             textWriter.WriteNode("GraphComment", about.GraphComment, 1, true);
@@ -991,6 +995,7 @@ namespace Charter
             textWriter.WriteNode("FrequencyResponseFileType", about.FrequencyResponseFileType, 1, false);
             textWriter.WriteNode("FrequencyResponseType", about.FrequencyResponseType, 1, false);
             textWriter.WriteNode("TransferFunctionType", about.TransferFunctionType, 1, false);
+            textWriter.WriteNode("PostProcessAmount", about.PostProcessAmount.ToString(), 1, false);
         }
 #endregion //Write File
 

@@ -64,6 +64,11 @@ namespace Charter
             }
         }
 
+        /// <summary>
+        /// The graph of the design tool.
+        /// </summary>
+        public GraphData DesignGraph => this[ChartData.DesignGP];
+
         public int Count => _GraphParentToGraphData.Count;
 
         private void SafeSet (string key, GraphData value)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Numerics;
 using MathNet.Numerics.IntegralTransforms;
 using PCSuiteCommons;
@@ -224,7 +225,7 @@ namespace Charter
             // The expression reduces to n / (2 * fs).
             double df = 1.0 / (fs * 2 / n);
             psd.Add(fft[0] * fft[0] * df);
-            for (int i = 1; i < n - 2; i++)
+            for (int i = 1; i < n - 1; i++)
             {
                 psd.Add(Math.Sqrt(2 * fft[i]  * fft[i] * df));
             }
@@ -245,6 +246,11 @@ namespace Charter
             }
 
             return cps;
+        }
+
+        public static List<double> GetPowerSpectrumIntegralSqrt(List<double> cps)
+        {
+            return cps.Select(Math.Sqrt).ToList();
         }
 
         private static List<double> RCLowPass(List<double> src, double fc, double fs)

@@ -8,7 +8,7 @@ using System.Windows.Threading;
 using PCSuiteCommons;
 using PCSuiteCommons.CustomControls;
 using GeneralComms;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using PCSuiteControls;
 using SyvaZo.Services;
 using GeneralServices;

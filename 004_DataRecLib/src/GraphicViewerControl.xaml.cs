@@ -313,11 +313,7 @@ namespace DataRecLib
 
         public Action<bool> IsInProgressChanged { get; set; } //param: isInProgress
 
-        public static readonly List<System.Windows.Media.Color> ColorsList = new List<System.Windows.Media.Color>()
-        {
-            System.Windows.Media.Colors.Red, System.Windows.Media.Colors.Blue, System.Windows.Media.Colors.Green,
-            System.Windows.Media.Colors.Purple, System.Windows.Media.Colors.Orange, System.Windows.Media.Colors.Black
-        };
+        public static readonly List<System.Windows.Media.Color> ColorsList = ChartLine.ColorsList;
         #endregion //public members
 
         #region private const

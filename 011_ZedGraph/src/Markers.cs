@@ -65,8 +65,8 @@ namespace ZedGraph
         {
             this.Type = selectedMarker;
 
-            // Any type other than ShowVertical gives horizontal markers.
-            bool isVertical = selectedMarker == MarkersTypes.ShowVertical ? true : false;
+            // Any type other than Vertical gives horizontal markers.
+            bool isVertical = selectedMarker == MarkersTypes.Vertical ? true : false;
 
             _MajorMarker = new LineMarker(true, isVertical, pane);
             _MinorMarker = new LineMarker(false, isVertical, pane);
@@ -77,7 +77,7 @@ namespace ZedGraph
         {
             this.Type = selectedMarker;
 
-            bool isVertical = selectedMarker == MarkersTypes.ShowVertical ? true : false;
+            bool isVertical = selectedMarker == MarkersTypes.Vertical ? true : false;
 
             _MajorMarker = new LineMarker(true, isVertical, pane, xMajor, yMajor);
             _MinorMarker = new LineMarker(false, isVertical, pane, xMinor, yMinor);

@@ -7,7 +7,7 @@
  * each Send until the matching done callback re-enables it, so the buttons cannot start a second
  * batch while one is running.
  */
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 using GeneralComms;
 using GeneralServices;

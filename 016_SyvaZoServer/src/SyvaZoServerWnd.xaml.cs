@@ -16,8 +16,8 @@ using System.Windows.Media;
 using ZalmeVan;
 using SyvaZoSniffer;
 using Microsoft.Win32;
-using ContextMenu = System.Windows.Forms.ContextMenu;
-using MenuItem = System.Windows.Forms.MenuItem;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
 using NotifyIcon = System.Windows.Forms.NotifyIcon;
 
 namespace SyvaZoServer
@@ -281,13 +281,13 @@ namespace SyvaZoServer
                 Show();
                 WindowState = WindowState.Normal;
             };
-            _NotifyIcon.ContextMenu = new ContextMenu();
-            var exitItem = new MenuItem { Text = "Exit" };
+            _NotifyIcon.ContextMenuStrip = new ContextMenuStrip();
+            var exitItem = new ToolStripMenuItem { Text = "Exit" };
             exitItem.Click += (sender, args) => 
             {
                 RealClose();
             };
-            _NotifyIcon.ContextMenu.MenuItems.Add(exitItem);
+            _NotifyIcon.ContextMenuStrip.Items.Add(exitItem);
             
             try
             {
@@ -448,7 +448,7 @@ namespace SyvaZoServer
         /// </summary>
         private void BTN_MarkCapture_OnClick(object sender, RoutedEventArgs e)
         {
-            _sniffer?.TriggerSnapshot(SnifferEventType.MarkCapture);
+            _sniffer?.TriggerSnapshot(SnifferEventType.Marked);
         }
 
         /// <summary>
@@ -573,6 +573,7 @@ namespace SyvaZoServer
         {
             Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(() =>
             {
+                entry.Index = NumOfDebugMsgs + 1;
                 DebugLogEntries.Add(entry);
                 if (++NumOfDebugMsgs < _MaxLogEntries)
                 {

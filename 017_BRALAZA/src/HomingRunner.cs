@@ -7,7 +7,7 @@
  */
 using System;
 using System.Threading.Tasks;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 using QualaTix;
 

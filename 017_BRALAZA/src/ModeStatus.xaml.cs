@@ -8,7 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using StatusesLib;
 using PCSuiteCommons;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using System.Collections.Generic;
 using GeneralComms;
 using PCSuiteCommons.CustomControls;

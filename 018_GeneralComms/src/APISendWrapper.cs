@@ -15,13 +15,22 @@ namespace GeneralComms
     {
         /// ##############################################################################
         private readonly bool _HandleError;
+        private readonly bool _Async;
+        private readonly bool _FireAndForget;
         /// ##############################################################################
         public event SimpleEvent ErrorEvent;
         public event EventHandler<SyvaZoEventArgs> ServiceEndedEvent;
         /// ##############################################################################
-        public APISendWrapper(bool handleError = true)
+        /// <summary>
+        /// isNotifyOnFault false passes error replies to ServiceEndedEvent like handleError false;
+        /// async raises the events on a pool thread; fireAndForget sends with no reply handling.
+        /// autoHandleConnLoss false is taken by senders that watch OnCommsError themselves.
+        /// </summary>
+        public APISendWrapper(bool handleError = true, bool autoHandleConnLoss = true, bool async = false, bool isNotifyOnFault = true, bool fireAndForget = false)
         {
-            _HandleError = handleError;
+            _HandleError = handleError && isNotifyOnFault;
+            _Async = async;
+            _FireAndForget = fireAndForget;
         }
         /// ##############################################################################
         /// <summary>
@@ -82,6 +91,16 @@ namespace GeneralComms
         }
         /// ##############################################################################
         private void SyvaZoEvent(object sender, SyvaZoEventArgs e)
+        {
+            if (_FireAndForget)
+                return;
+            if (_Async)
+                System.Threading.Tasks.Task.Run(() => RaiseEvents(e));
+            else
+                RaiseEvents(e);
+        }
+        /// ##############################################################################
+        private void RaiseEvents(SyvaZoEventArgs e)
         {
             // With _HandleError false, error replies also go to ServiceEndedEvent, so the receiver
             // must check IsError.

@@ -24,6 +24,7 @@ namespace GeneralComms
         private List<string> _Parameters;
 
         private readonly bool _HaltOnError;
+        private readonly bool _IgnoreBusyState;
         /// <summary>
         /// The next index is derived from the number of results, so every reply must add exactly
         /// one result per command sent.
@@ -34,9 +35,17 @@ namespace GeneralComms
         private int _MsgsInBulk;
         private bool _Starting;
 
-        public BulkSender(bool haltOnError)
+        /// <summary>
+        /// isNotifyOnFault false suppresses the error dialog; ignoreBusyState lets Send start a new
+        /// run while one is in progress. IsCIParam, sendImmediately and updateProgressBar are taken
+        /// from newer callers and change nothing in this sender.
+        /// </summary>
+        public BulkSender(bool haltOnError = true, bool isNotifyOnFault = true, bool ignoreBusyState = false,
+                          bool IsCIParam = true, bool sendImmediately = false, bool updateProgressBar = false)
         {
             _HaltOnError = haltOnError;
+            _IgnoreBusyState = ignoreBusyState;
+            SuppressErrorMessage = !isNotifyOnFault;
             _GetBulk.ServiceEndedEvent += GotBulkReply;
             _GetSingle.ServiceEndedEvent += GotSingleReply;
             CommAPIWrapper.Instance.OnCommsError += (string s) => { InProgress = false; };
@@ -45,7 +54,7 @@ namespace GeneralComms
 
         public void Send(List<string> parameters) 
         { 
-            if (InProgress)
+            if (InProgress && !_IgnoreBusyState)
                 return;
 
             // _Starting makes GotBulkReply ignore a reply that arrives while Send is still

@@ -33,20 +33,30 @@ namespace GeneralComms
             {9, new FilterDef {Index = 9, Name = "CLDLG", Tooltip = "Complex Lead/Lag", Params = new List<FilterParam> {new FilterParam("Zero", Hz), new FilterParam("Damping", Prcnt), new FilterParam("Pole", Hz), new FilterParam("Damping", Prcnt)}}}
         };
 
+        /// <summary>
+        /// The Draw bi-quad block's catalogue: the same kinds, type 9 with its pole before its zero
+        /// as BiQuadHelper reads them, and type 10 whose five coefficients are entered as they are.
+        /// </summary>
+        public static Dictionary<int, FilterDef> FiltersDefsDraw = FiltersDefs.Where(d => d.Key < 9).Concat(new Dictionary<int, FilterDef>
+        {
+            {9, new FilterDef {Index = 9, Name = "CLDLG", Tooltip = "Complex Lead/Lag", Params = new List<FilterParam> {new FilterParam("Pole", Hz), new FilterParam("Damping", Prcnt), new FilterParam("Zero", Hz), new FilterParam("Damping", Prcnt)}}},
+            {10, new FilterDef {Index = 10, Name = "User", Tooltip = "User defined coefficients", Params = new List<FilterParam> {new FilterParam("b0", ""), new FilterParam("b1", ""), new FilterParam("b2", ""), new FilterParam("a1", ""), new FilterParam("a2", "")}}}
+        }).ToDictionary(d => d.Key, d => d.Value);
+
         public static string CategoryStr(bool isPos)
         {
             return isPos ? "Position" : "Velocity";
         }
 
-        public static void InitTypeCombo(ComboBox cbox)
+        public static void InitTypeCombo(ComboBox cbox, bool isDraw = false)
         {
             // Dictionary enumeration order is used as the item order, so item i is taken to match
             // filter i only while entries are added in key order and none are removed.
-            var filters = FiltersDefs.Select(d => d.Value).ToList();
+            var filters = (isDraw ? FiltersDefsDraw : FiltersDefs).Select(d => d.Value).ToList();
             for (int i = 0; i < filters.Count; ++i)
                 cbox.Items.Add(new ComboBoxItem {Content = $"{i} - {filters[i].Name}", ToolTip = filters[i].Tooltip});
             // A trailing disabled "Unknown" item lets a value with no matching filter be shown
-            // without the user being able to pick it; with 10 filters it sits at index 10.
+            // without the user being able to pick it; with 10 filters it sits at index 10 (11 for Draw).
             cbox.Items.Add(new ComboBoxItem {Content = DataControlsSync.UnknownStr, IsEnabled = false});
             cbox.SelectedIndex = 0;
         }
@@ -73,6 +83,15 @@ namespace GeneralComms
                 buttons.Add(b);
                 spButtons.Children.Add(b);
             }
+        }
+
+        /// <summary>
+        /// Enables the first numOfFilters buttons, those of the filters in use.
+        /// </summary>
+        public static void UpdateBodeButtons(List<Button> buttons, int numOfFilters)
+        {
+            for (int i = 0; i < buttons.Count; ++i)
+                buttons[i].IsEnabled = i < numOfFilters;
         }
     }
 }

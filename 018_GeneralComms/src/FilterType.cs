@@ -20,7 +20,14 @@ public enum FilterTypes
     Vel,
     FFW,
     FrcRef,
-    Frc
+    Frc,
+    // The names older callers use for the same kinds
+    PosFilt = Pos,
+    VelFilt = Vel,
+    FFWFilt = FFW,
+    FrcFilt = FrcRef,
+    Force_Ref = FrcRef,
+    FrcNewFilt = Frc
 }
 
 public class FilterType

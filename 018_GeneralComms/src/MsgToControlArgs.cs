@@ -60,6 +60,8 @@ namespace GeneralComms
         public bool DontDownload { get; set; }
         public bool IgnoreError { get; set; }
         public bool DontTouchTooltip { get; set; }
+        public bool SkipTooltipRange { get; set; }//No range in the tooltip
+        public bool SkipStatusHandling { get; set; }//Status shown as a plain uploaded value
         public bool IgnoreDataChanged { get; set; }
         public bool IsStatus { get; set; }
         public bool WatchStatus { get; set; }//Requested by user

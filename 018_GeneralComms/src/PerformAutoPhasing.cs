@@ -47,6 +47,14 @@ namespace GeneralComms
             return ret;
         }
         /// ##############################################################################
+        /// <summary>
+        /// Told when ModRev reads non-zero: the phasing runs only with the modulo reversal off.
+        /// </summary>
+        public static void ShowModRevMsg()
+        {
+            ModalDialogHandler.Instance.Show(AutoPhasing, $"ModRev is not 0.\n{AutoPhasing} can be performed only when ModRev is 0.");
+        }
+        /// ##############################################################################
         private readonly APISendWrapper _GetPrereq = new APISendWrapper(true);
         /// ##############################################################################
         public PerformAutoPhasing()

@@ -104,7 +104,7 @@ namespace GeneralComms
         /// Marks the control red, then either logs the error quietly to history or shows a modal
         /// dialog. A null control skips the colouring only.
         /// </summary>
-        public static string HandlerErrorFromController(SyvaZoEventArgs e, Control control, bool forceQuiet = false)
+        public static string HandlerErrorFromController(SyvaZoEventArgs e, Control control = null, bool forceQuiet = false)
         {
             control?.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(delegate
             {

@@ -71,7 +71,12 @@ namespace GeneralComms
 		public event SimpleEvent DownloadEndedEvent;
 		public event SimpleEvent ErrorEvent;
 
-		public DataControlsSync(string owner, Action dataChangedEvent)
+		/// <summary>
+		/// When false, edited controls are not marked blue.
+		/// </summary>
+		public bool SetModifiedFG { get; set; } = true;
+
+		public DataControlsSync(string Name, Action DataChangedAction = null)
 		{
 			// Resetting the connection clears the busy flag, so a transfer cut off by a disconnect
 			// does not block later ones.
@@ -80,8 +85,8 @@ namespace GeneralComms
 				_InProgress = false;
 			};
 
-			_Owner = owner;
-			_DataChangedEvent = dataChangedEvent;
+			_Owner = Name;
+			_DataChangedEvent = DataChangedAction;
 
 			_BulkUpload.OnDone += err => HandleDone(err, true);
 			_BulkDownload.OnDone += err => HandleDone(err, false);
@@ -118,6 +123,8 @@ namespace GeneralComms
 						break;
 					case MsgToControlArgs.ControlType.STB:
 						{
+							if (!SetModifiedFG)
+								((SmartTextBox)ctrlNeedTooltip).IsSetModifiedFG = false;
 							var sitb = ctrlNeedTooltip as SmartIntTextBox;
 							if (sitb != null)
 							{
@@ -169,8 +176,8 @@ namespace GeneralComms
 						break;
 				}
 
-				// A control with a scaling factor gets no range tooltip.
-				isRange &= command.Factor == null;
+				// A control with a scaling factor, or one that asks to skip it, gets no range tooltip.
+				isRange &= command.Factor == null && !command.SkipTooltipRange;
 				// A false return is treated as an unsupported mnemonic, so that control is left
 				// out of uploads and downloads.
 				if (Services.HandleControlTooltip(command.Message, command.UiControl, isRange, command.Axis, command.DontTouchTooltip))
@@ -268,7 +275,7 @@ namespace GeneralComms
 		/// </summary>
 		private void InvokeTBOX_OnKeyUp(object sender, System.Windows.Input.KeyEventArgs keyEventArgs)
 		{
-			((System.Windows.Controls.Control)sender).Foreground = PCSuiteCommons.Commons.CLR_Blue;
+			if (SetModifiedFG) ((System.Windows.Controls.Control)sender).Foreground = PCSuiteCommons.Commons.CLR_Blue;
 			_DataChangedEvent?.Invoke();
 		}
 
@@ -284,7 +291,7 @@ namespace GeneralComms
 
 		private void InvokeCBOX_DataChanged(object sender, System.Windows.RoutedEventArgs routedEventArgs)
 		{
-			((System.Windows.Controls.Control)sender).Foreground = PCSuiteCommons.Commons.CLR_Blue;
+			if (SetModifiedFG) ((System.Windows.Controls.Control)sender).Foreground = PCSuiteCommons.Commons.CLR_Blue;
 			_DataChangedEvent?.Invoke();
 		}
 
@@ -293,7 +300,7 @@ namespace GeneralComms
 		/// </summary>
 		private void InvokeCHECKB_DataChanged(object sender, System.Windows.RoutedEventArgs routedEventArgs)
 		{
-			((System.Windows.Controls.Control)sender).Background = PCSuiteCommons.Commons.CLR_Blue;
+			if (SetModifiedFG) ((System.Windows.Controls.Control)sender).Background = PCSuiteCommons.Commons.CLR_Blue;
 			_DataChangedEvent?.Invoke();
 		}
 	}

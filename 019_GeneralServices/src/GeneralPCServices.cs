@@ -3,7 +3,8 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
-using SyvaZo.CommAPIWrapper;
+using SyvaZo.Services;
+using static SyvaZo.CommAPIWrapper;
 
 namespace GeneralServices
 {
@@ -38,6 +39,15 @@ namespace GeneralServices
 		{
 			Version = version;
 			Date = date;
+		}
+
+		/// <summary>
+		/// For messages before the main window exists, when the program's own dialogs have no
+		/// owner yet.
+		/// </summary>
+		public static void ShowSystemMessage(string message, string title)
+		{
+			System.Windows.MessageBox.Show(message, title, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
 		}
 	}
 
@@ -75,6 +85,19 @@ namespace GeneralServices
 			{
 				return IdentityContainer.IsCiMaster ? "Ports" : "Axes";
 			}
+		}
+
+		/// <summary>
+		/// Lists the controller's axis letters; selectedIndex -1 leaves none selected.
+		/// </summary>
+		public static void InitAxisCombo(ComboBox comboBox, int selectedIndex)
+		{
+			comboBox.Items.Clear();
+			for (int i = 0; i < IdentityContainer.NumberOfAxes; i++)
+			{
+				comboBox.Items.Add(SyvaZoAxisHelper.ToAxisStr(i));
+			}
+			comboBox.SelectedIndex = selectedIndex;
 		}
 	}
 
@@ -234,6 +257,42 @@ namespace GeneralServices
 		public const string ProgStatAll = "ProgStatAll";
 
 		public const int MaxAutoDataRecFiles = 1000;
+
+		// Controller MotorType values
+		public const int Motor_Sim = 0;
+		public const int Motor_VoiceCoil = 1;
+		public const int Motor_LinearDC_BL = 3;
+		public const int Motor_Rotary = 4;
+		public const int Motor_StepperOL = 6;
+
+		/// <summary>
+		/// Currents are sent to the controller with three decimals (mA resolution).
+		/// </summary>
+		public static double FloatCurrVal(double current) => Math.Round(current, 3);
+
+		public static string OperationModeToString(int mode)
+		{
+			switch (mode)
+			{
+				case 1: return "Current control";
+				case 2: return "Velocity control";
+				case 3: return "Position control";
+				case 4: return "Force control";
+				default: return "Unknown (" + mode + ")";
+			}
+		}
+
+		/// <summary>
+		/// A DInMode/AInMode word holds the function in its low 16 bits and the axes mask in its high
+		/// 16 bits.
+		/// </summary>
+		public static void ParseADInMode(int word, ref ushort mode, ref ushort axisMask)
+		{
+			mode = (ushort)(word & 0xFFFF);
+			axisMask = (ushort)((word >> 16) & 0xFFFF);
+		}
+
+		public static int PackADInMode(ushort mode, ushort axisMask) => mode | (axisMask << 16);
 
 		/// <summary>
 		/// Invariant culture keeps month names and separators the same on every machine.
@@ -428,6 +487,23 @@ namespace GeneralServices
 		}
 	}
 
+	/// <summary>
+	/// Lets SplitMessage and RemoveArrayIndex be called on a MnemonicHelper instance and on the
+	/// message itself as well as statically.
+	/// </summary>
+	public static class MnemonicHelperExtensions
+	{
+		public static bool SplitMessage(this MnemonicHelper helper, string message, out string axis, out string mnemonic, out int arrIdx)
+			=> MnemonicHelper.SplitMessage(message, out axis, out mnemonic, out arrIdx);
+
+		public static bool SplitMessage(this string message, out string axis, out string mnemonic, out int arrIdx)
+			=> MnemonicHelper.SplitMessage(message, out axis, out mnemonic, out arrIdx);
+
+		public static string RemoveArrayIndex(this MnemonicHelper helper, string message) => MnemonicHelper.RemoveArrayIndex(message);
+
+		public static string RemoveArrayIndex(this string message) => MnemonicHelper.RemoveArrayIndex(message);
+	}
+
 	public class MnemonicHelper
 	{
 		/// <summary>
@@ -506,7 +582,7 @@ namespace GeneralServices
 			return int.TryParse(message.Substring(bracketOpenIdx + 1, bracketCloseIdx - bracketOpenIdx - 1), out index) && index > 0;
 		}
 
-		public string RemoveArrayIndex(string message)
+		public static string RemoveArrayIndex(string message)
 		{
 			var bracketOpenIdx = message.IndexOf('[');
 			// A '[' at position 0 also returns the message unchanged, so the result is never empty
@@ -521,7 +597,7 @@ namespace GeneralServices
 		/// Fewer than two characters gives false with axis "A" and mnemonic "NA"; otherwise the
 		/// first character is the axis.
 		/// </summary>
-		public bool SplitMessage(string message, out string axis, out string mnemonic, out int arrIdx)
+		public static bool SplitMessage(string message, out string axis, out string mnemonic, out int arrIdx)
 		{
 			axis = "A";
 			mnemonic = "NA";
@@ -534,8 +610,35 @@ namespace GeneralServices
 
 			axis = message[0].ToString();
 
-			return SeparateArrayIndex(message.Substring(1), out mnemonic, out arrIdx);
+			return new MnemonicHelper().SeparateArrayIndex(message.Substring(1), out mnemonic, out arrIdx);
 		}
 
+		public static string Mnemonic(string message) => new MnemonicHelper().GetMnemonic(message);
+
+		public static int ArrayIndex(string message) => new MnemonicHelper().GetArrayIndex(message);
+
+		public static int IndexOfEquality(string message) => message.IndexOf('=');
+
+		/// <summary>
+		/// Ordinal, ignoring case: mnemonics, file names and extensions compare this way.
+		/// </summary>
+		public static bool EqualsOIC(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+
+		public static bool StartsWithOIC(string s, string prefix) => s != null && prefix != null && s.StartsWith(prefix, StringComparison.OrdinalIgnoreCase);
+
+	}
+}
+
+namespace GeneralServices
+{
+	public static class MotionIds
+	{
+		/// <summary>
+		/// Controller MotionMode values.
+		/// </summary>
+		public enum EMotionMode
+		{
+			BufferedMotion = 18,
+		}
 	}
 }

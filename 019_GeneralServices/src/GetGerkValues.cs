@@ -5,7 +5,7 @@
  */
 using System.Collections.Generic;
 using SyvaZo;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 
 namespace GeneralServices
 {

@@ -5,6 +5,20 @@ namespace GeneralServices
     /// does.
     /// </summary>
     public delegate void SimpleEvent(object sender, SimpleEvent_EventArgs e);
+
+    public class SimpleEvent_EventArgs : System.EventArgs
+    {
+        public string Message { get; }
+
+        public SimpleEvent_EventArgs() : this("")
+        {
+        }
+
+        public SimpleEvent_EventArgs(string message)
+        {
+            Message = message;
+        }
+    }
 }
 
 namespace GeneralServices.Interfaces

@@ -1,5 +1,5 @@
 using System;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 using GeneralComms;
 using GeneralServices;

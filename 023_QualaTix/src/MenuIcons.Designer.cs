@@ -897,5 +897,23 @@ namespace QualaTix {
                 return ResourceManager.GetString("S_TuneUPMTT", resourceCulture);
             }
         }
+
+        public static string S_Config_Auto {
+            get {
+                return ResourceManager.GetString("S_Config_Auto", resourceCulture);
+            }
+        }
+
+        public static string S_Config_UserUnits {
+            get {
+                return ResourceManager.GetString("S_Config_UserUnits", resourceCulture);
+            }
+        }
+
+        public static string S_TuneDraw {
+            get {
+                return ResourceManager.GetString("S_TuneDraw", resourceCulture);
+            }
+        }
     }
 }

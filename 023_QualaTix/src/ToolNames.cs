@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace QualaTix
 {
@@ -100,5 +101,34 @@ namespace QualaTix
         public const string RenleBex = "RenleBex";
         public const string RenleBexConfig = "BRALAZA Panel Config";
         #endregion
+
+        /// <summary>
+        /// Each tool's menu category, as grouped above, e.g. "Motor" gives "Configuration".
+        /// </summary>
+        public static readonly Dictionary<string, string> ParentCategories = Children(
+            (Config, new[] { ConfigWizard, ConfigCi, ConfigConfig, ConfigMotor, ConfigFeedbacks, ConfigMove, ConfigProtPosVel,
+                ConfigProtPwrCrnt, ConfigDIO, ConfigAIO, ConfigVENC, ConfigComm, ConfigMore }),
+            (Tune, new[] { TuneCurr, TunePhas, TunePIV, TuneIden, TuneDesign, TuneUPM, TuneGantry, TuneShape, TuneInertia,
+                TuneForce, TuneSpring, TuneStall, TuneAnomaly }),
+            (Motion, new[] { MotionECAT, MotionMulti, MotionPTP, MotionJog, MotionGear, MotionEcam, MotionFpos, MotionJoy,
+                MotionPD, MotionVector, MotionFifo, MotionCnc, MotionBuff }),
+            (IO, new[] { IODiscrete, IOAnalog }),
+            (Fdbk, new[] { FdbkLock, FdbkEvent, Fdbk1t, FdbkError }),
+            (Program, new[] { ProgramIdePlus }),
+            (Tools, new[] { ToolsHoming, ToolsUser, ToolsMachine, ToolsEcam, ToolsTest, ToolsHealth }),
+            (Manage, new[] { ManageConn, ManageParams, ManageShort, ManagePref, ManageFW, ManageFPGA }),
+            (Help, new[] { HelpDoc, HelpHow, HelpNews, HelpInfo }),
+            (RenleBex, new[] { RenleBexConfig }));
+
+        private static Dictionary<string, string> Children(params (string parent, string[] children)[] categories)
+        {
+            var dict = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var (parent, children) in categories)
+            {
+                foreach (var child in children)
+                    dict[child] = parent;
+            }
+            return dict;
+        }
     }
 }

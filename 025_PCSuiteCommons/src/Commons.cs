@@ -33,6 +33,7 @@ namespace PCSuiteCommons
         public static SolidColorBrush CLR_Orange { get; }
         public static SolidColorBrush CLR_Yellow { get; }
         public static SolidColorBrush CLR_DarkGray { get; }
+        public static SolidColorBrush CLR_MainBG { get; }
         public static Color CLR_MainTop { get; }
         public static Color CLR_GridLine { get; }
         public static string CLR_MainTopStr { get; }
@@ -64,6 +65,7 @@ namespace PCSuiteCommons
             // class fail with TypeInitializationException.
             CLR_MainTop = (Color)CLRerSD["CLR_MainTop"];
             CLR_GridLine = (Color)CLRerSD["CLR_GridLine"];
+            CLR_MainBG = new SolidColorBrush((Color)CLRerSD["CLR_MainBG"]);
             CLR_MainTopStr = CLR_MainTop.ToString();
 
             ResourceDictionary SFsd = new ResourceDictionary() { Source = new Uri($"/PCSuiteCommons;component/Styles/SizesAndFormats.xaml", UriKind.RelativeOrAbsolute) };

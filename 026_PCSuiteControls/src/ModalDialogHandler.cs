@@ -35,17 +35,17 @@ public class ModalDialogHandler
 
     }
 
-    public void AddToHistory(string header, string message, EDialogTheme eTheme)
+    public void AddToHistory(string header, string message, EDialogTheme eTheme = EDialogTheme.ERROR)
     {
         AddToHistoryInternal(header, message, eTheme, false, true);
     }
 
-    public void Force(string header, string body, EDialogTheme eTheme)
+    public void Force(string header, string body, EDialogTheme dialogTheme = EDialogTheme.ERROR)
     {
-        HandleModalMessage(header, body, eTheme);
+        HandleModalMessage(header, body, dialogTheme);
     }
 
-    public bool Show(string header, string body, EDialogTheme eTheme, string btnYES = "", string btnNO = "")
+    public bool Show(string header, string body, EDialogTheme eTheme = EDialogTheme.ERROR, string btnYES = "", string btnNO = "")
     {
         // A plain notification with no Yes button goes only to history when NotificationsMode is
         // nonzero (a missing setting reads as 0, which shows the dialog), and it counts as
@@ -58,8 +58,8 @@ public class ModalDialogHandler
         return HandleModalMessage(header, body, eTheme, btnYES, btnNO) == EButtons.Yes;
     }
 
-    public EButtons ShowYesNoCancel(string header, string body, EDialogTheme eTheme, string btnYes, string btnNo,
-        string btnCancel)
+    public EButtons ShowYesNoCancel(string header, string body, EDialogTheme eTheme = EDialogTheme.ERROR, string btnYes = "Yes", string btnNo = "No",
+        string btnCancel = "Cancel")
     {
         return HandleModalMessage(header, body, eTheme, btnYes, btnNo, btnCancel);
     }
@@ -81,7 +81,7 @@ public class ModalDialogHandler
         return result;
     }
 
-    public void ShowFlowDoc(string header, FlowDocument body, EDialogTheme eTheme)
+    public void ShowFlowDoc(string header, FlowDocument body, EDialogTheme eTheme = EDialogTheme.INFO)
     {
         HandleModalMessage(header, body, eTheme);
     }

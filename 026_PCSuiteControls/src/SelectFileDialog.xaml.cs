@@ -22,14 +22,30 @@ namespace PCSuiteControls
 
         public ObservableCollection<FileExplorerItem> Folders { get; } = new ObservableCollection<FileExplorerItem>();
 
-        public SelectFileDialog(string rootFolderPath, string filter)
+        public SelectFileDialog()
+        {
+            InitializeComponent();
+
+            // Both controls bind to this window, which supplies Folders and SelectedFile.
+            folderTreeView.DataContext = this;
+            fileListBox.DataContext = this;
+        }
+
+        public SelectFileDialog(string rootFolderPath, string filter) : this()
+        {
+            InitSourceFolder(rootFolderPath, filter);
+        }
+
+        /// <summary>
+        /// Fills the dialog from the root folder; a dialog built without a folder needs this call
+        /// before it is shown.
+        /// </summary>
+        public void InitSourceFolder(string rootFolderPath, string filter)
         {
             // Filter is static, so every dialog shares it; it is set here before any item is
             // built.
             FileExplorerItem.Filter = filter;
-            
-            InitializeComponent();
-            
+
             if (Directory.GetDirectories(rootFolderPath).Length > 0)
             {
                 folderTreeView.Visibility = Visibility.Visible;
@@ -40,10 +56,6 @@ namespace PCSuiteControls
                 folderTreeView.Visibility = Visibility.Hidden;
                 fileListBox.ItemsSource = FileExplorerItem.GetFiles(rootFolderPath);
             }
-            
-            // Both controls bind to this window, which supplies Folders and SelectedFile.
-            folderTreeView.DataContext = this;
-            fileListBox.DataContext = this;
         }
         
         /// <summary>

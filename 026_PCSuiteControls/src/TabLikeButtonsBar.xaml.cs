@@ -25,6 +25,24 @@ namespace PCSuiteControls
         /// </summary>
         public string SelectedText { get; set; }
 
+        /// <summary>
+        /// The buttons are keyed by their text, so the selected key is the selected text.
+        /// </summary>
+        public string SelectedTabKey => SelectedText;
+
+        /// <summary>
+        /// Height and width of each button; NaN (the default) lets the grid size them.
+        /// </summary>
+        public double TabsHeight { get; set; } = double.NaN;
+        public double TabsWidth { get; set; } = double.NaN;
+
+        /// <summary>
+        /// Whether the selected button is marked by its background (the default) or by its text
+        /// colour, SelectionFG.
+        /// </summary>
+        public ETabSelectionType SelectionType { get; set; } = ETabSelectionType.BackGround;
+        public Brush SelectionFG { get; set; } = Brushes.SteelBlue;
+
         #endregion
         
         #region Events
@@ -97,6 +115,8 @@ namespace PCSuiteControls
                 BorderBrush = Brushes.DarkGray,
                 BorderThickness = _BorderThickness,
                 Background = Background,
+                Height = TabsHeight,
+                Width = TabsWidth,
             };
             // The tunneling Preview event fires before the TextBox handles the press itself.
             newTextBox.PreviewMouseLeftButtonDown += ClickedEvent;
@@ -174,10 +194,14 @@ namespace PCSuiteControls
             foreach (TextBox child in BAR_Main.Children)
             {
                 child.Background = Background;
+                child.Foreground = Foreground;
             }
 
             SelectedText = currentText.Text;
-            currentText.Background = _SelectedButtonColor;
+            if (SelectionType == ETabSelectionType.ForeGround)
+                currentText.Foreground = SelectionFG;
+            else
+                currentText.Background = _SelectedButtonColor;
             ButtonClickedEvent?.Invoke(this, new SimpleEvent_EventArgs(currentText.Text));
         }
 
@@ -186,5 +210,11 @@ namespace PCSuiteControls
             ((Control)sender).Cursor = Cursors.Arrow;
         }
         #endregion
+    }
+
+    public enum ETabSelectionType
+    {
+        BackGround,
+        ForeGround,
     }
 }

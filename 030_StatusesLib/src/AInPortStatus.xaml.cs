@@ -22,6 +22,16 @@ namespace StatusesLib
             return tachoData != null && ((tachoData.MaxValue & 0xffff) >= TachoMode);
         }
 
+        /// <summary>
+        /// An AInMode reply holds the mode in its low 16 bits and the axes bitmask above them.
+        /// </summary>
+        public static void ParseAInMode(string rx, out int mode, out int axes)
+        {
+            int both = int.Parse(rx);
+            mode = both & 0xffff;
+            axes = both >> 16;
+        }
+
         public static List<string> GetAInModeItems()
         {
             var aInModeDescription = new List<string>

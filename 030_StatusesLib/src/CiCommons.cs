@@ -90,6 +90,18 @@ namespace StatusesLib
 
         public const int AmpType = 1;
 
+        /// <summary>
+        /// Product types (IdentityContainer.ProductType) that the temperature statuses tell apart;
+        /// numbered after the IDs that SyvaZo.Shared.ProductTypes already holds.
+        /// </summary>
+        public enum eProductTypes
+        {
+            C30_CP = 16,
+            C60_CP_v8 = 17,
+            C25_CP = 18,
+            C43_Servo = 19
+        }
+
         private const string TempLORLEZA101_v2 = "LORLEZA101_v2";
         public static bool IsRemoteConnected(int CiStatus_1)
         {
@@ -223,5 +235,22 @@ namespace StatusesLib
 
             return _RemoteNameToIOs[subType];
         }
+    }
+
+    /// <summary>
+    /// Product types whose hardware-protection bits the LED container reads differently.
+    /// </summary>
+    public enum CiDeviceType
+    {
+        MC70 = 20,
+        PCMotionDrive = 21
+    }
+
+    /// <summary>
+    /// AmpType values that the hardware-protection LEDs tell apart.
+    /// </summary>
+    public enum AmpTypes
+    {
+        BLIN = 5
     }
 }

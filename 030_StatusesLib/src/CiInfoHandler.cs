@@ -54,6 +54,19 @@ namespace StatusesLib
             return isPortConnected;
         }
 
+        /// <summary>
+        /// The listener is told of every remote unit connection change until it is unregistered.
+        /// </summary>
+        public void RegisterRemoteUnitListener(ICiRemoteUnitAware listener)
+        {
+            RemoteUnitConnectionStateChanged += listener.OnRemoteUnitConnectionChanged;
+        }
+
+        public void UnregisterRemoteUnitListener(ICiRemoteUnitAware listener)
+        {
+            RemoteUnitConnectionStateChanged -= listener.OnRemoteUnitConnectionChanged;
+        }
+
         public void Disconnect()
         {
             InfoLed.Disconnect();

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using SyvaZo;
+using SyvaZo.Services;
 using GeneralComms;
 using GeneralServices;
 using PCSuiteCommons;
@@ -322,11 +323,11 @@ namespace StatusesLib
         #endregion
 
         #region Data members
-        private readonly BitmapImage _IconTransparent = new	BitmapImage(new Uri("Images/ci_status_transparent.png", UriKind.Relative));
-        private readonly BitmapImage _IconRed			= new	BitmapImage(new Uri("Images/ci_status_red.png",         UriKind.Relative));
-        private readonly BitmapImage _IconYellow		= new	BitmapImage(new Uri("Images/ci_status_yellow.png",      UriKind.Relative));
-        private readonly BitmapImage _IconGreen			= new	BitmapImage(new Uri("Images/ci_status_green.png",       UriKind.Relative));
-        private readonly BitmapImage _IconRedX			= new	BitmapImage(new Uri("Images/ci_x_red.png",         UriKind.Relative));
+        private readonly BitmapImage _IconTransparent = new	BitmapImage(new Uri("/StatusesLib;component/Images/ci_status_transparent.png", UriKind.Relative));
+        private readonly BitmapImage _IconRed			= new	BitmapImage(new Uri("/StatusesLib;component/Images/ci_status_red.png",         UriKind.Relative));
+        private readonly BitmapImage _IconYellow		= new	BitmapImage(new Uri("/StatusesLib;component/Images/ci_status_yellow.png",      UriKind.Relative));
+        private readonly BitmapImage _IconGreen			= new	BitmapImage(new Uri("/StatusesLib;component/Images/ci_status_green.png",       UriKind.Relative));
+        private readonly BitmapImage _IconRedX			= new	BitmapImage(new Uri("/StatusesLib;component/Images/ci_x_red.png",         UriKind.Relative));
         private readonly ManualResetEvent m_MRE = new ManualResetEvent(false);
 
         private readonly APISendWrapper m_SOM_Connect = new APISendWrapper(true);

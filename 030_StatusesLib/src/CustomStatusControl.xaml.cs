@@ -560,4 +560,11 @@ namespace StatusesLib
             _MapTypeSITB.Text = "";
         }
     }
+
+    /// <summary>
+    /// The name the extended status window (FloatingExtendedStat) gives the axis status panel.
+    /// </summary>
+    public class ExtendedStatusControl : CustomStatusControl
+    {
+    }
 }

@@ -61,7 +61,7 @@ namespace StatusesLib {
             // error greys the leds; any other error only goes to the dialog history and leaves the
             // leds as they were.
             if (e.IsError) {
-                if (StatusHandler.IsErrorToBeSuppresed(e.MsgReceived)) {
+                if (StatusHandler.SuppressError(e.MsgReceived)) {
                     foreach (Led led in _LedsList) {
                         led.LedColor = GeneralLed.DisabledLedColor;
                     }

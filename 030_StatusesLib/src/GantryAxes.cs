@@ -4,7 +4,7 @@
  * master and the feature flag, every motor axis up to NumOfMotorAxes - 1 can be paired.
  */
 using System.Linq;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 using QualaTix;
 using System;

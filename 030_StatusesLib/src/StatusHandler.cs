@@ -20,7 +20,7 @@ namespace StatusesLib
 		public const string DiscCiStatusText = "###";
 		public const string StatusesStr = "Status Handler";
 
-		private enum StatusHandlerStates {None, Start, CommandList, Leds_StatReg, Leds_General, TimerWait}
+		private enum StatusHandlerStates {None, Start, CommandList, Leds_StatReg, Leds_General, Leds_DigitalIO, TimerWait}
 
 		private readonly ServiceData _ServiceData = new ServiceData();
 		private readonly List<MsgToControlArgs> _Commands = new List<MsgToControlArgs>();
@@ -44,6 +44,8 @@ namespace StatusesLib
 		private readonly List<GeneralLed> _StatRegLeds;
 		private readonly GeneralLedsHandler _GeneralLedsHandler = new GeneralLedsHandler();
 		private readonly List<GeneralLed> _GeneralLeds;
+		private readonly DigitalIOLedsHandler _DigitalIOLedsHandler = new DigitalIOLedsHandler();
+		private readonly List<Led> _DigitalIOLeds;
 
 		private readonly MessageHandler _MessageHandler = new MessageHandler();
 
@@ -61,12 +63,17 @@ namespace StatusesLib
 				_Axis = value;
 				_StatRegLedsHandler.Axis = value;
 				_GeneralLedsHandler.Axis = value;
+				_DigitalIOLedsHandler.Axis = value;
 				if (_State == StatusHandlerStates.CommandList) {_CommandIdx = 0;}
 			}
 		}
 		public StatusHandler(string updateRateKey) : this(updateRateKey, null, null) { }
-		public StatusHandler(string updateRateKey, List<GeneralLed> statRegLeds, List<GeneralLed> generalLeds)
+		/// <summary>
+		/// digitalIOLeds show the bits of DInPort, refreshed after the general leds in each cycle.
+		/// </summary>
+		public StatusHandler(string updateRateKey, List<GeneralLed> statRegLeds, List<GeneralLed> generalLeds, List<Led> digitalIOLeds = null)
 		{
+			_DigitalIOLeds = digitalIOLeds;
 			_UpdateRateKey = updateRateKey;
 			_UpdateRateMs = StatusUpdateRate.GetRefreshRateByKey(updateRateKey);
 
@@ -79,6 +86,7 @@ namespace StatusesLib
 			_BulkSender.OnDone += GotBulkReply;
 			_GeneralLedsHandler.OnDone += StateMachineHandler;
 			_StatRegLedsHandler.OnDone += StateMachineHandler;
+			_DigitalIOLedsHandler.OnDone += StateMachineHandler;
 
 			_Timer.Elapsed += TimerCallback;
 		}
@@ -258,6 +266,12 @@ namespace StatusesLib
 				return;
 			}
 
+			if (msgToCtrl.SkipStatusHandling)
+			{
+				msgToCtrl.HandleUploadedMessage(e.MsgReceived);
+				return;
+			}
+
 			var ctrl = msgToCtrl.UiControl;
 			var textBox = ctrl as TextBox;
 			if (textBox == null) {return;}
@@ -365,6 +379,7 @@ namespace StatusesLib
 			foreach (var args in _UnsupportedCommands) {args.ClearControl();}
 			if (_GeneralLeds != null) {foreach (var led in _GeneralLeds) {led.Clear();}}
 			if (_StatRegLeds != null) {foreach (var led in _StatRegLeds) {led.Clear();}}
+			if (_DigitalIOLeds != null) {foreach (var led in _DigitalIOLeds) {led.LedColor = GeneralLed.InitialLedColor;}}
 		}
 
 		private void StateMachineHandler()
@@ -410,6 +425,10 @@ namespace StatusesLib
 					_GeneralLedsHandler.Start(_GeneralLeds);
 					break;
 				case StatusHandlerStates.Leds_General:
+					_State = StatusHandlerStates.Leds_DigitalIO;
+					_DigitalIOLedsHandler.Start(_DigitalIOLeds);
+					break;
+				case StatusHandlerStates.Leds_DigitalIO:
 					_State = StatusHandlerStates.TimerWait;
 					break;
 			}

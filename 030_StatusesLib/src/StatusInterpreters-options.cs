@@ -9,7 +9,7 @@ namespace StatusesLib
 {
 	public static class MotionReasonTexts
 	{
-		public enum MotionEndedType {Long, Short}
+		public enum MotionEndedType {Long, Short, Usual = Long, Char = Short} // Usual and Char: the names other hosts use
 
 		private static readonly List<int> _Red = new List<int>() {4, 5, 6, 7, 8, 18, 23, 24, 26, 27, 28, 30, 32, 33, 34, 36, 38, 39, 40}; //MotionReason
 		public static string GetText(int motionReason, MotionEndedType type)

@@ -6,6 +6,7 @@ using GeneralServices;
 using PCSuiteCommons;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace TerminalControls
@@ -35,13 +36,37 @@ namespace TerminalControls
 
         internal bool ForceOnlyA { get; }
 
-        internal int? ReplacedValue { get; }
+        internal double? ReplacedValue { get; private set; }
 
         internal bool IsMultiArray => _Arrays != null;
         internal bool IsMultiAxes => _Axes != null;
         internal bool IsMultiMsg => _MultiMsg != null;
 
-        internal bool IsMultiAny => IsMultiArray || IsMultiAxes || IsMultiMsg;
+        internal bool IsMultiAny => IsMultiArray || IsMultiAxes || IsMultiMsg || IsMath;
+
+        internal string SingleAxis => _SingleAxis;
+        internal string Mnemonic => _Mnemonic;
+        internal List<int> ArrayIndices => _Arrays;
+
+        // Math (MathExpressionEvaluator): an expression around an array range, an index given by
+        // an expression over a parameter, and math over parameters that are queried first.
+        internal string MultiArrayMathExpression { get; private set; }
+        internal string PendingExpressionQuery { get; private set; }
+        internal string PendingQueryMathExpression { get; private set; }
+        internal IReadOnlyList<string> PendingMathParameters => _PendingMathParameters;
+        internal bool HasPendingMathParameters => _PendingMathParameters?.Count > 0;
+
+        private List<string> _PendingMathParameters;
+        private List<string> _MathQueries;
+        private string _MultiArrayMathOperand;
+        private string _MathTarget;
+        private readonly Dictionary<string, double> _MathValues = new Dictionary<string, double>(StringComparer.OrdinalIgnoreCase);
+        private int _MathQueryIdx = -1;
+        private double? _MathResult;
+        private TerminalMessage _Resolved;
+        private readonly ParamAboutData _Pad;
+
+        private bool IsMath => _MathQueries != null;
 
         public TerminalMessage(string message, ParamAboutData pad)
         {
@@ -66,6 +91,10 @@ namespace TerminalControls
                 _Mnemonic = message;
                 return;
             }
+
+            _Pad = pad;
+            if (InitMath(ref message))
+                return;
 
             if (message.EndsWith("*"))
             {

@@ -3,7 +3,7 @@
  * must run before GetSuggestions returns matches, and Dispose drops the checker so it can be
  * rebuilt.
  */
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using GeneralServices;
 using NHunspell;
 using System.Collections.Generic;

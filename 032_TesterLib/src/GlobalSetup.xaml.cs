@@ -14,7 +14,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using SyvaZo;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 using SyvaZo.TASEEEvents;
 using GeneralServices;

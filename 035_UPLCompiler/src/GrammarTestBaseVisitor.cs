@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics.CodeAnalysis;
 using Antlr4.Runtime.Misc;
 using IToken = Antlr4.Runtime.IToken;
 

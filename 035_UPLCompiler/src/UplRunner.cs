@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UPLCompiler.Compile;
-using UPLCompiler.Optimize;
 using UPLCompiler.Preprocess;
 
 namespace UPLCompiler

@@ -37,6 +37,8 @@ namespace AlgorithmsWrapper
         private W_AutoMdl_05 m_W_AMS05;
         private W_AutoMdl_06 m_W_AMS06;
         private W_DistComp m_W_DistComp;
+        private W_AutoModel_V2 m_W_AMV2;
+        private W_AutoModel_Bode m_W_AMBode;
 
         /// <summary>
         /// Private and throwing, so no second instance can be built by copying the singleton.
@@ -350,6 +352,22 @@ namespace AlgorithmsWrapper
                 m_W_AMS06 = new W_AutoMdl_06();
             }
             return m_W_AMS06.AutoMdl_Step06 ( inParams, retParams );
+        }
+
+        public bool AutoModelV2(AutoModel_V2InParams inParams, AutoModel_V2OutParams outParams)
+        {
+            if (m_W_AMV2 == null) {
+                m_W_AMV2 = new W_AutoModel_V2();
+            }
+            return m_W_AMV2.AutoModelV2(inParams, outParams);
+        }
+
+        public bool AutoModelBode(AutoModel_BodeInOutParams inOutParams)
+        {
+            if (m_W_AMBode == null) {
+                m_W_AMBode = new W_AutoModel_Bode();
+            }
+            return m_W_AMBode.AutoModelBode(inOutParams);
         }
 
         public bool CalculateDisturbanceComp(DistComp_InOutParams inOutParams)

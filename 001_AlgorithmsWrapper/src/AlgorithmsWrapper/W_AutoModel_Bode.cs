@@ -12,5 +12,13 @@ namespace AlgorithmsWrapper
         private static W_BaseParams Base_Params;
 
         public W_AutoModel_Bode() : base(Base_Params) { }
+
+        public unsafe bool AutoModelBode(AutoModel_BodeInOutParams inOutParams)
+        {
+            Model m = ToUnmanaged(inOutParams.Model);
+            inOutParams.ErrCode = AlgorithmsEngines.ModelEngine.ModelBode(&m, inOutParams.PlantMinFreq, inOutParams.PlantMaxFreq,
+                inOutParams.Freq, inOutParams.Mag_dB, inOutParams.Phase_deg);
+            return inOutParams.ErrCode == 0;
+        }
     }
 }

@@ -269,7 +269,7 @@ namespace Charter.Analysis
             if (selectedChartData == null) return;
 
             //Must use markers to get the desired range to be analyzed.
-            if (selectedChartData.GraphMarkerData == null || selectedChartData.GraphMarkerData.Type != MarkersTypes.Verticals)
+            if (selectedChartData.GraphMarkerData == null || selectedChartData.GraphMarkerData.Type != MarkersTypes.Vertical)
             {
                 ModalDialogHandler.Instance.Show("Step",
                         "For Step analysis, vertical markers must be used to indicate location of step start and location of end of response.",

@@ -9,6 +9,20 @@ using System.Xml;
 
 namespace CharterLib
 {
+    /// <summary>
+    /// RecTrigTyp codes, as Charter.About.TriggerType names them.
+    /// </summary>
+    public enum TriggerType
+    {
+        None, GreaterThan, ValueIs, NotEqualTo, SmallerThan, RisingEdge, FallingEdge, ManuallyForced, UponChange,
+        InsideRange, OutsideRange, IntoRange, OutOfRange
+    }
+
+    /// <summary>
+    /// What a trigger does; its value is the trigger's number in its recording system.
+    /// </summary>
+    public enum TriggerAction { StartRec = 1 }
+
     // container for trigger parameters registers: type, source, value and mask
     public class TriggerParamsValues
     {
@@ -121,6 +135,27 @@ namespace CharterLib
             TriggerID = trigID;
             RecSysID = recSysID;
         }
+        /// <summary>
+        /// A trigger for the given action whose value and maximum are given in units that
+        /// valueFactor turns into controller units.
+        /// </summary>
+        public TriggerParams(TriggerParamsValues trigValsContainer, int triggerAction, double valueFactor)
+            : this(trigValsContainer, triggerAction)
+        {
+            trigValsContainer.RecTrigVal = (int)System.Math.Round(trigValsContainer.RecTrigVal * valueFactor);
+            trigValsContainer.RecTrigValMax = (int)System.Math.Round(trigValsContainer.RecTrigValMax * valueFactor);
+        }
+        /// <summary>
+        /// Trigger 1 of recording system 1, with the gate-control and edge modes kept with it.
+        /// </summary>
+        public TriggerParams(TriggerParamsValues trigValsContainer, int GC_Mode, int EdgeMode, int recSysID = 1)
+            : this(trigValsContainer, 1, recSysID)
+        {
+            this.GC_Mode = GC_Mode;
+            this.EdgeMode = EdgeMode;
+        }
+        public int GC_Mode { get; }
+        public int EdgeMode { get; }
         #endregion
 
         public static int NumOfProperties => RecParamsResolver.RecTrigValMaxSupported ? 5 : 4;

@@ -129,7 +129,7 @@ namespace Charter.Design
             dp.HighPrecGain = ScalingType == ScalingTypes.ZENTETOR;
         }
 
-        public bool ScalingZENTETOR
+        public bool ScalingAMAT
         {
             get
             {

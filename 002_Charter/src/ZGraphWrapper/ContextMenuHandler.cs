@@ -50,7 +50,7 @@ namespace Charter.ZGraphWrapper
         /// Rebuilds the whole menu on every call, so the checked and enabled states show the
         /// properties and chart state as they are at this moment.
         /// </summary>
-        public void Build(ZedGraphControl zgc, ContextMenuStrip menuStrip, ChartData chartData)
+        public void Build(ZedGraphControlExt zgc, ContextMenuStrip menuStrip, ChartData chartData)
         {
             // Clearing first keeps repeated builds on the same strip from stacking duplicate items
             // and stale click handlers.

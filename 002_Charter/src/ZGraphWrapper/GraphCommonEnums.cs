@@ -1,9 +1,10 @@
 namespace Charter.ZGraphWrapper
 {
 	/// <summary>
-	/// Analysis kinds: three spectra, first and second derivatives, and first and second integrals.
+	/// Analysis kinds: three spectra, first and second derivatives, first and second integrals, and
+	/// the square root of the cumulative power spectrum.
 	/// </summary>
-	public enum AnalyzeTypes { FFT, PSD, CPS, Derivative1, Derivative2, Integral1, Integral2 };
+	public enum AnalyzeTypes { FFT, PSD, CPS, Derivative1, Derivative2, Integral1, Integral2, CPSsqrt };
 
 	public delegate void ZedGraphWrapperMouseEventHandler(ChartData chartData, System.Windows.Forms.MouseEventArgs e);
 	/// <summary>

@@ -15,7 +15,7 @@ namespace Charter.ZGraphWrapper
 {
   public partial class ZedGraphWrapper : UserControl
   {
-    private readonly ZedGraphControl _ZedGraphControl = new ZedGraphControl { BorderStyle = System.Windows.Forms.BorderStyle.None };
+    private readonly ZedGraphControlExt _ZedGraphControl = new ZedGraphControlExt { BorderStyle = System.Windows.Forms.BorderStyle.None };
     private readonly ContextMenuHandler _ContextMenu = new ContextMenuHandler();
     private readonly List<TextObj> _MathBoxes = new List<TextObj>();
     private readonly List<MarkLabel> _ExtendedMarks = new List<MarkLabel>();
@@ -84,7 +84,7 @@ namespace Charter.ZGraphWrapper
     }
 
     /// <summary>
-    /// True only while a vertical marker exists, that is for MT_Vertical or MT_Both.
+    /// True only while a vertical marker exists, that is for Vertical or VerticalAndHorizontal.
     /// </summary>
     public bool VerticalMarkersSet => _MarkerV != null;
 
@@ -344,7 +344,7 @@ namespace Charter.ZGraphWrapper
       
       // Nichols charts never show riders, and this overwrites the stored rider type for the chart.
       if (isNichols)
-        chartData.GraphRidersData.RiderType = RidersTypes.RT_None;
+        chartData.GraphRidersData.RiderType = RidersTypes.None;
 
       _ContextMenu.RidersType = chartData.GraphRidersData.RiderType;
       SetRiders(chartData.GraphRidersData.RiderType, chartData.GraphRidersData.RidersXPosition);
@@ -707,19 +707,19 @@ namespace Charter.ZGraphWrapper
       _MarkerH = null;
       _ZedGraphControl.GraphPane.Legend.CurvsPositionForMarkers = null;
       // The drag-delta readout is shown only when there are no markers.
-      TBLOCK_XYDelta.Visibility = MType == MarkersTypes.MT_None ? Visibility.Visible : Visibility.Collapsed;
-      TBLOCK_Marker_V.Visibility = MType == MarkersTypes.MT_Vertical || MType == MarkersTypes.MT_Both ? Visibility.Visible : Visibility.Collapsed;
-      TBLOCK_Marker_H.Visibility = MType == MarkersTypes.MT_Horizontal || MType == MarkersTypes.MT_Both ? Visibility.Visible : Visibility.Collapsed;
+      TBLOCK_XYDelta.Visibility = MType == MarkersTypes.None ? Visibility.Visible : Visibility.Collapsed;
+      TBLOCK_Marker_V.Visibility = MType == MarkersTypes.Vertical || MType == MarkersTypes.VerticalAndHorizontal ? Visibility.Visible : Visibility.Collapsed;
+      TBLOCK_Marker_H.Visibility = MType == MarkersTypes.Horizontal || MType == MarkersTypes.VerticalAndHorizontal ? Visibility.Visible : Visibility.Collapsed;
 
-      if (MType == MarkersTypes.MT_Vertical)
+      if (MType == MarkersTypes.Vertical)
       {
         _MarkerV = InitMarker(true, markerData, MarkersV_DeltaChangedHandler);
       }
-      else if (MType == MarkersTypes.MT_Horizontal)
+      else if (MType == MarkersTypes.Horizontal)
       {
         _MarkerH = InitMarker(false, markerData, MarkersH_DeltaChangedHandler);
       }
-      else if (MType == MarkersTypes.MT_Both)
+      else if (MType == MarkersTypes.VerticalAndHorizontal)
       {
         _MarkerV = InitMarker(true, markerData, MarkersV_DeltaChangedHandler);
         _MarkerH = InitMarker(false, markerData, MarkersH_DeltaChangedHandler);
@@ -735,13 +735,13 @@ namespace Charter.ZGraphWrapper
       Markers result;
       if (isVertical)
       {
-        result = markerData == null ? new Markers(_ZedGraphControl.GraphPane, true) :
-          new Markers(_ZedGraphControl.GraphPane, true, markerData.MajorX, markerData.MajorY, markerData.MinorX, markerData.MinorY);
+        result = markerData == null ? new Markers(_ZedGraphControl.GraphPane, MarkersTypes.Vertical) :
+          new Markers(_ZedGraphControl.GraphPane, MarkersTypes.Vertical, markerData.MajorX, markerData.MajorY, markerData.MinorX, markerData.MinorY);
       }
       else
       {
-        result = markerData == null ? new Markers(_ZedGraphControl.GraphPane, false) :
-          new Markers(_ZedGraphControl.GraphPane, false, markerData.H_MajorX, markerData.H_MajorY, markerData.H_MinorX, markerData.H_MinorY);
+        result = markerData == null ? new Markers(_ZedGraphControl.GraphPane, MarkersTypes.Horizontal) :
+          new Markers(_ZedGraphControl.GraphPane, MarkersTypes.Horizontal, markerData.H_MajorX, markerData.H_MajorY, markerData.H_MinorX, markerData.H_MinorY);
       }
       result.MarkersDeltaChanged += onDeltaChanged;
       // Suppressed while markers are created for a connected chart.
@@ -777,7 +777,7 @@ namespace Charter.ZGraphWrapper
     {
       if (_Riders == null)
       {
-        GraphData.GraphRidersData.RiderType = RidersTypes.RT_None;
+        GraphData.GraphRidersData.RiderType = RidersTypes.None;
       }
       else
       {
@@ -795,7 +795,7 @@ namespace Charter.ZGraphWrapper
         _Riders = null;
       }
 
-      if (type != RidersTypes.RT_None)
+      if (type != RidersTypes.None)
       {
         var fontSize = GeneralServices.SettingsHandler.Instance.GetIntSettingsDataSetDefaultOnFail("ChartLegendFontSize", 10);
         _Riders = new Riders(_ZedGraphControl.GraphPane, fontSize, type, _ContextMenu.IsRidersOnDataPoints);
@@ -1386,8 +1386,8 @@ namespace Charter.ZGraphWrapper
       // becomes None.
       if (GraphData.IsConnectedX)
         MarkersSetForConnectedXEvent?.Invoke(GraphData,
-          type == MarkersTypes.MT_Both ? MarkersTypes.MT_Vertical :
-          (type == MarkersTypes.MT_Horizontal ? MarkersTypes.MT_None : type));
+          type == MarkersTypes.VerticalAndHorizontal ? MarkersTypes.Vertical :
+          (type == MarkersTypes.Horizontal ? MarkersTypes.None : type));
     }
 
     private void ResetMarkersPositionEventHandler()

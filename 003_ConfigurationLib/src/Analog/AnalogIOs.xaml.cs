@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using GeneralComms;
 using GeneralServices;
 using PCSuiteCommons;

@@ -3,7 +3,7 @@ namespace ConfigurationLib.Centrali
     using System;
     using System.Collections.Generic;
 
-    using SyvaZo.CommAPIWrapper;
+    using static SyvaZo.CommAPIWrapper;
     using GeneralComms;
     using GeneralServices;
     using PCSuiteCommons;

@@ -6,7 +6,7 @@ using SyvaZo.Services;
 using GeneralServices;
 using GeneralComms;
 using PCSuiteCommons;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using StatusesLib;
 using System.Text;
 

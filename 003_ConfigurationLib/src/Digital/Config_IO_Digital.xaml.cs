@@ -12,7 +12,7 @@ namespace ConfigurationLib.Digital
     using SyvaZo.Services;
 
     using CharterLib;
-    using SyvaZo.CommAPIWrapper;
+    using static SyvaZo.CommAPIWrapper;
 
     public partial class Config_IO_Digital : UserControl, IConfiguration
     {

@@ -1,4 +1,4 @@
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using ConfigurationLib.Centrali;
 using PCSuiteCommons;
 using PCSuiteCommons.CustomControls;

@@ -18,7 +18,7 @@ using PCSuiteControls;
 
 using SyvaZo.Services;
 using SyvaZo.Services.UserUnits;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 
 using Local = QualaTix.Local;
 using static QualaTix.Local;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 
 using CharterLib;
 

@@ -8,7 +8,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 
 namespace PCSuite.FloatingTools

@@ -13,7 +13,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using DataRecLib.FaultSnapshot;
 using GeneralComms;
 using GeneralServices;

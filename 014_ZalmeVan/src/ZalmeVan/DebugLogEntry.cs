@@ -11,6 +11,7 @@ namespace ZalmeVan
         public DateTime Time { get; }
         public string Source { get; }
         public string Event { get; }
+        public int Index { get; set; }
 
         public DebugLogEntry(string source, string eventDesc)
         {

@@ -1,7 +1,8 @@
 /*
  * Maps a channel type to its communicator, passing each only the arguments it takes. The simulator
  * gets the parameters file, CAN and RS-232 get only the reply callback, and Ethernet also gets the
- * push callback and the cancellation source. Any other type throws ArgumentException.
+ * push callback and the cancellation source; the User1 UDP and RS-232 links get only the reply
+ * callback. Any other type throws ArgumentException.
  */
 using System;
 using System.Threading;
@@ -27,6 +28,12 @@ namespace ZalmeVan
 
                 case ChannelType.Ethernet:
                     return new Communicator_Ethernet(onMsgReceived, onPushReceived, cts);
+
+                case ChannelType.User1UDP:
+                    return new Communicator_User1UDP(onMsgReceived);
+
+                case ChannelType.User1RS232:
+                    return new Communicator_User1RS232(onMsgReceived);
 
                 default:
                     throw new ArgumentException($"Unsupported channel type: {channelType}");

@@ -55,6 +55,7 @@ namespace ZalmeVan
             Debug,
             Fault,
             UnhandledException,
+            Event,
         }
 
         private class LogEntry

@@ -91,7 +91,7 @@ namespace ZalmeVan
             // Binds to the OS-specific port from CommCommons with a listen backlog of 10. It then
             // arms the first asynchronous accept, and OnSyvaZoConnectRequest re-arms each later
             // one.
-            _serverListener.Bind(CommCommons.GetOS_SpecificSocketPort());
+            _serverListener.Bind(SyvaZo.InternalServices.CommCommons.GetOS_SpecificSocketPort());
             _serverListener.Listen(10);
             _serverListener.BeginAccept(OnSyvaZoConnectRequest, null);
 
@@ -562,7 +562,7 @@ namespace ZalmeVan
             {
                 LogDebug("OnMessageFromHardware()", $"{msgData.Reply.TrimEnd('\r')}; Removing Channel Key # {msgData.ChannelKey}");
                 _CommToChannel.Remove(msgData.ChannelKey);
-                NotifySniffer(s => s.OnChannelClosed(fromHardwareFault: true), msgData);
+                NotifySniffer(s => s.OnChannelClosed(isError: true), msgData);
                 this.RemoveClient(msgData, 0);
             }
         }
@@ -617,7 +617,7 @@ namespace ZalmeVan
             {
                 LogDebug("CloseConnection()", $"#RemainingUsers:{numOfUsers}");
                 if (numOfUsers == 0)
-                    NotifySniffer(s => s.OnChannelClosed(fromHardwareFault: false), msgData);
+                    NotifySniffer(s => s.OnChannelClosed(isError: false), msgData);
                 RemoveClient(msgData, numOfUsers);
                 msgData.ClientHandle.Close();
             }

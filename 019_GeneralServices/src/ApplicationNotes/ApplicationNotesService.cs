@@ -15,7 +15,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using QualaTix;
 using Newtonsoft.Json;
-using WpfScreenHelper;
 
 namespace GeneralServices.ApplicationNotes
 {

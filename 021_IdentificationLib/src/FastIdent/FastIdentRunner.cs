@@ -1,5 +1,5 @@
 using SyvaZo;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 using AlgorithmsWrapper;
 using CharterLib;

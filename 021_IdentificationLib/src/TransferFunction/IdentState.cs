@@ -7,7 +7,7 @@
  */
 using System;
 using System.Collections.Generic;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 using GeneralComms;
 using PCSuiteCommons.CustomControls;

@@ -85,7 +85,7 @@ namespace PCSuiteCommons.Converters
         private string _ValueStr = "";
         public string ValueStr
         {
-            get => _ValueStr != "" ? NumDisplayHandler.ToDisplayIntStr(_Value) : _ValueStr;
+            get => _ValueStr != "" ? NumbersHelper.ToDisplayIntStr(_Value) : _ValueStr;
             set
             {
                 _ValueStr = value;

@@ -143,7 +143,7 @@ namespace PCSuiteCommons.CustomControls
                 // scrolling uses it as the smallest step.
                 _ScrollZeroTolerance = Math.Pow(10.0d, -value);
                 _DecPlaces = value;
-                _Format = NumDisplayHandler.GetDoubleFormat(value);
+                _Format = NumbersHelper.GetDoubleFormat(value);
             }
         }
 
@@ -171,7 +171,7 @@ namespace PCSuiteCommons.CustomControls
                     int oldLength = Text.Length;
 
                     _SettingTextFromValue = true;
-                    Text = NumDisplayHandler.ToDisplayDoubleStr(_Value, _Format);
+                    Text = NumbersHelper.ToDisplayDoubleStr(_Value, _Format);
                     _SettingTextFromValue = false;
 
                     // Shifts the caret by the change in length so it keeps its distance from the
@@ -214,7 +214,7 @@ namespace PCSuiteCommons.CustomControls
 
         protected override bool ValidatePaste(string text)
         {
-            return NumDisplayHandler.TryParseDisplayDouble(text, out double result) && (!IsPosOnly || result >= 0.0d);
+            return NumbersHelper.TryParseDisplayDouble(text, out double result) && (!IsPosOnly || result >= 0.0d);
         }
 
 
@@ -225,7 +225,7 @@ namespace PCSuiteCommons.CustomControls
 
 
 
-            bool parsed = NumDisplayHandler.TryParseDisplayDouble(Text, out _Value);
+            bool parsed = NumbersHelper.TryParseDisplayDouble(Text, out _Value);
 
             // Compared before Value is touched: a change in value raises DataChangedEvent through
             // the property callback, so the call below fires only when the text changed but the
@@ -340,6 +340,17 @@ namespace PCSuiteCommons.CustomControls
 
     }
 
+    /// <summary>
+    /// Same as SmartIntTextBox but with IsSetModifiedFG off.
+    /// </summary>
+    public class SmartIntTextBoxNoFG : SmartIntTextBox
+    {
+        public SmartIntTextBoxNoFG()
+        {
+            IsSetModifiedFG = false;
+        }
+    }
+
     public class SmartIntTextBox : SmartTextBox
     {
         public static readonly DependencyProperty ValueProperty =
@@ -374,7 +385,7 @@ namespace PCSuiteCommons.CustomControls
                 if (!_SettingInvalidText)
                 {
                     _SettingTextFromValue = true;
-                    SetDisplayText(NumDisplayHandler.ToDisplayIntStr(_Value));
+                    SetDisplayText(NumbersHelper.ToDisplayIntStr(_Value));
                     _SettingTextFromValue = false;
                 }
 
@@ -406,7 +417,7 @@ namespace PCSuiteCommons.CustomControls
 
         protected override bool ValidatePaste(string text)
         {
-            return NumDisplayHandler.TryParseDisplayInt(text, out int result) && (!IsPosOnly || result >= 0);
+            return NumbersHelper.TryParseDisplayInt(text, out int result) && (!IsPosOnly || result >= 0);
         }
 
         protected override void OnTextChanged(object sender, TextChangedEventArgs textChangedEventArgs)
@@ -417,7 +428,7 @@ namespace PCSuiteCommons.CustomControls
 
             base.OnTextChanged(sender, textChangedEventArgs);
 
-            bool parsed = NumDisplayHandler.TryParseDisplayInt(Text, out _Value);
+            bool parsed = NumbersHelper.TryParseDisplayInt(Text, out _Value);
 
             var sameVal = Value == _Value;
 
@@ -434,8 +445,8 @@ namespace PCSuiteCommons.CustomControls
 
                 // Text that fails as an int but parses as a long is shown in long format while the
                 // bound value stays 0.
-                if (NumDisplayHandler.TryParseDisplayLong(Text, out long longRes))
-                    SetDisplayText(NumDisplayHandler.ToDisplayLongStr(longRes));
+                if (NumbersHelper.TryParseDisplayLong(Text, out long longRes))
+                    SetDisplayText(NumbersHelper.ToDisplayLongStr(longRes));
 
 
                 _SettingInvalidText = false;

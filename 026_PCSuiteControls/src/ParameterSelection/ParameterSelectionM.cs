@@ -191,29 +191,49 @@ namespace PCSuiteControls.ParameterSelection
         /// entry, which shifts every real axis up by one position.
         /// </summary>
         readonly bool  _IsWithActive;
+        /// <summary>
+        /// Set once in the constructor. When true, a valid summary ends with the parameter's
+        /// limits, for example "APos (-100 .. 100)".
+        /// </summary>
+        readonly bool  _IsShowLimits;
         #endregion
 
-        public ParameterSelectionM(string sourceStr = Src, bool isWithActive = false)
+        public ParameterSelectionM(string sourceStr = Src, bool isWithActive = false, bool isShowLimits = false)
         {
             MessageListM.MessageSelectionChangedEvent += MessageSelectionChangedEvent;
             _IsWithActive = isWithActive;
+            _IsShowLimits = isShowLimits;
             SourceStr = sourceStr;
         }
         /// <summary>        /// Called by the UI once to pass the axis.        /// </summary>
         /// <param name="axis"></param>
         public void Connect(string axis)
         {
+            Init(axis, CommAPIWrapper.MessagesContainer, CommAPIWrapper.IdentityContainer.NumberOfAxes);
+        }
+
+        /// <summary>
+        /// Like Connect, with no controller: the parameters come from an offline catalogue and the
+        /// axes run from A up to the given axis.
+        /// </summary>
+        public void InitOffline(string axis, ControllerMessagesContainer messages)
+        {
+            Init(axis, messages, string.IsNullOrEmpty(axis) ? 1 : NumbersHelper.ToAxisIdx(axis) + 1);
+        }
+
+        private void Init(string axis, ControllerMessagesContainer messages, int numberOfAxes)
+        {
             CurrentAxis = axis;
             AxisWord    = AxisHelper.AxisPostfixUpper;
             // The catalogue is refreshed before the axis list is built, so MessageListM holds the
             // controller's current parameters.
-            MessageListM.RefreshControllerData(CommAPIWrapper.MessagesContainer);
+            MessageListM.RefreshControllerData(messages);
 
             // Example: with the active entry and NumberOfAxes 4, the list has five entries, with
             // "?Active" first.
             List<string> list = new List<string>();
             if (_IsWithActive) { list.Add("?Active"); }
-            for (int a = 0; a < CommAPIWrapper.IdentityContainer.NumberOfAxes; a++) list.Add(NumbersHelper.ToAxisStr(a));
+            for (int a = 0; a < numberOfAxes; a++) list.Add(NumbersHelper.ToAxisStr(a));
             AxesList = list;
 
             // Muted so that choosing the default position does not validate or raise
@@ -369,7 +389,8 @@ namespace PCSuiteControls.ParameterSelection
             // summary, for example "?" plus the mnemonic plus "[2]" for the active axis.
             if (IsValid)
             {
-                SourceText = DisplayAxis + ParameterData.Mnemonic + (IsArray ? $"[{ArrayIndex}]" : "");
+                SourceText = DisplayAxis + ParameterData.Mnemonic + (IsArray ? $"[{ArrayIndex}]" : "") +
+                             (_IsShowLimits ? $" ({ParameterData.MinValueStr} .. {ParameterData.MaxValueStr})" : "");
                 SourceTextFG = IsSetModifiedFG ? Commons.CLR_Blue : Commons.CLR_TextBlack;
             }
             MessageChangedEvent?.Invoke();

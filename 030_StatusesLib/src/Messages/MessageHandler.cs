@@ -1,5 +1,5 @@
 using SyvaZo;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 using SyvaZo.Services.ParamInfo;
 using DeviceCommunicationNs.Devices.AlvaDor_NS;
@@ -12,6 +12,26 @@ namespace StatusesLib.Messages
 {
     public class MessageHandler
     {
+        // Mnemonics and recorded-signal titles that the constant-speed tuning reads and sends
+        public const string MotorTypeConstName = "MotorType";
+        public const string PolePrsConstName = "PolePrs";
+        public const string EncRes = "EncRes";
+        public const string Jerk = "Jerk";
+        public const string AccelFact = "AccelFact";
+        public const string PosRef = "PosRef";
+        public const string PosErr = "PosErr";
+        public const string VelErr = "VelErr";
+        public const string TimeSignal = "Recording Time";
+        public const string CTRL_ComtAng = "ComtAng";
+        public const string CTRL_MotorOn = "MotorOn";
+        public const string CTRL_MotionMode = "MotionMode";
+        public const string CTRL_Speed = "Speed";
+        public const string CTRL_Accel = "Accel";
+        public const string CTRL_Decel = "Decel";
+        public const string CTRL_EmrgDec = "EmrgDec";
+        public const string CTRL_RelTrgt = "RelTrgt";
+        public const string CTRL_AbsTrgt = "AbsTrgt";
+
         private delegate string HandlerFunc(int value, ServiceData serviceData, ref Brush fg, ref string tooltip);
 
         private readonly Dictionary<string, HandlerFunc> _MessageHandlers;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Media;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using GeneralComms;
 using PCSuiteCommons;
 

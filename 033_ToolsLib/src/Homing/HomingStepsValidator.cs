@@ -15,7 +15,7 @@ using System.Windows.Threading;
 using System.Threading.Tasks;
 using QualaTix;
 using SyvaZo.Services;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 
 namespace ToolsLib.Homing
 {

@@ -4,7 +4,7 @@
  * and CurrKi second. ValidateRanges checks a result against the limits that the message data holds
  * for each parameter.
  */
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 using Charter;
 using Charter.DataRec;

@@ -1,4 +1,4 @@
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using CharterLib;
 using GeneralComms;
 using GeneralServices;

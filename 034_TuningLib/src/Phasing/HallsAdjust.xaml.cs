@@ -7,7 +7,7 @@ using System.Windows.Threading;
 using System.Globalization;
 
 using GeneralServices;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 
 using GeneralComms;

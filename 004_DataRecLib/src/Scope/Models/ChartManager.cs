@@ -14,7 +14,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Media;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using Charter;
 using Charter.ZGraphWrapper;
 using QualaTix;
@@ -176,7 +176,7 @@ namespace DataRecLib.Scope.Models
         /// <summary>
         /// Computes and displays the frequency analysis (FFT) of the currently visible signals.
         /// </summary>
-        /// <param name="args">Analysis arguments including the type of analysis (Magnitude, PP).</param>
+        /// <param name="args">Analysis arguments including the type of analysis (PSD, CPS, CPSsqrt).</param>
         public void PerformFrequency(AnalyzeEventArgs args)
         {
             List<ChartLine> lines = new List<ChartLine>();
@@ -204,26 +204,26 @@ namespace DataRecLib.Scope.Models
                     List<double> y = ValueListToList(cf1.YValues);
                     // The magnitude and frequency lists are filled by reference; a non-empty error
                     // string makes this signal drop out of the result without any message.
-                    string err = MathCalculations.ForwardFFT(x, y, sig_min, sig_max, double.NaN, double.NaN, ref magnitude, ref frequency);
+                    string err = MathCalculations.ForwardFFT(x, y, sig_min, sig_max, double.NaN, double.NaN, out magnitude, out frequency);
 
                     if (string.IsNullOrEmpty(err))
                     {
-                        // The three steps build on each other: Magnitude stops after the power
-                        // spectrum, AP adds the integral, and PP adds the integral and then its
+                        // The three steps build on each other: PSD stops after the power
+                        // spectrum, CPS adds the integral, and CPSsqrt adds the integral and then its
                         // square root.
-                        if (args.Type == AnalyzeTypes.Magnitude || args.Type == AnalyzeTypes.AP || args.Type == AnalyzeTypes.PP)
+                        if (args.Type == AnalyzeTypes.PSD || args.Type == AnalyzeTypes.CPS || args.Type == AnalyzeTypes.CPSsqrt)
                         {
                             magnitude = MathCalculations.GetPowerSpectrum(magnitude, sigFreq);
                         }
 
-                        if (args.Type == AnalyzeTypes.AP || args.Type == AnalyzeTypes.PP)
+                        if (args.Type == AnalyzeTypes.CPS || args.Type == AnalyzeTypes.CPSsqrt)
                         {
                             // The integration step is the sample rate divided by the number of
                             // samples; for example, 1000 Hz with 500 points gives a step of 2.
                             magnitude = MathCalculations.GetPowerSpectrumIntegral(magnitude, sigFreq / x.Count);
                         }
 
-                        if (args.Type == AnalyzeTypes.PP)
+                        if (args.Type == AnalyzeTypes.CPSsqrt)
                         {
                             magnitude = MathCalculations.GetPowerSpectrumIntegralSqrt(magnitude);
                         }

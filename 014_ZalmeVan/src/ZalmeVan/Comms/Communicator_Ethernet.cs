@@ -290,7 +290,7 @@ namespace ZalmeVan.Comms
                         // following byte is the '>' terminator. For ten collected bytes, values
                         // are read at offsets 0 and 5, and the loop stops at 10.
                         for (int i = 0; i + sizeof(int) <= renContIntegers.Length; i += 5)
-                            _RxBuff.Append(CommCommons.ReverseBytesInt32(BitConverter.ToInt32(renContIntegers, i))).Append(',');
+                            _RxBuff.Append(SyvaZo.InternalServices.CommCommons.ReverseBytesInt32(BitConverter.ToInt32(renContIntegers, i))).Append(',');
 
                         // Removes the comma after the last value.
                         if (_RxBuff.Length > 0)
@@ -301,7 +301,7 @@ namespace ZalmeVan.Comms
                         var renContIntegers = _ContRxBuff.ToArray();
                         // Same pattern for 64-bit values, 9 bytes per value.
                         for (int i = 0; i + sizeof(long) <= renContIntegers.Length; i += 9)
-                            _RxBuff.Append(CommCommons.ReverseBytesInt64(BitConverter.ToInt64(renContIntegers, i))).Append(',');
+                            _RxBuff.Append(SyvaZo.InternalServices.CommCommons.ReverseBytesInt64(BitConverter.ToInt64(renContIntegers, i))).Append(',');
 
                         if (_RxBuff.Length > 0)
                             _RxBuff.Remove(_RxBuff.Length - 1, 1);
@@ -348,13 +348,13 @@ namespace ZalmeVan.Comms
                         _RxBuff.Append("OK");
                         break;
                     case 0x02:
-                        _RxBuff.Append("ERR").Append(" ").Append(CommCommons.ReverseBytesInt16(BitConverter.ToInt16(msg, offset + 1)));
+                        _RxBuff.Append("ERR").Append(" ").Append(SyvaZo.InternalServices.CommCommons.ReverseBytesInt16(BitConverter.ToInt16(msg, offset + 1)));
                         break;
                     case 0x04:
-                        _RxBuff.Append(CommCommons.ReverseBytesInt32(BitConverter.ToInt32(msg, offset + 1)));
+                        _RxBuff.Append(SyvaZo.InternalServices.CommCommons.ReverseBytesInt32(BitConverter.ToInt32(msg, offset + 1)));
                         break;
                     case 0x08:
-                        _RxBuff.Append(CommCommons.ReverseBytesInt64(BitConverter.ToInt64(msg, offset + 1)));
+                        _RxBuff.Append(SyvaZo.InternalServices.CommCommons.ReverseBytesInt64(BitConverter.ToInt64(msg, offset + 1)));
                         break;
                 }
 

@@ -105,7 +105,7 @@ namespace ZalmeVan.Comms
             // Lower-cases the text and splits it on '=' and ','; "AC[2]=100\r" gives "ac[2]" and
             // "100". SplitParameter runs before the try, so a malformed index such as "ac[x]"
             // throws to the caller instead of becoming an error reply.
-            string[] Parts = message.TrimEnd(CommCommons.R).ToLower().Split(splitter, StringSplitOptions.RemoveEmptyEntries);
+            string[] Parts = message.TrimEnd(CommCommons.CR_Char).ToLower().Split(splitter, StringSplitOptions.RemoveEmptyEntries);
 
             //Split Parameter
             SplitParameter(Parts[0], out string mnemonic, out int arrayIdx);

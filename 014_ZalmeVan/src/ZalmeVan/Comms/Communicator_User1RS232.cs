@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using System.Timers;
 
-using RalraVel;
+using ZalmeVan;
 
 namespace ZalmeVan.Comms
 {
@@ -61,6 +61,11 @@ namespace ZalmeVan.Comms
             _Port.Close();
 
             OnMsgReceived = null;
+        }
+
+        public void ExplicitlyDiscard()
+        {
+            // no buffers here
         }
 
         private void OnDataReceived(object sender, SerialDataReceivedEventArgs e)

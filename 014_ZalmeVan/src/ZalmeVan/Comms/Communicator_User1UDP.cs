@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-using RalraVel;
+using ZalmeVan;
 
 namespace ZalmeVan.Comms
 {
@@ -64,6 +64,11 @@ namespace ZalmeVan.Comms
             OnMsgReceived = null;
 
             _UdpServer.Stop();
+        }
+
+        public void ExplicitlyDiscard()
+        {
+            // no buffers here
         }
 
         private void HandleReceivedMessage(byte[] rx)

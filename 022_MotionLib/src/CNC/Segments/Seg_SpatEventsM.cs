@@ -4,7 +4,7 @@
  * and a placeholder box follows. Setting the count shows only that many event rows, validation
  * checks only the positions in use, and the program header lists just those positions.
  */
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

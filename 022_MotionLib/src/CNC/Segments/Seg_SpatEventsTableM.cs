@@ -13,7 +13,7 @@ using PCSuiteCommons.CustomControls;
 using System.Windows;
 using PCSuiteCommons;
 using SyvaZo.Services;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using SyvaZo.DownloadHelpers;
 using PCSuiteCommons.NetHelpers;
 using MessageProperties = SyvaZo.Services.MessageData;

@@ -16,7 +16,7 @@ using PCSuiteCommons.CustomControls;
 using System.Windows;
 using PCSuiteCommons;
 using SyvaZo.Services;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using SyvaZo.DownloadHelpers;
 using PCSuiteCommons.NetHelpers;
 using System.Text;

@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using System;
 using System.Text;
 using GeneralServices;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using PCSuiteCommons.CustomControls;
 using SyvaZo.Services;
 using QualaTix;

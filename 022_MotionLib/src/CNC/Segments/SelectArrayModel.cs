@@ -5,7 +5,7 @@
  */
 using System.Collections.Generic;
 using SyvaZo.Services;
-using SyvaZo.CommAPIWrapper;
+using static SyvaZo.CommAPIWrapper;
 using QualaTix;
 using PCSuiteCommons.CustomControls;
 using GeneralServices;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Antlr4.Runtime;
-using CompilerServices;
 using UPLCompiler.Compile.ASTNodes;
 using UPLCompiler.Compile.ASTNodes.NonTerminalNodes;
 using UPLCompiler.Compile.ASTNodes.NonTerminalNodes.FlowControl;
@@ -10,6 +9,7 @@ using UPLCompiler.Compile.ASTNodes.TerminalNodes;
 using UPLCompiler.Compile.ASTNodes.TerminalNodes.JumpNodes;
 using UPLCompiler.Preprocess;
 using UPLCompiler.Preprocess.Results;
+using ProjectHierarchy = UPLCompiler.Preprocess.ProjectHierarchy;
 
 namespace UPLCompiler.Compile.Grammar
 {

@@ -5,7 +5,6 @@ namespace UPLCompiler.Preprocess.Results
 
     using UPLCompiler.Preprocess.Tables;
 
-    using Utils;
 
     public class DefineVarData : IEquatable<DefineVarData>
     {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Antlr4.Runtime;
-using UPLCompiler.Preprocess.CodeAlloc;
 using UPLCompiler.Preprocess.ProjectHierarchy;
 using UPLCompiler.Preprocess.Tables;
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Antlr4.Runtime;
-using UPLCompiler.Preprocess.CodeAlloc;
 using UPLCompiler.Preprocess.ProjectHierarchy;
 
 namespace UPLCompiler.Preprocess.Results

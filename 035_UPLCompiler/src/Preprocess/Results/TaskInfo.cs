@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SyvaZo.Services;
+using UPLCompiler.Header;
 
 namespace UPLCompiler.Preprocess.Results
 {

@@ -8,7 +8,6 @@ namespace UPLCompiler.Preprocess.Tables
 
     using ProjectHierarchy;
 
-    using Utils;
 
     internal class AllocationException : Exception
     {

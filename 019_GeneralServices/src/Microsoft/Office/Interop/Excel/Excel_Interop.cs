@@ -29,7 +29,7 @@ namespace Microsoft.Office.Interop.Excel
     /// match the Excel type library, because calls are dispatched by those numbers and not by
     /// position.
     /// </summary>
-    [ComImport, DefaultMember("_Default"), Guid("000208DB-0000-0000-C000-000000000046")]
+    [ComImport, DefaultMember("_Default"), Guid("000208DB-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [TypeIdentifier()]
     public interface Workbooks : IEnumerable
     {
@@ -81,7 +81,7 @@ namespace Microsoft.Office.Interop.Excel
     /// Partial workbook interface. Member DispIds must match Excel, and missing members do not
     /// affect calls by DispId.
     /// </summary>
-    [ComImport, Guid("000208DA-0000-0000-C000-000000000046")]
+    [ComImport, Guid("000208DA-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [TypeIdentifier()]
     public interface _Workbook
     {
@@ -168,5 +168,61 @@ namespace Microsoft.Office.Interop.Excel
             [param: In] [param: MarshalAs(UnmanagedType.Struct)]
             set;
         }
+    }
+
+    [ComImport, Guid("000208DA-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Workbook : _Workbook
+    {
+    }
+
+    /// <summary>
+    /// The Excel application object; creating it starts Excel, which must be installed.
+    /// </summary>
+    [ComImport, Guid("000208D5-0000-0000-C000-000000000046"), CoClass(typeof(ApplicationClass))]
+    public interface Application : _Application
+    {
+    }
+
+    [ComImport, Guid("00024500-0000-0000-C000-000000000046")]
+    public class ApplicationClass
+    {
+    }
+
+    [ComImport, Guid("000208D5-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface _Application
+    {
+        [DispId(0x23c)]
+        Workbooks Workbooks { [DispId(0x23c)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+        [DispId(0x22e)]
+        bool Visible { [DispId(0x22e)] get; [DispId(0x22e)] set; }
+
+        [DispId(0x157)]
+        bool DisplayAlerts { [DispId(0x157)] get; [DispId(0x157)] set; }
+
+        [DispId(0x12e)]
+        void Quit();
+    }
+
+    [ComImport, Guid("000208D8-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Worksheet
+    {
+        [DispId(0xee)]
+        Range Cells { [DispId(0xee)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+        [DispId(0x19c)]
+        Range UsedRange { [DispId(0x19c)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+    }
+
+    public enum XlFileFormat
+    {
+        xlWorkbookNormal = -4143,
+    }
+
+    public enum XlSaveAsAccessMode
+    {
+        xlNoChange = 1,
+        xlShared = 2,
+        xlExclusive = 3,
     }
 }
