@@ -32,7 +32,7 @@ namespace BRALAZA
             this._Axis = axis;
             this._HomingThread = 1;
 
-            MessagesContainerEntry m = MessagesContainer.GetDataFromMnemonic("ProgStat");
+            MessageData m = MessagesContainer.GetDataFromMnemonic("ProgStat");
             // Highest valid ProgStat index; threads are tried up to and including it.
             this._MaxProgStat = m.MaxArrayIndex;
 

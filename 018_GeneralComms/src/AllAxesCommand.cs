@@ -26,7 +26,7 @@ namespace GeneralComms
             var bulkCmds = new List<string>();
             for (int i = 0; i < numOfAxes; ++i)
             {
-                string axis = NumbersHelper.ToAxis(i);
+                string axis = NumbersHelper.ToAxisStr(i);
                 // For example, with three axes and command "MO=1", this gives one "MO=1" entry per
                 // axis, each with that axis's prefix in front.
                 bulkCmds.Add(string.Format("{0}{1}", axis, command));

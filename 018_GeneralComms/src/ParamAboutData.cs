@@ -1,4 +1,5 @@
 using SyvaZo.Services;
+using ParamInfo = SyvaZo.Services.ParamInfo;
 using System;
 using System.Globalization;
 using System.Linq;

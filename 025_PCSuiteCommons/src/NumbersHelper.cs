@@ -62,7 +62,8 @@ namespace PCSuiteCommons
             if (abs != 0.0d && (abs >= 1e9 || abs < 1e-4))
                 return value.ToString("0." + new string('#', digits - 1) + "E+0", _Inv);
 
-            int intDigits = abs < 1.0d ? 1 : (int)Math.Floor(Math.Log10(abs)) + 1;
+            // Digits before the first significant one count too, so 0.125 at 3 digits keeps 3 decimals.
+            int intDigits = abs == 0.0d ? digits : (int)Math.Floor(Math.Log10(abs)) + 1;
             int decimals = Math.Max(0, digits - intDigits);
             string format = (thousands ? "#,0" : "0") + (decimals > 0 ? "." + new string('#', decimals) : "");
             string res = value.ToString(format, _Inv);

@@ -9,6 +9,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
@@ -26,7 +27,7 @@ namespace PCSuiteControlsForms
         /// Shared by every editing control, replacing the text box's built-in cut/copy/paste menu
         /// so that a paste can only come through the keyboard filter.
         /// </summary>
-        private readonly ContextMenu _EmptyMenu = new ContextMenu();
+        private readonly ContextMenuStrip _EmptyMenu = new ContextMenuStrip();
 
         /// <summary>
         /// Grid styling is applied after InitializeComponent because DGV_Table does not exist
@@ -145,12 +146,14 @@ namespace PCSuiteControlsForms
         /// Read only by the key filter for typed text and Ctrl+V; PasteFromEXCEL always writes
         /// integers whatever this is set to.
         /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool AllowFractions { get; set; }
 
         /// <summary>
         /// Counts every row in DGV_Table.Rows, which in Windows Forms includes the new-row
         /// placeholder when AllowUserToAddRows is on.
         /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public int NumberOfRows
         {
             get { return DGV_Table.Rows.Count; }
@@ -172,6 +175,7 @@ namespace PCSuiteControlsForms
         /// <summary>
         /// Also locks the row-header width so the user cannot drag it.
         /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool IsRowHeaderVisible { set
         {
             DGV_Table.RowHeadersVisible = value;
@@ -181,10 +185,13 @@ namespace PCSuiteControlsForms
         /// <summary>
         /// Applied only to rows created after it is set; existing rows keep their setting.
         /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool IsRowResizable { get; set; }
 
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool IsMultiSelectAllowed { set { DGV_Table.MultiSelect = value; } }
 
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool IsClearing { get; set; }
 
         #endregion Global Member Functions
@@ -614,7 +621,7 @@ namespace PCSuiteControlsForms
         /// </summary>
         private void DgvTableOnEditingControlShowing(object o, DataGridViewEditingControlShowingEventArgs e)
         {
-            e.Control.ContextMenu = _EmptyMenu;
+            e.Control.ContextMenuStrip = _EmptyMenu;
 
             var tb = e.Control as TextBox;
             if (tb != null)

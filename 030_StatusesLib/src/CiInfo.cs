@@ -4,7 +4,6 @@
  * then unknown type, and only then builds the full line. The full line combines the subtype name,
  * the software version and the FPGA version from GetFPGAVersion.
  */
-using SyvaZo;
 using SyvaZo.Services;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +29,7 @@ namespace StatusesLib
             // The value 4444 in CiIdentity_4 selects the list form, so CiIdentity_15_19 must be
             // set in that case or ToArray throws.
             if (CiIdentity_4 == 4444)
-                return ControllerIdentityContainer.BuildVersionString(CiIdentity_15_19.ToArray());
+                return ControllerIdentityVersions.BuildVersionString(CiIdentity_15_19.ToArray());
             // Otherwise the number is read as thousandths, for example 1234 gives "1.234".
             return (CiIdentity_4 / 1000.0).ToString("F3");
         }

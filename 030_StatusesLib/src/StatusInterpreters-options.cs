@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Media;
 
 using SyvaZo.Services;
+using ParamInfo = SyvaZo.Services.ParamInfo;
 using GeneralServices;
 using PCSuiteCommons;
 

@@ -263,6 +263,16 @@ namespace TerminalControls
         {
             displayPrefix = "";
 
+            if (_Resolved != null)
+                return _Resolved.GetNextMessage(out displayPrefix);
+
+            // The parameters that the math needs are queried first, one per call.
+            if (IsMath)
+            {
+                _MathQueryIdx++;
+                return _MathQueryIdx < _MathQueries.Count ? _MathQueries[_MathQueryIdx] : null;
+            }
+
             if (_SingleHandled)
                 return null;
 
@@ -324,8 +334,24 @@ namespace TerminalControls
         {
             string sepLine = useSepLine ? TerminalControl.SepLineStr : "";
 
+            if (_Resolved != null)
+                return _Resolved.FormatReplyStr(reply, useSepLine);
+
+            if (IsMath)
+                return FormatMathReply(reply, sepLine);
+
+            // Each element's reply is shown through the line's math.
+            double? mathReply = ApplyMultiArrayMath(reply);
+            if (mathReply != null)
+                reply = MathExpressionEvaluator.FormatResult(mathReply.Value);
+
             if (!IsMultiAny)
+            {
+                // A query's reply becomes ANS for the next math line.
+                if (double.TryParse(reply, NumberStyles.Float, CultureInfo.InvariantCulture, out double answer))
+                    MathExpressionEvaluator.SetLastAnswer(answer);
                 return (ForceOnlyA ? "A: " : "") + reply + ">\r\n" + sepLine;
+            }
 
             if (IsMultiMsg)
                 return _SingleAxis + _MultiMsg[_MultiMsgIdx] + "\n" + reply + ">\r\n" + sepLine;
@@ -385,5 +411,269 @@ namespace TerminalControls
 
             return CommAPIWrapper.MessagesContainer.MnemonicToData[mnemonic].IsAxisRelated;
         }
+    
+        #region Math
+
+        /// <summary>
+        /// A line of math alone (numbers, constants, ANS, functions, no parameter) is worked out
+        /// here; its result becomes ANS.
+        /// </summary>
+        internal static bool TryEvaluatePureMath(string expression, out double? result, out string formattedResult)
+        {
+            result = null;
+            formattedResult = null;
+            if (!IsPureMathExpression(expression) || !TryEvaluate(expression, out double value))
+                return false;
+
+            MathExpressionEvaluator.SetLastAnswer(value);
+            result = value;
+            formattedResult = MathExpressionEvaluator.FormatResult(value);
+            return true;
+        }
+
+        internal static bool IsPureMathExpression(string expression)
+        {
+            if (string.IsNullOrWhiteSpace(expression) || IndexOfAssignment(expression) > 0)
+                return false;
+            try
+            {
+                bool isMathLike = HasMath(expression) || char.IsDigit(expression[0]) || MathExpressionEvaluator.IsMathFunctionOrConstant(expression);
+                return isMathLike && !MathExpressionEvaluator.ContainsParameterReference(expression) && MathExpressionEvaluator.IsPureNumericExpression(expression);
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Math that needs no controller value is worked out at once and the line goes on with the
+        /// result. Math over parameters returns true: the parameters are queried first, and the
+        /// line is resolved from their replies. Lines with '*' as axis or ending with '*' are not
+        /// math.
+        /// </summary>
+        private bool InitMath(ref string message)
+        {
+            if (message.StartsWith("*") || message.EndsWith("*"))
+                return false;
+
+            int eq = IndexOfAssignment(message);
+            string target = eq > 0 ? message.Substring(0, eq) : message;
+            string value = eq > 0 ? message.Substring(eq + 1) : null;
+
+            // An index given by an expression, e.g. "AX[2*3]" or "AX[ANum+1]"
+            if (!TerminalHelperMethods.IsGetAllArrayItems(target) && MathExpressionEvaluator.ContainsDynamicIndex(target))
+            {
+                string indexExpr = MathExpressionEvaluator.ExtractDynamicIndexExpression(target);
+                if (!TryEvaluate(indexExpr, out double index))
+                {
+                    PendingQueryMathExpression = indexExpr;
+                    PendingExpressionQuery = FindParameters(indexExpr).FirstOrDefault()
+                        ?? throw new ArgumentException("PC Suite: Invalid index expression '" + indexExpr + "'");
+                    _MathTarget = message;
+                    _MathQueries = new List<string> { PendingExpressionQuery };
+                    return true;
+                }
+                target = MathExpressionEvaluator.ReplaceDynamicIndex(target, FormatValue(Math.Round(index)));
+                message = value == null ? target : target + "=" + value;
+            }
+
+            if (value != null)
+            {
+                // "=&name" is a CAN description, not math.
+                if (value.StartsWith("&") || !HasMath(value))
+                    return false;
+                if (TryEvaluate(value, out double result) && double.IsFinite(result))
+                {
+                    ReplacedValue = result;
+                    message = target + "=" + FormatValue(result);
+                    return false;
+                }
+                _MathTarget = target + "=";
+                PendingQueryMathExpression = value;
+            }
+            else
+            {
+                if (!HasMath(message))
+                    return false;
+
+                // An array range right after the one parameter, e.g. "AX[1-3]*2": each element is
+                // queried and the math is applied to each reply.
+                string param = FindParameters(message).FirstOrDefault();
+                int at = param == null ? -1 : message.IndexOf(param + "[", StringComparison.OrdinalIgnoreCase);
+                int close = at < 0 ? -1 : message.IndexOf(']', at);
+                string operand = close < 0 ? null : message.Substring(at, close - at + 1);
+                if (operand != null && TerminalHelperMethods.IsGetAllArrayItems(operand) && FindParameters(Substitute(message, operand, "0")).Count == 0)
+                {
+                    MultiArrayMathExpression = message;
+                    _MultiArrayMathOperand = operand;
+                    message = operand;
+                    return false;
+                }
+                PendingQueryMathExpression = message;
+            }
+
+            _PendingMathParameters = FindParameters(PendingQueryMathExpression);
+            if (_PendingMathParameters.Count == 0)
+                throw new ArgumentException("PC Suite: Invalid math expression '" + PendingQueryMathExpression + "'");
+            _MathQueries = new List<string>(_PendingMathParameters);
+            return true;
+        }
+
+        /// <summary>
+        /// Puts the queried value into the index expression and gives the line with that index.
+        /// </summary>
+        internal bool ResolveExpression(string queriedValue, out string resolvedMessage)
+        {
+            resolvedMessage = null;
+            if (PendingExpressionQuery == null ||
+                !double.TryParse(queriedValue, NumberStyles.Float, CultureInfo.InvariantCulture, out double value) ||
+                !TryEvaluate(Substitute(PendingQueryMathExpression, PendingExpressionQuery, FormatValue(value)), out double index))
+                return false;
+
+            resolvedMessage = MathExpressionEvaluator.ReplaceDynamicIndex(_MathTarget, FormatValue(Math.Round(index)));
+            return true;
+        }
+
+        /// <summary>
+        /// The line's math over one array element's reply; null when the line has no such math or
+        /// the reply is no number.
+        /// </summary>
+        internal double? ApplyMultiArrayMath(string replyValue)
+        {
+            if (MultiArrayMathExpression == null ||
+                !double.TryParse(replyValue, NumberStyles.Float, CultureInfo.InvariantCulture, out double value) ||
+                !TryEvaluate(Substitute(MultiArrayMathExpression, _MultiArrayMathOperand, FormatValue(value)), out double result))
+                return null;
+            return result;
+        }
+
+        /// <summary>
+        /// Works out the math with the parameters' values; the result becomes ANS.
+        /// </summary>
+        internal void SetResolvedMathParameters(Dictionary<string, double> resolvedParams)
+        {
+            string expression = PendingQueryMathExpression;
+            foreach (var param in _PendingMathParameters.OrderByDescending(d => d.Length))
+            {
+                if (resolvedParams.TryGetValue(param, out double value))
+                    expression = Substitute(expression, param, FormatValue(value));
+            }
+            _MathResult = MathExpressionEvaluator.Evaluate(expression);
+            MathExpressionEvaluator.SetLastAnswer(_MathResult.Value);
+            _PendingMathParameters = new List<string>();
+        }
+
+        /// <summary>
+        /// Replies to the math's queries: nothing is shown until the last one, then the result, or
+        /// the resolved line that is sent next. A reply that is no number stops the line.
+        /// </summary>
+        private string FormatMathReply(string reply, string sepLine)
+        {
+            string query = _MathQueries[_MathQueryIdx];
+            string resolved;
+            try
+            {
+                if (!double.TryParse(reply, NumberStyles.Float, CultureInfo.InvariantCulture, out double value))
+                    throw new ArgumentException($"'{query}' replied '{reply}', not a number");
+
+                if (PendingExpressionQuery != null)
+                {
+                    if (!ResolveExpression(reply, out resolved))
+                        throw new ArgumentException("Invalid index expression '" + PendingQueryMathExpression + "'");
+                }
+                else
+                {
+                    _MathValues[query] = value;
+                    if (_MathQueryIdx < _MathQueries.Count - 1)
+                        return "";
+
+                    SetResolvedMathParameters(_MathValues);
+                    if (_MathTarget == null)
+                        return MathExpressionEvaluator.FormatResult(_MathResult.Value) + ">\r\n" + sepLine;
+                    if (!double.IsFinite(_MathResult.Value))
+                        throw new ArgumentException("The value is not finite");
+                    resolved = _MathTarget + FormatValue(_MathResult.Value);
+                }
+                _Resolved = new TerminalMessage(resolved, _Pad);
+            }
+            catch (Exception ex)
+            {
+                _MathQueryIdx = _MathQueries.Count;
+                return "PC Suite: " + ex.Message.Replace("PC Suite: ", "") + ">\r\n" + sepLine;
+            }
+            return "(" + resolved + ")\r\n";
+        }
+
+        private static bool HasMath(string expression)
+        {
+            return MathExpressionEvaluator.ContainsMathOperators(expression) || MathExpressionEvaluator.ContainsFunctionCall(expression);
+        }
+
+        private static bool TryEvaluate(string expression, out double result)
+        {
+            try
+            {
+                return MathExpressionEvaluator.TryEvaluate(expression, out result);
+            }
+            catch (ArgumentException)
+            {
+                result = 0;
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The index of the assigning '=', not one of "==", "&lt;=", "&gt;=" or "!=".
+        /// </summary>
+        private static int IndexOfAssignment(string message)
+        {
+            for (int i = 1; i < message.Length; i++)
+            {
+                if (message[i] == '=' && "=<>!".IndexOf(message[i - 1]) < 0 && (i + 1 >= message.Length || message[i + 1] != '='))
+                    return i;
+                if (message[i] == '=')
+                    i++;
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// The parameters that an expression reads, in order, each with its axis ('?' included).
+        /// </summary>
+        private static List<string> FindParameters(string expression)
+        {
+            var found = new List<string>();
+            string rest = expression;
+            string param;
+            while (found.Count < 16 && (param = MathExpressionEvaluator.ExtractParameterReference(rest)) != null)
+            {
+                int at = rest.IndexOf(param, StringComparison.Ordinal);
+                if (at > 0 && rest[at - 1] == '?')
+                    param = "?" + param;
+                found.Add(param);
+                rest = Substitute(rest, param, "0");
+            }
+            return found.Distinct(StringComparer.OrdinalIgnoreCase).ToList();
+        }
+
+        /// <summary>
+        /// Replaces the whole name (not part of a longer one) by the value in brackets.
+        /// </summary>
+        private static string Substitute(string expression, string name, string value)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(expression,
+                @"(?<![A-Za-z0-9])" + System.Text.RegularExpressions.Regex.Escape(name) + @"(?![A-Za-z0-9\[])",
+                "(" + value + ")", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        }
+
+        private static string FormatValue(double value)
+        {
+            return value == Math.Floor(value) && Math.Abs(value) < 1e15
+                ? ((long)value).ToString(CultureInfo.InvariantCulture)
+                : value.ToString("R", CultureInfo.InvariantCulture);
+        }
+
+        #endregion
     }
 }

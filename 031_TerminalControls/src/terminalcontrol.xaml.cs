@@ -13,7 +13,6 @@ using SyvaZo;
 using SyvaZo.Services;
 using GeneralComms;
 using GeneralServices;
-using PCSuiteCommons.HelpDescriptionLib;
 using PCSuiteControls;
 
 namespace TerminalControls
@@ -565,6 +564,21 @@ namespace TerminalControls
         /// </summary>
         private void ContinueHandling(ParamAboutData pad)
         {
+            // Math help, and a line of math alone, are answered here with nothing sent.
+            if (_Message.Equals("MATH", StringComparison.InvariantCultureIgnoreCase) ||
+                _Message.Equals("MATH?", StringComparison.InvariantCultureIgnoreCase) ||
+                _Message.Equals("HELPMATH", StringComparison.InvariantCultureIgnoreCase))
+            {
+                _InProcess = false;
+                SetTextAndSeparateLine(MathExpressionEvaluator.GetMathHelpText());
+                return;
+            }
+            if (TerminalMessage.TryEvaluatePureMath(_Message, out _, out string mathResult))
+            {
+                _InProcess = false;
+                SetTextAndSeparateLine(mathResult);
+                return;
+            }
             try
             {
                 _TerminalMessage = new TerminalMessage(_Message, pad);
@@ -1367,6 +1381,14 @@ namespace TerminalControls
                     ScrollToEnd();
                 }
             }
+        }
+
+        /// <summary>
+        /// Keeps the whole terminal text in the application data folder when the terminal closes.
+        /// </summary>
+        public void SaveAllHistory()
+        {
+            SaveToFile(SettingsHandler.Instance.AppDataDir + "TerminalHistory.txt");
         }
 
         private void SaveToFile(string filePath)

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Complex = System.Numerics.Complex;
+using MathNet.Numerics;
 using MathNet.Numerics.LinearAlgebra;
 using MathNet.Numerics.Optimization;
 
@@ -99,7 +100,7 @@ namespace AlgorithmsEngines
             if (plants.Count == 0 || plants.Any(p => p.Freq.Length < 3) || !(secondOrderPole > 0) || !(secondOrderDamping > 0) || delaySec < 0)
                 return EngineErrors.BadInput;
             var spec = new FitSpec { Integrals = 1, LowPole = true, SecondOrderPole = secondOrderPole, SecondOrderDamping = secondOrderDamping, Delay = delaySec };
-            var x = Fit(plants, spec, 1, tolerance > 0 ? tolerance : 1e-3, out _);
+            var x = Fit(plants, spec, 1, tolerance > 0 ? tolerance : 1e-3, spec.Start(plants[0]), out _);
             gain = spec.Gain(x);
             lowPoleHz = spec.Pole(x);
             return EngineErrors.Ok;
@@ -107,16 +108,38 @@ namespace AlgorithmsEngines
 
         /// <summary>
         /// Automatic model: baseType 0 fits Gain / (s (s + 2 pi lowPole)), baseType 1 Gain / s^2;
-        /// the delay is fitted too when autoFitDelay. The model goes to modelOut.
+        /// the delay is fitted too when autoFitDelay. Then, up to maxPairs times, an anti-resonance
+        /// and resonance pair is placed at the deepest dip and highest peak of the gain residual and
+        /// refitted; it is kept when the squared error falls below (0.5 + 0.5 sensitivity) of the
+        /// error without it. The model goes to modelOut.
         /// </summary>
         public static unsafe int AutoModel(IList<Measured> plants, int baseType, double delaySec, bool autoFitDelay,
-            double gain2PhaseCostRatio, Model* modelOut, out double sse)
+            double gain2PhaseCostRatio, int maxPairs, double sensitivity, Model* modelOut, out double sse)
         {
             sse = double.NaN;
             if (plants.Count == 0 || plants.Any(p => p.Freq.Length < 3)) return EngineErrors.BadInput;
             var spec = new FitSpec { Integrals = baseType == 0 ? 1 : 2, LowPole = baseType == 0, Delay = delaySec, FitDelay = autoFitDelay };
             double weight = gain2PhaseCostRatio > 0 ? gain2PhaseCostRatio : 1;
-            var x = Fit(plants, spec, weight, 1e-6, out sse);
+            var x = Fit(plants, spec, weight, 1e-6, spec.Start(plants[0]), out sse);
+            for (int pair = 0; pair < Math.Min(maxPairs, ComplexPole.MaxPairs); pair++)
+            {
+                Model m = spec.ToModel(x);
+                var worst = new List<(double f, double e)>();
+                foreach (Measured pl in plants)
+                    for (int i = 0; i < pl.Freq.Length; i++)
+                        worst.Add((pl.Freq[i], Bode.Db(pl.Response[i] / Evaluate(&m, pl.Freq[i]))));
+                worst = worst.OrderBy(r => r.f).ToList();
+                int peak = worst.FindIndex(r => r.e == worst.Max(w => w.e));
+                if (worst[peak].e < 3) break;
+                int dip = peak > 0 ? worst.Take(peak).Select((r, i) => (r.e, i)).Min().i : worst.Select((r, i) => (r.e, i)).Min().i;
+                var trySpec = spec.WithPair();
+                var start = Vector<double>.Build.DenseOfEnumerable(x.Concat(new[] { Math.Log(worst[dip].f), Math.Log(0.05), Math.Log(worst[peak].f), Math.Log(0.05) }));
+                var xp = Fit(plants, trySpec, weight, 1e-6, start, out double ssePair);
+                if (!(ssePair < (0.5 + 0.5 * sensitivity) * sse)) break;
+                spec = trySpec;
+                x = xp;
+                sse = ssePair;
+            }
             *modelOut = spec.ToModel(x);
             return EngineErrors.Ok;
         }
@@ -127,10 +150,23 @@ namespace AlgorithmsEngines
             public bool LowPole;
             public double SecondOrderPole, SecondOrderDamping, Delay;
             public bool FitDelay;
+            /// <summary>
+            /// Anti-resonance and resonance pairs, each four parameters after the base ones:
+            /// ln anti-resonance Hz, ln its damping, ln resonance Hz, ln its damping.
+            /// </summary>
+            public int Pairs;
 
+            private int BaseCount => 1 + (LowPole ? 1 : 0) + (FitDelay ? 1 : 0);
             public double Gain(Vector<double> x) => Math.Exp(x[0]);
             public double Pole(Vector<double> x) => LowPole ? Math.Exp(x[1]) : 0;
-            private double DelayOf(Vector<double> x) => FitDelay ? Math.Abs(x[x.Count - 1]) * 1e-4 : Delay;
+            private double DelayOf(Vector<double> x) => FitDelay ? Math.Abs(x[BaseCount - 1]) * 1e-4 : Delay;
+
+            public FitSpec WithPair()
+            {
+                var s = (FitSpec)MemberwiseClone();
+                s.Pairs++;
+                return s;
+            }
 
             public unsafe Model ToModel(Vector<double> x)
             {
@@ -138,6 +174,13 @@ namespace AlgorithmsEngines
                 m.lowPole[0] = Pole(x);
                 m.secOrderPole0.freq[0] = SecondOrderPole;
                 m.secOrderPole0.damping[0] = SecondOrderDamping;
+                for (int i = 0, j = BaseCount; i < Pairs; i++, j += 4)
+                {
+                    m.resNeg0.freq[i] = Math.Exp(x[j]);
+                    m.resNeg0.damping[i] = Math.Exp(x[j + 1]);
+                    m.resPos0.freq[i] = Math.Exp(x[j + 2]);
+                    m.resPos0.damping[i] = Math.Exp(x[j + 3]);
+                }
                 return m;
             }
 
@@ -155,21 +198,30 @@ namespace AlgorithmsEngines
             }
         }
 
-        private static unsafe Vector<double> Fit(IList<Measured> plants, FitSpec spec, double weight, double tolerance, out double sse)
+        private static unsafe Vector<double> Fit(IList<Measured> plants, FitSpec spec, double weight, double tolerance, Vector<double> start, out double sse)
         {
             Func<Vector<double>, double> cost = x =>
             {
                 Model m = spec.ToModel(x);
                 return Cost(&m, plants, weight, out _);
             };
-            var start = spec.Start(plants[0]);
             var step = Vector<double>.Build.Dense(start.Count, 0.5);
-            var result = new NelderMeadSimplex(tolerance * 1e-3, 5000).FindMinimum(ObjectiveFunction.Value(cost), start, step);
-            // A second start from the first result leaves a simplex that had collapsed early.
-            result = new NelderMeadSimplex(tolerance * 1e-3, 5000).FindMinimum(ObjectiveFunction.Value(cost), result.MinimizingPoint, step * 0.1);
-            Model best = spec.ToModel(result.MinimizingPoint);
+            // A second run from the first result leaves a simplex that had collapsed early; a run
+            // that does not converge keeps the point it started from.
+            Vector<double> x = start;
+            foreach (double scale in new[] { 1, 0.1 })
+            {
+                try
+                {
+                    x = new NelderMeadSimplex(tolerance * 1e-3, 20000).FindMinimum(ObjectiveFunction.Value(cost), x, step * scale).MinimizingPoint;
+                }
+                catch (MaximumIterationsException)
+                {
+                }
+            }
+            Model best = spec.ToModel(x);
             sse = Cost(&best, plants, weight, out int count) * count;
-            return result.MinimizingPoint;
+            return x;
         }
     }
 }

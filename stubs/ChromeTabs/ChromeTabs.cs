@@ -41,12 +41,10 @@ namespace ChromeTabs
 namespace ChromeTabs.Converters
 {
     /// <summary>
-    /// The converters namespace holds only this one; the project imports the namespace alone.
+    /// The project imports this namespace but uses none of its converters; this marker keeps the
+    /// namespace in the assembly.
     /// </summary>
-    public class TabWidthConverter : System.Windows.Data.IValueConverter
+    internal static class NamespaceMarker
     {
-        public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture) => value;
-
-        public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture) => value;
     }
 }

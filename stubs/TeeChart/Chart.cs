@@ -198,6 +198,7 @@ namespace Steema.TeeChart
         protected override void OnResize(EventArgs e)
         {
             base.OnResize(e);
+            Chart.Bounds = ClientSize;
             Invalidate();
         }
 

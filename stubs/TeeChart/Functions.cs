@@ -1,8 +1,11 @@
 // Stand-in for Steema TeeChart (WinForms): the namespace of series functions. A stand-in: the
-// project only imports the namespace, so it holds the base type alone.
+// project imports the namespace but uses none of its functions.
 namespace Steema.TeeChart.Functions
 {
-    public abstract class Function
+    /// <summary>
+    /// Keeps the namespace in the assembly.
+    /// </summary>
+    internal static class NamespaceMarker
     {
     }
 }

@@ -135,9 +135,10 @@ namespace Xceed.Wpf.Toolkit
 namespace Xceed.Wpf.Toolkit.Chromes
 {
     /// <summary>
-    /// The chrome namespace holds only this border; the project imports the namespace alone.
+    /// The project imports this namespace but uses none of its chromes; this marker keeps the
+    /// namespace in the assembly.
     /// </summary>
-    public class ButtonChrome : Border
+    internal static class NamespaceMarker
     {
     }
 }

@@ -33,7 +33,7 @@ namespace AlgorithmsWrapper
             }
             Model m = default;
             int err = ModelEngine.AutoModel(plants, inParams.BaseType, inParams.Delay_sec, inParams.AutoFitDelayFlag,
-                inParams.Gain2PhaseCostRatio, &m, out double sse);
+                inParams.Gain2PhaseCostRatio, (int)inParams.MaxNumOfResAntiResPairs, inParams.Sensitivity, &m, out double sse);
             outParams.ErrCode = err;
             if (err != 0) return false;
             outParams.Model = Model_CLR.FromUnmanaged(&m);

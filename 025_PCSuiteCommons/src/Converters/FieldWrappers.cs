@@ -94,7 +94,7 @@ namespace PCSuiteCommons.Converters
                     _Value = 0;
                     IsValid = false;
                     DataChanged?.Invoke();
-                    if (value != "Not supported")
+                    if (value == "Not supported")
                     {
                         SetOneTimeDontThrow = true;
                     }

@@ -7,5 +7,6 @@ namespace PCSuiteControls.HistoryWindow
         /// </summary>
         Info = 0,
         Error,
+        Success,
     }
 }

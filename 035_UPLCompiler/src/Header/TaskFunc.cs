@@ -22,7 +22,7 @@ namespace UPLCompiler.Header
 
         public int Address { get; }
 
-        public TaskFunc(bool isTask, string name, int number, int eventNum)
+        public TaskFunc(bool isTask, string name, int number, int eventNum = 0)
         {
             IsTask = isTask;
             Name = name;

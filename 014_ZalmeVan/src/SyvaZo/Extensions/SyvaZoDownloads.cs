@@ -144,6 +144,9 @@ namespace SyvaZo.Extensions
         internal const string BinFrame = "@#BUP:";
         internal const string ProgErase = "AProgErase";
         private const int HeaderLines = 2;
+        /// <summary>The program header's line that gives where the code begins (0-based).</summary>
+        private const int CodeBeginLine = 6;
+        private const int ChecksumMargin = 8;
 
         /// <summary>
         /// Erases the program memory and downloads a compiled program (.cupb2).
@@ -168,8 +171,25 @@ namespace SyvaZo.Extensions
                 if (erase.IsError)
                     return ControllerErrorInterpreter.Instance.GetErrorDescriptionBySyvaZoEventArgs(erase);
                 Status("Downloading program");
-                return SendFrames(api, BinFrame, data, offset, TimeoutMs.DownloadUPBin);
+                string err = SendFrames(api, BinFrame, data, offset, TimeoutMs.DownloadUPBin);
+                if (err.Length == 0)
+                    api.UserProgAdapter.Load(ProgramHeader(data, offset));
+                return err;
             });
+        }
+
+        /// <summary>
+        /// The program's header: its lines start with "% n" and the seventh gives the header's
+        /// length, counted before the checksum line got its value (hence the margin).
+        /// </summary>
+        private static string ProgramHeader(byte[] data, int offset)
+        {
+            string text = Encoding.Latin1.GetString(data, offset, data.Length - offset);
+            string[] lines = text.Split('\r');
+            if (lines.Length > CodeBeginLine && lines[CodeBeginLine].StartsWith("% ", StringComparison.Ordinal)
+                && int.TryParse(lines[CodeBeginLine].Substring(2), out int codeBegin) && codeBegin <= text.Length)
+                return text.Substring(0, Math.Min(text.Length, codeBegin + ChecksumMargin));
+            return "";
         }
     }
 }

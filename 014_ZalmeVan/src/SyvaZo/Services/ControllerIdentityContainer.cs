@@ -24,9 +24,9 @@ namespace SyvaZo.Services
                 NumOfMotorAxes = 18, NumOfServoAxes = 19, MaxNumOfRecVectors = 20, MaxDataRecordingPoints = 21, Features_01 = 22,
                 Features_02 = 23, Features = 24, IsCiMaster = 25, FwVersionExt = 26, DrawNumOfSchemes = 31, DrawMaxBlocksPerScheme = 32,
                 DrawMaxParamsPerBlocks = 33, UP_NumOfThreads = 34, UP_DepthOfNumStack = 35, MACAddress = 36, FIFOPositionTrackingSize = 53,
-                PrintfBufferSize = 54, FwVersionCM = 55, BootVersionCM = 60, PrintfDescriptorSize = 61, LoggerFlags = 62;
+                PrintfBufferSize = 54, FwVersionCM = 55, BootVersionCM = 60, PrintfDescriptorSize = 61, LoggerFlags = 62, DrawMaxFlashSize = 63;
             /// <summary>Items a controller that is not in boot mode must answer.</summary>
-            public const int Count = 62;
+            public const int Count = 63;
         }
         /// <summary>Mode item value of an EtherCAT controller.</summary>
         private const int ModeEtherCAT = 2;
@@ -73,6 +73,8 @@ namespace SyvaZo.Services
         public int FIFOPositionTrackingSize => this[Idx.FIFOPositionTrackingSize];
         public int PrintfBufferSize => this[Idx.PrintfBufferSize];
         public int PrintfDescriptorSize => this[Idx.PrintfDescriptorSize];
+        public int DrawMaxFlashSize => this[Idx.DrawMaxFlashSize];
+        public string MACAddressStr => Connectivity.MACAddressStr;
         public bool DataLoggerByTime => (this[Idx.LoggerFlags] & 1) != 0;
         public bool SlowLoggerByTime => (this[Idx.LoggerFlags] & 2) != 0;
 
@@ -82,12 +84,17 @@ namespace SyvaZo.Services
         public bool GearMasterProfiler => Bit(Idx.Features, 3);
         public bool HallsOnlyCommutation => Bit(Idx.Features, 4);
         public bool AllStat_MotorTemp_Supported => Bit(Idx.Features, 5);
-        public bool CNC_Feature_3_Supported => Bit(Idx.Features, 6);
         public bool DoubleFlash_Supported => Bit(Idx.Features, 7);
         public bool MasterPWM_Supported => Bit(Idx.Features, 8);
         public bool PwrTempMergedWithBoardTemp => Bit(Idx.Features, 9);
         public bool HomingSteps_17_18_Supported => Bit(Idx.Features, 10);
         public bool SmoothAutophase => Bit(Idx.Features, 11);
+        public bool CNC_Feature_2_Supported => Bit(Idx.Features, 12);
+        public bool CNC_Feature_5_Supported => Bit(Idx.Features, 13);
+        public bool CNC_Feature_6_Supported => Bit(Idx.Features, 14);
+        public bool CNC_Feature_7_Supported => Bit(Idx.Features, 15);
+        public bool CNC_Feature_8_Supported => Bit(Idx.Features, 16);
+        public bool CNC_Feature_3_Supported => Features_01.CNC_Feature_3_Supported;
         public bool CNC_Feature_1_Supported => Features_01.CNC_Feature_1_Supported;
         public bool VectorMotion_Supported => Features_01.VectorMotion_Supported;
         public bool MultipleGantry_Supported => Features_01.MultipleGantry_Supported;
@@ -207,6 +214,7 @@ namespace SyvaZo.Services
         public bool MultipleGantry_Supported => Bit(6);
         public bool DynamicArrayIndexing => Bit(7);
         public bool UserProgVarNames_Supported => Bit(8);
+        public bool CNC_Feature_3_Supported => Bit(9);
     }
 
     public class ControllerFeatures_02

@@ -28,10 +28,18 @@ namespace SyvaZo.Services
         public Dictionary<int, MessageData> CanCodeToData { get; } = new Dictionary<int, MessageData>();
         public HashSet<string> AllMnemonicsHashLow { get; } = new HashSet<string>();
         public List<string> AllMnemonics { get; } = new List<string>();
+        /// <summary>The parameters by their category, in database order.</summary>
+        public List<MessagesCategory> CategoriesList { get; } = new List<MessagesCategory>();
 
         public bool UserUnitsSupported => Contains(UUFactor) && Contains(UUName);
 
         private readonly Dictionary<UUGroups, UserUnitGroup> _UserUnits = new Dictionary<UUGroups, UserUnitGroup>();
+        /// <summary>The API whose controller this database describes; null for an offline database.</summary>
+        private readonly CommAPI _Api;
+
+        public ControllerMessagesContainer() { }
+
+        internal ControllerMessagesContainer(CommAPI api) => _Api = api;
 
         /// <summary>
         /// Loads the database that ships with the library. Returns an error text, or "" on success.
@@ -69,7 +77,7 @@ namespace SyvaZo.Services
                 string line;
                 while ((line = reader.ReadLine()) != null)
                 {
-                    if (string.IsNullOrWhiteSpace(line) || line.StartsWith("#", StringComparison.Ordinal) || line.StartsWith("@", StringComparison.Ordinal))
+                    if (string.IsNullOrWhiteSpace(line) || line[0] == '#' || line[0] == '@' || line[0] == '$')
                         continue;
                     Add(MessageData.Parse(line));
                 }
@@ -90,6 +98,13 @@ namespace SyvaZo.Services
                 CanCodeToData[d.CANCode] = d;
             AllMnemonicsHashLow.Add(d.Mnemonic.ToLowerInvariant());
             AllMnemonics.Add(d.Mnemonic);
+            if (d.Category.Length > 0)
+            {
+                var c = CategoriesList.FirstOrDefault(x => x.CategoryName == d.Category);
+                if (c == null)
+                    CategoriesList.Add(c = new MessagesCategory(d.Category));
+                c.MessagesList.Add(d.Mnemonic);
+            }
         }
 
         internal void Clear()
@@ -99,6 +114,7 @@ namespace SyvaZo.Services
             CanCodeToData.Clear();
             AllMnemonicsHashLow.Clear();
             AllMnemonics.Clear();
+            CategoriesList.Clear();
             _UserUnits.Clear();
         }
 
@@ -131,8 +147,8 @@ namespace SyvaZo.Services
             if (mnemonics.Count == 0)
                 return null;
             g = new UserUnitGroup(group, mnemonics);
-            CommAPI api = CommAPIWrapper.Instance;
-            if (api.IsConnected)
+            CommAPI api = _Api;
+            if (api != null && api.IsConnected)
             {
                 for (int i = 0; i < api.IdentityContainer.NumOfMotorAxes; i++)
                 {
@@ -217,5 +233,13 @@ namespace SyvaZo.Services
             return sb.ToString();
         }
         #endregion User units
+    }
+
+    public class MessagesCategory
+    {
+        public string CategoryName { get; }
+        public List<string> MessagesList { get; } = new List<string>();
+
+        public MessagesCategory(string name) => CategoryName = name;
     }
 }

@@ -2,7 +2,7 @@
  * What the parameter database says about one mnemonic: its CAN code, value type and range, array
  * size and the flags the tools read (read-only, axis related, save to flash, allowed with the motor
  * on or in motion). Parse reads one tab-separated database line:
- *   Mnemonic  CanCode  Type(int|long|float|double|cmd)  Flags  ArraySize  Min  Max  Default
+ *   Mnemonic  CanCode  Type(int|long|float|double|cmd)  Flags  ArraySize  Min  Max  Default  [Category]
  * Flags are letters: A axis related, R read-only, S saved to flash, O allowed with the motor on,
  * I allowed in motion, D dynamic pointer, W command taking parameters, and a digit 0-3 for the
  * user-units group the value belongs to. '-' means no flags.
@@ -20,6 +20,9 @@ namespace SyvaZo.Services
         public string Mnemonic { get; private set; }
         public int CANCode { get; private set; }
         public string ParamType { get; private set; }
+        public string ParamTypeStr => ParamType;
+        /// <summary>The group the tools list the parameter under; "" when none.</summary>
+        public string Category { get; private set; } = "";
         public int MaxArrayIndex { get; private set; }
         public bool IsArray => MaxArrayIndex > 0;
         public bool IsCommand => ParamType == "cmd";
@@ -37,17 +40,22 @@ namespace SyvaZo.Services
         public bool ParamWithFunc { get; private set; }
         /// <summary>The user-units group whose units this value is shown in, or null.</summary>
         public UUGroups? UserUnitsGroup { get; private set; }
-        public double MinValue { get; private set; }
-        public double MaxValue { get; private set; }
-        public double DefaultValue { get; private set; }
-        public int MinValueInt => (int)Math.Max(int.MinValue, MinValue);
-        public int MaxValueInt => (int)Math.Min(int.MaxValue, MaxValue);
-        public long MinValueLong => (long)Math.Max(long.MinValue, MinValue);
-        public long MaxValueLong => (long)Math.Min(long.MaxValue, MaxValue);
-        public string MinValueStr => ValueToStr(MinValue);
-        public string MaxValueStr => ValueToStr(MaxValue);
+        private double _Min, _Max, _Default;
+        /// <summary>The range and default as int, clamped; MinValueLong/MaxValueLong and the Str forms keep wider values.</summary>
+        public int MinValue => ToInt(_Min);
+        public int MaxValue => ToInt(_Max);
+        public int DefaultValue => ToInt(_Default);
+        public int DefaultValueInt => DefaultValue;
+        public int MinValueInt => MinValue;
+        public int MaxValueInt => MaxValue;
+        public long MinValueLong => (long)Math.Max(long.MinValue, _Min);
+        public long MaxValueLong => (long)Math.Min(long.MaxValue, _Max);
+        public string MinValueStr => ValueToStr(_Min);
+        public string MaxValueStr => ValueToStr(_Max);
         /// <summary>The value and bit descriptions of this parameter, or null when it has none.</summary>
         public ParameterInfo ExtendedInfo => ParametersInfoDB.Instance.TryGetParamInfo(Mnemonic);
+
+        private static int ToInt(double v) => (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, v));
 
         private string ValueToStr(double v) => IsFloatingPoint ? v.ToString(CultureInfo.InvariantCulture) : ((long)v).ToString(CultureInfo.InvariantCulture);
 
@@ -70,9 +78,10 @@ namespace SyvaZo.Services
                 CANCode = int.Parse(f[1], CultureInfo.InvariantCulture),
                 ParamType = f[2].Trim().ToLowerInvariant(),
                 MaxArrayIndex = int.Parse(f[4], CultureInfo.InvariantCulture),
-                MinValue = double.Parse(f[5], CultureInfo.InvariantCulture),
-                MaxValue = double.Parse(f[6], CultureInfo.InvariantCulture),
-                DefaultValue = double.Parse(f[7], CultureInfo.InvariantCulture),
+                _Min = double.Parse(f[5], CultureInfo.InvariantCulture),
+                _Max = double.Parse(f[6], CultureInfo.InvariantCulture),
+                _Default = double.Parse(f[7], CultureInfo.InvariantCulture),
+                Category = f.Length > 8 ? f[8].Trim() : "",
             };
             if (d.ParamType != "cmd" && d.ParamType != "int" && d.ParamType != "long" && d.ParamType != "float" && d.ParamType != "double")
                 throw new FormatException($"Invalid parameter type: {line}");

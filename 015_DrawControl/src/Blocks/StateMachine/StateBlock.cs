@@ -24,7 +24,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
-using SyvaZoIdCon = SyvaZo.CommAPIWrapper.IdentityContainer;
 
 namespace DrawControl.Blocks.StateMachine
 {
@@ -138,7 +137,7 @@ namespace DrawControl.Blocks.StateMachine
             string result = BuildPhaseCode(phaseName, selector);
             // Width of each block's parameter slice: the connected value from the identity
             // container, otherwise 30.
-            int paramsPerBlock = SyvaZo.CommAPIWrapper.Instance.IsConnected ? SyvaZoIdCon.DrawMaxParamsPerBlocks : 30;
+            int paramsPerBlock = SyvaZo.CommAPIWrapper.Instance.IsConnected ? SyvaZo.CommAPIWrapper.IdentityContainer.DrawMaxParamsPerBlocks : 30;
             int blockID = AData.ID; // cache
 
             // 2. Find ALL occurrences of ParamN
