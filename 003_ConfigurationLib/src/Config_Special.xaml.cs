@@ -9,13 +9,9 @@ using System.Windows.Media.Media3D;
 using System.Windows.Media.TextFormatting;
 using PCSuiteCommons;
 using PCSuiteCommons.CustomControls;
-using SyvaZo.Messages;
-using SyvaZo.InPackets;
 using GeneralServices;
 using GeneralComms;
-using SyvaZo.OutPackets;
 using SyvaZo.Services;
-using SyvaZo.CommDevices;
 using SyvaZo;
 
 namespace ConfigurationLib

@@ -1,4 +1,3 @@
-using SyvaZo.AAProgramming;
 using SyvaZo.Services;
 using GeneralComms;
 using GeneralServices;

@@ -1,5 +1,4 @@
 using SyvaZo;
-using SyvaZo.Interfaces;
 using SyvaZo.Services;
 using DataRecLib;
 using GeneralComms;

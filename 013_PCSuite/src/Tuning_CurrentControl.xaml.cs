@@ -8,7 +8,6 @@
  * ForfeitGraphicControl(false), since that branch puts back the stored viewer.
  */
 using SyvaZo;
-using SyvaZo.Transmitter.Messages;
 using Charter;
 using Classes;
 using DataRecLib;

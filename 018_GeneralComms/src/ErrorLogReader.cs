@@ -83,14 +83,6 @@ namespace GeneralComms
         {
             try
             {
-                // Reaching the last array index ends the read with whatever entries were
-                // collected.
-                if (_ErrorIndex == _ErrLogArrLen)
-                {
-                    CreateErrorLogDescription();
-                    return;
-                }
-
                 // _ErrorIndex is one past the answered index, so _ErrorIndex - 1 is that index;
                 // odd means a code reply.
                 if ((_ErrorIndex - 1) % 2 != 0)
@@ -132,6 +124,13 @@ namespace GeneralComms
                     _ErrorLogEntries.Add(_CurrentErrorEntry);
                 }
 
+                // The reply to the last array index ends the read with whatever entries were
+                // collected.
+                if (_ErrorIndex > _ErrLogArrLen)
+                {
+                    CreateErrorLogDescription();
+                    return;
+                }
                 ReadNextError();
             }
             catch (Exception ex)

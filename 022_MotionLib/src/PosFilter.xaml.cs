@@ -9,7 +9,6 @@
  */
 using SyvaZo;
 using SyvaZo.Services;
-using SyvaZo.States;
 using Charter;
 using GeneralComms;
 using GeneralServices;

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System.Xml;
-using SyvaZo.Interface;
 using SyvaZo.Services;
 using GeneralComms;
 using GeneralServices;

@@ -2,6 +2,7 @@ namespace StatusesLib
 {
     using SyvaZo;
     using SyvaZo.Services;
+    using UPLCompiler.Header;
     using GeneralServices;
     using PCSuiteCommons;
     using PCSuiteControls;

@@ -16,7 +16,6 @@ using System.Windows.Controls;
 using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
-using SyvaZo.TASEEEvents;
 using GeneralServices;
 using LanguageRes = QualaTix.MenuIcons;
 using PCSuiteCommons;

@@ -7,7 +7,6 @@
  * run the lambda, so the captured result is set before it is returned.
  */
 using SyvaZo.Services;
-using SyvaZo.States;
 using GeneralComms;
 using GeneralServices;
 using QualaTix;

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Xml;
 using PCSuiteControls.Menus;
@@ -20,6 +21,9 @@ namespace Tests.PCSuiteControlsTests
         [Fact]
         public void MenuItemReadsItsToolsAndHidesWhatTheFileMarks()
         {
+            // The icons are addressed by pack URIs, whose scheme WPF registers in the program.
+            if (!UriParser.IsKnownScheme("pack"))
+                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
             LocalizedToolDataProvider.SetLocaleFromReg();
             var doc = new XmlDocument();
             doc.LoadXml(MenuXml);

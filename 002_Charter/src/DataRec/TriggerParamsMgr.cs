@@ -19,6 +19,21 @@ using System.Xml;
 
 namespace Charter.DataRec
 {
+    /// <summary>
+    /// How two neighbouring triggers combine; the number is what the controller takes.
+    /// </summary>
+    public enum TriggerLogic { Or, And }
+
+    /// <summary>
+    /// Shows a controller value: as a floating-point number where the controller supports one,
+    /// otherwise as a whole number.
+    /// </summary>
+    public static class NumberFormatter
+    {
+        public static string ValToString(double val, bool isDouble) =>
+            isDouble ? val.ToString(System.Globalization.CultureInfo.InvariantCulture) : Math.Round(val).ToString("F0", System.Globalization.CultureInfo.InvariantCulture);
+    }
+
     public class TriggerParamsMgr
     {
         public const int LogicalMode = 1;

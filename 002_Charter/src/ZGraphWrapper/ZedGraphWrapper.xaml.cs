@@ -488,7 +488,7 @@ namespace Charter.ZGraphWrapper
         // Only the last label is kept in _NicholsBwLabel, so ClearGraphObjects removes only that
         // one.
         _NicholsBwLabel = GetTextObj("BW", Color.SteelBlue);
-        _NicholsBwLabel.Location = new Location(x, y, CoordType.XYScale);
+        _NicholsBwLabel.Location = new Location(x, y, CoordType.AxisXYScale);
         _ZedGraphControl.GraphPane.GraphObjList.Add(_NicholsBwLabel);
       }
 
@@ -524,7 +524,7 @@ namespace Charter.ZGraphWrapper
       var height = GetLineHeight() + 1;// +1 to adjust for text height.
       var txt = GetTextObj(text, color);
       var yPos = isTop ? _ZedGraphControl.GraphPane.YAxis.Scale.Max : (_ZedGraphControl.GraphPane.YAxis.Scale.Min + height);
-      txt.Location = new Location(xHz, yPos, CoordType.XYScale);
+      txt.Location = new Location(xHz, yPos, CoordType.AxisXYScale);
       _ZedGraphControl.GraphPane.GraphObjList.Add(txt);
 
       _ExtendedMarks.Add(new MarkLabel(txt, line, isTop));
@@ -534,7 +534,7 @@ namespace Charter.ZGraphWrapper
     {
       var txt = GetTextObj($"BIT {bit.BitIndex} {onOff}", ChartDataToZData.MColorToDColor(bit.BitColor));
       txt.IsClippedToChartRect = true;
-      txt.Location = new Location(_ZedGraphControl.GraphPane.XAxis.Scale.Min, offset, CoordType.XYScale);
+      txt.Location = new Location(_ZedGraphControl.GraphPane.XAxis.Scale.Min, offset, CoordType.AxisXYScale);
       _ZedGraphControl.GraphPane.GraphObjList.Add(txt);
 
       _ResonanceMarks.Add(new ResonanceLabel(txt, offset));
@@ -584,7 +584,7 @@ namespace Charter.ZGraphWrapper
       var height = GetLineHeight();
       var xPos = _ZedGraphControl.GraphPane.XAxis.Scale.Min;
       var yPos = _ZedGraphControl.GraphPane.YAxis.Scale.Min + height;
-      _HiddenLinesObj.Location = new Location(xPos, yPos, CoordType.XYScale);
+      _HiddenLinesObj.Location = new Location(xPos, yPos, CoordType.AxisXYScale);
     }
 
     /// <summary>
@@ -666,7 +666,7 @@ namespace Charter.ZGraphWrapper
             StringAlignment = StringAlignment.Near,
           },
           Text = txtToShow,
-          Location = new Location(left, top - heightOffset, CoordType.XYScale)
+          Location = new Location(left, top - heightOffset, CoordType.AxisXYScale)
         };
         heightOffset += txtToShow.Contains("\n") ? height * 2 : height;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using StatusesLib;
-using SyvaZo.LibCommands;
 using System;
 using PCSuiteCommons;
 using PCSuiteCommons.CustomControls;

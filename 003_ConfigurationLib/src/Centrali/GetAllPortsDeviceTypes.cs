@@ -11,7 +11,6 @@ namespace ConfigurationLib.Centrali
     using CharterLib;
 
     using SyvaZo.Services;
-    using SyvaZo.XModem;
 
     /// <summary>
     /// Queries "CiDeviceType" on each axis in turn, letter 'A' upward, one request at a time. It

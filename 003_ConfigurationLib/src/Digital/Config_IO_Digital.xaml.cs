@@ -8,7 +8,6 @@ namespace ConfigurationLib.Digital
     using PCSuiteCommons.Pipes;
     using PCSuiteCommons.Translation;
     using PCSuiteCommons.CustomControls;
-    using SyvaZo.XModem;
     using SyvaZo.Services;
 
     using CharterLib;

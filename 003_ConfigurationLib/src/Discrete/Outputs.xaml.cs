@@ -1,6 +1,4 @@
 using SyvaZo;
-using SyvaZo.IOs;
-using SyvaZo.PCMessaging;
 using SyvaZo.Services;
 using ConfigurationLib.Centrali;
 using GeneralComms;
@@ -13,7 +11,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using PCSuiteCommons.CustomControls;
-using SyvaZo.GeneralCommons;
 
 namespace ConfigurationLib.Discrete
 {

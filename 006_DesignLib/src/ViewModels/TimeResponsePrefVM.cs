@@ -14,7 +14,6 @@ using System.ComponentModel;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Xml;
-using SyvaZo.EventMocks;
 using SyvaZo.Services;
 using AlgorithmsWrapper;
 using DesignLib.TimeResponseCommands;

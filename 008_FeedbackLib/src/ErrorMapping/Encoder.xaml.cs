@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Xml;
 using SyvaZo;
 using SyvaZo.Services;
-using SyvaZo.XMLPacket;
 using GeneralComms;
 using GeneralServices;
 using PCSuiteCommons;

@@ -8,7 +8,6 @@
  * ForceClose was called.
  */
 using SyvaZo;
-using SyvaZo.Events;
 using SyvaZo.Services;
 using Charter.LiveChart;
 using ConfigurationLib.Analog;

@@ -7,7 +7,6 @@ using System.Resources;
 using System.Windows.Controls;
 using GeneralComms.ProtocolServices;
 using System.Runtime;
-using SyvaZo.UserModeTieIn;
 
 namespace PCSuite.HelperClasses
 {

@@ -19,7 +19,6 @@ using GeneralComms.ProtocolServices.CommandTokenizerServices;
 using DataRecLib;
 using GeneralServices;
 using GeneralComms;
-using SyvaZo.UserModeTieIn;
 using PCSuiteControls.Menus;
 using PCSuiteCommons;
 

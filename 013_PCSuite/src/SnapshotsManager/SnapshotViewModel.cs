@@ -8,7 +8,6 @@
  * _InProgress flag allows one read or write in flight at a time.
  */
 using SyvaZo;
-using SyvaZo.CommonDataGenerated;
 using SyvaZo.Services;
 using GeneralComms;
 using GeneralServices;

@@ -10,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using SyvaZo;
 using SyvaZo.Services;
-using SyvaZo.Services.Eth;
 using GeneralServices;
 using PCSuite.HelperClasses;
 using PCSuiteCommons.CustomControls;

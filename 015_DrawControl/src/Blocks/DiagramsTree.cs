@@ -799,7 +799,7 @@ namespace DrawControl.Blocks
             foreach (var toControllerBlock in toControllerBlocks)
             {
                 int canDescription = (int)((IActionDataHolder)toControllerBlock).AData.ParamsData.Parameters[0].Value;
-                CanDescriptionBuilder.ParseCanDescription(canDescription, ref canCode, ref canText, ref canIndex);
+                CanDescriptionBuilder.ParseCanDescription(canDescription, out canCode, out canText, out canIndex);
                 if (controllerMessages?.CanCodeToData != null && controllerMessages.CanCodeToData.ContainsKey(canCode))
                 {
                     var command = controllerMessages.CanCodeToData[canCode];

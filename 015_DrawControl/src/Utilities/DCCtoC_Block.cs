@@ -14,7 +14,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using SyvaZo.Services;
-using SyvaZo.StateMachine;
 using DrawControl.Blocks;
 using DrawControl.BlocksLibrary;
 using QualaTix;

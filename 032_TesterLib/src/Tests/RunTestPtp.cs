@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Timers;
 
 using SyvaZo.Services;
-using SyvaZo.Services.ReceivedMessages;
 
 using Charter;
 

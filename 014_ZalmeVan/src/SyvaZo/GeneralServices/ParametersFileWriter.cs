@@ -71,6 +71,14 @@ namespace GeneralServices
             return crc;
         }
 
+        /// <summary>
+        /// The same for a value that may be fractional: whole values count as int, others by
+        /// their float bits.
+        /// </summary>
+        public static ushort UpdateChecksum(ushort crc, double value) =>
+            UpdateChecksum(crc, value == Math.Floor(value) && value >= int.MinValue && value <= int.MaxValue
+                ? (int)value : BitConverter.SingleToInt32Bits((float)value));
+
         public static void AppendHeader(StringBuilder sb, string title, string controller, string fwVersion, ushort checksum, string comment1, string comment2, string comment3)
         {
             void Line(string s) { if (!string.IsNullOrEmpty(s)) sb.Append(CommentPrefix).Append(' ').Append(s).Append("\r\n"); }

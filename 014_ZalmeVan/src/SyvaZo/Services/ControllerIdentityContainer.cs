@@ -126,7 +126,7 @@ namespace SyvaZo.Services
         public static bool IsCiMasterExt(int controllerType) => ProductTypes.IsAGM800(controllerType);
 
         /// <summary>The current loop sample rate of a product when no controller answers it.</summary>
-        public static double DefaultSamplingRate(int controllerType = -1) => DefaultLoopSampleRate;
+        public static int DefaultSamplingRate(int controllerType = -1) => DefaultLoopSampleRate;
 
         /// <summary>
         /// Reads the identity through the API. In boot mode only the mode and firmware version are

@@ -13,17 +13,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using SyvaZo;
-using SyvaZo.Query;
 using SyvaZo.Services;
-using SyvaZo.Query.TN;
-using SyvaZo.Query.PP;
-using SyvaZo.Query.LA;
 using MotionLib.CNC.Axes;
 using MotionLib.CNC.Trajectory;
 using PCSuiteCommons.CustomControls;
 using PCSuiteControls;
 using QualaTix;
-using SyvaZo.Common;
 
 namespace MotionLib.CNC.Segments
 {
@@ -188,7 +183,7 @@ namespace MotionLib.CNC.Segments
             // Letters of the involved axes with unselected slots removed, so letters[0] to
             // letters[2] name the first three selected axes in order.
             List<char> letters = AxesM.InvolvedAxesList
-                .Where(d => d.SelectedAxis != (char)SelEnum.none)
+                .Where(d => d.SelectedAxis != AxisModel.NoneAxis)
                 .Select(d => d.SelectedAxis)
                 .ToList();
 

@@ -12,17 +12,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using SyvaZo;
-using SyvaZo.Query;
 using SyvaZo.Services;
-using SyvaZo.Query.TN;
-using SyvaZo.Query.PP;
-using SyvaZo.Query.LA;
 using MotionLib.CNC.Axes;
 using MotionLib.CNC.Trajectory;
 using PCSuiteCommons.CustomControls;
 using PCSuiteControls;
 using QualaTix;
-using SyvaZo.Common;
 
 namespace MotionLib.CNC.Segments
 {
@@ -212,7 +207,7 @@ namespace MotionLib.CNC.Segments
             // Letters of the selected axes in order; letters[0] and letters[1] label the two
             // center values.
             List<char> letters = AxesM.InvolvedAxesList
-                .Where(d => d.SelectedAxis != (char)SelEnum.none)
+                .Where(d => d.SelectedAxis != AxisModel.NoneAxis)
                 .Select(d => d.SelectedAxis)
                 .ToList();
 

@@ -8,11 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using SyvaZo;
-using SyvaZo.Query;
 using SyvaZo.Services;
-using SyvaZo.Query.TN;
-using SyvaZo.Query.PP;
-using SyvaZo.Query.LA;
 using MotionLib.CNC.Axes;
 using QualaTix;
 

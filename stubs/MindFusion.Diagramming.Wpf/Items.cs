@@ -1,0 +1,389 @@
+// Stand-in for the MindFusion WPF diagramming library (assembly MindFusion.Diagramming.Wpf), written
+// for this project from its callers: diagram items (nodes, links, labels, anchor patterns, shapes)
+// as plain data on WPF elements. It does no drawing of its own beyond what WPF does for an element.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Documents;
+using System.Windows.Media;
+using System.Xml;
+
+namespace MindFusion.Diagramming.Wpf
+{
+    public enum UnitType { Pixel, Percent }
+    public enum MarkStyle { None, Cross, X, Rectangle, Circle, Custom }
+    public enum AdjustmentHandles { None = 0, ResizeTopLeft = 1, ResizeTopRight = 2, ResizeBottomRight = 4, ResizeBottomLeft = 8, ResizeTopCenter = 16, ResizeMiddleRight = 32, ResizeBottomCenter = 64, ResizeMiddleLeft = 128, Move = 256, Rotate = 512, All = 1023 }
+    public enum LinkShape { Bezier, Polyline, Cascading, Spline }
+    public enum HandlesStyle { SquareHandles, DashFrame, InvisibleMove, HatchHandles }
+
+    public class RenderOptions
+    {
+        public bool EnableAntiAliasing { get; set; } = true;
+        public bool Repaint { get; set; }
+    }
+
+    /// <summary>Size limits a node keeps while it is resized.</summary>
+    public class NodeConstraints
+    {
+        public double MinWidth { get; set; }
+        public double MinHeight { get; set; }
+        public double MaxWidth { get; set; }
+        public double MaxHeight { get; set; }
+    }
+
+    public abstract class DiagramItem : FrameworkElement
+    {
+        public static readonly DependencyProperty BrushProperty = DependencyProperty.Register(nameof(Brush), typeof(Brush), typeof(DiagramItem), new PropertyMetadata(Brushes.White));
+        public static readonly DependencyProperty StrokeProperty = DependencyProperty.Register(nameof(Stroke), typeof(Brush), typeof(DiagramItem), new PropertyMetadata(Brushes.Black));
+        public static readonly DependencyProperty StrokeThicknessProperty = DependencyProperty.Register(nameof(StrokeThickness), typeof(double), typeof(DiagramItem), new PropertyMetadata(1d));
+        public static readonly DependencyProperty FontSizeProperty = TextElement.FontSizeProperty.AddOwner(typeof(DiagramItem));
+        public static readonly DependencyProperty FontWeightProperty = TextElement.FontWeightProperty.AddOwner(typeof(DiagramItem));
+        public static readonly DependencyProperty FontFamilyProperty = TextElement.FontFamilyProperty.AddOwner(typeof(DiagramItem));
+        public static readonly DependencyProperty TextBrushProperty = DependencyProperty.Register(nameof(TextBrush), typeof(Brush), typeof(DiagramItem), new PropertyMetadata(Brushes.Black));
+
+        protected DiagramItem() { }
+        protected DiagramItem(Diagram parent) { Parent = parent; }
+        protected DiagramItem(DiagramItem prototype)
+        {
+            Parent = prototype.Parent;
+            Brush = prototype.Brush; Stroke = prototype.Stroke; StrokeThickness = prototype.StrokeThickness;
+            FontSize = prototype.FontSize; FontWeight = prototype.FontWeight; FontFamily = prototype.FontFamily; TextBrush = prototype.TextBrush;
+            Text = prototype.Text; Visible = prototype.Visible; Locked = prototype.Locked; Id = prototype.Id; ZIndex = prototype.ZIndex;
+            Tag = prototype.Tag;
+        }
+
+        /// <summary>The diagram holding the item (the stand-in's name for its owner).</summary>
+        public new Diagram Parent { get; internal set; }
+        public Brush Brush { get => (Brush)GetValue(BrushProperty); set => SetValue(BrushProperty, value); }
+        public Brush Stroke { get => (Brush)GetValue(StrokeProperty); set => SetValue(StrokeProperty, value); }
+        public double StrokeThickness { get => (double)GetValue(StrokeThicknessProperty); set => SetValue(StrokeThicknessProperty, value); }
+        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
+        public FontWeight FontWeight { get => (FontWeight)GetValue(FontWeightProperty); set => SetValue(FontWeightProperty, value); }
+        public FontFamily FontFamily { get => (FontFamily)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
+        public Brush TextBrush { get => (Brush)GetValue(TextBrushProperty); set => SetValue(TextBrushProperty, value); }
+        public string Text { get; set; } = string.Empty;
+        public TextAlignment TextAlignment { get; set; } = TextAlignment.Center;
+        public VerticalAlignment TextVerticalAlignment { get; set; } = VerticalAlignment.Center;
+        public bool Visible { get; set; } = true;
+        public bool Locked { get; set; }
+        public object Id { get; set; }
+        public int ZIndex { get; set; }
+        public string ToolTip { get; set; }
+
+        public bool Selected
+        {
+            get => Parent != null && Parent.Selection.Items.Contains(this);
+            set
+            {
+                if (Parent == null || value == Selected) return;
+                if (value) Parent.Selection.AddItem(this); else Parent.Selection.RemoveItem(this);
+            }
+        }
+
+        public virtual DiagramItem Clone(bool clipboard) => (DiagramItem)MemberwiseClone();
+        public virtual void Draw(DrawingContext graphics, RenderOptions options) { }
+        public void Repaint() => InvalidateVisual();
+
+        protected internal virtual void SaveToXml(XmlElement xmlElement, XmlPersistContext context)
+        {
+            context.WriteString(Text, "Text", xmlElement);
+            context.WriteBool(Visible, "Visible", xmlElement);
+            context.WriteBool(Locked, "Locked", xmlElement);
+            context.WriteInt(ZIndex, "ZIndex", xmlElement);
+            context.WriteDouble(FontSize, "FontSize", xmlElement);
+            context.WriteDouble(StrokeThickness, "StrokeThickness", xmlElement);
+            context.WriteString(Id?.ToString(), "Id", xmlElement);
+        }
+
+        protected internal virtual void LoadFromXml(XmlElement xmlElement, XmlPersistContext context)
+        {
+            Text = context.ReadString("Text", xmlElement);
+            Visible = context.ReadBool("Visible", xmlElement);
+            Locked = context.ReadBool("Locked", xmlElement);
+            ZIndex = context.ReadInt("ZIndex", xmlElement);
+            FontSize = context.ReadDouble("FontSize", xmlElement);
+            StrokeThickness = context.ReadDouble("StrokeThickness", xmlElement);
+            string id = context.ReadString("Id", xmlElement);
+            Id = string.IsNullOrEmpty(id) ? null : id;
+        }
+    }
+
+    public class AnchorPoint
+    {
+        public AnchorPoint(double x, double y) : this(x, y, true, true) { }
+        public AnchorPoint(double x, double y, bool allowIncoming, bool allowOutgoing)
+        {
+            X = x; Y = y; AllowIncoming = allowIncoming; AllowOutgoing = allowOutgoing;
+        }
+        public AnchorPoint(double x, double y, bool allowIncoming, bool allowOutgoing, MarkStyle markStyle) : this(x, y, allowIncoming, allowOutgoing) { MarkStyle = markStyle; }
+        public AnchorPoint(AnchorPoint prototype) : this(prototype.X, prototype.Y, prototype.AllowIncoming, prototype.AllowOutgoing)
+        {
+            MarkStyle = prototype.MarkStyle; Brush = prototype.Brush; Tag = prototype.Tag; XUnit = prototype.XUnit; YUnit = prototype.YUnit; Column = prototype.Column;
+        }
+        public double X { get; set; }
+        public double Y { get; set; }
+        public bool AllowIncoming { get; set; }
+        public bool AllowOutgoing { get; set; }
+        public MarkStyle MarkStyle { get; set; }
+        public Brush Brush { get; set; } = Brushes.Black;
+        public object Tag { get; set; }
+        public UnitType XUnit { get; set; }
+        public UnitType YUnit { get; set; }
+        public int Column { get; set; }
+        public string ToolTip { get; set; }
+
+        /// <summary>The point in diagram coordinates for a node with the given bounds (X, Y in percent or pixels).</summary>
+        public Point GetPosition(Rect bounds) => new Point(
+            bounds.X + (XUnit == UnitType.Percent ? bounds.Width * X / 100 : X),
+            bounds.Y + (YUnit == UnitType.Percent ? bounds.Height * Y / 100 : Y));
+    }
+
+    public class AnchorPattern
+    {
+        public AnchorPattern() { }
+        public AnchorPattern(AnchorPoint[] points) { Points.AddRange(points.Where(p => p != null)); }
+        public AnchorPattern(AnchorPoint[] points, string patternId) : this(points) { PatternId = patternId; }
+        public List<AnchorPoint> Points { get; } = new List<AnchorPoint>();
+        public string PatternId { get; }
+        public AnchorPattern Clone() => new AnchorPattern(Points.Select(p => new AnchorPoint(p)).ToArray(), PatternId);
+    }
+
+    public abstract class ElementTemplate { }
+
+    public class LineTemplate : ElementTemplate
+    {
+        public LineTemplate(double x1, double y1, double x2, double y2) { X1 = x1; Y1 = y1; X2 = x2; Y2 = y2; }
+        public double X1 { get; }
+        public double Y1 { get; }
+        public double X2 { get; }
+        public double Y2 { get; }
+    }
+
+    public class ArcTemplate : ElementTemplate
+    {
+        public ArcTemplate(double x, double y, double w, double h, double startAngle, double sweepAngle) { Bounds = new Rect(x, y, w, h); StartAngle = startAngle; SweepAngle = sweepAngle; }
+        public Rect Bounds { get; }
+        public double StartAngle { get; }
+        public double SweepAngle { get; }
+    }
+
+    /// <summary>A node or arrow-head outline: a named list of elements in a 0..100 box.</summary>
+    public class Shape
+    {
+        private static readonly Dictionary<string, Shape> Library = new Dictionary<string, Shape>();
+
+        public Shape(ElementTemplate[] elements, FillRule fillRule, string id)
+        {
+            Outline = elements; FillRule = fillRule; Id = id;
+            if (id != null) Library[id] = this;
+        }
+        public Shape(ElementTemplate[] outline, ElementTemplate[] decorations, ElementTemplate[] textArea, FillRule fillRule, string id) : this(outline, fillRule, id)
+        {
+            Decorations = decorations;
+        }
+        public ElementTemplate[] Outline { get; }
+        public ElementTemplate[] Decorations { get; }
+        public FillRule FillRule { get; }
+        public string Id { get; }
+        public static Shape FromId(string id) => id != null && Library.TryGetValue(id, out var s) ? s : null;
+        public override string ToString() => Id;
+    }
+
+    public static class Shapes
+    {
+        private static Shape Rect(string id) => new Shape(new ElementTemplate[] { new LineTemplate(0, 0, 100, 0), new LineTemplate(100, 0, 100, 100), new LineTemplate(100, 100, 0, 100), new LineTemplate(0, 100, 0, 0) }, FillRule.EvenOdd, id);
+        public static readonly Shape Rectangle = Rect("Rectangle");
+        public static readonly Shape Ellipse = new Shape(new ElementTemplate[] { new ArcTemplate(0, 0, 100, 100, 0, 360) }, FillRule.EvenOdd, "Ellipse");
+        public static readonly Shape RoundRect = Rect("RoundRect");
+        public static readonly Shape Delay = Rect("Delay");
+        public static readonly Shape MessageToUser = Rect("MessageToUser");
+        public static readonly Shape ExternalOrganization = Rect("ExternalOrganization");
+        public static readonly Shape Arrow3 = Rect("Arrow3");
+        public static readonly Shape CreateRequest = Rect("CreateRequest");
+    }
+
+    public class NodeLabel
+    {
+        public NodeLabel() { }
+        public NodeLabel(DiagramNode node) { Node = node; }
+        public DiagramNode Node { get; internal set; }
+        public string Text { get; set; } = string.Empty;
+        public Brush TextBrush { get; set; } = Brushes.Black;
+        public Brush Brush { get; set; }
+        public double FontSize { get; set; } = 10;
+        public FontWeight FontWeight { get; set; } = FontWeights.Normal;
+        public FontFamily FontFamily { get; set; }
+        public TextAlignment HorizontalAlign { get; set; }
+        public VerticalAlignment VerticalAlign { get; set; }
+        public Thickness Margin { get; set; }
+        public bool Visible { get; set; } = true;
+        public object Tag { get; set; }
+        public Point Offset { get; private set; }
+        public Rect Bounds { get; private set; }
+
+        public void SetCornerPosition(int corner, double dx, double dy) => Offset = new Point(dx, dy);
+        public void SetEdgePosition(int edge, double dx, double dy) => Offset = new Point(dx, dy);
+        public void SetLocalBounds(Rect bounds) => Bounds = bounds;
+    }
+
+    public class LinkLabel
+    {
+        public LinkLabel() { }
+        public LinkLabel(DiagramLink link) { Link = link; }
+        public DiagramLink Link { get; internal set; }
+        public string Text { get; set; } = string.Empty;
+        public Brush TextBrush { get; set; } = Brushes.Black;
+        public Brush Brush { get; set; }
+        public double FontSize { get; set; } = 10;
+        public Thickness Margin { get; set; }
+        public bool Visible { get; set; } = true;
+        public object Tag { get; set; }
+        public int SegmentIndex { get; private set; }
+        public double Offset { get; private set; }
+        public void SetSegmentPosition(int segment) => SegmentIndex = segment;
+        public void SetLinkLengthPosition(double lengthFactor) => Offset = lengthFactor;
+    }
+
+    public class DiagramNode : DiagramItem
+    {
+        public DiagramNode() { }
+        public DiagramNode(Diagram parent) : base(parent) { }
+        public DiagramNode(DiagramNode prototype) : base(prototype)
+        {
+            Bounds = prototype.Bounds;
+            AnchorPattern = prototype.AnchorPattern?.Clone();
+            Constraints = new NodeConstraints { MinWidth = prototype.Constraints.MinWidth, MinHeight = prototype.Constraints.MinHeight, MaxWidth = prototype.Constraints.MaxWidth, MaxHeight = prototype.Constraints.MaxHeight };
+            EnabledHandles = prototype.EnabledHandles; Obstacle = prototype.Obstacle;
+            AllowIncomingLinks = prototype.AllowIncomingLinks; AllowOutgoingLinks = prototype.AllowOutgoingLinks;
+        }
+
+        private Rect _Bounds = new Rect(0, 0, 40, 40);
+        public Rect Bounds
+        {
+            get => _Bounds;
+            set
+            {
+                if (_Bounds == value) return;
+                _Bounds = value;
+                foreach (var link in IncomingLinks.Concat(OutgoingLinks).ToList()) link.UpdateEnds();
+                InvalidateVisual();
+            }
+        }
+
+        public AnchorPattern AnchorPattern { get; set; }
+        public NodeConstraints Constraints { get; private set; } = new NodeConstraints();
+        public AdjustmentHandles EnabledHandles { get; set; } = AdjustmentHandles.All;
+        public HandlesStyle HandlesStyle { get; set; }
+        public bool Obstacle { get; set; } = true;
+        public bool AllowIncomingLinks { get; set; } = true;
+        public bool AllowOutgoingLinks { get; set; } = true;
+        public List<DiagramLink> IncomingLinks { get; } = new List<DiagramLink>();
+        public List<DiagramLink> OutgoingLinks { get; } = new List<DiagramLink>();
+        public List<DiagramLink> GetAllIncomingLinks() => IncomingLinks.ToList();
+        public List<DiagramLink> GetAllOutgoingLinks() => OutgoingLinks.ToList();
+        public List<DiagramLink> GetAllLinks() => IncomingLinks.Concat(OutgoingLinks).Distinct().ToList();
+
+        public void Move(double x, double y) => Bounds = new Rect(x, y, Bounds.Width, Bounds.Height);
+        public void Resize(double width, double height) => Bounds = new Rect(Bounds.X, Bounds.Y, width, height);
+
+        /// <summary>The diagram position of anchor point <paramref name="index"/>, or the centre when there is none.</summary>
+        public Point GetAnchorPosition(int index)
+        {
+            if (AnchorPattern == null || index < 0 || index >= AnchorPattern.Points.Count)
+                return new Point(Bounds.X + Bounds.Width / 2, Bounds.Y + Bounds.Height / 2);
+            var ap = AnchorPattern.Points[index];
+            return new Point(Bounds.X + (ap.XUnit == UnitType.Pixel ? ap.X : Bounds.Width * ap.X / 100),
+                             Bounds.Y + (ap.YUnit == UnitType.Pixel ? ap.Y : Bounds.Height * ap.Y / 100));
+        }
+
+        public virtual void DrawAnchorPoints(DrawingContext graphics) { }
+
+        protected internal override void SaveToXml(XmlElement xmlElement, XmlPersistContext context)
+        {
+            base.SaveToXml(xmlElement, context);
+            context.WriteRect(Bounds, "Bounds", xmlElement);
+            context.WriteBool(Obstacle, "Obstacle", xmlElement);
+            context.WriteInt((int)EnabledHandles, "EnabledHandles", xmlElement);
+            context.WriteDouble(Constraints.MinWidth, "MinWidth", xmlElement);
+            context.WriteDouble(Constraints.MinHeight, "MinHeight", xmlElement);
+        }
+
+        protected internal override void LoadFromXml(XmlElement xmlElement, XmlPersistContext context)
+        {
+            base.LoadFromXml(xmlElement, context);
+            Bounds = context.ReadRect("Bounds", xmlElement);
+            Obstacle = context.ReadBool("Obstacle", xmlElement);
+            EnabledHandles = (AdjustmentHandles)context.ReadInt("EnabledHandles", xmlElement);
+            Constraints.MinWidth = context.ReadDouble("MinWidth", xmlElement);
+            Constraints.MinHeight = context.ReadDouble("MinHeight", xmlElement);
+        }
+    }
+
+    public class ShapeNode : DiagramNode
+    {
+        public ShapeNode() { }
+        public ShapeNode(Diagram parent) : base(parent) { }
+        public ShapeNode(ShapeNode prototype) : base(prototype)
+        {
+            Shape = prototype.Shape; FlipX = prototype.FlipX; FlipY = prototype.FlipY; Image = prototype.Image;
+            foreach (var l in prototype.Labels) AddLabel(new NodeLabel(this) { Text = l.Text, TextBrush = l.TextBrush, Brush = l.Brush, FontSize = l.FontSize, FontWeight = l.FontWeight, Visible = l.Visible, Tag = l.Tag });
+        }
+
+        public Shape Shape { get; set; } = Shapes.Rectangle;
+        public bool FlipX { get; set; }
+        public bool FlipY { get; set; }
+        public ImageSource Image { get; set; }
+        public List<NodeLabel> Labels { get; } = new List<NodeLabel>();
+
+        public NodeLabel AddLabel(NodeLabel label)
+        {
+            label.Node = this;
+            if (!Labels.Contains(label)) Labels.Add(label);
+            InvalidateVisual();
+            return label;
+        }
+
+        public NodeLabel AddLabel(string text) => AddLabel(new NodeLabel(this) { Text = text });
+
+        public void RemoveLabel(NodeLabel label)
+        {
+            if (label != null && Labels.Remove(label)) label.Node = null;
+            InvalidateVisual();
+        }
+
+        protected internal override void SaveToXml(XmlElement xmlElement, XmlPersistContext context)
+        {
+            base.SaveToXml(xmlElement, context);
+            context.WriteString(Shape?.Id, "Shape", xmlElement);
+            context.WriteBool(FlipX, "FlipX", xmlElement);
+        }
+
+        protected internal override void LoadFromXml(XmlElement xmlElement, XmlPersistContext context)
+        {
+            base.LoadFromXml(xmlElement, context);
+            Shape = Shape.FromId(context.ReadString("Shape", xmlElement)) ?? Shapes.Rectangle;
+            FlipX = context.ReadBool("FlipX", xmlElement);
+        }
+    }
+}
+
+namespace MindFusion.Diagramming.Wpf
+{
+    /// <summary>SVG drawing content of a node: the parsed document is kept for the node to show.</summary>
+    public class SvgContent
+    {
+        public XmlDocument Document { get; private set; }
+        public void Parse(XmlDocument svgDocument) => Document = svgDocument;
+        public void Parse(string svgText) { var d = new XmlDocument(); d.LoadXml(svgText); Document = d; }
+    }
+
+    public class SvgNode : ShapeNode
+    {
+        public SvgNode() { }
+        public SvgNode(Diagram parent) : base(parent) { }
+        public SvgNode(SvgNode prototype) : base(prototype) { Content = prototype.Content; }
+        public SvgContent Content { get; set; }
+    }
+}
