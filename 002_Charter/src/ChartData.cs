@@ -440,6 +440,15 @@ namespace Charter
             "DebugData", "GenData", "UserParam", "FIFOPosStatus", "FIFOPosTrgt"
         };
 
+        /// <summary>
+        /// Whether a mnemonic (an array index is ignored) holds its value until the next sample.
+        /// </summary>
+        internal static bool IsForwardStep(string mnemonic)
+        {
+            var i = mnemonic.IndexOf('[');
+            return ForwardStepParams.Contains(i > 0 ? mnemonic.Substring(0, i) : mnemonic);
+        }
+
         public SymbolType LineSymbolType { get; set; } = SymbolType.None;
 
         public Color Color { get; set; }

@@ -123,11 +123,11 @@ namespace PCSuiteDataLogger
                 // The connection is tested first, so a bad configuration is reported before
                 // Connect is attempted.
                 var connTestResult = _API.TestConnection(connData, false);
-                if (connTestResult != ConnectResult.Ok)
+                if (connTestResult != ConnectResult.Success)
                     throw new ArgumentException($"Failed testing connection: {connTestResult}");
 
                 var connectResult = _API.Connect(connData, false);
-                if (connectResult != ConnectResult.Ok)
+                if (connectResult != ConnectResult.Success)
                     throw new ArgumentException($"Failed connecting: {connectResult}");
 
                 SetBtnVisibility(isConnected: true);
@@ -177,7 +177,7 @@ namespace PCSuiteDataLogger
                 case 1: // can
                     if(!SITB_CAN_Address.IsValid)
                         throw new ArgumentException("Check connection parameters: Invalid CAN address");
-                    connData.CommChannelType = ChannelType.CAN_USB;
+                    connData.CommChannelType = ChannelType.CAN;
                     connData.CAN_SendAddress = SITB_CAN_Address.Value;
                     // The controller listens on the next CAN address up, so a send address of 10
                     // gives a receive address of 11.
@@ -186,7 +186,7 @@ namespace PCSuiteDataLogger
                 case 2: // rs232 union
                     if(CBOX_COMs.SelectedIndex == -1)
                         throw new ArgumentException("Check connection parameters: no COM ports available");
-                    connData.CommChannelType = ChannelType.RS232;
+                    connData.CommChannelType = ChannelType.RS_232;
                     connData.Rs232_PortName = (string)CBOX_COMs.SelectedItem;
                     break;
             }

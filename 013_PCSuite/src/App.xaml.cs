@@ -69,18 +69,18 @@ namespace PCSuite
                 if (ex.Message.Contains("SocketClient"))
                 {
                     msg += QualaTix.Local.Format(QualaTix.Local.SocketClientError,
-                        MainWindow.PcSuiteStr);
+                        PCSuite.MainWindow.PcSuiteStr);
                 }
 
                 if (mainWindowShown)
                 {
                     PCSuiteControls.ModalDialogHandler.Instance
-                        .Force(MainWindow.PcSuiteStr, msg, PCSuiteControls.EDialogTheme.Neutral);
+                        .Force(PCSuite.MainWindow.PcSuiteStr, msg, PCSuiteControls.EDialogTheme.Neutral);
                 }
                 else
                 {
                     GeneralServices.AssemblyVersionContainer.ShowSystemMessage(msg,
-                        MainWindow.PcSuiteStr + " Initialization");
+                        PCSuite.MainWindow.PcSuiteStr + " Initialization");
                 }
 
                 // The setting defaults to true when it cannot be read, so the server is closed in

@@ -800,7 +800,7 @@ namespace PCSuite
 					conn.ET_IP_4 = CTRL_IP.IP4;
 					break;
 				case 3:
-					conn.CommChannelType = ChannelType.Simulation;
+					conn.CommChannelType = ChannelType.Simulator;
 					break;
 			}
 

@@ -23,7 +23,8 @@ using DataRecLib;
 using GeneralComms;
 using QualaTix;
 using SyvaZo.Services;
-using DataRecLib.Types;
+using ConfigurationLib.Centrali;
+using System.Linq;
 
 namespace PCSuite
 {
@@ -75,12 +76,51 @@ namespace PCSuite
             SetControlEnabled(false);
         }
 
+        /// <summary>
+        /// The configuration pages in Previous/Next order, each built on first use.
+        /// </summary>
+        private static readonly List<KeyValuePair<string, Func<IConfiguration>>> _ConfigurationPages =
+            new List<KeyValuePair<string, Func<IConfiguration>>>
+            {
+                new KeyValuePair<string, Func<IConfiguration>>("Central-i Connections Management", () => new CentraliMain()),
+                new KeyValuePair<string, Func<IConfiguration>>("Basic Configuration", () => new Config_OperationMode()),
+                new KeyValuePair<string, Func<IConfiguration>>("Motor", () => new Config_Motor()),
+                new KeyValuePair<string, Func<IConfiguration>>("Feedbacks", () => new Config_Feedback()),
+                new KeyValuePair<string, Func<IConfiguration>>("Motion Configuration", () => new Config_Move()),
+                new KeyValuePair<string, Func<IConfiguration>>("Protections: Position and Velocity", () => new Config_Safe_PosVel()),
+                new KeyValuePair<string, Func<IConfiguration>>("Protections: Power and Current", () => new Config_Safe_PowerCurrent()),
+                new KeyValuePair<string, Func<IConfiguration>>("Discrete I/Os Configuration", () => new DiscreteIOs()),
+                new KeyValuePair<string, Func<IConfiguration>>("Analog I/Os Configuration", () => new AnalogIOs()),
+                new KeyValuePair<string, Func<IConfiguration>>("Virtual Encoder", () => new Config_VirtualEnc()),
+                new KeyValuePair<string, Func<IConfiguration>>("Communication", () => new Config_Communication()),
+                new KeyValuePair<string, Func<IConfiguration>>("Additional configurations", () => new Config_Special()),
+            };
+
+        /// <summary>
+        /// toolsNames holds every menu tool that has a page; the configuration pages among them
+        /// make the Previous/Next order.
+        /// </summary>
+        public void InitToolsList(List<string> toolsNames)
+        {
+            _ConfigurationToolsName = _ConfigurationPages.Where(d => toolsNames.Contains(d.Key)).Select(d => d.Key).ToList();
+            _ConfigurationNameToTool = new Dictionary<string, IConfiguration>();
+        }
+
         public void SetTool(string name, string localName)
         {
             // Unknown names are ignored, which leaves the current tool and the buttons unchanged.
-            if (!_ConfigurationNameToTool.ContainsKey(name))
+            if (!_ConfigurationToolsName.Contains(name))
             {
                 return;
+            }
+
+            if (!_ConfigurationNameToTool.ContainsKey(name))
+            {
+                IConfiguration tool = _ConfigurationPages.First(d => d.Key == name).Value();
+                tool.UploadEndedEvent += UploadEndedEventHandler;
+                tool.DownloadEndedEvent += DownloadEndedEventHandler;
+                tool.ErrorEvent += ErrorEventHandler;
+                _ConfigurationNameToTool.Add(name, tool);
             }
 
             LBL_PageName.Content = localName;

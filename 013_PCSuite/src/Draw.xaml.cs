@@ -412,7 +412,7 @@ namespace PCSuite
             chartData.IsPropertiesEnabled = false;
             chartData.IsConnectedX_Enabled = false;
 
-            ZED_Wrapper.SetChartData(chartData, parentIsUserControl: true, execSetGraph: true);
+            ZED_Wrapper.SetChartData(chartData, true, true);
         }
 
         /// <summary>
@@ -431,7 +431,7 @@ namespace PCSuite
             chartData.IsPropertiesEnabled = false;
             chartData.IsConnectedX_Enabled = false;
 
-            ZED_Wrapper.SetChartData(chartData, parentIsUserControl: true, execSetGraph: true);
+            ZED_Wrapper.SetChartData(chartData, true, true);
         }
 
         /// <summary>

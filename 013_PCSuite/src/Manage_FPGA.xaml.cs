@@ -227,7 +227,7 @@ namespace PCSuite
                 // StartDownloadingFPGA disconnects again before it hands the connection data to
                 // _DlFPGA.
                 var connRes = CommAPIWrapper.Instance.Connect(connData, false);
-                if (connRes == ConnectResult.BootMode)
+                if (connRes == ConnectResult.FailControllerInBootMode)
                     throw new Exception(Local.ManageFPGA_Error_BootMode);
                 if (connRes != ConnectResult.Success)
                     throw new Exception(Local.Format(Local.ManageFPGA_Error_OpenConnectionFailed, connRes));

@@ -259,16 +259,16 @@ namespace PCSuite
 
                 VerifyFwAndCurrents();
 
-                // Any result other than Connected falls through to the throw after the switch.
-                // Only BootModeLocked adds a note to the failure text.
+                // Any result other than Success falls through to the throw after the switch.
+                // Only a controller in boot mode adds a note to the failure text.
                 var openRes = SyvaZo.CommAPIWrapper.Instance.ConnectSilent(CData);
                 string details = "";
                 switch (openRes)
                 {
-                    case ConnectResult.BootModeLocked:
+                    case ConnectResult.FailControllerInBootMode:
                         details = Local.Format(Local.FW_BootModeNote, ConnectionData.ET_IP_Default, 50000, 64);
                         break;
-                    case ConnectResult.Connected:
+                    case ConnectResult.Success:
                         // The chosen file is saved to the recent list only once a connection is
                         // open.
                         _RBH.UpdateRecentBrowseItemsListAndComboBox((string)CBOX_RecentBrowse.SelectedItem);
@@ -305,15 +305,15 @@ namespace PCSuite
             }
             catch (Exception ex)
             {
-                // Failures are sorted by their message text. A Network failure is rethrown as is,
-                // and any other failure except BootMode is wrapped in the force-verification
+                // Failures are sorted by their message text. A socket failure is rethrown as is,
+                // and any other failure except boot mode is wrapped in the force-verification
                 // message.
-                if (ex.Message.Contains(ConnectResult.Network.ToString()))
+                if (ex.Message.Contains(ConnectResult.FailSocketConnect.ToString()))
                     throw new Exception(ex.Message); // not recoverable
-                if (!ex.Message.Contains(ConnectResult.BootMode.ToString()))
+                if (!ex.Message.Contains(ConnectResult.FailControllerInBootMode.ToString()))
                     throw new Exception(Local.Format(Local.FW_VerifyCurrentsForce, ex.Message));
 
-                // A BootMode failure lets the user go on: Continue swallows the exception and the
+                // A boot mode failure lets the user go on: Continue swallows the exception and the
                 // start proceeds, while Cancel aborts with the canceled message.
                 if (!ModalDialogHandler.Instance.Show(ToolNameL, Local.Format(Local.FW_BootModeWarning, VersionProvider.CompanyStr),
                     EDialogTheme.Default, Local.Continue, Local.Cancel))
@@ -616,7 +616,7 @@ namespace PCSuite
             var openRes = CommAPIWrapper.Instance.ConnectSilent(_ConnData);
             // The reconnect uses _ConnData captured at download start, not the current combo
             // selection.
-            if (openRes == ConnectResult.Connected)
+            if (openRes == ConnectResult.Success)
             {
                 _GetFwVersionAfterDL.Start(IsEC());
             }

@@ -109,16 +109,16 @@ namespace PCSuite
             }
 
             // Any marker value other than the three listed falls through to None.
-            MarkersTypes markerType = SettingsHandler.Instance.GetEnumSettingsDataSetDefaultOnFail(SettingsParametersAppUi.DefaultMarkers, MarkersTypes.NO_MARKER);
-            if (markerType == MarkersTypes.VERTICAL_MARKER)
+            MarkersTypes markerType = SettingsHandler.Instance.GetEnumSettingsDataSetDefaultOnFail(SettingsParametersAppUi.DefaultMarkers, MarkersTypes.None);
+            if (markerType == MarkersTypes.Vertical)
             {
                 RB_MT_Vert.IsChecked = true;
             }
-            else if (markerType == MarkersTypes.HORIZONTAL_MARKER)
+            else if (markerType == MarkersTypes.Horizontal)
             {
                 RB_MT_Hori.IsChecked = true;
             }
-            else if (markerType == MarkersTypes.BOTH_MARKERS)
+            else if (markerType == MarkersTypes.VerticalAndHorizontal)
             {
                 RB_MT_Both.IsChecked = true;
             }
@@ -170,10 +170,10 @@ namespace PCSuite
 
             // Attached after the initial radio selection above, so loading the marker choice does
             // not rewrite it; only the newly checked button writes its value.
-            RB_MT_None.Checked += (s, e) => SettingsHandler.Instance.SetSettingsData(SettingsParametersAppUi.DefaultMarkers, MarkersTypes.NO_MARKER.ToString());
-            RB_MT_Vert.Checked += (s, e) => SettingsHandler.Instance.SetSettingsData(SettingsParametersAppUi.DefaultMarkers, MarkersTypes.VERTICAL_MARKER.ToString());
-            RB_MT_Hori.Checked += (s, e) => SettingsHandler.Instance.SetSettingsData(SettingsParametersAppUi.DefaultMarkers, MarkersTypes.HORIZONTAL_MARKER.ToString());
-            RB_MT_Both.Checked += (s, e) => SettingsHandler.Instance.SetSettingsData(SettingsParametersAppUi.DefaultMarkers, MarkersTypes.BOTH_MARKERS.ToString());
+            RB_MT_None.Checked += (s, e) => SettingsHandler.Instance.SetSettingsData(SettingsParametersAppUi.DefaultMarkers, MarkersTypes.None.ToString());
+            RB_MT_Vert.Checked += (s, e) => SettingsHandler.Instance.SetSettingsData(SettingsParametersAppUi.DefaultMarkers, MarkersTypes.Vertical.ToString());
+            RB_MT_Hori.Checked += (s, e) => SettingsHandler.Instance.SetSettingsData(SettingsParametersAppUi.DefaultMarkers, MarkersTypes.Horizontal.ToString());
+            RB_MT_Both.Checked += (s, e) => SettingsHandler.Instance.SetSettingsData(SettingsParametersAppUi.DefaultMarkers, MarkersTypes.VerticalAndHorizontal.ToString());
 
             // Tooltip values are the same numbers used below as fallbacks when no stored address
             // or port exists.

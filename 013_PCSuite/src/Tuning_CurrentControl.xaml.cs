@@ -9,7 +9,6 @@
  */
 using SyvaZo;
 using Charter;
-using Classes;
 using DataRecLib;
 using DataRecLib.Models;
 using GeneralServices;
@@ -17,7 +16,6 @@ using GeneralServices.Interfaces;
 using QualaTix;
 using PCSuiteCommons;
 using PCSuiteControls;
-using SimpleToolsClasses;
 using System;
 using System.Linq;
 using System.Windows;

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using DataRecLib;
 using TuningLib.UPMode;
-using GeneralServices.Data;
 using System.Windows.Threading;
 using PCSuiteCommons;
 

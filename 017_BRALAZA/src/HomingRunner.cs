@@ -7,6 +7,7 @@
  */
 using System;
 using System.Threading.Tasks;
+using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 using QualaTix;

@@ -22,13 +22,13 @@ namespace GeneralComms
         public event EventHandler<SyvaZoEventArgs> ServiceEndedEvent;
         /// ##############################################################################
         /// <summary>
-        /// isNotifyOnFault false passes error replies to ServiceEndedEvent like handleError false;
+        /// autoHandleConnLoss or isNotifyOnFault false passes error replies to ServiceEndedEvent,
+        /// like handleError false, for senders that handle errors and lost connections themselves;
         /// async raises the events on a pool thread; fireAndForget sends with no reply handling.
-        /// autoHandleConnLoss false is taken by senders that watch OnCommsError themselves.
         /// </summary>
         public APISendWrapper(bool handleError = true, bool autoHandleConnLoss = true, bool async = false, bool isNotifyOnFault = true, bool fireAndForget = false)
         {
-            _HandleError = handleError && isNotifyOnFault;
+            _HandleError = handleError && autoHandleConnLoss && isNotifyOnFault;
             _Async = async;
             _FireAndForget = fireAndForget;
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using DataRecLib;
 using DataRecLib.Models;

@@ -1,4 +1,5 @@
 using System;
+using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 using GeneralComms;

@@ -142,7 +142,7 @@ namespace PCSuiteSlowLogger
                 case 0:
                     if (!CTRL_IP.IsValid)
                         throw new ArgumentException(@"Check connection parameters: Invalid IP");
-                    ret.CommChannelType = ChannelType.ET;
+                    ret.CommChannelType = ChannelType.Ethernet;
                     ret.ET_IP_1 = CTRL_IP.IP1;
                     ret.ET_IP_2 = CTRL_IP.IP2;
                     ret.ET_IP_3 = CTRL_IP.IP3;
@@ -158,7 +158,7 @@ namespace PCSuiteSlowLogger
                 case 2:
                     if (CBOX_COMs.SelectedIndex == -1)
                         throw new ArgumentException(@"Check connection parameters: no COM ports available");
-                    ret.CommChannelType = ChannelType.RS232;
+                    ret.CommChannelType = ChannelType.RS_232;
                     ret.Rs232_PortName = (string)CBOX_COMs.SelectedItem;
                     break;
             }

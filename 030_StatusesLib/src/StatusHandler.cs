@@ -322,7 +322,7 @@ namespace StatusesLib
 
 			textBox.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
 			{
-				var clr = Commons.CLR_Blue;
+				System.Windows.Media.Brush clr = Commons.CLR_Blue;
 
 				string tooltip = textBox.ToolTip?.ToString();
 				string valueDisplayStr;

@@ -17,7 +17,8 @@ namespace Tests.Client
 {
     /// <summary>
     /// CommAPI on an Ethernet connection, against a socket on loopback that takes the server's part:
-    /// it answers Open, answers every request with "2", and keeps the requests it got.
+    /// it answers Open, answers whether the program is the channel's one user, answers every other
+    /// request with "2", and keeps the requests it got.
     /// </summary>
     [Collection("loopback server")]
     public class ClientEthernetTests
@@ -28,6 +29,8 @@ namespace Tests.Client
             private readonly int _OldPort = CommAPI.ServerPort;
             private readonly Thread _Thread;
             public List<string> Requests { get; } = new List<string>();
+            /// <summary>The answer to @#IA:IsSingleChannelUser.</summary>
+            public bool SingleUser { get; set; } = true;
 
             public FakeServer()
             {
@@ -60,7 +63,7 @@ namespace Tests.Client
                         if (type == "Open")
                             s.Send(Encoding.Latin1.GetBytes("OpenEnded_1.0.0.0>\r"));
                         else if (type == "Message")
-                            s.Send(Encoding.Latin1.GetBytes(req.Contains("@#BUP:") ? "OK>\r" : "2>\r"));
+                            s.Send(Encoding.Latin1.GetBytes(req.Contains("@#BUP:") ? "OK>\r" : req.Contains("@#IA:IsSingleChannelUser") ? $"{SingleUser}>\r" : "2>\r"));
                     }
                 }
                 catch (SocketException) { }
@@ -103,15 +106,14 @@ namespace Tests.Client
             Assert.Equal(CommCommons.SIM_UNRESOLVED_PARAM, ControllerErrorInterpreter.Instance.GetErrorCodeFromErrorString(bad.MsgReceived));
 
             byte[] w = new RxTxHelper().ConvertSyvaZoMsgToTx(write);
-            Assert.Equal((byte)'=', w[0]);
-            int ccc = BitConverter.ToInt32(w, 1).ReverseBytesInt32();
+            Assert.Equal(8, w.Length);
+            int ccc = BitConverter.ToInt32(w, 0).ReverseBytesInt32();
             Assert.Equal("BAccFFW[2]", CanDescriptionBuilder.GetParameterFromCanDescription(ccc, api.MessagesContainer));
-            Assert.Equal(1000, BitConverter.ToInt32(w, 5).ReverseBytesInt32());
-            Assert.Equal(9, w.Length);
+            Assert.Equal(1000, BitConverter.ToInt32(w, 4).ReverseBytesInt32());
 
             byte[] r = new RxTxHelper().ConvertSyvaZoMsgToTx(read);
-            Assert.Equal(new byte[] { (byte)'?' }, r.Take(1).ToArray());
-            Assert.Equal("AMotionStat", CanDescriptionBuilder.GetParameterFromCanDescription(BitConverter.ToInt32(r, 1).ReverseBytesInt32(), api.MessagesContainer));
+            Assert.Equal(4, r.Length);
+            Assert.Equal("AMotionStat", CanDescriptionBuilder.GetParameterFromCanDescription(BitConverter.ToInt32(r, 0).ReverseBytesInt32(), api.MessagesContainer));
         }
 
         [Fact]
@@ -131,17 +133,26 @@ namespace Tests.Client
                 using var ended = new ManualResetEventSlim();
                 dl.OnProgress += p => progress.Add(p);
                 dl.OnProcessEnded += s => { result = s; ended.Set(); };
+                server.SingleUser = false;
+                dl.DownloadUserProgram(api, file);
+                Assert.True(ended.Wait(10000));
+                Assert.Equal(CommCommons.NonSingleErr, result);
+                Assert.DoesNotContain(server.Messages(), m => m.StartsWith("@#BUP:") || m.StartsWith("AProgErase"));
+
+                server.SingleUser = true;
+                ended.Reset();
                 int before = server.Messages().Count;
                 dl.DownloadUserProgram(api, file);
                 Assert.True(ended.Wait(10000));
                 Assert.Equal("", result);
 
                 var sent = server.Messages().Skip(before).ToList();
-                Assert.Equal(4, sent.Count);
-                Assert.StartsWith("AProgErase,", sent[0]);
-                Assert.All(sent.Skip(1), f => Assert.StartsWith("@#BUP:", f));
-                Assert.All(sent.Skip(1), f => Assert.EndsWith("\r", f));
-                string frames = string.Concat(sent.Skip(1).Select(f => f.Substring("@#BUP:".Length, f.Length - "@#BUP:".Length - 1)));
+                Assert.Equal(5, sent.Count);
+                Assert.Equal("@#IA:IsSingleChannelUser", sent[0]);
+                Assert.StartsWith("AProgErase,", sent[1]);
+                Assert.All(sent.Skip(2), f => Assert.StartsWith("@#BUP:", f));
+                Assert.All(sent.Skip(2), f => Assert.EndsWith("\r", f));
+                string frames = string.Concat(sent.Skip(2).Select(f => f.Substring("@#BUP:".Length, f.Length - "@#BUP:".Length - 1)));
                 Assert.Equal(body, Encoding.Latin1.GetBytes(frames));
                 Assert.Equal(100, progress.Last());
                 Assert.Equal("Main", api.UserProgAdapter.TaskNames[1]);

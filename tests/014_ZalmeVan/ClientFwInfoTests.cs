@@ -34,6 +34,20 @@ namespace Tests.Client
                 Assert.Throws<Exception>(() => info.ValidateFwFiles(agd301, Path.Combine(dir, "missing.ver")));
                 File.WriteAllText(ver, "Version: 3.11\n");
                 Assert.Throws<Exception>(() => info.ValidateFwFiles(agd301, ver));
+
+                // The download refuses such a file before it connects or sends anything.
+                var api = new SyvaZo.CommAPI();
+                var dl = new SyvaZoDownloadFW();
+                string result = null;
+                bool started = false;
+                using var ended = new System.Threading.ManualResetEventSlim();
+                dl.OnDownloadStarted += () => started = true;
+                dl.OnProcessEnded += r => { result = r; ended.Set(); };
+                dl.StartDownloading(api, agd301, bare, "", SyvaZoFwInfo.Targets.DontApply);
+                Assert.True(ended.Wait(5000));
+                Assert.StartsWith("Invalid firmware file", result);
+                Assert.False(started);
+                Assert.False(api.IsConnected);
             }
             finally
             {

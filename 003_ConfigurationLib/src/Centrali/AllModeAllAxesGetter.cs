@@ -5,6 +5,7 @@ using System.Timers;
 using StatusesLib;
 using PCSuiteCommons;
 using SyvaZo.Services;
+using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using System.Text;
 using System.Windows.Media;

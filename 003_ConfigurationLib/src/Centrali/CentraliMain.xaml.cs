@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using SyvaZo;
+using SyvaZo.Services;
 using GeneralComms;
 using GeneralServices;
 using PCSuiteCommons;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using StatusesLib;
+using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using PCSuiteCommons;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 using GeneralComms;

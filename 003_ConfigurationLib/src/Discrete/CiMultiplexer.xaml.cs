@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 using SyvaZo;
+using SyvaZo.Services;
 using DataRecLib;
 using GeneralComms;
 using PCSuiteCommons;

@@ -14,6 +14,7 @@ using PCSuiteCommons.CustomControls;
 using SyvaZo.Services;
 using System.Windows.Threading;
 using ConfigurationLib.Centrali;
+using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using System.Linq;
 

@@ -14,8 +14,13 @@ namespace DataRecLib.DataLogger
     public partial class LoggerControl
     {
         public const string ToolStr = "Data Logger";
+        public static string ToolStrL => QualaTix.Local.DataLoggerTitle;
 
         private bool _IsConnected;
+        /// <summary>
+        /// A standalone logger program has no suite statuses setting to respect.
+        /// </summary>
+        private readonly bool _IsStandalone;
 
         private readonly DataView _Data;
         private readonly ConfigView _Config;
@@ -108,6 +113,10 @@ namespace DataRecLib.DataLogger
             // Bindings in the XAML resolve against the data view, not against this control.
             DataContext = _Data;
         }
+        public LoggerControl(Window parent, bool isStandalone) : this(parent)
+        {
+            _IsStandalone = isStandalone;
+        }
         #endregion
 
         #region Connection
@@ -127,7 +136,7 @@ namespace DataRecLib.DataLogger
             {
                 disMsg = "Connected controller doesn't support Data Logging.\nPlease acquire updated FW.";
             }
-            else if (SettingsHandler.Instance.GetBoolSettingsDataSetDefaultOnFail("NeverUpdateAnyStatuses", false))
+            else if (!_IsStandalone && SettingsHandler.Instance.GetBoolSettingsDataSetDefaultOnFail("NeverUpdateAnyStatuses", false))
             {
                 disMsg = "All statuses are disabled!\nLogger isn't operational!\nPlease enable 'statuses' at Manage/Pref and reconnect.";
             }

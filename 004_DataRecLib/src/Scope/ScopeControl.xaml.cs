@@ -8,10 +8,8 @@
  * Disconnect undoes it once.
  */
 using SyvaZo;
-using SyvaZo.CommControls;
 using System;
 using System.Linq;
-using caxes = CharterLib.Model.ChartAxes;
 using PCSuiteControls;
 using PCSuiteCommons;
 using GeneralServices;
@@ -22,10 +20,8 @@ using System.Windows;
 using AlgorithmsWrapper;
 using SyvaZo.Services;
 using GeneralComms;
-using SyvaZo.DataFlashHandler;
 using Microsoft.Win32;
 using Steema.TeeChart.Styles;
-using CharterLib.Charter.PlotLegends;
 using System.Windows.Controls;
 
 namespace DataRecLib.Scope

@@ -24,7 +24,6 @@ using SyvaZo;
 using Charter;
 using Charter.DataRec;
 using Charter.ZGraphWrapper;
-using DataRecLib.Scope.Interfaces;
 using DataRecLib.Models;
 using GeneralServices;
 using QualaTix;

@@ -24,6 +24,7 @@ using SyvaZo;
 using SyvaZo.Services;
 using AlgorithmsWrapper;
 using GeneralComms;
+using DataRecLib.DataLogger;
 using GeneralServices;
 using PCSuiteCommons.CustomControls;
 using StatusesLib;

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using Charter;
 using GeneralServices;

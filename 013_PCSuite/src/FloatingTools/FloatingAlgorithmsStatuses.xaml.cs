@@ -26,7 +26,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using PCSuiteCommons.CommandObjects;
 using Local = QualaTix.Local;
 
 namespace PCSuite.FloatingTools

@@ -21,7 +21,6 @@ using GeneralServices;
 using GeneralServices.Interfaces;
 using QualaTix;
 using PCSuiteCommons;
-using PCSuiteCommons.Consts;
 using PCSuiteCommons.CustomControls;
 using PCSuiteControls;
 using StatusesLib;

@@ -16,7 +16,6 @@ using GeneralServices;
 using GeneralServices.Interfaces;
 using StatusesLib;
 using QualaTix;
-using PCSuite.Framework;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -12,7 +12,6 @@ using SyvaZo.Services;
 using Charter.LiveChart;
 using ConfigurationLib.Analog;
 
-using PCSuite.TesterSettings;
 using GeneralComms;
 using GeneralServices;
 using GeneralServices.Interfaces;
@@ -21,7 +20,6 @@ using PCSuiteCommons;
 using PCSuiteCommons.CustomControls;
 using PCSuiteControls;
 using StatusesLib;
-using StatusesLib.CommParts;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -202,7 +202,7 @@ namespace PCSuite.HelperClasses
                 // Connects only to read the current FPGA version; the connection is dropped again
                 // before the download starts.
                 ConnectResult connRes = CommAPIWrapper.Instance.Connect(connData, false);
-                if (connRes == ConnectResult.BootMode) throw new Exception(Local.ECFPGADownloadNotSupportedInBootMode);
+                if (connRes == ConnectResult.FailControllerInBootMode) throw new Exception(Local.ECFPGADownloadNotSupportedInBootMode);
                 if (connRes != ConnectResult.Success) throw new Exception(Local.Format(Local.OpenConnectionFailed, connRes));
 
                 LBL_CurrentFPGAVersion.Content = CommAPIWrapper.Versions.FPGAVersionStr;

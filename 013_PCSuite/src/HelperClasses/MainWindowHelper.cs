@@ -30,11 +30,12 @@ namespace PCSuite.HelperClasses
                 Local.Yes, Local.No))
                 return false;
 
-            var connRes = CommAPI.StartSyvaZoServer("");
-            if (connRes == ConnectResult.Success) return true;
+            // An empty result is success; any other text is the reason the start failed.
+            string startErr = CommAPI.StartSyvaZoServer("");
+            if (string.IsNullOrEmpty(startErr)) return true;
 
             ModalDialogHandler.Instance.Force(
-                header, Local.Format(Local.FailedRunningSyvaZoServer, ConnectResultInterpreter.Interpret(connRes), CommonStrings.ContactForSupport),
+                header, Local.Format(Local.FailedRunningSyvaZoServer, startErr, CommonStrings.ContactForSupport),
                 EDialogTheme.Warning);
 
             return false;

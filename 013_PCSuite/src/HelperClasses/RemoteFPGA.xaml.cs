@@ -150,9 +150,9 @@ namespace PCSuite.HelperClasses
                 RefreshFPGAVersion();
 
                 var connResult = CommAPIWrapper.Instance.Connect(connData, false);
-                if (connResult == ConnectResult.BootMode)
+                if (connResult == ConnectResult.FailControllerInBootMode)
                     throw new Exception(Local.RemoteFPGA_NotSupportedInBootMode);
-                if (connResult != ConnectResult.NoError)
+                if (connResult != ConnectResult.Success)
                     throw new Exception(Local.Format(Local.RemoteFPGA_OpenConnectionFailed, connResult));
 
                 ReadActuals();
@@ -407,7 +407,7 @@ namespace PCSuite.HelperClasses
             {
                 // Regain connection
                 var cr = CommAPIWrapper.Instance.Connect(_ConnData, false);
-                if (cr != ConnectResult.NoError)
+                if (cr != ConnectResult.Success)
                 {
                     res = Local.Format(Local.RemoteFPGA_FailedReconnecting, cr, CommonStrings.ContactForSupport);
                 }

@@ -5,7 +5,6 @@
 using PCSuiteCommons;
 using System.Resources;
 using System.Windows.Controls;
-using GeneralComms.ProtocolServices;
 using System.Runtime;
 
 namespace PCSuite.HelperClasses

@@ -10,7 +10,6 @@
 using SyvaZo.Services;
 using static SyvaZo.Services.ARPTools;
 using GeneralServices;
-using GeneralServices.Comms;
 using System;
 using System.Collections.Generic;
 using System.Linq;

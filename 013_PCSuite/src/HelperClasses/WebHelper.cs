@@ -9,7 +9,6 @@ using System;
 using System.Threading.Tasks;
 using GeneralServices;
 using GeneralServices.ApplicationNotes;
-using GeneralServices.UpdateChecker;
 using QualaTix;
 using PCSuiteControls;
 using PCSuiteControls.Menus;

@@ -492,7 +492,7 @@ namespace PCSuite.SnapshotsManager
             ConnectionData settings = CommAPIWrapper.Instance.CurrentConnectionData;
             if (SettingsHandler.Instance.GetBoolSettingsDataSetDefaultOnFail("AutoSnapshotOnNav", true) && SaveCmd.CanExecute(null))
             {
-                if (settings.CommChannelType == SyvaZo.Shared.ChannelType.Ethernet || settings.CommChannelType == SyvaZo.Shared.ChannelType.Emulator) // Don't do it on USB - Too Slow! :)
+                if (settings.CommChannelType == SyvaZo.Shared.ChannelType.Ethernet || settings.CommChannelType == SyvaZo.Shared.ChannelType.Simulator) // Don't do it on USB - Too Slow! :)
                 {
                     ReadSnapshot(AutoSaveOnLoad);
                 }

@@ -242,7 +242,7 @@ namespace PCSuite.Wizards
                     ConnectionData rs232Data = new ConnectionData
                     {
                         Name = AutoConnectionNamePrefix,
-                        CommChannelType = ChannelType.eRS_232,
+                        CommChannelType = ChannelType.RS_232,
                         Rs232_PortName = portName
                     };
                     var connectRes = CommAPIWrapper.Instance.TestConnection(rs232Data, false);
@@ -258,7 +258,7 @@ namespace PCSuite.Wizards
                         AddConnectionIfSupported(rs232Data);
                         if (_IsBreakOnFirst) return;
                     }
-                    else if (connectRes == ConnectResult.BootModeDetected)
+                    else if (connectRes == ConnectResult.FailControllerInBootMode)
                     {
                         if (_IsBreakOnFirst)
                         {
@@ -318,7 +318,7 @@ namespace PCSuite.Wizards
                     ConnectionData canData = new ConnectionData
                     {
                         Name = $"{AutoConnectionNamePrefix} (CAN)",
-                        CommChannelType = ChannelType.eCAN_Bus,
+                        CommChannelType = ChannelType.CAN,
                         CAN_SendAddress = address,
                         CAN_ReceiveAddress = address + 1
                     };
@@ -332,7 +332,7 @@ namespace PCSuite.Wizards
                         AddConnectionIfSupported(canData);
                         if (_IsBreakOnFirst) return;
                     }
-                    else if (connectRes == ConnectResult.BootModeDetected)
+                    else if (connectRes == ConnectResult.FailControllerInBootMode)
                     {
                         if (_IsBreakOnFirst)
                         {
@@ -462,7 +462,7 @@ namespace PCSuite.Wizards
                     var ethernetData = new ConnectionData
                     {
                         Name = $"{AutoConnectionNamePrefix} (Ethernet)",
-                        CommChannelType = ChannelType.eEthernet,
+                        CommChannelType = ChannelType.Ethernet,
                         ET_IP_1 = int.Parse(IPs[0]),
                         ET_IP_2 = int.Parse(IPs[1]),
                         ET_IP_3 = int.Parse(IPs[2]),
@@ -479,7 +479,7 @@ namespace PCSuite.Wizards
 
                         return;
                     } 
-                    if (connectRes == ConnectResult.BootModeDetected)
+                    if (connectRes == ConnectResult.FailControllerInBootMode)
                     {
                         if (_IsBreakOnFirst)
                         {

@@ -74,6 +74,17 @@ namespace PCSuiteCommons.CustomControls
         public void SetErrorForeground() => Foreground = Commons.CLR_RedDark;
 
         /// <summary>
+        /// Shows a text that is no number (such as an error reply) in the error colour; the box is
+        /// then invalid.
+        /// </summary>
+        public void SetErrorText(string text)
+        {
+            Text = text;
+            IsValid = false;
+            SetErrorForeground();
+        }
+
+        /// <summary>
         /// Empties the box without raising DataChangedEvent; the box is then invalid but shown in
         /// the normal colour, as a field that has no value yet.
         /// </summary>

@@ -82,7 +82,7 @@ public class ControlModel {
                 if (!ipCtrl.IsValid) {
                     throw new ArgumentException(Local.DataLogger_Error_InvalidIP);
                 }
-                data.CommChannelType = ChannelType.ET;
+                data.CommChannelType = ChannelType.Ethernet;
                 data.ET_IP_1 = ipCtrl.IP1;
                 data.ET_IP_2 = ipCtrl.IP2;
                 data.ET_IP_3 = ipCtrl.IP3;
@@ -105,7 +105,7 @@ public class ControlModel {
                     throw new ArgumentException(Local.DataLogger_Error_NoCOMPorts);
                 }
 
-                data.CommChannelType = ChannelType.RS232;
+                data.CommChannelType = ChannelType.RS_232;
                 data.Rs232_PortName = comSelectedItem;
                 break;
         }

@@ -5,6 +5,7 @@ using System.Linq;
 
 using System.Windows.Input;
 using System.Windows.Controls;
+using GeneralServices;
 
 namespace StatusesLib.Watch
 {

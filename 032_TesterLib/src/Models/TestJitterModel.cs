@@ -1,4 +1,5 @@
 using GeneralServices;
+using SyvaZo.Services;
 using PCSuiteCommons;
 using System.Collections.Generic;
 using System.Linq;

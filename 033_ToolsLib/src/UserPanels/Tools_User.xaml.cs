@@ -7,6 +7,7 @@
  * PanelsHandler and .aup files, and the default data file is the baseline that IsDataChanged
  * compares against. Copy or Cut must run before Paste.
  */
+using SyvaZo;
 using SyvaZo.Services;
 using GeneralServices;
 using GeneralServices.HandlersMenus;

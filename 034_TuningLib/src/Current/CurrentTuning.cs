@@ -1,3 +1,4 @@
+using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using CharterLib;
 using GeneralComms;

@@ -14,6 +14,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Media;
+using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using Charter;
 using Charter.ZGraphWrapper;

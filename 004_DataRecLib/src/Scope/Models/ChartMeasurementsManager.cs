@@ -7,7 +7,6 @@
  * UpdateAnnotationsPosition resizes and restacks the visible boxes. Chart data is looked up by
  * signal name in the dictionary passed to the constructor.
  */
-using DataRecLib.Data.Models;
 using Steema.TeeChart;
 using Steema.TeeChart.Styles;
 using System;

@@ -14,7 +14,6 @@ using System.Xml;
 using QualaTix;
 using SyvaZo;
 using StatusesLib;
-using DataRecLib.Comps;
 
 using GeneralServices;
 using static GeneralServices.MnemonicHelper;

@@ -16,7 +16,6 @@ using SyvaZo;
 using SyvaZo.Services;
 
 using DataRecLib.Models;
-using DataRecLib.Comps;
 
 using static System.Math;
 

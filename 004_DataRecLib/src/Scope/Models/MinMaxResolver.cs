@@ -18,7 +18,6 @@ using System.Linq;
 using System.Timers;
 using Charter;
 using DataRecLib.Models;
-using PCSuiteCommons.EventArgs;
 using QualaTix;
 
 namespace DataRecLib.Scope.Models
@@ -97,7 +96,7 @@ namespace DataRecLib.Scope.Models
             // building the parameters leaves no timer running.
             try
             {
-                cmds.AddRange(Shared.DataRecParams.ParamsToRecParamArray(signals, CommAPIWrapper.Instance));
+                cmds.AddRange(SyvaZo.Shared.DataRecParams.ParamsToRecParamArray(signals, CommAPIWrapper.Instance));
                 StartProgressTimer();
                 _SendParams.Send(cmds);
             }

@@ -572,7 +572,7 @@ namespace DataRecLib.Scope.Models
 		/// </summary>
 		public bool IsTriggered(TriggerM trigger)
 		{
-			TriggerTypes tt = trigger.TrgrType;
+			TriggerTypes tt = (TriggerTypes)trigger.TrgrType;
 			switch (tt)
 			{
 				case TriggerTypes.NoTriggerNeeded: return true;
@@ -591,7 +591,7 @@ namespace DataRecLib.Scope.Models
 			else
 				previous = trigger.TrgrMask & (long)lastScopeDataPoint.Item2;
 
-			tt = trigger.TrgrType;
+			tt = (TriggerTypes)trigger.TrgrType;
 			switch (tt)
 			{
 				case TriggerTypes.Over: return previous > trigger.TrgrValue;
@@ -617,7 +617,7 @@ namespace DataRecLib.Scope.Models
 			else
 				current = trigger.TrgrMask & (int)before.Item2;
 
-			tt = trigger.TrgrType;
+			tt = (TriggerTypes)trigger.TrgrType;
 			switch (tt)
 			{
 				case TriggerTypes.Changed: return current != previous;
@@ -633,12 +633,12 @@ namespace DataRecLib.Scope.Models
 		}
 
 		/// <summary>
-		/// NormalMode scales with the factor/offset pair; any other mode uses OscilFactor together
+		/// MultiChart mode scales with the factor/offset pair; any other mode uses OscilFactor together
 		/// with the selected bit and bit offset.
 		/// </summary>
 		private double[] GetData(SignalChunk chunk, int nanCount)
 		{
-			if (_Common.ScopeMode == ScopeModes.NormalMode)
+			if (_Common.ScopeMode == ScopeModes.MultiChart)
 				return chunk.GetScaledDataFactorOffset(MinOrFactor, MaxOrOffset, nanCount);
 
 			// Targets Mode

@@ -68,6 +68,12 @@ namespace DataRecLib.Scope.Models
 
     internal class TriggersM
     {
+        /// <summary>
+        /// The logical connection values of two triggers.
+        /// </summary>
+        public const int ConnectionOr = 0;
+        public const int ConnectionAnd = 1;
+
         public CommonM Common { get; }
         public StatusM Status { get; }
         public AdvancedTriggersM Triggers { get; } = new AdvancedTriggersM();

@@ -2,7 +2,6 @@
  * Code-behind for the oscilloscope chart view; it only loads its XAML layout.
  */
 using PCSuiteCommons;
-using PCSuiteCommons.Interfaces;
 using System.Windows;
 
 namespace DataRecLib.Scope.Views

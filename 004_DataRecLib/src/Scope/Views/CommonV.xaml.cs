@@ -3,8 +3,6 @@
  * panel, so that panel starts hidden.
  */
 using PCSuiteCommons;
-using PCSuiteCommons.Interfaces;
-using DataRecLib.Scope.Interfaces;
 using DataRecLib.Scope.Models;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,6 @@
 /*
  * Loads the status panel's markup, then collapses SP_DEBUG so it starts hidden.
  */
-using DataRecLib.Scope.ViewModels;
 using System.Windows;
 
 namespace DataRecLib.Scope.Views

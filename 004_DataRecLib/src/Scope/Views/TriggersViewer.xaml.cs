@@ -1,7 +1,6 @@
 /*
  * Loads the trigger panel's markup; nothing else is set up here.
  */
-using DataRecLib.Scope.ViewModels;
 
 namespace DataRecLib.Scope.Views
 {

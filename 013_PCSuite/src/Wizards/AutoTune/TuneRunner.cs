@@ -320,8 +320,9 @@ namespace PCSuite.Wizards.AutoTune
                 string mode_i = $"{mode}[{i}]";
                 // Needs a prerequisite reply for every index from 1 to MaxArrayIndex, because Find
                 // returns null when one is missing.
+                ushort mod = 0, axis = 0;
                 CommonStrings.ParseADInMode(int.Parse(modeMessages.Find(d => d.MsgSent.Equals(mode_i)).MsgReceived),
-                    out ushort mod, out ushort axis);
+                    ref mod, ref axis);
                 if (mod != 0 && (axis & (1 << SyvaZoAxisHelper.ToAxisIdx(Axis))) != 0)
                 {
                     // Example: with this axis at index 1, a mask of 0b0011 becomes 0b0001, so the

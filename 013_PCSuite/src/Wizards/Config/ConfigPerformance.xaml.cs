@@ -7,7 +7,6 @@ using PCSuiteControls;
 using SyvaZo.Services;
 using System.Xml;
 using PCSuiteCommons.CustomControls;
-using PCSuiteControls._Core;
 
 namespace PCSuite.Wizards.Config
 {

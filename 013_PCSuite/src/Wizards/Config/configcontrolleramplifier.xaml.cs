@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
 using SyvaZo.Services;
-using PCSuite.Wizard;
 using PCSuiteCommons.CustomControls;
 using PCSuiteControls;
 

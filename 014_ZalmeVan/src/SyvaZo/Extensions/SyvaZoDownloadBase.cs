@@ -2,7 +2,8 @@
  * What the firmware, FPGA and user-program downloads share: the events that report them, a worker
  * thread, cancelling, and sending a file's bytes in frames the server routes to the channel's
  * download handling ("@#FW:", "@#UP:", "@#BUP:"), one request at a time. Each frame is the prefix,
- * the bytes as 8-bit characters and a closing '\r' that the server drops.
+ * the bytes as 8-bit characters and a closing '\r' that the server drops. A download starts only
+ * when this program is the channel's one user (@#IA:IsSingleChannelUser).
  */
 using System;
 using System.Text;
@@ -69,6 +70,18 @@ namespace SyvaZo.Extensions
                 OnProgress?.Invoke(total == 0 ? 100 : (int)(100L * (pos + len - offset) / total));
             }
             return "";
+        }
+
+        /// <summary>
+        /// "" when this program is the channel's one user, else the error text: a download needs
+        /// the controller to itself.
+        /// </summary>
+        protected static string SingleUserError(CommAPI api)
+        {
+            var single = api.SendReceive(new SyvaZoMessage(CommCommons.InternalPrefix + CommCommons.IsSingleChannelUser));
+            if (single.MsgReceived == bool.TrueString)
+                return "";
+            return single.IsError ? ControllerErrorInterpreter.Instance.GetErrorDescriptionBySyvaZoEventArgs(single) : CommCommons.NonSingleErr;
         }
 
         /// <summary>

@@ -26,12 +26,14 @@ namespace SyvaZo.Extensions
         {
             Run(() =>
             {
-                if (!PasswordChecker.IsFwValid(password))
-                    return "Incorrect password";
                 var info = new SyvaZoFwInfo(fwFile, cd);
                 if (!info.DataValid)
                     return $"Invalid firmware file: {fwFile}";
+                if (!PasswordChecker.IsFwValid(password))
+                    return "Incorrect password";
                 string err = EnsureConnected(api, cd);
+                if (err.Length == 0)
+                    err = SingleUserError(api);
                 if (err.Length > 0)
                     return err;
                 Status(target == SyvaZoFwInfo.Targets.DontApply ? "Downloading firmware" : $"Downloading firmware to {target}");
@@ -53,6 +55,8 @@ namespace SyvaZo.Extensions
                 if (!File.Exists(fpgaFile) || !File.Exists(verFile))
                     return $"FPGA file or version file is missing: {fpgaFile}, {verFile}";
                 string err = EnsureConnected(api, cd);
+                if (err.Length == 0)
+                    err = SingleUserError(api);
                 if (err.Length > 0)
                     return err;
                 Status("Downloading FPGA");
@@ -70,6 +74,8 @@ namespace SyvaZo.Extensions
                 if (!PasswordChecker.IsFwValid(password))
                     return "Incorrect password";
                 string err = EnsureConnected(api, cd);
+                if (err.Length == 0)
+                    err = SingleUserError(api);
                 if (err.Length > 0)
                     return err;
                 Status("Downloading EtherCAT FPGA");
@@ -85,6 +91,8 @@ namespace SyvaZo.Extensions
             Run(() =>
             {
                 string err = EnsureConnected(api, cd);
+                if (err.Length == 0)
+                    err = SingleUserError(api);
                 if (err.Length > 0)
                     return err;
                 Status($"Downloading FPGA to remote unit {SyvaZoAxisHelper.ToAxisStr(info.Port)}");
@@ -166,15 +174,18 @@ namespace SyvaZo.Extensions
                 }
                 if (!Encoding.Latin1.GetString(data, 0, offset).StartsWith("FileVersion:", StringComparison.Ordinal))
                     return $"Invalid program file: {cupb2File}";
+                string single = SingleUserError(api);
+                if (single.Length > 0)
+                    return single;
                 Status("Erasing program memory");
                 var erase = api.SendReceive(new SyvaZoMessage(null, ProgErase, MessageType.Regular, TimeoutMs.ProgErase));
                 if (erase.IsError)
                     return ControllerErrorInterpreter.Instance.GetErrorDescriptionBySyvaZoEventArgs(erase);
                 Status("Downloading program");
-                string err = SendFrames(api, BinFrame, data, offset, TimeoutMs.DownloadUPBin);
-                if (err.Length == 0)
+                string result = SendFrames(api, BinFrame, data, offset, TimeoutMs.DownloadUPBin);
+                if (result.Length == 0)
                     api.UserProgAdapter.Load(ProgramHeader(data, offset));
-                return err;
+                return result;
             });
         }
 

@@ -28,9 +28,8 @@ namespace GeneralServices
         public string GetVariantName(int productType, int subType, int variant) =>
             $"{GetNameByID(productType)}{(subType > 0 ? "-" + subType : "")}{(variant > 0 ? "-" + variant : "")}";
 
-        /// <summary>The channel types a connection can use, by name.</summary>
-        public List<string> GetConnectionsStrings() => new[] { ChannelType.Ethernet, ChannelType.RS_232, ChannelType.CAN, ChannelType.Simulator }
-            .Select(c => new ConnectionData { CommChannelType = c }.GetChannelTypeStr()).ToList();
+        /// <summary>The products a connection can name.</summary>
+        public List<string> GetConnectionsStrings() => GetSortedProductNames();
 
         public string ConnectionDataToListString(ConnectionData data) => data == null ? "" : $"{GetNameByID(data.ControllerType)} ({data.GetChannelTypeStr()})";
 

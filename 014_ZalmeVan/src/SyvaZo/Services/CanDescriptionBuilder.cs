@@ -2,10 +2,11 @@
  * Turns parameter text such as "BVel[2]" into the controller's CAN description (CAN code, axis
  * index and array index packed in one int by CommCommons.BuildCCC) and back, and encodes a command
  * into the binary form that Ethernet and CAN channels carry. The binary form is
- *   byte 0      '?' read, '=' write, '!' run a command
- *   bytes 1-4   the CAN description, most significant byte first
- *   bytes 5-    for a write: the value, most significant byte first, 4 bytes for int and float,
- *               8 for long and double (floating values as their IEEE bits)
+ *   bytes 0-3   the CAN description, most significant byte first: alone, it reads the parameter
+ *               or runs the command
+ *   bytes 4-    for a write: the value, most significant byte first, 4 bytes for int and float
+ *               (so a write fits one CAN frame), 8 for long and double (floating values as their
+ *               IEEE bits)
  * which is what RxTxHelper.ConvertSyvaZoMsgToTx reads back from "text,b1-b2-...,len".
  * Errors use the service codes the server uses for the same faults (CommCommons 4015-4019).
  */
@@ -18,10 +19,6 @@ namespace SyvaZo.Services
 {
     public class CanDescriptionBuilder
     {
-        internal const byte OpRead = (byte)'?';
-        internal const byte OpWrite = (byte)'=';
-        internal const byte OpCommand = (byte)'!';
-
         /// <summary>
         /// "{axis}{mnemonic}[{index}]" for a CAN description; "" when the code is unknown.
         /// </summary>
@@ -100,7 +97,6 @@ namespace SyvaZo.Services
 
             int ccc = CommCommons.BuildCCC((byte)axisIdx, data.CANCode, index > 0 ? (ushort?)index : null);
             var bytes = new System.Collections.Generic.List<byte>();
-            bytes.Add(value == null ? (data.IsCommand ? OpCommand : OpRead) : OpWrite);
             bytes.AddRange(BitConverter.GetBytes(ccc.ReverseBytesInt32()));
             if (value != null)
             {

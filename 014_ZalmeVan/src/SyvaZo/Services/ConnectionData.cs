@@ -1,9 +1,10 @@
 /*
- * Holds the settings for one connection over Ethernet, CAN, RS-232 or simulation, with a default
- * for each value. Serialize writes the name, the controller type and the active channel's fields,
- * joined by "!@!". Deserialize rebuilds an object by counting those fields, since each channel
- * type writes a different number of them. GetChannelTypeStr and GetChannelKeyStr describe or key
- * the channel, and Clone returns a new object with the same settings.
+ * Holds the settings for one connection over Ethernet, CAN, RS-232, the User1 UDP or RS-232 links
+ * or simulation, with a default for each value. Serialize writes the name, the controller type and
+ * the active channel's fields, joined by "!@!". Deserialize rebuilds an object by counting those
+ * fields, since each channel type writes a different number of them. GetChannelTypeStr and
+ * GetChannelKeyStr describe or key the channel, and Clone returns a new object with the same
+ * settings.
  */
 using SyvaZo.Shared;
 using System;
@@ -28,6 +29,8 @@ namespace SyvaZo.Services
         /// Channel type
         /// </summary>
         public ChannelType CommChannelType { get; set; } = ChannelType.Ethernet;
+
+        public bool IsUser1 => CommChannelType == ChannelType.User1UDP || CommChannelType == ChannelType.User1RS232;
 
         /// <summary>
         /// RS-232 port name
@@ -187,8 +190,16 @@ namespace SyvaZo.Services
                     res += String.Format("{0}{1}", ET_Port, ConnDataSeparator)
                         + ET_IP_Str;
                     break;
+                case ChannelType.User1UDP:
+                    // Gives six fields: Ethernet's four and two fillers that keep the count apart.
+                    res += String.Format("{0}{1}{2}{1}DUMMY1{1}DUMMY2", ET_Port, ConnDataSeparator, ET_IP_Str);
+                    break;
+                case ChannelType.User1RS232:
+                    // Gives eight fields: RS-232's five and three fillers that keep the count apart.
+                    res += String.Format("{0}{1}{2}{1}{3}{1}DUMMY1{1}DUMMY2{1}DUMMY3", Rs232_PortName, ConnDataSeparator, Rs232_BaudRate, Rs232_Parity);
+                    break;
                 default:
-                    // Reached only for a CommChannelType value outside the four members handled
+                    // Reached only for a CommChannelType value outside the six members handled
                     // above.
                     throw new Exception(String.Format("Invalid CommChannelType: {0}", CommChannelType));
             }
@@ -209,8 +220,8 @@ namespace SyvaZo.Services
                 ControllerType = Int32.Parse(parts[1])
             };
 
-            // The field count alone selects the channel type: 3, 4, 5 or 7. Any other count throws
-            // FormatException.
+            // The field count alone selects the channel type: 3, 4, 5, 6, 7 or 8. Any other count
+            // throws FormatException.
             switch (parts.Length)
             {
                 case 3: // Simulator
@@ -237,8 +248,18 @@ namespace SyvaZo.Services
                     res.Rs232_StopBit = StopBits.One;
                     break;
 
+                case 8: // User1 COM
+                    res.CommChannelType = ChannelType.User1RS232;
+                    res.Rs232_PortName = parts[2];
+                    res.Rs232_BaudRate = Int32.Parse(parts[3]);
+                    res.Rs232_Parity = Parity.None;
+                    res.Rs232_DataBits = 8;
+                    res.Rs232_StopBit = StopBits.One;
+                    break;
+
                 case 4: // Ethernet
-                    res.CommChannelType = ChannelType.Ethernet;
+                case 6: // User1 UDP
+                    res.CommChannelType = parts.Length == 4 ? ChannelType.Ethernet : ChannelType.User1UDP;
                     res.ET_Port = Int32.Parse(parts[2]);
                     // The IP needs four dot-separated numbers. Fewer throw
                     // IndexOutOfRangeException, and any beyond the fourth are ignored.
@@ -270,6 +291,10 @@ namespace SyvaZo.Services
                 case ChannelType.Ethernet:
                     return String.Format("{0} ({1})",
                         CommChannelType, ET_IP_Str);
+                case ChannelType.User1UDP:
+                    return String.Format("{0} (UDP: {1})", CommChannelType, ET_IP_Str);
+                case ChannelType.User1RS232:
+                    return String.Format("{0} (User1: {1})", CommChannelType, Rs232_PortName);
                 default:
                     throw new ArgumentException(String.Format("invalid type! {0}", CommChannelType));
             }
@@ -287,6 +312,10 @@ namespace SyvaZo.Services
                     return Rs232_PortName;
                 case ChannelType.Ethernet:
                     return ET_IP_Str;
+                case ChannelType.User1UDP:
+                    return "User1_UDP_" + ET_IP_Str;
+                case ChannelType.User1RS232:
+                    return "User1_RS232_" + Rs232_PortName;
                 default:
                     throw new ArgumentException(String.Format("invalid type! {0}", CommChannelType));
             }

@@ -31,7 +31,7 @@ namespace SyvaZo.Services
         /// <summary>Mode item value of an EtherCAT controller.</summary>
         private const int ModeEtherCAT = 2;
         /// <summary>Firmware versions from this one on give their full version in five items.</summary>
-        private const int FwWithExtVersion = 4444;
+        internal const int FwWithExtVersion = 4444;
         private const int DefaultLoopSampleRate = 16000;
 
         private int[] _Items = new int[Idx.Count + 1];
@@ -142,8 +142,12 @@ namespace SyvaZo.Services
                     continue;
                 var reply = api.SendReceiveRaw($"A{IdentityMnemonic}[{i}]");
                 if (reply.IsError)
+                {
+                    if (ControllerErrorInterpreter.Instance.GetErrorCodeFromErrorString(reply.MsgReceived) == InternalServices.CommCommons.CHANNEL_IS_EXCLUSIVE)
+                        return ConnectResult.ChannelInExclusiveCommsMode;
                     return i == 1 ? ConnectResult.FailIdentity : ConnectResult.FailIdentityIndex;
-                string text = reply.IsBoot ? reply.MsgReceived.Substring(Shared_BootPrefixLength).Trim() : reply.MsgReceived;
+                }
+                string text = reply.IsBoot ? reply.MsgReceived.Substring(InternalServices.CommCommons.BootPrefix.Length).Trim() : reply.MsgReceived;
                 if (!int.TryParse(text, out items[i]))
                     return ConnectResult.FailIdentityParsing;
                 if (reply.IsBoot)
@@ -157,8 +161,6 @@ namespace SyvaZo.Services
             return ConnectResult.Success;
         }
 
-        private static readonly int Shared_BootPrefixLength = InternalServices.CommCommons.BootPrefix.Length;
-
         internal void Clear()
         {
             _Items = new int[Idx.Count + 1];
@@ -168,7 +170,6 @@ namespace SyvaZo.Services
             Connectivity.Set(new int[6]);
         }
 
-        internal static int FwWithExtVersionFrom => FwWithExtVersion;
     }
 
     public class ControllerIdentityVersions
@@ -190,7 +191,7 @@ namespace SyvaZo.Services
             int Get(int i) => i < items.Length ? items[i] : 0;
             int[] Five(int start) => Enumerable.Range(start, 5).Select(Get).ToArray();
             FirmwareVersion = Get(ControllerIdentityContainer.Idx.FirmwareVersion);
-            FirmwareVersionStr = FirmwareVersion >= ControllerIdentityContainer.FwWithExtVersionFrom
+            FirmwareVersionStr = FirmwareVersion >= ControllerIdentityContainer.FwWithExtVersion
                 ? BuildVersionString(Five(ControllerIdentityContainer.Idx.FwVersionExt))
                 : (FirmwareVersion / 1000d).ToString("F3", System.Globalization.CultureInfo.InvariantCulture);
             BootFirmwareVersion = Get(ControllerIdentityContainer.Idx.BootFirmwareVersion);

@@ -14,5 +14,7 @@ namespace SyvaZo.Services
     {
         public const int CD4_16E1 = 18;
         public const int CDI_E1 = 19;
+        public const int FORMA = 20;
+        public const int Draw = 21;
     }
 }

@@ -6,6 +6,7 @@
  * the first failing check and returns its message. Program text is a commented header of the
  * values followed by the segment's parameters.
  */
+using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using SyvaZo.Services;
 using PCSuiteCommons.CustomControls;

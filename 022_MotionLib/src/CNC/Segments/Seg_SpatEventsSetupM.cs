@@ -15,6 +15,7 @@ using PCSuiteCommons.CustomControls;
 using System.Windows;
 using PCSuiteCommons;
 using SyvaZo.Services;
+using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using PCSuiteCommons.NetHelpers;
 using MessageProperties = SyvaZo.Services.MessageData;

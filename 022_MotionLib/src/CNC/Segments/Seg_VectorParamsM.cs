@@ -16,6 +16,7 @@ using PCSuiteCommons.CustomControls;
 using System.Windows;
 using PCSuiteCommons;
 using SyvaZo.Services;
+using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
 using SyvaZo.DownloadHelpers;
 using PCSuiteCommons.NetHelpers;

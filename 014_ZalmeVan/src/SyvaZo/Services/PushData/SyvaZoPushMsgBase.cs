@@ -1,7 +1,7 @@
 /*
  * Messages the controller pushes on its own ("@#PUSH:" followed by the bytes below). The first byte
  * is the kind; 'U' is the user program's printf output:
- *   missed (2 bytes), free bytes in the message queue (2), free descriptor slots (2), count (1),
+ *   missed (2 bytes), free bytes in the message queue (2), free descriptor slots (1), count (1),
  *   then per message: thread (1), seconds (4), ticks (4), length (1), text
  * with numbers most significant byte first.
  */
@@ -34,8 +34,8 @@ namespace SyvaZo.Services.PushData
         }
 
         public int Missed { get; private set; }
-        public int FreeBytesMsgQueue { get; private set; }
-        public int FreeDescSlots { get; private set; }
+        public ushort FreeBytesMsgQueue { get; private set; }
+        public byte FreeDescSlots { get; private set; }
         public List<PrintfMessage> Messages { get; } = new List<PrintfMessage>();
 
         internal static new SyvaZoPushMsgUP Parse(byte[] b)
@@ -51,7 +51,7 @@ namespace SyvaZo.Services.PushData
             }
             try
             {
-                var m = new SyvaZoPushMsgUP { Missed = Read(2), FreeBytesMsgQueue = Read(2), FreeDescSlots = Read(2) };
+                var m = new SyvaZoPushMsgUP { Missed = Read(2), FreeBytesMsgQueue = (ushort)Read(2), FreeDescSlots = (byte)Read(1) };
                 int count = Read(1);
                 for (int i = 0; i < count; i++)
                 {

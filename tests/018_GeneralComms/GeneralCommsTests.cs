@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using GeneralComms;
+using SyvaZo;
+using SyvaZo.Services;
+using SyvaZo.Shared;
+using Tests.CommServer;
+using Xunit;
+
+namespace Tests.GeneralComms
+{
+    /// <summary>
+    /// CommAPIWrapper.Instance connected to the communication server on loopback, whose Simulator
+    /// reads stubs/controller.par plus the lines a test adds.
+    /// </summary>
+    internal static class SimController
+    {
+        private static string RepoFile(string relative, [CallerFilePath] string here = "") =>
+            Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", relative));
+
+        public static void Connect(string extraParLines = "")
+        {
+            LoopbackServer.WithSimulator(File.ReadAllText(RepoFile("stubs/controller.par")) + "\n" + extraParLines);
+            var res = CommAPIWrapper.Instance.Connect(new ConnectionData { Name = "sim", CommChannelType = ChannelType.Simulator }, false);
+            Assert.Equal(ConnectResult.Success, res);
+        }
+
+        public static void Disconnect() => CommAPIWrapper.Instance.Disconnect();
+    }
+
+    [Collection("loopback server")]
+    public class GeneralCommsTests
+    {
+        private static (List<SyvaZoEventArgs> results, string error) RunBulk(BulkSender sender, List<string> commands)
+        {
+            List<SyvaZoEventArgs> results = null;
+            string error = null;
+            using var done = new ManualResetEventSlim();
+            sender.OnDone = (r, e) => { results = r; error = e; done.Set(); };
+            sender.Send(commands);
+            Assert.True(done.Wait(10000));
+            return (results, error);
+        }
+
+        [Fact]
+        public void BulkSender_CollectsRepliesInOrder_AndHaltsOnErrorOnlyWhenAsked()
+        {
+            SimController.Connect("AUserParam[1] = 11\nAUserParam[2] = 22\nAUserParam[3] = 33");
+            try
+            {
+                var (results, error) = RunBulk(new BulkSender(), new List<string> { "AUserParam[1]", "AUserParam[2]", "AUserParam[3]" });
+                Assert.Equal("", error);
+                Assert.Equal(new[] { "11", "22", "33" }, results.Select(r => r.MsgReceived));
+                Assert.Equal("AUserParam[2]", results[1].MsgSent);
+
+                var cmds = new List<string> { "AUserParam[1]", "ANoSuchThing", "AUserParam[3]" };
+                (results, error) = RunBulk(new BulkSender(isNotifyOnFault: false), cmds);
+                Assert.Equal(2, results.Count);
+                Assert.StartsWith("ANoSuchThing: ", error);
+
+                (results, error) = RunBulk(new BulkSender(haltOnError: false, isNotifyOnFault: false), cmds);
+                Assert.Equal("", error);
+                Assert.Equal(3, results.Count);
+                Assert.True(results[1].IsError);
+                Assert.Equal("33", results[2].MsgReceived);
+            }
+            finally
+            {
+                SimController.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void ErrorLogReader_ReadsTheWholeLog_NewestFirst_WithAxisAndThread()
+        {
+            // Four entries fill ErrLog[1..8]: code (top byte: axis + 1, or 0x10 + thread), time.
+            SimController.Connect(string.Join("\n",
+                "AErrLog[1] = " + (0x01000000 | 4015), "AErrLog[2] = 100",
+                "AErrLog[3] = " + (0x12000000 | 4016), "AErrLog[4] = 300",
+                "AErrLog[5] = 4017", "AErrLog[6] = 200",
+                "AErrLog[7] = " + (0x02000000 | 4018), "AErrLog[8] = 400"));
+            try
+            {
+                var reader = new ErrorLogReader("\n");
+                string text = null;
+                using var done = new ManualResetEventSlim();
+                reader.ErrorLogReadyEvent += (s, e) => { text = e.Message; done.Set(); };
+                reader.ErrorEvent += (s, e) => { text = "error: " + e.Message; done.Set(); };
+                reader.Start();
+                Assert.True(done.Wait(10000));
+
+                Assert.Equal(4, reader.NumOfLogEntries);
+                var rows = text.Split('\n', StringSplitOptions.RemoveEmptyEntries).Skip(2).ToList();
+                Assert.Equal(4, rows.Count);
+                Assert.Contains("\t4018(B)", rows[0]);
+                Assert.Contains("\t4016(Thread 2)", rows[1]);
+                Assert.Contains("\t4017\t", rows[2]);
+                Assert.Contains("\t4015(A)", rows[3]);
+            }
+            finally
+            {
+                SimController.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void BulkMsgExt_ParsesAssignments_SetsAndClearsBits_AndTakesTheDefault()
+        {
+            var msg = new BulkMsgExt("AUserParam[2]=15", false);
+            Assert.Equal("AUserParam[2]", msg.Param);
+            Assert.Equal(15, msg.Value);
+            Assert.False(msg.NeedQuery);
+            Assert.Throws<ArgumentException>(() => new BulkMsgExt("AUserParam[2]", false));
+            Assert.Throws<ArgumentException>(() => new BulkMsgExt("AUserParam[2]=x", false));
+
+            var setBit = new BulkMsgExt("AOutPort=0", 2, true);
+            Assert.True(setBit.NeedQuery);
+            Assert.True(setBit.IsNeedDownload(new SyvaZoEventArgs("5", "AOutPort")));
+            Assert.Equal(7, setBit.Value);
+            Assert.False(setBit.IsNeedDownload(new SyvaZoEventArgs("7", "AOutPort")));
+            var clearBit = new BulkMsgExt("AOutPort=0", 1, false);
+            Assert.True(clearBit.IsNeedDownload(new SyvaZoEventArgs("7", "AOutPort")));
+            Assert.Equal(6, clearBit.Value);
+
+            // A parameter database with one default and one dynamic pointer.
+            string db = Path.Combine(Path.GetTempPath(), $"gc-test-{Guid.NewGuid():N}.db");
+            File.WriteAllText(db, "Accel\t3\tint\tASOI\t0\t0\t100000\t1234\nDynPtr\t9\tint\tAD\t0\t0\t10\t0\n");
+            try
+            {
+                Assert.Equal("", CommAPIWrapper.MessagesContainer.InitContainerFromFile(db));
+                Assert.Equal(1234, new BulkMsgExt("AAccel=" + BulkMsgExt.DefaultStr, false).Value);
+                Assert.Throws<ArgumentException>(() => new BulkMsgExt("ADynPtr=" + BulkMsgExt.DefaultStr, false));
+                Assert.Throws<ArgumentException>(() => new BulkMsgExt("ANoSuchThing=" + BulkMsgExt.DefaultStr, false));
+            }
+            finally
+            {
+                File.Delete(db);
+            }
+        }
+
+        [Fact]
+        public void ParamAboutData_ReadsTheFirstReply_AndTellsBadReplies()
+        {
+            var ok = new ParamAboutData(null, new SyvaZoEventArgs("1,10,100,50;2,0,0,0", "AParamAbout"));
+            Assert.Equal(ParamAboutData.QueryState.RemoteConnected, ok.State);
+            Assert.Equal((10, 100, 50), (ok.Min, ok.Max, ok.Default));
+            Assert.Equal(ParamAboutData.QueryState.RemoteDisconnected, new ParamAboutData(null, new SyvaZoEventArgs("2,0,0,0", "x")).State);
+            Assert.Equal(ParamAboutData.QueryState.BadReplyFormat, new ParamAboutData(null, new SyvaZoEventArgs("3,10,100,50", "x")).State);
+            Assert.Equal(ParamAboutData.QueryState.BadReplyFormat, new ParamAboutData(null, new SyvaZoEventArgs("1,10", "x")).State);
+            Assert.Equal(ParamAboutData.QueryState.BadReply, new ParamAboutData(null, new SyvaZoEventArgs("ERR 4015", "x")).State);
+        }
+
+        [Fact]
+        public void EC_ObjectDef_KeysSelectSdoOrEsc_AndEscTakesSubindex124Only()
+        {
+            var sdo = new EC_ObjectDef(0x6040, 3, 0, false);
+            Assert.Equal((0, 1), (sdo.QueryKey, sdo.AssignKey));
+            var esc = new EC_ObjectDef(0x1000, 4, 0, true);
+            Assert.Equal((2, 3), (esc.QueryKey, esc.AssignKey));
+            Assert.Throws<ArgumentException>(() => new EC_ObjectDef(0x1000, 3, 0, true));
+        }
+    }
+}
