@@ -209,8 +209,8 @@ namespace DataRecLib
             // same chart count.
             for (int i = 0; i < charts.Count; i++)
             {
-                if (parentGraph.Charts[i].GraphMarkerData.IsShow) charts[i].GraphMarkerData = new ZGraphWrapper.MarkerData(parentGraph.Charts[i].GraphMarkerData);
-                if (parentGraph.Charts[i].GraphRidersData.IsShow) charts[i].GraphRidersData = new ZGraphWrapper.RidersData(parentGraph.Charts[i].GraphRidersData);
+                if (parentGraph.Charts[i].GraphMarkerData.IsShow) charts[i].GraphMarkerData = new Charter.ZGraphWrapper.MarkerData(parentGraph.Charts[i].GraphMarkerData);
+                if (parentGraph.Charts[i].GraphRidersData.IsShow) charts[i].GraphRidersData = new Charter.ZGraphWrapper.RidersData(parentGraph.Charts[i].GraphRidersData);
             }
         }
 
@@ -268,7 +268,7 @@ namespace DataRecLib
                         Measurement2Idx = requestedDS.Measurement2Idx,
                         Offset = requestedDS.Offset,
                         Gain = requestedDS.Gain,
-                        BitsM = new BitsSelection.BitsSelectionM(requestedDS.BitsSelectM)
+                        BitsM = new Charter.BitsSelection.BitsSelectionM(requestedDS.BitsSelectM)
                     };
                     if (requestedDS.IsXAxis) chartData.ChartXAxis = d1;//only one of the vectors should be x-axis   
                     else chartData.ChartLines.Add(d1);
@@ -628,7 +628,7 @@ namespace DataRecLib
         public void StartRecordingWithSequentialUpload()
         {
             // Sequential upload (RecUploadNext) is forced only on non-TCP/IP channels.
-            if (CommAPIWrapper.Instance.CurrentConnectionData.CommChannelType != ChannelType.TCPIP)//sequential upload not allowed for Ethernet
+            if (CommAPIWrapper.Instance.CurrentConnectionData.CommChannelType != ChannelType.Ethernet)//sequential upload not allowed for Ethernet
             {
                 DataUploading.ForceRecUploadNext = true;
             }
@@ -880,8 +880,8 @@ namespace DataRecLib
         private static double EstimateUploadTimeSec(int nPoints)
         {
             var valsPerMsg = DataUploading.UseRecUploadNext ? CommAPIWrapper.MsgsInBulk :
-                        CommAPIWrapper.Instance.CurrentConnectionData.CommChannelType == ChannelType.TCPIP ? 1500 :
-                        CommAPIWrapper.Instance.CurrentConnectionData.CommChannelType == ChannelType.Serial ? 4 : 1;
+                        CommAPIWrapper.Instance.CurrentConnectionData.CommChannelType == ChannelType.Ethernet ? 1500 :
+                        CommAPIWrapper.Instance.CurrentConnectionData.CommChannelType == ChannelType.RS_232 ? 4 : 1;
             var mst = nPoints / valsPerMsg;
             const double factor = 1000;//just corrected to match practice
             return mst / factor;

@@ -107,7 +107,7 @@ namespace DataRecLib
                 SnapConfigHandler.IsParamsSelectionsEnable[i] = paramID != 0;
                 if (paramID != 0)
                 {
-                    var param_str = _CDB.GetParameterFromCanDescription(paramID, SyvaZo.CommAPIWrapper.MessagesContainer);
+                    var param_str = SyvaZo.Services.CanDescriptionBuilder.GetParameterFromCanDescription(paramID, SyvaZo.CommAPIWrapper.MessagesContainer);
                     _MH.SplitMessage(param_str, out string axis, out string mnemonic, out int index);
                     // A returned index of -1 is mapped to 0, so SetSelection always gets a
                     // non-negative index.

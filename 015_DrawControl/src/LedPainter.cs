@@ -7,13 +7,12 @@
  * everything from the node.
  */
 using DrawControl.Blocks;
-using DrawControl.Consts;
 using DrawControl.Enums;
 using DrawControl.Utilities;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.TextFormatting;
-using ToolsLib.UserPanels.EntryData;
+using static ToolsLib.UserPanels.EntryData;
 
 namespace DrawControl
 {

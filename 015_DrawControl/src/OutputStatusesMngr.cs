@@ -9,7 +9,6 @@
 using SyvaZo.Services;
 using DrawControl.Blocks;
 using DrawControl.Blocks.Ports.Blocks;
-using DrawControl.Consts;
 using DrawControl.Enums;
 using DrawControl.Interfaces;
 using DrawControl.Utilities;

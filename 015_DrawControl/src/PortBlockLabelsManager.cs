@@ -5,7 +5,6 @@
  * "N/A" when passed that text.
  */
 using DrawControl.Blocks.Ports.Blocks;
-using DrawControl.Consts;
 using MindFusion.Diagramming.Wpf;
 using PCSuiteCommons;
 using System.Windows;

@@ -5,7 +5,6 @@
  * between calls. Each allocation checks how full the scheme is and may raise a capacity warning.
  */
 using SyvaZo;
-using DrawControl.Consts;
 using DrawControl.Interfaces;
 using System;
 using System.Collections.Generic;

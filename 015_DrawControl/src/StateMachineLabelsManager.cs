@@ -4,7 +4,6 @@
  * text and attach them to the block when the matching diagram setting is on. Either way, the block
  * is redrawn.
  */
-using DrawControl.Consts;
 using DrawControl.Blocks.StateMachine;
 using MindFusion.Diagramming.Wpf;
 using System;

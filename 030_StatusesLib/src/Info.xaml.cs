@@ -338,7 +338,7 @@ namespace StatusesLib
                           "\r\nDelay:\t\t\t\t" + cd.CAN_Delay + " samples";
                     break;
 
-                case SyvaZo.Shared.ChannelType.Serial:
+                case SyvaZo.Shared.ChannelType.RS_232:
                     txt += "\r\nBaud rate:\t\t\t" + cd.Rs232_BaudRate + " bits/sec" +
                           "\r\nPort name:\t\t\t" + cd.Rs232_PortName +
                           "\r\nParity:\t\t\t\t" + cd.Rs232_Parity +
@@ -354,13 +354,13 @@ namespace StatusesLib
                     txt += "\r\nSimulator mode!";
                     break;
 
-                case SyvaZo.Shared.ChannelType.UDP_User1:
+                case SyvaZo.Shared.ChannelType.User1UDP:
                     txt += "\r\nUser1 Debug over UDP:" +
                           "\r\nPort:\t\t\t\t" + cd.ET_Port +
                           "\r\nIP:\t\t\t\t" + cd.ET_IP_Str;
                     break;
 
-                case SyvaZo.Shared.ChannelType.Serial_User1:
+                case SyvaZo.Shared.ChannelType.User1RS232:
                     txt += "\r\nUser1 Tests over RS-232:" +
                           "\r\nBaud rate:\t\t\t" + cd.Rs232_BaudRate + " bits/sec" +
                           "\r\nPort name:\t\t\t" + cd.Rs232_PortName +

@@ -76,7 +76,7 @@ namespace TerminalControls
             {
                 // On these channel types an empty line is still sent as a real message rather than
                 // as an empty mnemonic.
-                if (ct == ChannelType.STANDARD_RS232 || ct == ChannelType.ECAN)
+                if (ct == ChannelType.RS_232 || ct == ChannelType.CAN)
                     message = "ADoNothing";
 
                 _Mnemonic = message;

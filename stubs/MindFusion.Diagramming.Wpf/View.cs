@@ -4,7 +4,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 using System.Windows.Media;
 using MindFusion.Diagramming.Wpf.Behaviors;
 using MindFusion.Diagramming.Wpf.Commands;
@@ -13,6 +12,7 @@ namespace MindFusion.Diagramming.Wpf
 {
     public enum Behavior { Modify, DrawShapes, DrawLinks, LinkShapes, Pan, Selection, DoNothing, Custom }
     public enum MouseButtonActions { None, Select, Pan, Zoom, Cancel }
+    public enum MouseButton { Left, Middle, Right }
 
     /// <summary>The control that behaviours act on.</summary>
     public abstract class InteractionTarget : ContentControl { }

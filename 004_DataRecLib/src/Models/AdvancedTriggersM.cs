@@ -184,6 +184,48 @@ namespace DataRecLib.Models
                 Triggers.Add(new TriggerM(generalDataM, i));
             }
         }
+
+        /// <summary>
+        /// The scope's triggers, on recorder system 1 and without the recording tool's commands.
+        /// Any change of a trigger raises OnDescriptionChanged.
+        /// </summary>
+        internal AdvancedTriggersM()
+        {
+            _RecSysID = 1;
+            for (int i = 1; i <= 3; i++)
+            {
+                var trigger = new TriggerM(null, i);
+                trigger.PropertyChanged += (s, e) => OnDescriptionChanged?.Invoke();
+                Triggers.Add(trigger);
+            }
+            PropertyChanged += (s, e) => OnDescriptionChanged?.Invoke();
+        }
+
+        public event Action OnDescriptionChanged;
+
+        /// <summary>
+        /// The description on one line, for the scope's summary.
+        /// </summary>
+        internal string CreateTriggersDescriptionScope() =>
+            string.Join("  ", CreateTriggersDescription().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+
+        internal void SetToOneNoneTrigger()
+        {
+            NumOfTriggers = 1;
+            Triggers[0].TrgrType = 0;
+        }
+
+        /// <summary>
+        /// One trigger on the parameter and level that the suggested signals go with: a change of
+        /// PosRef or MotionStat, or a rising edge of the other references.
+        /// </summary>
+        internal void ApplyBuiltInTemplate(SuggestVectorsModel suggestVectorsM)
+        {
+            suggestVectorsM.GetParamAndTriggerVal(Triggers[0].TrgrValue, out var mnemonic, out var value);
+            NumOfTriggers = 1;
+            Triggers[0].SetSuggestValues(mnemonic, mnemonic == "PosRef" || mnemonic == "MotionStat" ? 3 : 5, -1, 0);
+            Triggers[0].TrgrValue = value;
+        }
         /// <summary>
         /// Setting Axis already pushes the axis to every trigger; each trigger's own Connect then
         /// gets it again.

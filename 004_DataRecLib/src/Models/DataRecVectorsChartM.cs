@@ -42,6 +42,16 @@ namespace DataRecLib.Models
         public event Action<string> SetAllChartsToAxis;
 
         public bool IsOscil { get; }
+        private string _Axis;
+
+        /// <summary>
+        /// The current axis; vectors on the active axis ("?") are shown again for it.
+        /// </summary>
+        public string Axis
+        {
+            get => _Axis;
+            set { _Axis = value; Vectors.ForEach(v => v.Refresh()); }
+        }
         public int ChartIndex { get; set; }
         public List<DataRecVectorM> Vectors { get; } = new List<DataRecVectorM>();
         public ObservableCollection<DataRecVectorView> VectorsViews { get; } = new ObservableCollection<DataRecVectorView>();
@@ -207,22 +217,22 @@ namespace DataRecLib.Models
             return true;
         }
 
-        public void WriteChartToXML(XmlTextWriterExt writer, string sectionName)
+        public void WriteChartToXML(XmlTextWriterExt writer, string sectionName, int nTabs = 1)
         {
-            writer.StartSection(sectionName, 1);
-            writer.WriteNode(TitleS, _Title ?? "", 2);
-            writer.WriteNode(UseDefaultTitleS, UseDefaultTitle.ToString(), 2);
-            writer.WriteNode(IsChartEnabledS, IsChartEnabled.ToString(), 2);
-            writer.WriteNode(IsShowMeasurementsS, IsShowMeasurements.ToString(), 2);
-            writer.WriteNode(IsEqualScaleS, IsEqualScale.ToString(), 2);
-            writer.WriteNode(BgColorS, BgColor.ToString(), 2);
-            writer.WriteNode(GridColorS, GridColor.ToString(), 2);
-            writer.WriteNode(TextColorS, TextColor.ToString(), 2);
-            writer.WriteNode(HGridLinesS, NumOfHorizontalGridLines.ToString(CultureInfo.InvariantCulture), 2);
-            writer.WriteNode(VGridLinesS, NumOfVerticalGridLines.ToString(CultureInfo.InvariantCulture), 2);
+            writer.StartSection(sectionName, nTabs);
+            writer.WriteNode(TitleS, _Title ?? "", nTabs + 1);
+            writer.WriteNode(UseDefaultTitleS, UseDefaultTitle.ToString(), nTabs + 1);
+            writer.WriteNode(IsChartEnabledS, IsChartEnabled.ToString(), nTabs + 1);
+            writer.WriteNode(IsShowMeasurementsS, IsShowMeasurements.ToString(), nTabs + 1);
+            writer.WriteNode(IsEqualScaleS, IsEqualScale.ToString(), nTabs + 1);
+            writer.WriteNode(BgColorS, BgColor.ToString(), nTabs + 1);
+            writer.WriteNode(GridColorS, GridColor.ToString(), nTabs + 1);
+            writer.WriteNode(TextColorS, TextColor.ToString(), nTabs + 1);
+            writer.WriteNode(HGridLinesS, NumOfHorizontalGridLines.ToString(CultureInfo.InvariantCulture), nTabs + 1);
+            writer.WriteNode(VGridLinesS, NumOfVerticalGridLines.ToString(CultureInfo.InvariantCulture), nTabs + 1);
             foreach (var vector in Vectors)
-                vector.WriteVectorToXML(writer, 2);
-            writer.EndSection(1);
+                vector.WriteVectorToXML(writer, nTabs + 1);
+            writer.EndSection(nTabs);
         }
 
         /// <summary>

@@ -914,7 +914,7 @@ namespace DataRecLib.Models
         /// Defaults are applied only for built-in templates; loads and read-backs just empty the
         /// charts.
         /// </summary>
-        private void ClearAllCharts(bool isSetToDefaults)
+        internal void ClearAllCharts(bool isSetToDefaults)
         {
             foreach (var chart in DataRecChartMs)
             {

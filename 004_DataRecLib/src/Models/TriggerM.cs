@@ -164,11 +164,11 @@ namespace DataRecLib.Models
         }
 
         /// <summary>
-        /// E.g. "T1: APosRef Greater than 100".
+        /// E.g. "APosRef Greater than 100".
         /// </summary>
         public string CreateTriggerDescription()
         {
-            var text = $"T{TriggerID}: {GetTriggerFullParam()} {Charter.About.TriggerType.GetTriggerTypeStr(TrgrType)}";
+            var text = $"{GetTriggerFullParam()} {Charter.About.TriggerType.GetTriggerTypeStr(TrgrType)}";
             if (TrgrType != TT_None)
                 text += " " + TrgrValue.ToString(CultureInfo.InvariantCulture);
             if (IsRangeType)

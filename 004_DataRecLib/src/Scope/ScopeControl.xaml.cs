@@ -97,9 +97,9 @@ namespace DataRecLib.Scope
             _ChartsV.DataContext = _ChartsM;
             BRD_Ctrl.DataContext = new { _StatusM, _CommonM };
 
-            TAB_Scope.AddButton("General, Triggers", QualaTix.Local.Tab_GeneralTriggers);
-            TAB_Scope.AddButton("Charts Setup", QualaTix.Local.Tab_ChartsSetup);
-            TAB_Scope.AddButton(ScopeStr, QualaTix.Local.Tab_ScopeDisplay);
+            TAB_Scope.AddButton("General, Triggers");
+            TAB_Scope.AddButton("Charts Setup");
+            TAB_Scope.AddButton(ScopeStr);
             TAB_Scope.ButtonClickedEvent += TabButtonsOnButtonClickedEvent;
             // Restores the saved tab, falling back to "General, Triggers" if the setting can't be
             // read; the handler is subscribed on the line before.

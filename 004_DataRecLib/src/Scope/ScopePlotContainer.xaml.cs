@@ -324,7 +324,7 @@ namespace DataRecLib.Scope
             _DataUploadM.Stop();
             _ChartTimer.Stop();
 
-            _ScopeContainer.Status.RefreshState(_DataCollect);
+            _ScopeContainer.Status.RefreshState(_DataCollect, null);
 
             _ChartManager.OnStop();
             // Dispatcher.Invoke runs the redraw on the control's UI thread and waits for it,
@@ -488,7 +488,7 @@ namespace DataRecLib.Scope
                 CommonM common = _ScopeContainer.Common;
                 AdvancedTriggersM triggers = _ScopeContainer.Triggers.Triggers;
                 // IndexOfTriggerLocation falls back to 0 when the run did not trigger.
-                DataRecHeader recordHeader = new(1)
+                Charter.DataRecHeader recordHeader = new(1)
                 {
                     ActualLengthOfRecordedData = actualLengthOfRecordedData * _DataCollect.VisibleSignals.Count,
                     RequestedLengthOfRecordedData = common.DataScopeCount * _DataCollect.VisibleSignals.Count,
@@ -508,7 +508,7 @@ namespace DataRecLib.Scope
                 recordHeader.TriggersLogic[1] = triggers.T2T3LogicalConnection;
                 for (int i = 0; i < triggers.NumOfTriggers; i++)
                 {
-                    TriggerParamsValues trigVal = triggers.Triggers[i].GetValues();
+                    var trigVal = triggers.Triggers[i].GetValues();
                     recordHeader.TriggersHeader[i].TrigParamsVals = trigVal;
                 }
 
@@ -517,7 +517,7 @@ namespace DataRecLib.Scope
                     // Each visible signal is recorded with its CAN description id, in the same
                     // order as the data lines.
                     int id = CommAPIWrapper.GetCanDescriptionFromParameter(signalInfo.Signal);
-                    recordHeader.Params.Add(new RecParamHeader(id, signalInfo.Signal, 0));
+                    recordHeader.Params.Add(new Charter.RecParamHeader(id, signalInfo.Signal, 0));
                 }
 
                 GraphAboutData graphAbout = new();

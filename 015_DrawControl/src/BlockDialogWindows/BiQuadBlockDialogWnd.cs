@@ -18,7 +18,6 @@ using DrawControl.Utilities;
 using QualaTix;
 using PCSuiteCommons;
 using PCSuiteCommons.CustomControls;
-using PCSuiteCommons.WPFHelpers;
 using System.Windows.Threading;
 
 namespace DrawControl.BlockDialogWindows

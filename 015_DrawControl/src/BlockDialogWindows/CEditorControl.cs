@@ -19,7 +19,6 @@ using ICSharpCode.AvalonEdit.Highlighting.Xshd;
 using ICSharpCode.AvalonEdit.Indentation.CSharp;
 using ICSharpCode.AvalonEdit.Rendering;
 using PCSuiteCommons;
-using PCSuiteCommons.WPFHelpers;
 
 namespace DrawControl.BlockDialogWindows
 {

@@ -17,7 +17,6 @@ using DrawControl.Models.Diagrams;
 using QualaTix;
 using PCSuiteCommons;
 using PCSuiteControls.ParameterSelection;
-using PCSuiteControls.UserControls;
 using System.Windows;
 
 namespace DrawControl.BlockDialogWindows

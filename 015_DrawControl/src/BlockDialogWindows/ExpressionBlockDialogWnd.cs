@@ -17,7 +17,6 @@ using System;
 using System.Windows.Threading;
 using DrawControl.BlocksLibrary;
 using PCSuiteCommons;
-using PCSuiteCommons.WPFHelpers;
 
 namespace DrawControl.BlockDialogWindows
 {

@@ -5,6 +5,7 @@
  * the scheme's mode, with changes arriving through DCModeManager while the window is open. Tune
  * mode blocks editing of both.
  */
+using DrawControl.Blocks;
 using DrawControl.Blocks.StateMachine;
 using DrawControl.Models.Diagrams;
 using QualaTix;

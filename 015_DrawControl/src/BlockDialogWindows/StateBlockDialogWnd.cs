@@ -17,7 +17,6 @@ using DrawControl.Enums;
 using DrawControl.BlockDialogWindows.SpecialAreas;
 using DrawControl.Models.Diagrams;
 using System.Windows.Threading;
-using DrawControl.Behaviors.Bending;
 using Xceed.Wpf.Toolkit.Chromes;
 using DrawControl.Blocks;
 using QualaTix;

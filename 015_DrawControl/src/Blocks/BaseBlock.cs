@@ -14,14 +14,9 @@ using System.Windows.Media;
 using System.Xml;
 using DrawControl.Enums;
 using DrawControl.Interfaces;
-using DrawControl.Propreties;
-using DrawControl.Implementations;
 using MindFusion.Diagramming.Wpf;
-using MindFusion.Svg.Wpf;
 using System.IO;
-using MindFusion.Svg;
 using DrawControl.Blocks.StateMachine;
-using DrawControl.Blocks.PythonicCode;
 
 namespace DrawControl.Blocks
 {

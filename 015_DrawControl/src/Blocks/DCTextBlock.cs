@@ -6,7 +6,6 @@
 using System;
 using System.Linq.Expressions;
 using System.Windows.Media;
-using DrawControl.DataModels;
 using DrawControl.Interfaces;
 using DrawControl.Views.Diagrams;
 using MindFusion.Diagramming.Wpf;

@@ -8,28 +8,20 @@
  * swaps in a new Root, so it must re-wire every block itself.
  */
 using SyvaZo.Services;
-using CharterLib.Helpers;
 using DrawControl.Blocks.Ports.Blocks;
 using DrawControl.Blocks.StateMachine;
-using DrawControl.BlockTemplates;
 using DrawControl.DiagramSettings;
 using DrawControl.Enums;
 using DrawControl.Find.Models;
 using DrawControl.Interfaces;
-using DrawControl.LinkManager;
 using DrawControl.Models.Diagrams;
 using DrawControl.Utilities;
-using DrawControl.ViewModels.Diagrams;
 using DrawControl.Views.Diagrams;
-using DrawControl.Views.TuneMode.Monitor.Scope.GraphicScrop.GraphicalStatus;
-using DrawControl.Views.TuneMode.Monitor.Scope.Instruments;
 using GeneralComms;
 using GeneralServices;
 using MindFusion.Diagramming.Wpf;
 using QualaTix;
-using QualaTix.Languages;
 using PCSuiteControls;
-using PCSuiteControls.Dialogs;
 using StatusesLib;
 using System;
 using System.Collections.Generic;

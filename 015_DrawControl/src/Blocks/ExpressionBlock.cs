@@ -10,6 +10,7 @@ using DrawControl.BlockDialogWindows;
 using DrawControl.BlocksLibrary;
 using DrawControl.Views.Diagrams;
 using MindFusion.Diagramming.Wpf;
+using RenderOptions = MindFusion.Diagramming.Wpf.RenderOptions;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Media;

@@ -8,6 +8,7 @@ using DrawControl.BlockDialogWindows;
 using DrawControl.Interfaces;
 using DrawControl.Views.Diagrams;
 using MindFusion.Diagramming.Wpf;
+using RenderOptions = MindFusion.Diagramming.Wpf.RenderOptions;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;

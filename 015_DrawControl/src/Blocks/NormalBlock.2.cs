@@ -1,5 +1,5 @@
 /*
- * Holds the saved data of a diagram block and manages the text labels drawn on it. NormalBlockData
+ * Holds the saved data of a diagram block and manages the text labels drawn on it. ActionData
  * keeps the block's Type, ID, parameter values and editable C code. It reads everything else
  * (ports, flags, default code) from the definition registered in BlocksDB under that Type, so Type
  * must be set before any of those members are used. Its C code is split into idle, run and
@@ -23,7 +23,7 @@ using PCSuiteCommons.CustomControls;
 
 namespace DrawControl.Blocks
 {
-    public class NormalBlockData
+    public class ActionData
     {
         /// <summary>
         /// Function name suffixes; GetFunctionCode joins them with Type to build the signature and
@@ -125,7 +125,7 @@ namespace DrawControl.Blocks
             return OutputPortsData.Select(output => output.Name).ToList();
         }
 
-        public NormalBlockData()
+        public ActionData()
         {
 
         }
@@ -133,7 +133,7 @@ namespace DrawControl.Blocks
         /// <summary>
         /// Copy constructor.
         /// </summary>
-        public NormalBlockData(NormalBlockData other)
+        public ActionData(ActionData other)
         {
             // The ID setter writes DataChanged, so the copy runs with IgnoreDataChanged set and
             // clears it afterwards. Type is copied first because the registry-backed members read
@@ -147,7 +147,7 @@ namespace DrawControl.Blocks
             DCModeManager.Instance.IgnoreDataChanged = false;
         }
 
-        public NormalBlockData(XmlElement xmlElement)
+        public ActionData(XmlElement xmlElement)
         {
             LoadFromXml(xmlElement);
         }

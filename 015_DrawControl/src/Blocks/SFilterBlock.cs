@@ -11,11 +11,10 @@ using System.Windows.Media;
 
 using DrawControl.BlockDialogWindows;
 using DrawControl.BlocksLibrary;
-using DrawControl.Controllers;
 using DrawControl.Views.Diagrams;
 
 using MindFusion.Diagramming.Wpf;
-using MindFusion.Drawing.Wpf;
+using RenderOptions = MindFusion.Diagramming.Wpf.RenderOptions;
 
 using QualaTix;
 

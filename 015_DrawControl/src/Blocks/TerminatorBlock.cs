@@ -9,6 +9,7 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using MindFusion.Diagramming.Wpf;
+using RenderOptions = MindFusion.Diagramming.Wpf.RenderOptions;
 using DrawControl.Blocks.Ports.Data;
 using DrawControl.BlocksLibrary;
 

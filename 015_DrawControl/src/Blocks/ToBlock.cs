@@ -8,6 +8,7 @@
  */
 using System.Windows;
 using MindFusion.Diagramming.Wpf;
+using RenderOptions = MindFusion.Diagramming.Wpf.RenderOptions;
 using System.Windows.Media;
 using DrawControl.Blocks.Ports.Data;
 using System.Xml;

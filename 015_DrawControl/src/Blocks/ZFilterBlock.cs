@@ -11,6 +11,7 @@ using DrawControl.BlockDialogWindows;
 using DrawControl.Views.Diagrams;
 using DrawControl.BlocksLibrary;
 using MindFusion.Diagramming.Wpf;
+using RenderOptions = MindFusion.Diagramming.Wpf.RenderOptions;
 using QualaTix;
 using System;
 using System.Windows;

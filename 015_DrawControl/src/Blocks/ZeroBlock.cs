@@ -6,6 +6,7 @@
  */
 using System.Windows;
 using MindFusion.Diagramming.Wpf;
+using RenderOptions = MindFusion.Diagramming.Wpf.RenderOptions;
 using System.Windows.Media;
 using DrawControl.Interfaces;
 using DrawControl.Blocks.Ports.Data;

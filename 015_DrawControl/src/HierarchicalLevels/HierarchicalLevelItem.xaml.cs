@@ -4,7 +4,6 @@
  */
 using DrawControl.Blocks.StateMachine;
 using DrawControl.Blocks.Subsystem;
-using DrawControl.Helpers;
 using DrawControl.Interfaces;
 using DrawControl.Views.Diagrams;
 using PCSuiteCommons;

@@ -20,7 +20,6 @@ namespace DrawControl.Models
     using DrawControl.DiagramSettings;
     using DrawControl.Links;
     using DrawControl.Models.Diagrams;
-    using DrawControl.Models.Exec;
     using DrawControl.Utilities;
     using DrawControl.Watch;
     using MindFusion.Diagramming;

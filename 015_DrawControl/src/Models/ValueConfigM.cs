@@ -3,7 +3,7 @@
  */
 namespace DrawControl.Models
 {
-    using ToolsLib.UserPanels.EntryData;
+    using static ToolsLib.UserPanels.EntryData;
     public class ValueConfigM
     {
         public ConditionType ValueCondition { get; set; }

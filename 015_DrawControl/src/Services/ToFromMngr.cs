@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using QualaTix;
 using System.Windows;
 using MindFusion.Diagramming.Wpf;
-using DrawControl.Blocks.ToFromBlocks;
 using DrawControl.Blocks;
 using SyvaZo.Services;
 

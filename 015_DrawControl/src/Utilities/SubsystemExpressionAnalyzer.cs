@@ -6,9 +6,7 @@
  */
 using System.Collections.Generic;
 using System.Linq;
-using DrawControl.DataProperties;
 using DrawControl.Services;
-using DrawControl.Serializable.DataProperties;
 using QualaTix;
 
 namespace DrawControl.Utilities

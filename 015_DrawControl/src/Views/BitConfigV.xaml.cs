@@ -3,7 +3,6 @@
  */
 using PCSuiteCommons;
 using DrawControl.Enums;
-using DrawControl.Views.BlockControls;
 
 namespace DrawControl.Views
 {

@@ -70,7 +70,7 @@ namespace DataRecLib.Scope.Models {
         /// marker labels, then the boundary lines.
         /// </summary>
         public void AfterDraw() {
-            if (_ScopeContainer.Common.ScopeMode == ScopeMode.Oscilloscope) {
+            if (_ScopeContainer.Common.ScopeMode == ScopeModes.Oscilloscope) {
                 DrawOscilloscopeGridLines();
             } else {
                 throw new NotImplementedException("Only 'Oscilloscope' mode is currently supported");

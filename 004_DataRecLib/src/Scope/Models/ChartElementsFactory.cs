@@ -83,8 +83,8 @@ namespace DataRecLib.Scope.Models
         }
 
         public static Steema.TeeChart.Tools.Annotation CreateAnnotation(TChart chart, Color textColor, bool borderVisible, bool active,
-                                                                        StringAlignment textAlign, bool autoSize, bool transparentBG,
-                                                                        Color bgColor)
+                                                                        StringAlignment textAlign, bool autoSize = true, bool transparentBG = true,
+                                                                        Color bgColor = default)
         {
             var result = new Steema.TeeChart.Tools.Annotation(chart.Chart);
             result.Shape.Font.Color = textColor;
@@ -103,7 +103,7 @@ namespace DataRecLib.Scope.Models
             return result;
         }
 
-        public static Steema.TeeChart.Tools.ColorLine CreateMarker(TChart chart, Steema.TeeChart.Axis axis, int penWidth, bool active)
+        public static Steema.TeeChart.Tools.ColorLine CreateMarker(TChart chart, Steema.TeeChart.Axis axis, int penWidth, bool active = false)
         {
             // Draggable line bound to the given axis, in that axis's pen color; DragRepaint
             // redraws the chart while it is dragged.

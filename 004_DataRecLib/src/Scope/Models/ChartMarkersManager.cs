@@ -78,7 +78,7 @@ namespace DataRecLib.Scope.Models
             _VMarker1.DragLine += (s, e) => OnVMarkerDragged();
             _VMarker2.DragLine += (s, e) => OnVMarkerDragged();
 
-            _VMarkersAnnotation = ChartElementsFactory.CreateAnnotation(chart, Color.Black, showText: true, angleText: false, aliment: StringAlignment.Center);
+            _VMarkersAnnotation = ChartElementsFactory.CreateAnnotation(chart, Color.Black, borderVisible: false, active: true, textAlign: StringAlignment.Center);
 
             // Annotation positions depend on the current margins and sizes, so they are recomputed
             // right before every series draw.
@@ -234,7 +234,7 @@ namespace DataRecLib.Scope.Models
 
                 Color signalColor = chartData.FastLine.Color;
                 // Each value box takes its signal's line colour so it can be matched to its trace.
-                Annotation vAnnotation = ChartElementsFactory.CreateAnnotation(_TChart, signalColor, showText: false, angleText: false, aliment: StringAlignment.Center);
+                Annotation vAnnotation = ChartElementsFactory.CreateAnnotation(_TChart, signalColor, borderVisible: false, active: false, textAlign: StringAlignment.Center);
                 var signalMarkersManager = new SignalMarkersManager(_TChart, vAnnotation, chartData);
 
                 _SignalToMarkersManager.Add(signal, signalMarkersManager);

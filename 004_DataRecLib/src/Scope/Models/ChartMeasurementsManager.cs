@@ -120,7 +120,7 @@ namespace DataRecLib.Scope.Models
                     continue;
                 }
                 Color signalColor = Charter.ChartDataToZData.MColorToDColor(signalVecPair.VectorM.Color);
-                Steema.TeeChart.Tools.Annotation annotation = ChartElementsFactory.CreateAnnotation(_TChart, signalColor, showText: true, angleText: true, aliment: StringAlignment.Near, false, false, bgColor);
+                Steema.TeeChart.Tools.Annotation annotation = ChartElementsFactory.CreateAnnotation(_TChart, signalColor, borderVisible: true, active: true, textAlign: StringAlignment.Near, false, false, bgColor);
                 var data = new SignalMeasurData(annotation, signalVecPair.VectorM.Measurement1Idx, signalVecPair.VectorM.Measurement2Idx);
 
                 _SignalToMeasurData.Add(signalVecPair.Signal, data);
@@ -149,7 +149,7 @@ namespace DataRecLib.Scope.Models
             else if (containsMeasurements)
             {
                 Color signalColor = Charter.ChartDataToZData.MColorToDColor(data.Color);
-                Steema.TeeChart.Tools.Annotation annotation = ChartElementsFactory.CreateAnnotation(_TChart, signalColor, showText: true, angleText: true, aliment: StringAlignment.Near, false, false, _BGColor);
+                Steema.TeeChart.Tools.Annotation annotation = ChartElementsFactory.CreateAnnotation(_TChart, signalColor, borderVisible: true, active: true, textAlign: StringAlignment.Near, false, false, _BGColor);
                 var measurData = new SignalMeasurData(annotation, data.Measurement1Idx, data.Measurement2Idx);
                 _SignalToMeasurData.Add(data.Signal, measurData);
             }

@@ -68,7 +68,7 @@ namespace DataRecLib.Scope.Models
             // Uses the connection data of the shared wrapper, so this instance reaches the same
             // device as the main connection.
             var ret = _ScopeUploadAPI.Connect(CommAPIWrapper.Instance.CurrentConnectionData, false);
-            if (ret != SyvaZo.Shared.ConnectResult.ConnectionSuccess)
+            if (ret != SyvaZo.Shared.ConnectResult.Success)
             {
                 OnError?.Invoke($"Failed connecting dedicated 'ScopeUpload' SyvaZo instance; Error={ret}");
             }

@@ -27,6 +27,34 @@ namespace PCSuite.Wizards.Config
 	public partial class ConfigSystemStructure : IWizardPage
 	{
 		/// <summary>
+		/// The values of ControllerType: the index in the controller combo, -1 when nothing is
+		/// picked.
+		/// </summary>
+		public static class ControllerTypeEnum
+		{
+			public const int Unknown = -1;
+			public const int Centrali = 0;
+			public const int AG300 = 1;
+		}
+
+		/// <summary>
+		/// The values of AmplifierType: the index in the amplifier combo of the current controller,
+		/// -1 when nothing is picked. The last entry of each combo is the external pulse/direction
+		/// amplifier (see IsExternalPDAmplifier).
+		/// </summary>
+		public static class AmplifierTypeEnum
+		{
+			public const int Unknown = -1;
+			public const int CiAmp = 0;
+			public const int CiExternalAndCiPd = 1;
+			public const int CiExternalAndMPd = 2;
+			public const int AG300IntPWM = 0;
+			public const int AG300IntLinear = 1;
+			public const int ExternalAnalog = 2;
+			public const int ExternalPulse = 3;
+		}
+
+		/// <summary>
 		/// -1 means nothing is picked, and 0 and 1 are the only controller indices the amplifier
 		/// logic reacts to.
 		/// </summary>

@@ -8,11 +8,8 @@
  * DisableNotSelectedTabs and EnableAllTabs.
  */
 using DrawControl.Blocks;
-using DrawControl.Blocks.DraggingPorts.Blocks;
-using DrawControl.Blocks.Ports.Abstract;
 using DrawControl.Blocks.Ports.Blocks;
 using DrawControl.Blocks.StateMachine;
-using DrawControl.Blocks.VectorSplitter;
 using DrawControl.Models.Diagrams;
 using DrawControl.Utilities;
 using MindFusion.Diagramming.Wpf;

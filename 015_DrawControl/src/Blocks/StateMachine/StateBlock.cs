@@ -11,7 +11,6 @@
 using DrawControl.BlockDialogWindows;
 using DrawControl.Blocks.Ports.Blocks;
 using DrawControl.BlocksLibrary;
-using DrawControl.Comparers;
 using DrawControl.Interfaces;
 using DrawControl.Links;
 using DrawControl.Models.Diagrams;

@@ -9,7 +9,6 @@
  * StateMachineData element, and the order of its children matters when loading.
  */
 using SyvaZo;
-using DrawControl.AxisServices;
 using DrawControl.BlockDialogWindows;
 using DrawControl.Blocks.Ports.Blocks;
 using DrawControl.Blocks.Properties;
@@ -27,7 +26,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Xml;
 using SyvaZo.Services;
-using DrawControl.Blocks.ContainerBlocks.StateMachine;
 
 namespace DrawControl.Blocks.StateMachine
 {

@@ -11,7 +11,6 @@ using DrawControl.Blocks.Ports.Blocks;
 using DrawControl.Blocks.Properties;
 using DrawControl.Blocks.Subsystem;
 using DrawControl.Enums;
-using DrawControl.Helpers;
 using DrawControl.Interfaces;
 using DrawControl.Utilities;
 using MindFusion.Diagramming.Wpf;

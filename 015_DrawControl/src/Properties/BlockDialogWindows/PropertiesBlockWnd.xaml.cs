@@ -8,21 +8,17 @@
  */
 namespace DrawControl.Properties.BlockDialogWindows {
 using DrawControl.Blocks;
-using DrawControl.Blocks.BlockOne;
-using DrawControl.Blocks.BlockState;
 using DrawControl.Blocks.Ports.Data;
 using DrawControl.Blocks.Properties;
 using DrawControl.Blocks.StateMachine;
 using DrawControl.Blocks.Subsystem;
 using DrawControl.DiagramSettings;
 using DrawControl.Enums;
-using DrawControl.Exceptions;
 using DrawControl.Interfaces;
 using DrawControl.Modes;
 using DrawControl.Utilities;
 
 using GeneralServices;
-using GeneralServices.DNDListener;
 using PCSuiteCommons;
 
 

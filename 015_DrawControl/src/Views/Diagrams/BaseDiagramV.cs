@@ -6,12 +6,10 @@
  * the zoom to 100, either around the visible centre or at scroll position zero.
  */
 using MindFusion.Diagramming.Wpf;
-using MindFusion.Diagramming.Wpf.Layout;
 using DrawControl.Links;
 using DrawControl.Models.Diagrams;
 using QualaTix;
 using PCSuiteCommons;
-using PCSuiteCommons.Providers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -19,7 +17,6 @@ using Microsoft.Win32;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Effects;
 using MindFusion.Diagramming.Wpf.Behaviors;
-using PCSuiteCommons.Dialogs;
 using DrawControl.DiagramContextMenu;
 using DrawControl.DiagramEventHandlers;
 using DrawControl.Models;

@@ -9,7 +9,6 @@
  */
 using SyvaZo.Services;
 using DrawControl.Blocks;
-using DrawControl.Blocks.VectorSplitter;
 using DrawControl.BlocksLibrary;
 using DrawControl.Utilities;
 using GeneralComms;
