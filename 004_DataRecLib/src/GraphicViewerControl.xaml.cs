@@ -1121,6 +1121,14 @@ namespace DataRecLib
         #endregion //TABS
 
         #region ExternalCommunication
+        /// <summary>
+        /// Shows a recording uploaded elsewhere as if this control had uploaded it.
+        /// </summary>
+        public void SetRecUploadResult(RecUploadResult res)
+        {
+            System.Threading.Tasks.Task.Run(() => PostHandling(res));
+        }
+
         public void SaveCurrentSettingsToDefaultFile()
         {
             _DataRecording.GeneralDataM.SaveToXML(FatherPageNameForDefaultDataRecSettingsFile);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Media;
 
+using Charter;
 using CharterLib;
 
 namespace DataRecLib.Models
@@ -22,6 +23,18 @@ namespace DataRecLib.Models
             public Vector(int canCode)
             {
                 CanCode = canCode;
+            }
+
+            public Vector(int canCode, Color color) : this(canCode, color, "None", "None")
+            {
+            }
+
+            /// <summary>
+            /// The measurements by their index in ChartProperties.MeasurementsStrings.
+            /// </summary>
+            public Vector(int canCode, Color color, int measure1Idx, int measure2Idx, bool isScatter = false)
+                : this(canCode, color, ChartProperties.MeasurementsStrings[measure1Idx], ChartProperties.MeasurementsStrings[measure2Idx], isScatter)
+            {
             }
 
             public Vector(int canCode, Color color, string measure_1, string measure_2, bool isScatter = false)
@@ -55,6 +68,15 @@ namespace DataRecLib.Models
 
         public double Period;
         public double Gap;
+
+        public RecDataSetup() { }
+
+        public RecDataSetup(double period, double gap, bool useActiveAxis)
+        {
+            Period = period;
+            Gap = gap;
+            UseActiveAxis = useActiveAxis;
+        }
 
         /// <summary>
         /// -1 is the initial value, before any resolution is set.
