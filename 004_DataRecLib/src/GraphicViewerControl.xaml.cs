@@ -1122,6 +1122,26 @@ namespace DataRecLib
 
         #region ExternalCommunication
         /// <summary>
+        /// Adds the parameter with CAN description ccc to chart chartIdx (from 0) of the setup.
+        /// </summary>
+        public void AddVectorFromDraw(int chartIdx, int ccc)
+        {
+            var pd = ParameterCanDescriptionHandler.ParameterDataFromCanDescription(ccc);
+            if (pd != null)
+                _DataRecording.GeneralDataM.DataRecChartMs[chartIdx].AddVector(new DataRecVectorM(pd.ParameterAxis, pd.ParameterFullData.Mnemonic, pd.ParameterIndex), true);
+        }
+
+        /// <summary>
+        /// The first trigger watches the parameter with CAN description ccc.
+        /// </summary>
+        public void SetTriggerFromDraw(int ccc)
+        {
+            var pd = ParameterCanDescriptionHandler.ParameterDataFromCanDescription(ccc);
+            if (pd != null)
+                _DataRecording.GeneralDataM.AdvancedTriggersModel.Triggers[0].SetTrigger(pd.ParameterAxis, pd.ParameterFullData.Mnemonic, pd.ParameterIndex);
+        }
+
+        /// <summary>
         /// Shows a recording uploaded elsewhere as if this control had uploaded it.
         /// </summary>
         public void SetRecUploadResult(RecUploadResult res)

@@ -53,6 +53,16 @@ namespace DrawLib
         }
         public Action TableRefreshed { get; set; }
         /// <summary>
+        /// Set by any edit of the synchronized controls; a finished upload or download and
+        /// Disconnect clear it.
+        /// </summary>
+        public bool DataChanged { get; private set; }
+        /// <summary>
+        /// True while the AGenData elements are being read or written one by one, until the table
+        /// is refreshed or an error ends the pass.
+        /// </summary>
+        public bool RefreshingTable { get; private set; }
+        /// <summary>
         /// The axis to communicate to
         /// </summary>
         public string Axis
@@ -102,7 +112,7 @@ namespace DrawLib
 
             _ECAM_Master.IsGapReadOnly = true;
 
-            _DataControlsSync = new DataControlsSync("ECAM");
+            _DataControlsSync = new DataControlsSync("ECAM", () => DataChanged = true);
 
             _DataControlsSync.UploadEndedEvent += UploadEndedEventHandler;
             _DataControlsSync.DownloadEndedEvent += DownloadEndedEventHandler;
@@ -169,6 +179,7 @@ namespace DrawLib
             _ECAM_Master.IsEnabled = false;
 
             _DataControlsSync.ClearControls();
+            DataChanged = false;
         }
         public void UploadAll()
         {
@@ -311,6 +322,7 @@ namespace DrawLib
         /// </summary>
         private void UploadEndedEventHandler(object sender, SimpleEvent_EventArgs e)
         {
+            DataChanged = false;
             ECAM_TableDataEvent_Args downloadedTable = null;
             this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
             {
@@ -337,6 +349,7 @@ namespace DrawLib
 
         private void DownloadEndedEventHandler(object sender, SimpleEvent_EventArgs e)
         {
+            DataChanged = false;
             ECAM_TableDataEvent_Args downloadedTable = null;
             List<double> master = new List<double>();
             List<double> slave = new List<double>();
@@ -371,6 +384,7 @@ namespace DrawLib
 
         private void ErrorEventHandler(object sender, SimpleEvent_EventArgs e)
         {
+            RefreshingTable = false;
             this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => { this.IsEnabled = true; }));
         }
 
@@ -402,6 +416,7 @@ namespace DrawLib
         private void StartSendingGenData()
         {
             _GenDataResults.Clear();
+            RefreshingTable = true;
 
             // Commands are sent one by one. Each reply triggers the next through
             // GenDataMessageReceived.
@@ -428,6 +443,7 @@ namespace DrawLib
                 return;
             }
 
+            RefreshingTable = false;
             int masterGap = 0;
             this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
             {

@@ -134,6 +134,28 @@ namespace DrawLib
             }
         }
 
+        /// <summary>
+        /// Reads data.FilePath into data.Table and data.Master/Slave, then sets the spline type,
+        /// slopes and master gap from the key lines; a missing key leaves 0.
+        /// </summary>
+        public static void ReadMasterSlaveFile(MasterSlaveFileData data)
+        {
+            List<double> master = data.Master, slave = data.Slave;
+            ReadMasterSlaveFile(data.FilePath, data.Table, ref master, ref slave,
+                out string splineTypeIdx, out string leftSlope, out string rightSlope, out string masterGap);
+            data.Master = master;
+            data.Slave = slave;
+            data.SplineTypeIdx = string.IsNullOrEmpty(splineTypeIdx) ? 0 : int.Parse(splineTypeIdx);
+            data.LeftSlope = string.IsNullOrEmpty(leftSlope) ? 0 : double.Parse(leftSlope);
+            data.RightSlope = string.IsNullOrEmpty(rightSlope) ? 0 : double.Parse(rightSlope);
+            data.MasterGap = string.IsNullOrEmpty(masterGap) ? 0 : int.Parse(masterGap);
+        }
+
+        public static void WriteMasterSlaveFile(MasterSlaveFileData data)
+        {
+            WriteMasterSlaveFile(data.FilePath, data.Table, data.SplineTypeIdx.ToString(), data.LeftSlope, data.RightSlope, data.MasterGap);
+        }
+
         public static void WriteMasterSlaveFile(
             string filePath, SimpleTable simpleTable_MasterSlave, 
             string splineTypeIdx, double leftSlope, double rightSlope, int masterGap)

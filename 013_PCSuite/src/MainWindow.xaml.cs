@@ -91,7 +91,7 @@ namespace PCSuite
 
             _FloatingFactories = new Dictionary<string, Func<IFloatingWindow>>
             {
-                { "Algorithms Statuses", () => new FloatingAlgsStats() { RequestToolNavigation = ChangeTool } },
+                { "Algorithms Statuses", () => new FloatingAlgsStats() { RequestToolNavigation = NavigateTo } },
                 { "Aux", () => new FloatingAux() },
                 { "Charter", () => new FloatingCharter() },
                 { "Digital Inputs", () => new FloatingDIn() },
@@ -101,12 +101,12 @@ namespace PCSuite
                 { "Error Log", () => new FloatingErrLog() },
                 { "Extended Status", () => new FloatingExtendedStat() },
                 { "Fault Snapshot", () => new FloatingFaultSnapshot() },
-                { "Gantry", () => new FloatingGantry() { OnApplied = ChangeTool } },
+                { "Gantry", () => new FloatingGantry() { OnApplied = RefreshCurrentTool } },
                 { "Graphic Status", () => new FloatingGraphicStatus(1) },
                 { "Health", () => new FloatingHealth() },
                 { "I/Os Functions", () => new FloatingIOsFuncs() },
                 { "Motions", () => new FloatingMotions() },
-                { "PIV", () => new FloatingPIV() { OnApplied = ChangeTool } },
+                { "PIV", () => new FloatingPIV() { OnApplied = RefreshCurrentTool } },
                 { "Scope", () => new FloatingScope() },
                 { "Slow Logger", () => new FloatingSlowLogger() },
                 { "Statuses", () => new FloatingStatuses() },
@@ -125,15 +125,41 @@ namespace PCSuite
 
             _Navigator = new ToolsNavigator(CTRL_MainMenu.MenuItems, InternalToolChanged,
                 () => _Snapshots.SetActiveTool(_Navigator.CurrentTool), GetSpecialInitActions());
-            foreach (string name in _Navigator.InitialFavorites)
+            // The favorites saved on the last close, in their slots; the menu file's initial
+            // favorites when none were saved.
+            List<string> saved = Enumerable.Range(1, SideBarMenu.MaxSideBarIcons)
+                .Select(i => SettingsHandler.Instance.GetSettingsDataSetDefaultOnFail($"{FavoritesPrefix}_{i}_Name", "")).ToList();
+            if (saved.Any(d => d != ""))
             {
-                CTRL_Favorites.SetItemAtTop(_Navigator.GetToolDescriptionByName(name));
+                for (int i = 0; i < saved.Count; i++)
+                {
+                    ToolDescription td = saved[i] == "" ? null : _Navigator.GetToolDescriptionByName(saved[i]);
+                    if (td != null)
+                    {
+                        td.Index = i;
+                        CTRL_Favorites.SetMenuItem(td);
+                    }
+                }
+            }
+            else
+            {
+                foreach (string name in _Navigator.InitialFavorites)
+                {
+                    CTRL_Favorites.SetItemAtTop(_Navigator.GetToolDescriptionByName(name));
+                }
             }
 
             ConnHandlerList.Instance.ConnectionsListChangedEvent += FillConnectionsCombo;
             FillConnectionsCombo();
             ShowCurrentTool();
 
+            Loaded += (s, e) =>
+            {
+                // The splash screen was the first window, so WPF made it the application's main
+                // window.
+                Application.Current.MainWindow = this;
+                WindowPositionHelper.RestoreWindowPosition(this, PcSuiteStr, null);
+            };
             Closing += MainWindow_Closing;
         }
 
@@ -250,6 +276,16 @@ namespace PCSuite
             {
                 return;
             }
+            ToolDescription td = _Navigator.GetToolDescriptionByName(name);
+            if (td == null)
+            {
+                return;
+            }
+            if (td.PageClass == ToolsNavigator.NaClassStr)
+            {
+                ModalDialogHandler.Instance.Show(td.NameLocal, CommonStrings.ToolUnderDev, EDialogTheme.Info);
+                return;
+            }
             if (_Navigator.CurrentTool != null)
             {
                 if (!_Navigator.CurrentTool.IsCanExitPage())
@@ -259,8 +295,31 @@ namespace PCSuite
                 _Navigator.CurrentTool.StatusInterface?.SetStatusControl(null);
                 _Navigator.CurrentTool.Disconnect();
             }
-            _Navigator.SetCurrentToolByName(name);
+            try
+            {
+                _Navigator.SetCurrentToolByName(name);
+            }
+            catch (Exception)
+            {
+                // A page class that can't be created has been reported by the navigator; the
+                // switch stops and the previous tool is shown again.
+            }
             ShowCurrentTool();
+        }
+
+        /// <summary>
+        /// A navigation request from a floating window names a tool or another floating window.
+        /// </summary>
+        private void NavigateTo(string name)
+        {
+            if (_FloatingFactories.ContainsKey(name))
+            {
+                OpenFloating(name);
+            }
+            else
+            {
+                ChangeTool(name);
+            }
         }
 
         private void ShowCurrentTool()
@@ -320,6 +379,17 @@ namespace PCSuite
             if (CommAPIWrapper.Instance.IsConnected && !(fw.NotForSingleAxis && CommAPIWrapper.IdentityContainer.NumberOfAxes == 1))
             {
                 fw.Connect(Axis, _ConnectionData?.Name, false);
+            }
+        }
+
+        /// <summary>
+        /// A floating window wrote parameters of this axis: the page shown on it reads them again.
+        /// </summary>
+        private void RefreshCurrentTool(string axis)
+        {
+            if (axis == Axis && _Navigator.CurrentTool?.Tool is IApplyOrRefreshData page)
+            {
+                page.RefreshAll();
             }
         }
 
@@ -394,20 +464,23 @@ namespace PCSuite
 
             ControllerIdentityContainer identity = CommAPIWrapper.IdentityContainer;
             CTRL_MainMenu.UpdateItemsVisibility(identity.NumberOfAxes, identity.IsCiMaster, identity.IsEtherCAT);
-            if (!_Navigator.CheckIfCurrentToolSupported())
-            {
-                _Navigator.HandleUnsupportedCurrentTool(_Navigator.CurrentTool?.Description.Name);
-                CC_Tool.Content = null;
-            }
 
-            // Connecting the axis combo selects the remembered axis and, through AxisChanged,
-            // records it; the tool and the rest are connected here on that axis.
+            // The axis combo selects the remembered axis without raising AxisChanged; the tool
+            // and the rest are connected here on that axis.
             _AxisCombo.AxisSelectionChangedEvent = null;
             _AxisCombo.Connect(_AxesHistory.GetLastAxisByMac());
             _AxisCombo.AxisSelectionChangedEvent = AxisChanged;
             _Navigator.Axis = Axis;
+            if (!_Navigator.CheckIfCurrentToolSupported())
+            {
+                _Navigator.HandleUnsupportedCurrentTool(_Navigator.CurrentTool?.Description.Name);
+                ShowCurrentTool();
+            }
+            else if (_Navigator.CurrentTool.BaseInterface.IsAllowedConnected())
+            {
+                _Navigator.CurrentTool.Connect(Axis);
+            }
             _Snapshots.Connect(Axis);
-            ShowCurrentTool();
             _SharedStatus.Connect(Axis);
             CiInfoHandler.Instance.Connect(Axis);
             CTRL_Info.Connect();
@@ -495,6 +568,7 @@ namespace PCSuite
             {
                 Disconnect();
             }
+            WindowPositionHelper.SaveWindowPosition(this, PcSuiteStr);
             _AxesHistory.Save();
             CTRL_Favorites.SaveToSettings(FavoritesPrefix);
             foreach (IFloatingWindow fw in _FloatingWindows.Values)

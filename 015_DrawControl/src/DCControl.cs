@@ -40,6 +40,7 @@ using MindFusion.Diagramming.Wpf;
 using SyvaZo.Shared;
 using System.Threading;
 using System.Windows.Threading;
+using DrawControl.Modes.General;
  
 namespace DrawControl
 {
@@ -1384,7 +1385,7 @@ namespace DrawControl
                 }
             }
 
-            if(_Operation == OperationType.Download && CommAPIWrapper.Instance.CurrentConnectionData.CommChannelType != ChannelType.Ipv4)
+            if(_Operation == OperationType.Download && CommAPIWrapper.Instance.CurrentConnectionData.CommChannelType != ChannelType.Ethernet)
             {
                 CTRL_InfoRegion.AddItem(Local.DCControl_DownloadIsOnlySupportedOverEthernet, DCInfoRegion.LogItemType.Error);
                 return;

@@ -15,6 +15,7 @@ using DrawControl.Enums;
 using QualaTix;
 using PCSuiteControls;
 using PCSuiteCommons;
+using DrawControl.Modes.General;
 
 namespace DrawControl
 {

@@ -25,6 +25,7 @@ using QualaTix;
 using PCSuiteCommons;
 using PCSuiteControls;
 using StatusesLib;
+using DrawControl.Modes.General;
 
 namespace DrawControl
 {

@@ -5,6 +5,7 @@
  * either side to keep the Actual values consistent.
  */
 using DrawControl.Enums;
+using DrawControl.Modes.General;
 
 namespace DrawControl;
 

@@ -83,7 +83,7 @@ namespace DrawControl
                 // Size and color must both have values here. Every block gets its own new brush of
                 // the chosen color.
                 diagramItem.FontSize = IUD_FontSize.Value.Value;
-                diagramItem.TextBrush = new SolidColorBrush(CP_FontColor.SelectedColor.Value);
+                diagramItem.TextBrush = new SolidColorBrush(CP_FontColor.SelectedColor);
                 diagramItem.TextAlignment = (TextAlignment)CBOX_FontAlignment.SelectedItem;
             }
         }

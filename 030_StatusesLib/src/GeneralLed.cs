@@ -17,7 +17,10 @@ namespace StatusesLib
             WhiteYelowNormal, // white - yelow
             WhiteOrange,
             ProgStatAll,
-            InTarget
+            InTarget,
+            // The names other hosts give the same kinds
+            Dbl = WhiteYellowOrangeRed,
+            UserProgAll = ProgStatAll
         }
 
         private object _Tooltip;// old tooltip

@@ -20,6 +20,7 @@ namespace MindFusion.Diagramming.Wpf
     public enum AutoResize { None, RightAndDown, AllDirections, ToHide }
     public enum LinkTextStyle { Center, Follow, Rotated, OverLongestSegment, MiddleSegment }
     public enum GridStyle { Points, Lines, Crosses }
+    public enum SnapToAnchor { OnCreate, OnCreateOrModify }
 
     /// <summary>Nodes or links of one diagram; adding and removing goes through the diagram.</summary>
     public class DiagramItemCollection<T> : Collection<T> where T : DiagramItem
@@ -145,6 +146,17 @@ namespace MindFusion.Diagramming.Wpf
         public DiagramItemsView Items { get; }
         public Selection Selection { get; }
         public UndoManager UndoManager { get; } = new UndoManager();
+        public event EventHandler<UndoEventArgs> ActionRecorded
+        {
+            add => UndoManager.ActionRecorded += value;
+            remove => UndoManager.ActionRecorded -= value;
+        }
+
+        /// <summary>The point moved to the nearest grid point when AlignToGrid is on.</summary>
+        public Point AlignPointToGrid(Point point) => !AlignToGrid ? point :
+            new Point(Math.Round(point.X / GridSizeX) * GridSizeX, Math.Round(point.Y / GridSizeY) * GridSizeY);
+
+        public void InvalidateForeground() => InvalidateVisual();
 
         // Behaviour flags, kept as plain values.
         public string LicenseKey { get; set; }
@@ -173,7 +185,8 @@ namespace MindFusion.Diagramming.Wpf
         public bool AllowSplitLinks { get; set; }
         public bool AllowUnconnectedLinks { get; set; }
         public bool AllowLinksRepeat { get; set; } = true;
-        public bool SnapToAnchor { get; set; }
+        public SnapToAnchor SnapToAnchor { get; set; }
+        public bool AllowUnanchoredLinks { get; set; } = true;
         public Type CustomLinkType { get; set; }
         public Theme Theme { get; set; }
 
@@ -364,6 +377,8 @@ namespace MindFusion.Diagramming.Wpf
     public class XmlPersistContext
     {
         private static readonly System.Globalization.CultureInfo Inv = System.Globalization.CultureInfo.InvariantCulture;
+
+        public XmlPersistContext(Diagram diagram, XmlDocument document) : this(diagram, document, 1) { }
 
         public XmlPersistContext(Diagram diagram, XmlDocument document, int fileVersion)
         {

@@ -12,7 +12,7 @@ using System.Xml;
 
 namespace MindFusion.Diagramming.Wpf
 {
-    public enum UnitType { Pixel, Percent }
+    public enum UnitType { Pixel, Percent, Ratio }
     public enum MarkStyle { None, Cross, X, Rectangle, Circle, Custom }
     public enum AdjustmentHandles { None = 0, ResizeTopLeft = 1, ResizeTopRight = 2, ResizeBottomRight = 4, ResizeBottomLeft = 8, ResizeTopCenter = 16, ResizeMiddleRight = 32, ResizeBottomCenter = 64, ResizeMiddleLeft = 128, Move = 256, Rotate = 512, All = 1023 }
     public enum LinkShape { Bezier, Polyline, Cascading, Spline }
@@ -85,6 +85,7 @@ namespace MindFusion.Diagramming.Wpf
         public virtual DiagramItem Clone(bool clipboard) => (DiagramItem)MemberwiseClone();
         public virtual void Draw(DrawingContext graphics, RenderOptions options) { }
         public void Repaint() => InvalidateVisual();
+        public void Repaint(bool includeConnected) => InvalidateVisual();
 
         protected internal virtual void SaveToXml(XmlElement xmlElement, XmlPersistContext context)
         {
@@ -191,6 +192,25 @@ namespace MindFusion.Diagramming.Wpf
         public override string ToString() => Id;
     }
 
+    /// <summary>Shapes read from a shape library file: each Shape element's Id.</summary>
+    public class ShapeLibrary
+    {
+        public List<Shape> Shapes { get; } = new List<Shape>();
+
+        public void LoadFromXml(string fileName)
+        {
+            var doc = new XmlDocument();
+            doc.Load(fileName);
+            foreach (XmlElement el in doc.GetElementsByTagName("Shape"))
+                Shapes.Add(new Shape(new ElementTemplate[0], FillRule.EvenOdd, el.GetAttribute("Id")));
+        }
+    }
+
+    public class DiagramLinkCollection : List<DiagramLink> { }
+
+    public abstract class NodeEffect { }
+    public class GlassEffect : NodeEffect { }
+
     public static class Shapes
     {
         private static Shape Rect(string id) => new Shape(new ElementTemplate[] { new LineTemplate(0, 0, 100, 0), new LineTemplate(100, 0, 100, 100), new LineTemplate(100, 100, 0, 100), new LineTemplate(0, 100, 0, 0) }, FillRule.EvenOdd, id);
@@ -208,6 +228,7 @@ namespace MindFusion.Diagramming.Wpf
     {
         public NodeLabel() { }
         public NodeLabel(DiagramNode node) { Node = node; }
+        public NodeLabel(DiagramNode node, string text) { Node = node; Text = text; }
         public DiagramNode Node { get; internal set; }
         public string Text { get; set; } = string.Empty;
         public Brush TextBrush { get; set; } = Brushes.Black;
@@ -215,8 +236,12 @@ namespace MindFusion.Diagramming.Wpf
         public double FontSize { get; set; } = 10;
         public FontWeight FontWeight { get; set; } = FontWeights.Normal;
         public FontFamily FontFamily { get; set; }
-        public TextAlignment HorizontalAlign { get; set; }
-        public VerticalAlignment VerticalAlign { get; set; }
+        public TextAlignment TextAlignment { get; set; } = TextAlignment.Center;
+        public AlignmentY TextVerticalAlignment { get; set; } = AlignmentY.Center;
+        public TextTrimming TextTrimming { get; set; }
+        public TextWrapping TextWrapping { get; set; }
+        public bool EnableWrap { get; set; }
+        public double Width { get; set; } = double.NaN;
         public Thickness Margin { get; set; }
         public bool Visible { get; set; } = true;
         public object Tag { get; set; }
@@ -238,6 +263,7 @@ namespace MindFusion.Diagramming.Wpf
         public Brush Brush { get; set; }
         public double FontSize { get; set; } = 10;
         public Thickness Margin { get; set; }
+        public VerticalAlignment VerticalAlignment { get; set; }
         public bool Visible { get; set; } = true;
         public object Tag { get; set; }
         public int SegmentIndex { get; private set; }
@@ -279,10 +305,11 @@ namespace MindFusion.Diagramming.Wpf
         public bool Obstacle { get; set; } = true;
         public bool AllowIncomingLinks { get; set; } = true;
         public bool AllowOutgoingLinks { get; set; } = true;
-        public List<DiagramLink> IncomingLinks { get; } = new List<DiagramLink>();
-        public List<DiagramLink> OutgoingLinks { get; } = new List<DiagramLink>();
-        public List<DiagramLink> GetAllIncomingLinks() => IncomingLinks.ToList();
-        public List<DiagramLink> GetAllOutgoingLinks() => OutgoingLinks.ToList();
+        public DiagramLinkCollection IncomingLinks { get; } = new DiagramLinkCollection();
+        public DiagramLinkCollection OutgoingLinks { get; } = new DiagramLinkCollection();
+        public List<NodeEffect> Effects { get; } = new List<NodeEffect>();
+        public DiagramLinkCollection GetAllIncomingLinks() { var c = new DiagramLinkCollection(); c.AddRange(IncomingLinks); return c; }
+        public DiagramLinkCollection GetAllOutgoingLinks() { var c = new DiagramLinkCollection(); c.AddRange(OutgoingLinks); return c; }
         public List<DiagramLink> GetAllLinks() => IncomingLinks.Concat(OutgoingLinks).Distinct().ToList();
 
         public void Move(double x, double y) => Bounds = new Rect(x, y, Bounds.Width, Bounds.Height);
@@ -332,6 +359,7 @@ namespace MindFusion.Diagramming.Wpf
         }
 
         public Shape Shape { get; set; } = Shapes.Rectangle;
+        public TextWrapping TextWrapping { get; set; } = TextWrapping.Wrap;
         public bool FlipX { get; set; }
         public bool FlipY { get; set; }
         public ImageSource Image { get; set; }

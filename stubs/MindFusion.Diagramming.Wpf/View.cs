@@ -10,7 +10,7 @@ using MindFusion.Diagramming.Wpf.Commands;
 
 namespace MindFusion.Diagramming.Wpf
 {
-    public enum Behavior { Modify, DrawShapes, DrawLinks, LinkShapes, Pan, Selection, DoNothing, Custom }
+    public enum Behavior { Modify, DrawShapes, DrawLinks, LinkShapes, Pan, Selection, DoNothing, Handler, Custom }
     public enum MouseButtonActions { None, Select, Pan, Zoom, Cancel }
     public enum MouseButton { Left, Middle, Right }
 
@@ -69,6 +69,8 @@ namespace MindFusion.Diagramming.Wpf
         public DiagramItem EditedItem { get; private set; }
 
         public void BeginEdit(DiagramItem item) => EditedItem = item;
+
+        public void CloseToolTip() => ToolTip = null;
     }
 
     public class ItemEventArgs : EventArgs
@@ -120,8 +122,9 @@ namespace MindFusion.Diagramming.Wpf
 
     public class InPlaceEditEventArgs : EventArgs
     {
-        public InPlaceEditEventArgs(DiagramItem item) { Item = item; }
+        public InPlaceEditEventArgs(DiagramItem item, FrameworkElement editControl) { Item = item; EditControl = editControl; }
         public DiagramItem Item { get; }
+        public FrameworkElement EditControl { get; }
         public DiagramNode Node => Item as DiagramNode;
         public DiagramLink Link => Item as DiagramLink;
     }

@@ -70,13 +70,14 @@ namespace Tests.CommServer
             handler.Send(Msg(b, "Message", 150, "ac"));
 
             Assert.True(done.Wait(5000));
+            // the sockets and the link are closed right after the last reply is handed on
+            Assert.True(SpinWait.SpinUntil(() => factory.Communicator.Closed, 5000));
             Assert.Equal(new[] { "sp" }, factory.Communicator.Sent);   // one request in flight at a time
             var fatal = replies[2];
             Assert.StartsWith("!@#FATAL: Timeout (150 ms); Sent: sp; To HW: Simulator", fatal.Reply);
             Assert.EndsWith(">\r", fatal.Reply);
             Assert.Equal(fatal.Reply, replies[3].Reply);                 // the queued user gets it too
             Assert.True(a.Closed && b.Closed);
-            Assert.True(factory.Communicator.Closed);
             Assert.Equal(0, handler.NumOfUsers);
         }
     }

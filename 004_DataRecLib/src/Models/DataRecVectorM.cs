@@ -101,11 +101,11 @@ namespace DataRecLib.Models
         public PointerStyles SelectedSymbolStyle { get; set; } = PointerStyles.Nothing;
         public double OscilFactor { get; set; } = 1;
         /// <summary>
-        /// The bit shown in the oscilloscope; -1 shows the whole value.
+        /// The bit shown in the oscilloscope, counted from 1; 0 shows the whole value.
         /// </summary>
-        public int OsciSelectedBit { get; set; } = -1;
+        public int OsciSelectedBit { get; set; }
         public int OsciBitOffset { get; set; }
-        public bool OscilRecordingBit => OsciSelectedBit >= 0;
+        public bool OscilRecordingBit => OsciSelectedBit > 0;
         /// <summary>
         /// The chart draws (value + Offset) * Gain when either is set.
         /// </summary>

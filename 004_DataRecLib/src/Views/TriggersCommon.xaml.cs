@@ -24,6 +24,8 @@ namespace DataRecLib.Views
 			// at least one trigger when this view is built.
 			_SingleTriggerView.DataContext = generalDataM.AdvancedTriggersModel.Triggers[0];
 			_MultiTrigSummary.DataContext  = generalDataM;
+			// Shows the single trigger or the summary that fits the number of triggers.
+			Loaded += (s, e) => (DataContext as GeneralDataVM)?.TriggerDataViewLoaded.Execute(null);
 
 			// init builtin
 			TBLOCK_AboutBuiltIn.Visibility = Visibility.Collapsed;

@@ -509,8 +509,8 @@ namespace PCSuite.FloatingTools
         #region ToolNaviagtion
         private void AnyToolNavigate_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            // The clicked text's Tag holds the row's tool path, such as "Tune/PIV", which is
-            // passed to whoever handles navigation.
+            // The clicked text's Tag holds the row's tool name, such as "PIV", which is passed to
+            // whoever handles navigation.
             if (sender is TextBlock tb && tb.Tag != null)
             { RequestToolNavigation?.Invoke(tb.Tag as string); }
         }

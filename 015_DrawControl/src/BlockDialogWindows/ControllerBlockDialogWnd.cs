@@ -18,6 +18,7 @@ using QualaTix;
 using PCSuiteCommons;
 using PCSuiteControls.ParameterSelection;
 using System.Windows;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows
 {
@@ -28,11 +29,7 @@ namespace DrawControl.BlockDialogWindows
 		public ControllerBlockSpecialArea SpecialArea { get; }
         
 		public ControllerBlockDialogWnd(NormalBlock block, BaseDiagramM diagramM) : 
-			base(block, diagramM, 
-				actionsTime: true, 
-				communicateWithScheme: true, 
-				upAndDown: true, 
-				paramsControl: true)
+			base(block, diagramM)
 		{
 			SpecialArea = new ControllerBlockSpecialArea();
 			CC_BlockSpecialArea.Content = SpecialArea;
@@ -96,7 +93,7 @@ namespace DrawControl.BlockDialogWindows
 
 		private bool IsParamFloatingPoint()
 		{
-			string mnem = ParamSelectionM.GetMessage().Mnemonic();
+			string mnem = MnemonicHelper.Mnemonic(ParamSelectionM.GetMessage());
 			return DCModeManager.Instance.Messages.GetDataFromMnemonic(mnem).IsFloatingPoint;
 		}
 

@@ -17,6 +17,8 @@ using System;
 using System.Windows.Threading;
 using DrawControl.BlocksLibrary;
 using PCSuiteCommons;
+using DrawControl.Modes.General;
+using DrawControl.Utilities;
 
 namespace DrawControl.BlockDialogWindows
 {
@@ -30,11 +32,7 @@ namespace DrawControl.BlockDialogWindows
 
 		#region c'tor
 		public ExpressionBlockDialogWnd(ExpressionBlock block, BaseDiagramM diagramM) : 
-			base(block, diagramM, 
-				actionsTime: true, 
-				communicateWithScheme: true, 
-				upAndDown: true, 
-				paramsControl: true)
+			base(block, diagramM)
 		{
 			// The grid and transfers work on this copy, so the real block changes only in
 			// UpdateOriginalBlockData.

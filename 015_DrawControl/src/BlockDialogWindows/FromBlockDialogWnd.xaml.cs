@@ -12,6 +12,7 @@ using DrawControl.Models.Diagrams;
 using PCSuiteCommons;
 using QualaTix;
 using GeneralServices;
+using DrawControl.Services;
 
 namespace DrawControl.BlockDialogWindows
 {

@@ -15,6 +15,8 @@ using QualaTix;
 using PCSuiteCommons;
 using System.Windows;
 using System.Windows.Controls;
+using DrawControl.Modes.General;
+using DrawControl.Utilities;
 
 namespace DrawControl.BlockDialogWindows
 {
@@ -205,7 +207,7 @@ namespace DrawControl.BlockDialogWindows
                 return false;
 
             // check ranges of params
-            AData aData = _ParamsCtrl.TempItem.AData;
+            ActionData aData = _ParamsCtrl.TempItem.AData;
             int numOfParams = aData.ParamsData.Parameters.Count;
             // The range 0 to numOfParams covers every parameter; a non-empty result is the error
             // to show.

@@ -13,6 +13,7 @@ using PCSuiteCommons;
 using System.Windows;
 using Xceed.Wpf.Toolkit;
 using GeneralServices;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows
 {

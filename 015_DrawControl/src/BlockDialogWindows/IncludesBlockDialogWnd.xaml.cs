@@ -17,6 +17,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows
 {

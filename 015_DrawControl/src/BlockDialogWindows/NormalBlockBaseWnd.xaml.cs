@@ -23,6 +23,7 @@ using System.ComponentModel;
 using System.Windows.Threading;
 using PCSuiteCommons.CustomControls;
 using System.Windows.Controls;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows
 {

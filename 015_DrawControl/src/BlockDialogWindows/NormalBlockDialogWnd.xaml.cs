@@ -14,6 +14,7 @@ using QualaTix;
 using PCSuiteCommons;
 using System;
 using System.Windows;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows
 {

@@ -17,6 +17,7 @@ using PCSuiteCommons;
 using DrawControl.Enums;
 using System.Linq;
 using QualaTix;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows
 {

@@ -13,6 +13,7 @@ using GeneralServices;
 using QualaTix;
 using System.Windows;
 using System.Windows.Input;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows
 {

@@ -20,6 +20,7 @@ using PCSuiteCommons;
 using PCSuiteCommons.CustomControls;
 using System.Windows.Documents;
 using QualaTix;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows
 {
@@ -72,7 +73,7 @@ namespace DrawControl.BlockDialogWindows
             // is not taken here.
             SetTuneOrEdit(DCModeManager.Instance.GetMode(SchemeAxis), SchemeAxis);
             // Any change of the gap recomputes the z-parameters.
-            SITB_Gap.DataChangedEvent += (SmartTextBoxBase _) => _SpecialArea.UpdateZParams();
+            SITB_Gap.DataChangedEvent += (_) => _SpecialArea.UpdateZParams();
 
             BTN_ShowCode.Click      += BTN_ShowCode_Click;
         }
@@ -113,7 +114,7 @@ namespace DrawControl.BlockDialogWindows
                 {
                     string code                         = 
                         FilterCodeMngr.GetResultCCode(_SpecialArea.TempBlock.AData.ParamsData.Parameters, "s-Filter");
-                    CEDITOR_CodeEditor.Refresh(code, readOnly: true);
+                    CEDITOR_CodeEditor.Refresh(code, isReadOnly: true);
                     _SpecialArea.Visibility             = Visibility.Hidden;
                     TBLOCK_Error.Text                   = "";
                 }

@@ -15,6 +15,7 @@ using DrawControl.BlockDialogWindows.SpecialAreas;
 using DrawControl.Models.Diagrams;
 using System.Windows.Threading;
 using QualaTix;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows
 {

@@ -14,6 +14,7 @@ using QualaTix;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows
 {

@@ -20,6 +20,7 @@ using System.Windows.Threading;
 using Xceed.Wpf.Toolkit.Chromes;
 using DrawControl.Blocks;
 using QualaTix;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows
 {

@@ -25,6 +25,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows
 {

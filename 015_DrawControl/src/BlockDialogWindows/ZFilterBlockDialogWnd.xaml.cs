@@ -18,6 +18,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Threading;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows
 {

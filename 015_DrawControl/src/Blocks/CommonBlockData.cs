@@ -12,6 +12,7 @@ using System.Xml;
 using DrawControl.Views.Diagrams;
 using QualaTix;
 using MindFusion.Diagramming.Wpf;
+using DrawControl.Modes.General;
 
 namespace DrawControl.Blocks
 {

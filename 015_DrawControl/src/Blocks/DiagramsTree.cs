@@ -34,6 +34,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System.Xml;
+using DrawControl.Modes.General;
 
 namespace DrawControl.Blocks
 {

@@ -61,7 +61,7 @@ namespace DrawControl.Blocks
                 Category = "Connections",
                 HelpText = HardCodedBlocksHelpTexts.FromBlockHelpText,
                 OutputPortsNum = 1,
-                ShapeID = Shape.Pentagon,
+                ShapeID = 2,
                 Width = 6,
                 Height = 4,
                 IsDummyBlock = true,

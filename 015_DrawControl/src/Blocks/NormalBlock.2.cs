@@ -20,6 +20,7 @@ using QualaTix;
 
 using PCSuiteCommons;
 using PCSuiteCommons.CustomControls;
+using DrawControl.Modes.General;
 
 namespace DrawControl.Blocks
 {

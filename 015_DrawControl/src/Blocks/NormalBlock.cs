@@ -16,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Xml;
+using DrawControl.Modes.General;
 
 namespace DrawControl.Blocks
 {

@@ -15,6 +15,7 @@ using System.Xml;
 using DrawControl.Blocks.Ports.Blocks;
 
 using MindFusion.Diagramming.Wpf;
+using DrawControl.Modes.General;
 
 namespace DrawControl.Blocks
 {

@@ -20,6 +20,7 @@ namespace DrawControl.Blocks
     using System.Windows;
     using System.Windows.Media;
     using System.Xml;
+    using DrawControl.Modes.General;
 
     /// <summary>
     /// Represents the common data for a block.

@@ -7,6 +7,7 @@ using DrawControl.Blocks;
 using QualaTix;
 using PCSuiteCommons;
 using System.IO;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlocksLibrary
 {

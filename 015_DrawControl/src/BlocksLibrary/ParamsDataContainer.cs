@@ -5,6 +5,7 @@
  * definition in BlocksDB and builds the matching ParamData subclass for each element.
  */
 using SyvaZo;
+using SyvaZo.Services;
 using DrawControl.Blocks;
 using DrawControl.BlocksLibrary;
 using MindFusion.Diagramming.Wpf;

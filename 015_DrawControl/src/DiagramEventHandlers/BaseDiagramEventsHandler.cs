@@ -19,6 +19,8 @@ using DrawControl.Models.Diagrams;
 using DrawControl.Views.Diagrams;
 using GeneralServices;
 using MindFusion.Diagramming.Wpf;
+using DrawControl.Modes.General;
+using DrawControl.Services;
 
 namespace DrawControl.DiagramEventHandlers
 {
@@ -463,7 +465,7 @@ namespace DrawControl.DiagramEventHandlers
 					this.ParentH.ItemCreated?.Invoke(item as DiagramItem, parentDiagram);
 				}
 
-				foreach (IHierarchical localBlock in parent.GetAllLocalItemsOfType<IHierarchical>(invokeItemCreated: false)) //ItemCreated was invoked above
+				foreach (IHierarchical localBlock in parent.GetAllLocalItemsOfType<IHierarchical>(false)) //ItemCreated was invoked above
 				{
 					localBlock.ParentH = parent;
 				}

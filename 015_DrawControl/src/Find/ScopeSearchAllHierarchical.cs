@@ -9,6 +9,7 @@ using DrawControl.Interfaces;
 using DrawControl.Models;
 using System;
 using System.Collections.Generic;
+using DrawControl.Enums;
 
 
 namespace DrawControl.Find

@@ -9,6 +9,7 @@ using DrawControl.Interfaces;
 using DrawControl.Models;
 using System.Collections.Generic;
 using System.Linq;
+using DrawControl.Enums;
 
 namespace DrawControl.Find
 {

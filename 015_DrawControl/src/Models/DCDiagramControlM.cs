@@ -31,6 +31,8 @@ namespace DrawControl.Models
     using System.IO;
     using System.Windows.Media;
     using System.Windows;
+    using DrawControl.Modes.General;
+    using DrawControl.Services;
 
     public class DCDiagramControlM : INotifyPropertyChanged
     {
@@ -389,7 +391,7 @@ namespace DrawControl.Models
         public void ChangeUserType()
         {
             var userType = DiagramSettingsManager.Instance.UserType;
-            if (DCModeManager.Instance.GetMode(SchemeAxis) == SchemeDiagramModes.Edit)
+            if (DCModeManager.Instance.GetMode(SchemeAxis) == DCModes.Edit)
             {
                 ChangeDiagramsBackground(userType == UserTypes.Admin ? Brushes.White : Brushes.LightYellow, true);
             }

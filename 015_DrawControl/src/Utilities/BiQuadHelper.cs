@@ -13,6 +13,7 @@ using System.Linq;
 using System.Numerics;
 using QualaTix;
 using PCSuiteCommons;
+using DrawControl.Modes.General;
 
 namespace DrawControl.Utilities
 {

@@ -105,7 +105,7 @@ namespace DrawControl.Utilities
             tb.Foreground = color;
         }
 
-        public static string DrawParamTT(int blockID, int paramIdx, string suffix)
+        public static string DrawParamTT(this int blockID, int paramIdx, string suffix)
         {
             return DrawParam(blockID, paramIdx) + "; " + suffix;
         }

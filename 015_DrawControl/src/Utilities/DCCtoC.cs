@@ -263,9 +263,9 @@ namespace DrawControl.Utilities
 			sb.AppendLine("// Controller Sample Time and Frequency constants");
 			// The sample time is the reciprocal of the rate, e.g. 1000 samples per second gives
 			// 0.001. The per-sample time updates below add this value.
-			sb.AppendLine($"#define {DCCtoC_Defines._SampleTime}\t\t\t\t\t{1.0 / p.SAMPLES_PER_SECOND}");
+			sb.AppendLine($"#define {DCCtoC_Defines.SampleTime}\t\t\t\t\t{1.0 / p.SAMPLES_PER_SECOND}");
 			// F1 prints the rate with one decimal, e.g. 1000 becomes "1000.0".
-			sb.AppendLine($"#define {DCCtoC_Defines._SampleFrequency}\t\t\t{p.SAMPLES_PER_SECOND:F1}");
+			sb.AppendLine($"#define {DCCtoC_Defines.SampleFrequency}\t\t\t{p.SAMPLES_PER_SECOND:F1}");
 
 
 			// Extra defines come from whatever the scheme processing placed in res.CustomDefines,
@@ -920,7 +920,7 @@ namespace DrawControl.Utilities
 			// Idle is chosen when the scheme's idle/run parameter equals its idle value, or when
 			// its "DrawIdle" entry equals DRAW_FORCE_IDLE.
 			string idleCondition =
-							$"if ((*({DCCtoC_Defines._PointerOfCCC}({DCCtoC_Defines._CCC}(\"{scheme.IdleRunParam}\"))) == {scheme.IdleRunParamIdleValue}) || " +
+							$"if ((*({DCCtoC_Defines.PointerOfCCC}({DCCtoC_Defines.CCC}(\"{scheme.IdleRunParam}\"))) == {scheme.IdleRunParamIdleValue}) || " +
 							$"(*(_PointerOfCCC(_CCC(\"{scheme.SchemeStr}DrawIdle\"))) == DRAW_FORCE_IDLE))";
 			// The inner _CCC calls are replaced first, then the _PointerOfCCC calls that wrap
 			// them.

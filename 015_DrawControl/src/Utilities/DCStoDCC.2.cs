@@ -21,6 +21,7 @@ using DrawControl.Interfaces;
 using MindFusion.Diagramming.Wpf;
 using QualaTix;
 using SyvaZo.Services;
+using DrawControl.Services;
 
 
 namespace DrawControl.Utilities
@@ -159,7 +160,7 @@ namespace DrawControl.Utilities
                 ConvertIHierarchicalDCStoDCC(ss);
 
             // Local Terminators and ScopeMeters
-            foreach (NormalBlock nb in hItem.DiagramM.GetAllBlocksOfType<NormalBlock>(recursive: false))
+            foreach (NormalBlock nb in hItem.DiagramM.GetAllBlocksOfType<NormalBlock>(false))
             {
                 // Skipping To and From blocks here keeps them out of the output list.
                 if ((nb is FromBlock) || (nb is ToBlock)) continue; // From or To blocks should be removed at ToFromMngr.Validate() and are omitted here
@@ -283,7 +284,7 @@ namespace DrawControl.Utilities
                         throw new Exception(Local.Format(Local.DCStoDCC_DisabledInputError, destBlock.AData.ID));
 
                     // replace origin with zero block
-                    NormalBlock b = BuiltInBlocksFactory.CreateZeroBlock(dontAddToDiagram: true);
+                    NormalBlock b = BuiltInBlocksFactory.CreateZeroBlock(createID: true);
                     // The zero block is created without being added to the diagram and is linked
                     // at its anchor 0 to the original destination input.
                     LinkData tmpLink = CreateTmpLink(b, destBlock as DiagramNode, 0, link.DestinationAnchor);
@@ -296,7 +297,7 @@ namespace DrawControl.Utilities
                         throw new Exception(Local.Format(Local.DCStoDCC_DisabledInputError, originBlock.AData.ID));
 
                     // replace destination with terminator block
-                    NormalBlock b = BuiltInBlocksFactory.CreateTerminatorBlock(dontAddToDiagram: true);
+                    NormalBlock b = BuiltInBlocksFactory.CreateTerminatorBlock(createID: true);
                     // The terminator takes the output at its anchor 0, so the enabled origin
                     // output still has a consumer.
                     LinkData tmpLink = CreateTmpLink(originBlock as DiagramNode, b, link.OriginAnchor, 0);
@@ -364,7 +365,7 @@ namespace DrawControl.Utilities
                     throw new Exception(Local.Format(Local.DCStoDCC_DisabledInputError, destHItem.SData.Name));
 
                 // replace origin with zero block
-                NormalBlock b = BuiltInBlocksFactory.CreateZeroBlock(dontAddToDiagram: true);
+                NormalBlock b = BuiltInBlocksFactory.CreateZeroBlock(createID: true);
                 originBlock = b;
                 // From here on the zero block is the origin, so the inner links below are fed from
                 // its anchor 0.
@@ -373,7 +374,7 @@ namespace DrawControl.Utilities
             else if (originIsEnable && !destIsEnable)
             {
                 // replace destination with terminator block
-                NormalBlock b = BuiltInBlocksFactory.CreateTerminatorBlock(dontAddToDiagram: true);
+                NormalBlock b = BuiltInBlocksFactory.CreateTerminatorBlock(createID: true);
                 // The origin output is routed to a terminator as an ordinary link and the disabled
                 // subsystem is not entered.
                 HandleNormalBlocksLink(CreateTmpLink(originBlock as DiagramNode, b, linkData.OriginAnchor, 0));
@@ -438,7 +439,7 @@ namespace DrawControl.Utilities
             else if (!originIsEnable && destIsEnable)
             {
                 // replace origin with zero block
-                NormalBlock b = BuiltInBlocksFactory.CreateZeroBlock(dontAddToDiagram: true);
+                NormalBlock b = BuiltInBlocksFactory.CreateZeroBlock(createID: true);
                 // With a disabled origin, a zero block feeds the destination subsystem in its
                 // place.
                 HandleDestIsSubsystem(CreateTmpLink(b, destHItem as BaseBlock, 0, link.DestinationAnchor), b, destHItem);
@@ -447,7 +448,7 @@ namespace DrawControl.Utilities
             else if (originIsEnable && !destIsEnable)
             {
                 // replace destination with terminator block
-                NormalBlock b = BuiltInBlocksFactory.CreateTerminatorBlock(dontAddToDiagram: true);
+                NormalBlock b = BuiltInBlocksFactory.CreateTerminatorBlock(createID: true);
                 HandleOriginIsSubsystem(CreateTmpLink(originHItem as BaseBlock, b, link.OriginAnchor, 0), originHItem, b);
                 return;
             }
@@ -520,14 +521,14 @@ namespace DrawControl.Utilities
             {
                 // With a disabled origin subsystem, a zero block feeds the destination directly
                 // and nothing inside the subsystem is visited.
-                NormalBlock b = BuiltInBlocksFactory.CreateZeroBlock(dontAddToDiagram: true);
+                NormalBlock b = BuiltInBlocksFactory.CreateZeroBlock(createID: true);
                 HandleNormalBlocksLink(CreateTmpLink(b, destBlock as DiagramNode, 0, link.DestinationAnchor));
                 return;
             }
             else if (originIsEnable && !destIsEnable)
             {
                 // Changing destination to terminator block
-                destBlock = BuiltInBlocksFactory.CreateTerminatorBlock(dontAddToDiagram: true);
+                destBlock = BuiltInBlocksFactory.CreateTerminatorBlock(createID: true);
                 // With a disabled destination, a terminator becomes the destination at anchor 0
                 // and tracing goes on, so the source output still has a consumer.
                 link = CreateTmpLink(originHItem as BaseBlock, destBlock as DiagramNode, link.OriginAnchor, 0);

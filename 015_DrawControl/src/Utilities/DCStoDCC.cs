@@ -15,6 +15,7 @@ using System.Text;
 using DrawControl.Blocks;
 using MindFusion.Diagramming;
 using TreeSitter;
+using DrawControl.Modes.General;
 
 namespace DrawControl.Utilities
 {
@@ -353,7 +354,7 @@ namespace DrawControl.Utilities
         {
             AddMemorySchemeIfNeed(schemeIdx);
 
-            Memories[schemeIdx].Add(schemeIdx, blockId, memory, maxMem);
+            Memories[schemeIdx].Add(schemeIdx, blockId, memory, maxMem, false);
         }
 
         /// <summary>

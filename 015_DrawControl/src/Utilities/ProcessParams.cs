@@ -2,8 +2,9 @@
  * Prepares a compiled scheme for download, either from a BIN and a MAP file or from a
  * DCCtoC_Params and DCCtoC_Result pair after PostProcessDCC has run. The BIN step cuts the payload
  * out of the file and splits it into eight-character lines that end with a terminator line. The
- * MAP step finds the address of DrawControlData and passes the map lines to
- * DBFileMngr.CreateDBFile. The size check then compares the payload against the limit.
+ * MAP step finds the address of DrawControlData and, for a compiled scheme, passes the map lines
+ * to DBFileMngr.CreateDBFile. ValidateBIN_File compares the payload against the compiled limit;
+ * files picked by hand carry no compile parameters, so they skip both.
  * SchemeDBFileData holds a name-to-address map.
  */
 using GeneralServices;
@@ -36,12 +37,9 @@ namespace DrawControl.Utilities
 
         public ProcessParams(string binFile, string mapFile)
         {
-            // The BIN step must come first, because ValidateBIN_File measures BinRawData.
             ProcessBIN_File(binFile);
 
             ProcessMAP_File(mapFile);
-
-            ValidateBIN_File();
         }
 
         public ProcessParams(DCCtoC_Params dccToC_params, DCCtoC_Result dccToC_result)
@@ -137,7 +135,8 @@ namespace DrawControl.Utilities
 
             StructAddress = numericVal;
 
-            DBFileMngr.CreateDBFile(DCCtoC_params.DCSFile, mapLines, DCCtoC_result.OutAllocs);
+            if (DCCtoC_params != null)
+                DBFileMngr.CreateDBFile(DCCtoC_params.DCSFile, mapLines, DCCtoC_result.OutAllocs);
         }
     }
 

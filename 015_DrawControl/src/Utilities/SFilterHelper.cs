@@ -12,6 +12,7 @@ using PCSuiteCommons;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DrawControl.Modes.General;
 
 namespace DrawControl.Utilities
 {

@@ -42,7 +42,7 @@ namespace DrawControl.Utilities
             _DrawParamsUploader.OnDone += DoneDrawParamsUpload;
         }
 
-        public void VerifyUI(bool tryingTune)
+        public void VerifyUI(bool tryingTune = false)
         {
             // Only DoneDrawParamsUpload or HandleError clear this flag, so it stays set while
             // replies are pending.
@@ -51,7 +51,7 @@ namespace DrawControl.Utilities
 
             try
             {
-                if (CommAPIWrapper.Instance.CurrentConnectionData.CommChannelType == ChannelType.DSPSimulator)
+                if (CommAPIWrapper.Instance.CurrentConnectionData.CommChannelType == ChannelType.Simulator)
                     throw new Exception(Local.UIValidator_TuneNotSupportedOverSimulator);
 
                 // Kept for the callbacks, which compare the controller against this result.

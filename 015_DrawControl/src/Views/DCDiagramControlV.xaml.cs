@@ -1,6 +1,6 @@
 /*
- * Wraps a styled user control whose markup has no content; the constructor only loads that XAML
- * through InitializeComponent.
+ * Shows the diagram view of the current hierarchy level of the current scheme (bound through the
+ * DCControl data context); the constructor only loads that XAML through InitializeComponent.
  */
 using MindFusion.Diagramming.Wpf;
 using PCSuiteCommons;

@@ -122,7 +122,6 @@ namespace PCSuiteCommons.CustomControls
 
         protected virtual void OnPreviewKeyDown(object sender, KeyEventArgs k)
         {
-            bool ctrl = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
             int percent = (Keyboard.Modifiers & ModifierKeys.Shift) != 0 ? 10 : 1;
 
             switch (k.Key)
@@ -143,26 +142,15 @@ namespace PCSuiteCommons.CustomControls
                     DecrementByPercent(percent);
                     k.Handled = true;
                     return;
-                case Key.Back:
-                case Key.Delete:
-                case Key.Left:
-                case Key.Right:
-                case Key.Home:
-                case Key.End:
-                case Key.Tab:
-                    return;
-                case Key.OemMinus:
-                case Key.Subtract:
-                    if (IsPosOnly) k.Handled = true;
-                    return;
             }
 
-            // Copy, cut, paste, select all and undo; a paste is checked by OnPasting.
-            if (ctrl) return;
+            // Shortcuts (Ctrl, Alt) pass; a paste is checked by OnPasting.
+            if ((Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Alt)) != 0) return;
 
-            int key = (int)k.Key;
-            // 0 - 9 (34 - 43) NumPad (74 - 83)
-            if ((key >= 34 && key <= 43) || (key >= 74 && key <= 83))
+            // Keys that type no character (navigation, Back, Delete, Tab, F-keys) pass; of the
+            // characters only digits and, unless IsPosOnly, the minus sign go in.
+            char? c = ConvertKeyToChar.GetCharFromKey(k.Key);
+            if (c == null || char.IsControl(c.Value) || char.IsDigit(c.Value) || (c == '-' && !IsPosOnly))
                 return;
 
             k.Handled = true;

@@ -54,6 +54,7 @@ namespace PCSuite.Wizards.Config
             {
                 child.TextChanged += (s, e) => _WizardPageHelper.CheckPageCompleteness(SP_Main, PageIndex);
             }
+            CBOX_StepperResolution.SelectionChanged += (s, e) => _WizardPageHelper.CheckPageCompleteness(SP_Main, PageIndex);
             ReadMotorDBs();
             CollapseVariableControls();
         }

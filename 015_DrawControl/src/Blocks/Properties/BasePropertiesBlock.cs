@@ -20,6 +20,7 @@ using MindFusion.Diagramming.Wpf;
 using QualaTix;
 using System.Windows;
 using System.Windows.Media;
+using DrawControl.Modes.General;
 
 namespace DrawControl.Blocks.Properties
 {

@@ -50,7 +50,7 @@ namespace DrawControl.Blocks.StateMachine
                 Height = 6,
                 Tooltip = "",
                 HelpText = "",
-                ShapeID = (int)Shape.Ellipse,
+                ShapeID = 4,
                 OutputPortsNum = 2, // Do not change
                 InputPortsNum = 2,  // Do not change
                 CCodeCanChange = true,

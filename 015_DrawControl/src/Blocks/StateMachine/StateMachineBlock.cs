@@ -85,7 +85,7 @@ namespace DrawControl.Blocks.StateMachine
             BlockDataRO blocksToAdd = new BlockDataRO()
             {
                 Category = "State Machine",
-                ShapeID = (int)Shape.UMLActivityFinalState,
+                ShapeID = 1,
                 InputPortsNum = 2,
                 OutputPortsNum = 1,
                 Width = 14,
@@ -117,7 +117,7 @@ namespace DrawControl.Blocks.StateMachine
         /// relation it raises reaches StatesRelationManager.
         /// </summary>
         public StateMachineBlock(IHierarchical parent, ActionData aData,
-            StructureData commonData, string schemeAxis, bool isRoot) : base(parent, commonData, schemeAxis, isRoot)
+            StructureData commonData, string schemeAxis, bool isRoot = false) : base(parent, commonData, schemeAxis, isRoot)
         {
             AData = aData;
 

@@ -62,7 +62,7 @@ namespace DrawControl.Blocks.Subsystem
         /// </summary>
         /// <param name="parent"></param>
         /// <param name="commonData"></param>
-        public SubsystemBlock(IHierarchical parent, StructureData commonData, string schemeAxis, bool isRoot) : base(parent, commonData, schemeAxis, isRoot)
+        public SubsystemBlock(IHierarchical parent, StructureData commonData, string schemeAxis, bool isRoot = false) : base(parent, commonData, schemeAxis, isRoot)
         {
             // The model is created first because the view is constructed from it.
             DiagramM = new SubsystemDiagramM(this as IHierarchical);
@@ -174,7 +174,7 @@ namespace DrawControl.Blocks.Subsystem
             // The value x means nothing is implied from above, so the subsystem's own saved state
             // is used instead. For example, if implied is x and saved is S, every child receives
             // S. Any other implied value overrides the saved one.
-            PageEnableStates newImpliedState = implied == PageEnableStates.x ? saved : implied;
+            PageEnableStates newImpliedState = implied == PageEnableStates.Ignore ? saved : implied;
 
             foreach (NormalBlock normalBlock in DiagramM.GetAllBlocksOfType<NormalBlock>())
             {

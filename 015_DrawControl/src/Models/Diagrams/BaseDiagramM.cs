@@ -35,6 +35,7 @@ using TreeSitter;
 using System.Text;
 using SyvaZo.Services;
 using QualaTix;
+using DrawControl.Modes.General;
 
 namespace DrawControl.Models.Diagrams
 {
@@ -386,7 +387,7 @@ namespace DrawControl.Models.Diagrams
         /// Filters every node of type T with the predicate. The selectionOnly argument does not
         /// take part in the result.
         /// </summary>
-        public List<T> GetFilteredBlocksOfType<T>(Func<T, bool> predicate, bool selectionOnly) where T : DiagramNode
+        public List<T> GetFilteredBlocksOfType<T>(Func<T, bool> predicate, bool selectionOnly = false) where T : DiagramNode
         {
             var blocks = GetAllBlocksOfType<T>(false).Where(predicate).ToList();
             return blocks;
@@ -395,7 +396,7 @@ namespace DrawControl.Models.Diagrams
         /// <summary>
         /// Returns a new list, so callers can add or remove nodes while they loop over it.
         /// </summary>
-        public List<T> GetAllBlocksOfType<T>(bool selectionOnly)
+        public List<T> GetAllBlocksOfType<T>(bool selectionOnly = false)
         {
             if (selectionOnly)
             {
@@ -407,7 +408,7 @@ namespace DrawControl.Models.Diagrams
             }
         }
 
-        public List<T> GetAllDiagramItemsOfType<T>(bool selectionOnly)
+        public List<T> GetAllDiagramItemsOfType<T>(bool selectionOnly = false)
         {
             if (selectionOnly)
             {

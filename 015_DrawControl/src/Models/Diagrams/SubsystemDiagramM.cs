@@ -55,7 +55,7 @@ namespace DrawControl.Models.Diagrams
             var normalBlocks = GetFilteredBlocksOfType<NormalBlock>(b => b.IsBlockWithStatus, false);
             // Block mode removes the status labels and stops LED drawing. Every other mode turns
             // LED drawing back on, but it does not add the labels back here.
-            if (newMode == DCModes.DCBlockMode)
+            if (newMode == DCModes.Edit)
             {
                 normalBlocks.ForEach(sb =>
                 {

@@ -36,6 +36,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 using System.Windows.Input;
+using DrawControl.Modes.General;
 
 /// <summary>
 /// Properties window of a subsystem or state machine page
@@ -397,7 +398,7 @@ public partial class PropertiesBlockWnd : StyledWindow, INotifyPropertyChanged {
 
             // The error label is set here, at load, so the user sees why background mode is
             // unavailable before choosing anything.
-            if (drawModeIndex == (int)UsageModes.DrawRunBackground && !supportsDrawRunBack) {
+            if (drawModeIndex == (int)UsageModes.Background && !supportsDrawRunBack) {
                 drawModeItem.IsEnabled = false;
                 drawModeItem.ToolTip = Local.Format(Local.PropertiesBlockDialogWindow_DrawRunBackNotSupported, "DrawRunBack");
                 this.L_Error.Content = Local.PropertiesBlockDialogWindow_BackgroundNotSupported;
@@ -424,7 +425,7 @@ public partial class PropertiesBlockWnd : StyledWindow, INotifyPropertyChanged {
     /// brush so the style's colour returns.
     /// </summary>
     private void UpdateUsageModeHint() {
-        if (this.UsageModeIndex == (int)UsageModes.DrawRunBackground) {
+        if (this.UsageModeIndex == (int)UsageModes.Background) {
             this.TBLOCK_UsageModeHint.Text = Local.PropertiesBlockDialogWindow_DownSamplingOne;
             try { this.TBLOCK_UsageModeHint.Foreground = (Brush)this.FindResource("CLR_RedDark"); }
             catch (ResourceReferenceKeyNotFoundException) { this.TBLOCK_UsageModeHint.Foreground = new SolidColorBrush(Colors.Red); }
@@ -637,7 +638,7 @@ public partial class PropertiesBlockWnd : StyledWindow, INotifyPropertyChanged {
 
         // Checked after every value is already stored, so the page is updated even though false
         // keeps Apply-and-exit from closing.
-        if (this.UsageModeIndex == (int)UsageModes.DrawRunBackground && !_SupportsDrawRunBack) {
+        if (this.UsageModeIndex == (int)UsageModes.Background && !_SupportsDrawRunBack) {
             this.L_Error.Content = Local.PropertiesBlockDialogWindow_BackgroundNotSupported;
             return false;
         }

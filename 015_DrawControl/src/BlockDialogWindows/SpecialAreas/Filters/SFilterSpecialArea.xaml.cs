@@ -18,6 +18,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Charter;
 using QualaTix;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows.SpecialAreas.Filters
 {
@@ -71,9 +72,9 @@ namespace DrawControl.BlockDialogWindows.SpecialAreas.Filters
 
             // Parameters 0–2 get tooltips with the 1-based numbers 1–3 on the config controls.
             var parameters = tempBlock.AData.ParamsData.Parameters;
-            parameters[0].SetParamToolTip(FC_FilterConfig.CBOX_EffectiveCode, 1, tempBlock.AData.ID);
-            parameters[1].SetParamToolTip(FC_FilterConfig.SP_Numerator, 2, tempBlock.AData.ID);
-            parameters[2].SetParamToolTip(FC_FilterConfig.SP_Denominator, 3, tempBlock.AData.ID);
+            ParamsControl.SetParamToolTip(parameters[0], FC_FilterConfig.CBOX_EffectiveCode, 1, tempBlock.AData.ID);
+            ParamsControl.SetParamToolTip(parameters[1], FC_FilterConfig.SP_Numerator, 2, tempBlock.AData.ID);
+            ParamsControl.SetParamToolTip(parameters[2], FC_FilterConfig.SP_Denominator, 3, tempBlock.AData.ID);
         }
 
         /// <summary>
@@ -139,7 +140,7 @@ namespace DrawControl.BlockDialogWindows.SpecialAreas.Filters
             {
                 pControl.IsEnabled = (currParam.IsAdjustable && !TempBlock.IsEfficientCode);
             }
-            currParam.SetParamToolTip(pControl.SP_Param, paramIdx, TempBlock.AData.ID);
+            ParamsControl.SetParamToolTip(currParam, pControl.SP_Param, paramIdx, TempBlock.AData.ID);
             ParamsControl.AddParamToGrid(GRID_Params, pControl, rowNum, colNum);
         }
 
@@ -237,7 +238,7 @@ namespace DrawControl.BlockDialogWindows.SpecialAreas.Filters
                     var currParamIdx = (i + 3) + 1;
                     var currParam = parameters[i];
                     var pControl = new SFilterCalParameterV() { DataContext = currParam };
-                    currParam.SetParamToolTip(pControl.SP_Param, currParamIdx, ID);
+                    ParamsControl.SetParamToolTip(currParam, pControl.SP_Param, currParamIdx, ID);
                     ParamsControl.AddParamToGrid(GRID_CalParams, pControl, 0, i);
                 }
                 // Row 1 starts at column 1 with parameters[i+5], which is parameter 8+i, so max 3
@@ -247,7 +248,7 @@ namespace DrawControl.BlockDialogWindows.SpecialAreas.Filters
                     var currParamIdx = (i + 3 + 6 /*A*/);
                     var currParam = parameters[i + 6 - 1];
                     var pControl = new SFilterCalParameterV() { DataContext = currParam };
-                    currParam.SetParamToolTip(pControl.SP_Param, currParamIdx, ID);
+                    ParamsControl.SetParamToolTip(currParam, pControl.SP_Param, currParamIdx, ID);
                     ParamsControl.AddParamToGrid(GRID_CalParams, pControl, 1, i);
                 }
             }));

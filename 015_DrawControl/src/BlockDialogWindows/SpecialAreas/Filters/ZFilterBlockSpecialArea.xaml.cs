@@ -16,6 +16,7 @@ using System.Windows.Controls;
 using Charter;
 using DrawControl.BlocksLibrary;
 using QualaTix;
+using DrawControl.Modes.General;
 
 namespace DrawControl.BlockDialogWindows.SpecialAreas.Filters
 {
@@ -54,9 +55,9 @@ namespace DrawControl.BlockDialogWindows.SpecialAreas.Filters
             FC_FilterConfig.IUD_Denominator.ValueChanged += (sender, e) => InitializeParamsGrid();
 
             var parameters = tempBlock.AData.ParamsData.Parameters;
-            parameters[0].SetParamToolTip(FC_FilterConfig.CBOX_EffectiveCode, 1, tempBlock.AData.ID);
-            parameters[1].SetParamToolTip(FC_FilterConfig.SP_Numerator, 2, tempBlock.AData.ID);
-            parameters[2].SetParamToolTip(FC_FilterConfig.SP_Denominator, 3, tempBlock.AData.ID);
+            ParamsControl.SetParamToolTip(parameters[0], FC_FilterConfig.CBOX_EffectiveCode, 1, tempBlock.AData.ID);
+            ParamsControl.SetParamToolTip(parameters[1], FC_FilterConfig.SP_Numerator, 2, tempBlock.AData.ID);
+            ParamsControl.SetParamToolTip(parameters[2], FC_FilterConfig.SP_Denominator, 3, tempBlock.AData.ID);
         }
 
         public void InitializeParamsGrid()
@@ -98,7 +99,7 @@ namespace DrawControl.BlockDialogWindows.SpecialAreas.Filters
             {
                 pControl.IsEnabled = (currParam.IsAdjustable && !TempBlock.IsEfficientCode);
             }
-            currParam.SetParamToolTip(pControl.SP_Param, paramIdx, TempBlock.AData.ID);
+            ParamsControl.SetParamToolTip(currParam, pControl.SP_Param, paramIdx, TempBlock.AData.ID);
             ParamsControl.AddParamToGrid(GRID_Params, pControl, rowNum, colNum);
         }
 
