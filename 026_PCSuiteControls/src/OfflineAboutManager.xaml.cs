@@ -76,6 +76,23 @@ namespace PCSuiteControls
             }
         }
         /// <summary>
+        /// The form other callers use; their flag changes nothing here, since every caller gets the
+        /// same list and the same restored selection.
+        /// </summary>
+        public void InitProductsList(bool _) => InitProductsList();
+
+        /// <summary>
+        /// The selected product's name (null when none), read through the dispatcher like
+        /// GetFwVersion.
+        /// </summary>
+        public string GetProductName()
+        {
+            string name = null;
+            this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => name = CBOX_ProductsList.SelectedItem as string));
+            return name;
+        }
+
+        /// <summary>
         /// Reads the selection through the dispatcher, so callers on other threads can use it; it
         /// returns null when no version is selected.
         /// </summary>

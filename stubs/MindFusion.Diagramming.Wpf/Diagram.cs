@@ -75,14 +75,12 @@ namespace MindFusion.Diagramming.Wpf
 
     public class Selection
     {
-        private readonly Diagram _Diagram;
-        internal Selection(Diagram diagram) { _Diagram = diagram; }
         public List<DiagramItem> Items { get; } = new List<DiagramItem>();
         public List<DiagramNode> Nodes => Items.OfType<DiagramNode>().ToList();
         public List<DiagramLink> Links => Items.OfType<DiagramLink>().ToList();
-        public void AddItem(DiagramItem item) { if (!Items.Contains(item)) { Items.Add(item); _Diagram.OnSelectionChanged(); } }
-        public void RemoveItem(DiagramItem item) { if (Items.Remove(item)) _Diagram.OnSelectionChanged(); }
-        public void Clear() { if (Items.Count > 0) { Items.Clear(); _Diagram.OnSelectionChanged(); } }
+        public void AddItem(DiagramItem item) { if (!Items.Contains(item)) Items.Add(item); }
+        public void RemoveItem(DiagramItem item) => Items.Remove(item);
+        public void Clear() => Items.Clear();
     }
 
     public class CommandHistory
@@ -138,7 +136,7 @@ namespace MindFusion.Diagramming.Wpf
             Nodes = new DiagramItemCollection<DiagramNode>(this);
             Links = new DiagramItemCollection<DiagramLink>(this);
             Items = new DiagramItemsView(this);
-            Selection = new Selection(this);
+            Selection = new Selection();
         }
 
         public DiagramItemCollection<DiagramNode> Nodes { get; }
@@ -178,9 +176,7 @@ namespace MindFusion.Diagramming.Wpf
         public double RoundedLinksRadius { get; set; }
         public LinkTextStyle LinkTextStyle { get; set; }
         public Shape LinkHeadShape { get; set; }
-        public double LinkHeadShapeSize { get; set; } = 5;
         public LinkShape LinkShape { get; set; }
-        public int LinkSegments { get; set; } = 1;
         public bool AllowSelfLoops { get; set; } = true;
         public bool AllowSplitLinks { get; set; }
         public bool AllowUnconnectedLinks { get; set; }
@@ -203,17 +199,12 @@ namespace MindFusion.Diagramming.Wpf
         public event EventHandler<LinkEventArgs> LinkCreated;
         public event EventHandler<LinkEventArgs> LinkClicked;
         public event EventHandler<LinkEventArgs> LinkDoubleClicked;
-        public event EventHandler<LinkEventArgs> LinkPasted;
         public event EventHandler<DiagramEventArgs> Clicked;
         public event EventHandler<DiagramEventArgs> DoubleClicked;
         public event EventHandler<LinkValidationEventArgs> ValidateAnchorPoint;
         public event EventHandler<DrawAnchorPointEventArgs> DrawAnchorPoint;
         public event EventHandler<InPlaceEditEventArgs> EnterInplaceEditMode;
         public event EventHandler<InPlaceEditEventArgs> LeaveInplaceEditMode;
-        public event EventHandler SelectionChanged;
-
-        internal void OnSelectionChanged() => SelectionChanged?.Invoke(this, EventArgs.Empty);
-
         internal void OnItemAddedInternal(DiagramItem item)
         {
             item.Parent = this;
@@ -298,7 +289,6 @@ namespace MindFusion.Diagramming.Wpf
                 c.ControlPoints.AddRange(l.ControlPoints.Select(p => p + offset));
                 Links.Add(c);
                 if (select) Selection.AddItem(c);
-                LinkPasted?.Invoke(this, new LinkEventArgs(c));
             }
             return true;
         }

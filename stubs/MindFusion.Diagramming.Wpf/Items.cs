@@ -12,11 +12,10 @@ using System.Xml;
 
 namespace MindFusion.Diagramming.Wpf
 {
-    public enum UnitType { Pixel, Percent, Ratio }
+    public enum UnitType { Pixel, Ratio }
     public enum MarkStyle { None, Cross, X, Rectangle, Circle, Custom }
     public enum AdjustmentHandles { None = 0, ResizeTopLeft = 1, ResizeTopRight = 2, ResizeBottomRight = 4, ResizeBottomLeft = 8, ResizeTopCenter = 16, ResizeMiddleRight = 32, ResizeBottomCenter = 64, ResizeMiddleLeft = 128, Move = 256, Rotate = 512, All = 1023 }
     public enum LinkShape { Bezier, Polyline, Cascading, Spline }
-    public enum HandlesStyle { SquareHandles, DashFrame, InvisibleMove, HatchHandles }
 
     public class RenderOptions
     {
@@ -50,7 +49,7 @@ namespace MindFusion.Diagramming.Wpf
             Parent = prototype.Parent;
             Brush = prototype.Brush; Stroke = prototype.Stroke; StrokeThickness = prototype.StrokeThickness;
             FontSize = prototype.FontSize; FontWeight = prototype.FontWeight; FontFamily = prototype.FontFamily; TextBrush = prototype.TextBrush;
-            Text = prototype.Text; Visible = prototype.Visible; Locked = prototype.Locked; Id = prototype.Id; ZIndex = prototype.ZIndex;
+            Text = prototype.Text; Visible = prototype.Visible; Locked = prototype.Locked; Id = prototype.Id;
             Tag = prototype.Tag;
         }
 
@@ -69,8 +68,6 @@ namespace MindFusion.Diagramming.Wpf
         public bool Visible { get; set; } = true;
         public bool Locked { get; set; }
         public object Id { get; set; }
-        public int ZIndex { get; set; }
-        public string ToolTip { get; set; }
 
         public bool Selected
         {
@@ -92,10 +89,8 @@ namespace MindFusion.Diagramming.Wpf
             context.WriteString(Text, "Text", xmlElement);
             context.WriteBool(Visible, "Visible", xmlElement);
             context.WriteBool(Locked, "Locked", xmlElement);
-            context.WriteInt(ZIndex, "ZIndex", xmlElement);
             context.WriteDouble(FontSize, "FontSize", xmlElement);
             context.WriteDouble(StrokeThickness, "StrokeThickness", xmlElement);
-            context.WriteString(Id?.ToString(), "Id", xmlElement);
         }
 
         protected internal virtual void LoadFromXml(XmlElement xmlElement, XmlPersistContext context)
@@ -103,11 +98,8 @@ namespace MindFusion.Diagramming.Wpf
             Text = context.ReadString("Text", xmlElement);
             Visible = context.ReadBool("Visible", xmlElement);
             Locked = context.ReadBool("Locked", xmlElement);
-            ZIndex = context.ReadInt("ZIndex", xmlElement);
             FontSize = context.ReadDouble("FontSize", xmlElement);
             StrokeThickness = context.ReadDouble("StrokeThickness", xmlElement);
-            string id = context.ReadString("Id", xmlElement);
-            Id = string.IsNullOrEmpty(id) ? null : id;
         }
     }
 
@@ -121,7 +113,7 @@ namespace MindFusion.Diagramming.Wpf
         public AnchorPoint(double x, double y, bool allowIncoming, bool allowOutgoing, MarkStyle markStyle) : this(x, y, allowIncoming, allowOutgoing) { MarkStyle = markStyle; }
         public AnchorPoint(AnchorPoint prototype) : this(prototype.X, prototype.Y, prototype.AllowIncoming, prototype.AllowOutgoing)
         {
-            MarkStyle = prototype.MarkStyle; Brush = prototype.Brush; Tag = prototype.Tag; XUnit = prototype.XUnit; YUnit = prototype.YUnit; Column = prototype.Column;
+            MarkStyle = prototype.MarkStyle; Brush = prototype.Brush; Tag = prototype.Tag; YUnit = prototype.YUnit;
         }
         public double X { get; set; }
         public double Y { get; set; }
@@ -130,25 +122,16 @@ namespace MindFusion.Diagramming.Wpf
         public MarkStyle MarkStyle { get; set; }
         public Brush Brush { get; set; } = Brushes.Black;
         public object Tag { get; set; }
-        public UnitType XUnit { get; set; }
+        /// <summary>X is a percentage of the node's width; Y is in pixels, or a percentage of its height with Ratio.</summary>
         public UnitType YUnit { get; set; }
-        public int Column { get; set; }
-        public string ToolTip { get; set; }
-
-        /// <summary>The point in diagram coordinates for a node with the given bounds (X, Y in percent or pixels).</summary>
-        public Point GetPosition(Rect bounds) => new Point(
-            bounds.X + (XUnit == UnitType.Percent ? bounds.Width * X / 100 : X),
-            bounds.Y + (YUnit == UnitType.Percent ? bounds.Height * Y / 100 : Y));
     }
 
     public class AnchorPattern
     {
         public AnchorPattern() { }
         public AnchorPattern(AnchorPoint[] points) { Points.AddRange(points.Where(p => p != null)); }
-        public AnchorPattern(AnchorPoint[] points, string patternId) : this(points) { PatternId = patternId; }
         public List<AnchorPoint> Points { get; } = new List<AnchorPoint>();
-        public string PatternId { get; }
-        public AnchorPattern Clone() => new AnchorPattern(Points.Select(p => new AnchorPoint(p)).ToArray(), PatternId);
+        public AnchorPattern Clone() => new AnchorPattern(Points.Select(p => new AnchorPoint(p)).ToArray());
     }
 
     public abstract class ElementTemplate { }
@@ -162,14 +145,6 @@ namespace MindFusion.Diagramming.Wpf
         public double Y2 { get; }
     }
 
-    public class ArcTemplate : ElementTemplate
-    {
-        public ArcTemplate(double x, double y, double w, double h, double startAngle, double sweepAngle) { Bounds = new Rect(x, y, w, h); StartAngle = startAngle; SweepAngle = sweepAngle; }
-        public Rect Bounds { get; }
-        public double StartAngle { get; }
-        public double SweepAngle { get; }
-    }
-
     /// <summary>A node or arrow-head outline: a named list of elements in a 0..100 box.</summary>
     public class Shape
     {
@@ -180,12 +155,7 @@ namespace MindFusion.Diagramming.Wpf
             Outline = elements; FillRule = fillRule; Id = id;
             if (id != null) Library[id] = this;
         }
-        public Shape(ElementTemplate[] outline, ElementTemplate[] decorations, ElementTemplate[] textArea, FillRule fillRule, string id) : this(outline, fillRule, id)
-        {
-            Decorations = decorations;
-        }
         public ElementTemplate[] Outline { get; }
-        public ElementTemplate[] Decorations { get; }
         public FillRule FillRule { get; }
         public string Id { get; }
         public static Shape FromId(string id) => id != null && Library.TryGetValue(id, out var s) ? s : null;
@@ -215,8 +185,7 @@ namespace MindFusion.Diagramming.Wpf
     {
         private static Shape Rect(string id) => new Shape(new ElementTemplate[] { new LineTemplate(0, 0, 100, 0), new LineTemplate(100, 0, 100, 100), new LineTemplate(100, 100, 0, 100), new LineTemplate(0, 100, 0, 0) }, FillRule.EvenOdd, id);
         public static readonly Shape Rectangle = Rect("Rectangle");
-        public static readonly Shape Ellipse = new Shape(new ElementTemplate[] { new ArcTemplate(0, 0, 100, 100, 0, 360) }, FillRule.EvenOdd, "Ellipse");
-        public static readonly Shape RoundRect = Rect("RoundRect");
+        public static readonly Shape Ellipse = Rect("Ellipse");
         public static readonly Shape Delay = Rect("Delay");
         public static readonly Shape MessageToUser = Rect("MessageToUser");
         public static readonly Shape ExternalOrganization = Rect("ExternalOrganization");
@@ -245,12 +214,12 @@ namespace MindFusion.Diagramming.Wpf
         public Thickness Margin { get; set; }
         public bool Visible { get; set; } = true;
         public object Tag { get; set; }
+        /// <summary>The corner or edge index the label is placed at, and its offset from there.</summary>
+        public int Position { get; private set; }
         public Point Offset { get; private set; }
-        public Rect Bounds { get; private set; }
 
-        public void SetCornerPosition(int corner, double dx, double dy) => Offset = new Point(dx, dy);
-        public void SetEdgePosition(int edge, double dx, double dy) => Offset = new Point(dx, dy);
-        public void SetLocalBounds(Rect bounds) => Bounds = bounds;
+        public void SetCornerPosition(int corner, double dx, double dy) { Position = corner; Offset = new Point(dx, dy); }
+        public void SetEdgePosition(int edge, double dx, double dy) { Position = 4 + edge; Offset = new Point(dx, dy); }
     }
 
     public class LinkLabel
@@ -266,10 +235,9 @@ namespace MindFusion.Diagramming.Wpf
         public VerticalAlignment VerticalAlignment { get; set; }
         public bool Visible { get; set; } = true;
         public object Tag { get; set; }
-        public int SegmentIndex { get; private set; }
-        public double Offset { get; private set; }
-        public void SetSegmentPosition(int segment) => SegmentIndex = segment;
-        public void SetLinkLengthPosition(double lengthFactor) => Offset = lengthFactor;
+        /// <summary>Where along the link the label sits, as a fraction of its length.</summary>
+        public double LengthPosition { get; private set; }
+        public void SetLinkLengthPosition(double lengthFactor) => LengthPosition = lengthFactor;
     }
 
     public class DiagramNode : DiagramItem
@@ -301,7 +269,6 @@ namespace MindFusion.Diagramming.Wpf
         public AnchorPattern AnchorPattern { get; set; }
         public NodeConstraints Constraints { get; private set; } = new NodeConstraints();
         public AdjustmentHandles EnabledHandles { get; set; } = AdjustmentHandles.All;
-        public HandlesStyle HandlesStyle { get; set; }
         public bool Obstacle { get; set; } = true;
         public bool AllowIncomingLinks { get; set; } = true;
         public bool AllowOutgoingLinks { get; set; } = true;
@@ -313,7 +280,6 @@ namespace MindFusion.Diagramming.Wpf
         public List<DiagramLink> GetAllLinks() => IncomingLinks.Concat(OutgoingLinks).Distinct().ToList();
 
         public void Move(double x, double y) => Bounds = new Rect(x, y, Bounds.Width, Bounds.Height);
-        public void Resize(double width, double height) => Bounds = new Rect(Bounds.X, Bounds.Y, width, height);
 
         /// <summary>The diagram position of anchor point <paramref name="index"/>, or the centre when there is none.</summary>
         public Point GetAnchorPosition(int index)
@@ -321,8 +287,8 @@ namespace MindFusion.Diagramming.Wpf
             if (AnchorPattern == null || index < 0 || index >= AnchorPattern.Points.Count)
                 return new Point(Bounds.X + Bounds.Width / 2, Bounds.Y + Bounds.Height / 2);
             var ap = AnchorPattern.Points[index];
-            return new Point(Bounds.X + (ap.XUnit == UnitType.Pixel ? ap.X : Bounds.Width * ap.X / 100),
-                             Bounds.Y + (ap.YUnit == UnitType.Pixel ? ap.Y : Bounds.Height * ap.Y / 100));
+            return new Point(Bounds.X + Bounds.Width * ap.X / 100,
+                             Bounds.Y + (ap.YUnit == UnitType.Ratio ? Bounds.Height * ap.Y / 100 : ap.Y));
         }
 
         public virtual void DrawAnchorPoints(DrawingContext graphics) { }
@@ -354,15 +320,13 @@ namespace MindFusion.Diagramming.Wpf
         public ShapeNode(Diagram parent) : base(parent) { }
         public ShapeNode(ShapeNode prototype) : base(prototype)
         {
-            Shape = prototype.Shape; FlipX = prototype.FlipX; FlipY = prototype.FlipY; Image = prototype.Image;
+            Shape = prototype.Shape; FlipX = prototype.FlipX; TextWrapping = prototype.TextWrapping;
             foreach (var l in prototype.Labels) AddLabel(new NodeLabel(this) { Text = l.Text, TextBrush = l.TextBrush, Brush = l.Brush, FontSize = l.FontSize, FontWeight = l.FontWeight, Visible = l.Visible, Tag = l.Tag });
         }
 
         public Shape Shape { get; set; } = Shapes.Rectangle;
         public TextWrapping TextWrapping { get; set; } = TextWrapping.Wrap;
         public bool FlipX { get; set; }
-        public bool FlipY { get; set; }
-        public ImageSource Image { get; set; }
         public List<NodeLabel> Labels { get; } = new List<NodeLabel>();
 
         public NodeLabel AddLabel(NodeLabel label)
@@ -372,8 +336,6 @@ namespace MindFusion.Diagramming.Wpf
             InvalidateVisual();
             return label;
         }
-
-        public NodeLabel AddLabel(string text) => AddLabel(new NodeLabel(this) { Text = text });
 
         public void RemoveLabel(NodeLabel label)
         {

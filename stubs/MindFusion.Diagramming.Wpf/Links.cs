@@ -31,7 +31,7 @@ namespace MindFusion.Diagramming.Wpf
             _OriginAnchor = p._OriginAnchor; _DestinationAnchor = p._DestinationAnchor;
             ControlPoints.AddRange(p.ControlPoints);
             HeadShape = p.HeadShape; HeadShapeSize = p.HeadShapeSize; HeadBrush = p.HeadBrush; HeadStroke = p.HeadStroke;
-            BaseShape = p.BaseShape; Shape = p.Shape; AutoRoute = p.AutoRoute; SegmentCount = p.SegmentCount;
+            Shape = p.Shape; AutoRoute = p.AutoRoute;
         }
 
         private DiagramNode _Origin, _Destination;
@@ -57,10 +57,8 @@ namespace MindFusion.Diagramming.Wpf
         public double HeadShapeSize { get; set; } = 5;
         public Brush HeadBrush { get; set; }
         public Brush HeadStroke { get; set; }
-        public Shape BaseShape { get; set; }
         public LinkShape Shape { get; set; } = LinkShape.Polyline;
         public bool AutoRoute { get; set; }
-        public int SegmentCount { get; set; } = 1;
         public List<LinkLabel> Labels { get; } = new List<LinkLabel>();
 
         public LinkLabel AddLabel(LinkLabel label)
@@ -70,10 +68,6 @@ namespace MindFusion.Diagramming.Wpf
             return label;
         }
 
-        public LinkLabel AddLabel(string text) => AddLabel(new LinkLabel(this) { Text = text });
-
-        public Point StartPoint => ControlPoints.Count > 0 ? ControlPoints[0] : default;
-        public Point EndPoint => ControlPoints.Count > 0 ? ControlPoints[ControlPoints.Count - 1] : default;
 
         /// <summary>Moves the first and last control points onto the end anchors.</summary>
         internal void UpdateEnds()
@@ -100,14 +94,9 @@ namespace MindFusion.Diagramming.Wpf
                 ControlPoints.Add(new Point(midX, end.Y));
             }
             ControlPoints.Add(end);
-            SegmentCount = ControlPoints.Count - 1;
         }
 
-        public void UpdateFromPoints()
-        {
-            SegmentCount = Math.Max(1, ControlPoints.Count - 1);
-            InvalidateVisual();
-        }
+        public void UpdateFromPoints() => InvalidateVisual();
 
         public override DiagramItem Clone(bool clipboard) => new DiagramLink(this, Origin, Destination);
 

@@ -61,9 +61,7 @@ namespace MindFusion.Diagramming.Wpf
         public BehaviorBase CustomBehavior { get; set; }
         public HorizontalAlignment HorizontalDropAlignment { get; set; }
         public VerticalAlignment VerticalDropAlignment { get; set; }
-        public MouseButtonActions LeftButtonActions { get; set; } = MouseButtonActions.Select;
         public MouseButtonActions MiddleButtonActions { get; set; }
-        public MouseButtonActions RightButtonActions { get; set; }
 
         /// <summary>The item whose text is being edited in place, or null.</summary>
         public DiagramItem EditedItem { get; private set; }

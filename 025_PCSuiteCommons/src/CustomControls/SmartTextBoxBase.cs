@@ -15,9 +15,10 @@ namespace PCSuiteCommons.CustomControls
     public abstract class SmartTextBoxBase : TextBox
     {
         /// <summary>
-        /// False while the text cannot be read as a number; the bound value is then 0.
+        /// False while the text cannot be read as a number (an empty new box included); the bound
+        /// value is then 0.
         /// </summary>
-        public bool IsValid { get; protected set; } = true;
+        public bool IsValid { get; protected set; }
 
         /// <summary>
         /// Negative values are refused on paste and the minus key is blocked.

@@ -1,4 +1,5 @@
 using QualaTix;
+using SyvaZo;
 
 using System;
 using System.Xml;
@@ -77,6 +78,15 @@ namespace PCSuiteControls.Menus
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// The same check against the connected controller.
+        /// </summary>
+        public bool IsItemHidden()
+        {
+            var identity = CommAPIWrapper.IdentityContainer;
+            return IsItemHidden(identity.NumberOfAxes, identity.IsCiMaster, identity.IsEtherCAT);
         }
 
         public override string ToString()
