@@ -74,6 +74,43 @@ namespace DesignIdentCommon
                 funcType == OpenLoopVelControlIdx;
         }
 
+        /// <summary>
+        /// Frequency range covered by all the measured lines of the graph (Frequency_N, N > 0).
+        /// Throws when there is none.
+        /// </summary>
+        public static void CalcMinMaxFreqsForAllPlants(string graphParent, out double minFreq, out double maxFreq)
+        {
+            var g = GraphsHandler.Instance[graphParent];
+            CalcMinMaxFreqs(g, g?.Lines?.Select(d => ChartData.GetIndexFromLineTitle(d.Title)), out minFreq, out maxFreq);
+        }
+
+        /// <summary>
+        /// Frequency range of the measured lines now shown on the gain chart. Throws when there is
+        /// none.
+        /// </summary>
+        public static void CalcMinMaxFreqsForVisiblePlants(string graphParent, out double minFreq, out double maxFreq)
+        {
+            var g = GraphsHandler.Instance[graphParent];
+            var gain = g?.Charts?.SingleOrDefault(d => d.ChartTitle.Contains("Gain"));
+            CalcMinMaxFreqs(g, gain?.ChartLines.Where(d => d.IsVisibleOnGraph).Select(d => ChartData.GetIndexFromLineTitle(d.Title)), out minFreq, out maxFreq);
+        }
+
+        static void CalcMinMaxFreqs(GraphData g, IEnumerable<int> plants, out double minFreq, out double maxFreq)
+        {
+            minFreq = double.MaxValue;
+            maxFreq = double.MinValue;
+            foreach (int idx in (plants ?? Enumerable.Empty<int>()).Where(d => d > PlantIdx).Distinct())
+            {
+                var f = g.Lines.FirstOrDefault(d => d.Title == string.Format("{0}_{1}", "Frequency", idx));
+                if (f == null || f.Data.Count == 0)
+                    continue;
+                minFreq = Math.Min(minFreq, f.Data.Min());
+                maxFreq = Math.Max(maxFreq, f.Data.Max());
+            }
+            if (minFreq > maxFreq)
+                throw new InvalidOperationException("No measured frequency response lines found");
+        }
+
         /// ################ Nichols Section #################
         public static void CreateNicholsGraphGrid(string graphParent)
         {

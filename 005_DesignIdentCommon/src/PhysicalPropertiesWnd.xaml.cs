@@ -14,7 +14,7 @@ namespace DesignIdentCommon
     /// </summary>
     public partial class PhysicalPropertiesWnd: Window
     {
-        readonly int _Gain = 0;
+        readonly double _Gain = 0;
         readonly double _LpFreqRad = 0;
         readonly PhysicalPropsM _PPD = null;
 
@@ -24,7 +24,7 @@ namespace DesignIdentCommon
         /// lpFreq is in Hz and stored in rad/s. gain is the divisor in every inertia and Kf
         /// formula, so zero gives infinite results.
         /// </summary>
-        internal PhysicalPropertiesWnd(PhysicalPropsM ppd, int gain, double lpFreq, List<AntiResResPairM> pairs)
+        internal PhysicalPropertiesWnd(PhysicalPropsM ppd, double gain, double lpFreq, List<AntiResResPairM> pairs)
         {
             // Blocks Calculate while the controls below get their first values and fire their
             // change events.

@@ -17,6 +17,7 @@ namespace FeedbackLib
    public partial class EventControl
    {
       public const string TableStr = "Position Events Table";
+      public const string EventStr = "Event";
 
       private string _Axis;
       private readonly StatusHandler _StatusHandler;
@@ -30,6 +31,21 @@ namespace FeedbackLib
       public event SimpleEvent ErrorEvent;
 
       public bool IsDataChanged { get; private set; }
+
+      public bool DataChanged => IsDataChanged;
+
+      /// <summary>
+      /// Event type 2 is the event table.
+      /// </summary>
+      public bool ByTable => EventType == 2;
+
+      /// <summary>
+      /// The Lock/Event source as read from the axis; the host checks it with ApplyAllHelper before
+      /// it writes.
+      /// </summary>
+      public int EncSinCosHWEn => _EncSinCosHWEnSITB.Value;
+
+      public MsgToControlArgs EncSinCosHWEn_Args { get; }
 
       public int EventType { get; private set; }
 
@@ -45,6 +61,7 @@ namespace FeedbackLib
       private readonly TextBox _LockEnTB = new TextBox();
       private readonly TextBox _EventOnTB = new TextBox();
       private readonly SmartIntTextBox _EncTypeSITB = new SmartIntTextBox();
+      private readonly SmartIntTextBox _EncSinCosHWEnSITB = new SmartIntTextBox();
 
       private bool _EventTableSrcExists = false;
 
@@ -72,7 +89,8 @@ namespace FeedbackLib
          SP_Info.Visibility = TBLOCK_Info.Visibility = TBLOCK_Sign.Visibility = Visibility.Collapsed;
          TBLOCK_StatusesNA.Visibility = Visibility.Hidden;
 
-         _DataControlsSync = new DataControlsSync("Event", () => { IsDataChanged = true; });
+         EncSinCosHWEn_Args = new MsgToControlArgs("EncSinCosHWEn", _EncSinCosHWEnSITB) { DontDownload = true };
+         _DataControlsSync = new DataControlsSync(EventStr, () => { IsDataChanged = true; });
          _DataControlsSync.UploadEndedEvent += UploadEndedEventHandler;
          _DataControlsSync.ErrorEvent += (sender, args) => { ErrorEvent?.Invoke(sender, args); };
 
@@ -97,6 +115,8 @@ namespace FeedbackLib
          //Must download the event enable command,then the other rest because of Event type change
          _UploadCommands.Add(new MsgToControlArgs("EventOn", CBOX_EnableEvent));
          _UploadCommands.Add(new MsgToControlArgs("EncType", _EncTypeSITB) { DontDownload = true });
+         if (LockEventSrc.LockSrcSupported)
+            _UploadCommands.Add(EncSinCosHWEn_Args);
          AddCommandsNoEventOn(_UploadCommands);
          _DataControlsSync.InitCommands(_UploadCommands, null);
 

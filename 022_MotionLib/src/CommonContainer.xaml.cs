@@ -2,17 +2,12 @@ using Microsoft.Win32;
 using System.Windows; 
 using System.Windows.Controls;
 	
-using Ethernet;
 
-using SerialPort;
 using System.IO.Ports;
 
 
 using SyvaZo;
-using GeneratorData;
 
-using GeneralUtils;
-using GeneralViewLib;
 
 namespace MotionLib {
     /// <summary>

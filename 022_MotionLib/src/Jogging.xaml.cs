@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
-using Charter.Common.Lib;
+
 using GeneralComms;
 using GeneralServices;
 using PCSuiteCommons.CustomControls;

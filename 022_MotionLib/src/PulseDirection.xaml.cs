@@ -3,7 +3,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using Charter.Common.Lib;
+
 using GeneralComms;
 using GeneralServices;
 using PCSuiteCommons.CustomControls;

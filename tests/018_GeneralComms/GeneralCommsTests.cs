@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using GeneralComms;
 using SyvaZo;
@@ -67,6 +71,90 @@ namespace Tests.GeneralComms
                 Assert.Equal(3, results.Count);
                 Assert.True(results[1].IsError);
                 Assert.Equal("33", results[2].MsgReceived);
+            }
+            finally
+            {
+                SimController.Disconnect();
+            }
+        }
+
+        /// <summary>
+        /// Takes the communication server's part for an Ethernet channel on loopback: answers Open,
+        /// answers each bulk request with one number per command (the command's UserParam index,
+        /// plus extra ones when asked), and every other request with "2".
+        /// </summary>
+        private sealed class FakeEthernetServer : IDisposable
+        {
+            private readonly TcpListener _Listener = new TcpListener(IPAddress.Loopback, 0);
+            private readonly int _OldPort = CommAPI.ServerPort;
+            public List<int> BulkSizes { get; } = new List<int>();
+            public int ExtraReplies { get; set; }
+
+            public FakeEthernetServer()
+            {
+                _Listener.Start();
+                CommAPI.ServerPort = ((IPEndPoint)_Listener.LocalEndpoint).Port;
+                new Thread(Serve) { IsBackground = true }.Start();
+            }
+
+            private void Serve()
+            {
+                try
+                {
+                    using var s = _Listener.AcceptSocket();
+                    var buff = new byte[200000];
+                    var sb = new StringBuilder();
+                    int n;
+                    while ((n = s.Receive(buff)) > 0)
+                    {
+                        sb.Append(Encoding.Latin1.GetString(buff, 0, n));
+                        if (!sb.ToString().EndsWith(">\r"))
+                            continue;
+                        string[] req = sb.ToString().Split("#@#");
+                        sb.Clear();
+                        string reply = null;
+                        if (req[1] == "Open")
+                            reply = "OpenEnded_1.0.0.0";
+                        else if (req[1] == "Message" && req[3].StartsWith("@#BM:"))
+                        {
+                            var idx = Regex.Matches(req[3], @"UserParam\[(\d+)\]").Select(m => m.Groups[1].Value).Distinct().ToList();
+                            lock (BulkSizes) BulkSizes.Add(idx.Count);
+                            reply = string.Join(">", idx.Concat(Enumerable.Repeat("0", ExtraReplies)));
+                        }
+                        else if (req[1] == "Message")
+                            reply = "2";
+                        if (reply != null)
+                            s.Send(Encoding.Latin1.GetBytes(reply + ">\r"));
+                    }
+                }
+                catch (SocketException) { }
+            }
+
+            public void Dispose()
+            {
+                CommAPI.ServerPort = _OldPort;
+                _Listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void BulkSender_PacksMsgsInBulkCommands_SplitsRepliesOnGt_AndRejectsSurplusReplies()
+        {
+            using var server = new FakeEthernetServer();
+            Assert.Equal(ConnectResult.Success, CommAPIWrapper.Instance.Connect(new ConnectionData { Name = "eth", CommChannelType = ChannelType.Ethernet }, false));
+            try
+            {
+                Assert.Equal(10, CommAPIWrapper.MsgsInBulk);
+                var cmds = Enumerable.Range(1, 23).Select(i => $"AUserParam[{i}]").ToList();
+                var (results, error) = RunBulk(new BulkSender(), cmds);
+                Assert.Equal("", error);
+                Assert.Equal(new[] { 10, 10, 3 }, server.BulkSizes);
+                Assert.Equal(Enumerable.Range(1, 23).Select(i => i.ToString()), results.Select(r => r.MsgReceived));
+                Assert.Equal("AUserParam[23]", results[22].MsgSent);
+
+                server.ExtraReplies = 1;
+                (results, error) = RunBulk(new BulkSender(), cmds.Take(3).ToList());
+                Assert.Equal("PC Suite: ERR 4002", error);
             }
             finally
             {

@@ -1,7 +1,7 @@
 /*
  * Models a constant real gain whose unit text depends on the graph it belongs to and on a system
  * type. Unlike the other blocks, its ParamsStr is rebuilt on every read so that it follows
- * UpdateUnits. The graph key given at construction selects the graph whose About.IsForce setting
+ * UpdateUnits. The graph key given at construction selects the graph whose About.IsForceAny setting
  * switches counts to force units.
  */
 using System;
@@ -57,7 +57,7 @@ namespace DesignIdentCommon.ModelComponents
         {
             string units = "counts";
             // If the graph or its About entry is missing, the units fall back to counts.
-            if (GraphsHandler.Instance[_GraphParent]?.About?.IsForce ?? false)
+            if (GraphsHandler.Instance[_GraphParent]?.About?.IsForceAny ?? false)
             {
                units = "force-units";
             }

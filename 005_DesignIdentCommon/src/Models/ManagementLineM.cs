@@ -33,6 +33,16 @@ namespace DesignIdentCommon.Models
         }
 
         public int LineIdentifier { get; set; }
+
+        /// <summary>
+        /// Returns the line to the charts.
+        /// </summary>
+        public void Add() => IsShow = true;
+
+        /// <summary>
+        /// Takes the line off the charts.
+        /// </summary>
+        public void Remove() => IsShow = false;
         public double MaxHarmonicsQuality { get; set; }
         public double FreqForMaxHarmonicsQuality { get; set; }
         public double MaxNoiseQuality { get; set; }

@@ -47,55 +47,55 @@ namespace DesignIdentCommon.Models
 		/// otherwise returns nothing. The messages are sentence tails that the caller is expected
 		/// to prefix.
 		/// </summary>
-		public static void IsModelValid(List<ModelsComponents.FactorBase> facts)
+		public static void IsModelValid(List<FactorBase> facts)
 		{
 			#region Checks
 
 			if (facts.Count > MaxComponents)
 				throw new ArgumentException($"with more than {MaxComponents} components");
 
-			var gain = facts.FirstOrDefault(d => d.Type == ModelsComponents.FactorType.Gain) as ModelsComponents.FactorGain;
+			var gain = facts.FirstOrDefault(d => d.Type == FactorType.Gain) as FactorGain;
 			if (gain == null || gain.Gain == 0)
 				throw new ArgumentException("without a non-zero 'Gain' component");
 
 			// Exactly one or two integrals are accepted. The number of integrals decides whether a
 			// low pole is required or forbidden below.
-			var integrals = facts.FirstOrDefault(d => d.Type == ModelsComponents.FactorType.Integrals) as ModelsComponents.FactorIntegrals;
+			var integrals = facts.FirstOrDefault(d => d.Type == FactorType.Integrals) as FactorIntegrals;
 			if (integrals == null || integrals.Power < 1 || integrals.Power > 2)
 				throw new ArgumentException("without 1 or 2 integrals");
 
-			var fdelay = facts.FirstOrDefault(d => d.Type == ModelsComponents.FactorType.Delay) as ModelsComponents.FactorDelay;
+			var fdelay = facts.FirstOrDefault(d => d.Type == FactorType.Delay) as FactorDelay;
 			if (fdelay == null || fdelay.Delay == 0)
 				throw new ArgumentException("without a non-zero 'Delay' component");
 
-			var lowPoles = facts.Where(d => d.Type == ModelsComponents.FactorType.LowPole).ToList();
+			var lowPoles = facts.Where(d => d.Type == FactorType.LowPole).ToList();
 			// With one integral, a single low pole of up to 500 Hz is required. With two
 			// integrals, no low pole is allowed.
 			if (integrals.Power == 1)
 			{
 				if (lowPoles.Count != 1)
 					throw new ArgumentException($"with 1 integral and {lowPoles.Count} low poles. (Must have exactly 1 low pole)");
-				var lowPole = (ModelsComponents.FactorLowPole)lowPoles[0];
+				var lowPole = (FactorLowPole)lowPoles[0];
 				if (lowPole.Frequency == 0 || lowPole.Frequency > 500)
 					throw new ArgumentException(string.Format("with '{0}' frequency == 0 or > {1} Hz", "Low Pole", 500));
 			}
 			else if (integrals.Power == 2 && lowPoles.Count > 0)
 				throw new ArgumentException("with 2 integrals and a 'Low Pole'. (Must have no low poles)");
 
-			var highPoles = facts.Where(d => d.Type == ModelsComponents.FactorType.HighPole).ToList();
+			var highPoles = facts.Where(d => d.Type == FactorType.HighPole).ToList();
 			if (highPoles.Count > 0)
 				throw new ArgumentException("with 'High Pole' components");
 
 			// LowPass, Res and AntiRes must each have a non-zero frequency of at most 5000 Hz and
 			// a non-zero damping of at most 0.98.
-			foreach (var fonres in facts.Where(d => d.Type == ModelsComponents.FactorType.LowPass2OrderFilter).ToList())
-				CheckFreqAndDamp("Low Pass", ((ModelsComponents.FactorLowPass2OrderFilter)fonres).Frequency, ((ModelsComponents.FactorLowPass2OrderFilter)fonres).Damping);
+			foreach (var fonres in facts.Where(d => d.Type == FactorType.LowPass2OrderFilter).ToList())
+				CheckFreqAndDamp("Low Pass", ((FactorLowPass2OrderFilter)fonres).Frequency, ((FactorLowPass2OrderFilter)fonres).Damping);
 
-			foreach (var fonres in facts.Where(d => d.Type == ModelsComponents.FactorType.Res).ToList())
-				CheckFreqAndDamp("Resonance", ((ModelsComponents.FactorRes)fonres).Frequency, ((ModelsComponents.FactorRes)fonres).Damping);
+			foreach (var fonres in facts.Where(d => d.Type == FactorType.Res).ToList())
+				CheckFreqAndDamp("Resonance", ((FactorRes)fonres).Frequency, ((FactorRes)fonres).Damping);
 
-			foreach (var fanti in facts.Where(d => d.Type == ModelsComponents.FactorType.AntiRes).ToList())
-				CheckFreqAndDamp("Anti-Resonance", ((ModelsComponents.FactorAntiRes)fanti).Frequency, ((ModelsComponents.FactorAntiRes)fanti).Damping);
+			foreach (var fanti in facts.Where(d => d.Type == FactorType.AntiRes).ToList())
+				CheckFreqAndDamp("Anti-Resonance", ((FactorAntiRes)fanti).Frequency, ((FactorAntiRes)fanti).Damping);
 
 			#endregion
 		}
@@ -109,14 +109,14 @@ namespace DesignIdentCommon.Models
 		}
 
 
-		public void DownloadToController(string axis, List<ModelsComponents.FactorBase> facts, double modelRangeFreq)
+		public void DownloadToController(string axis, List<FactorBase> facts, double modelRangeFreq)
 		{
 			_Axis = axis;
 			_MsgList.Clear();
 
 			var lsIntArr = new List<int>();
 			foreach (var fact in facts)
-				lsIntArr.AddRange(FactorHelper.FactorToCtrlr(fact));
+				lsIntArr.AddRange(ModelHelper.FactorToCtrlr(fact));
 			// The list is padded with NAFactor up to 80 ints. The loop starts at Count + 1 with
 			// <=, so it adds exactly 80 - Count entries. If the factors yield more than 80 ints,
 			// nothing is added.

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using MathNet.Numerics;
-using DesignIdentCommon.ModelsComponents;
+using DesignIdentCommon.ModelComponents;
 using System.Numerics;
 using AlgorithmsWrapper;
 using System.Collections.Generic;

@@ -145,7 +145,7 @@ namespace DesignIdentCommon.ViewModels
 			set
 			{
 				_RefreshInRealTime = value;
-				OnPropertyChanged();
+				OnPropertyChanged(nameof(RefreshInRealTime));
 				// Persisted so the constructor can restore the choice on the next start.
 				SettingsHandler.Instance.SetSettingsData("RefreshModelInRealTime", value.ToString());
 
@@ -387,7 +387,7 @@ namespace DesignIdentCommon.ViewModels
 			// The root variable may still hold the old root here, so model-use and physical data
 			// are looked up under whichever root the file uses.
 			XmlNodeList n3 = handler.GetXmlNodeByName(root + "/" + ModelUseTag);
-			ModelUse.ReadFromXml(n3[0]);
+			ModelUse.ReadDataFromXML(n3);
 
 			XmlNodeList n2 = handler.GetXmlNodeByName(root + "/" + PhysicalDataTag);
 			_PDD.ReadFromXml(n2[0]);
@@ -432,7 +432,7 @@ namespace DesignIdentCommon.ViewModels
 			textWriter.EndSection(2);
 
 			textWriter.StartSection(ModelUseTag, 2);
-			ModelUse.WriteToXML(textWriter);
+			ModelUse.WriteDataToXML(textWriter);
 			textWriter.EndSection(2);
 
 			textWriter.EndSection(1);       // write closing ModelData node
@@ -565,7 +565,7 @@ namespace DesignIdentCommon.ViewModels
 				// Only motor factors flagged UPM_Supported are sent; load factors are never
 				// downloaded.
 				List<FactorBase> models = _ModelM.UsedFactors.Where(d => d.UPM_Supported).ToList();        // this will downlaod PID in case it is used, though
-				ModelUploadDownload.ValidateModel(models);
+				ModelUploadDownload.IsModelValid(models);
 
 				// The view is disabled only after validation passes; OnDownloadDone or OnError
 				// turns it back on.
@@ -646,7 +646,7 @@ namespace DesignIdentCommon.ViewModels
 
 			// Shows the full motor model curves already in the graph next to the EPP-only curves,
 			// blue and red.
-			UsageChartHandler.ShowModalChart("Full Bode vs. Usage Chart",
+			new UsageChartHandler().ShowModalChart("Full Bode vs. Usage Chart",
 				new string[] { "Model Gain [db]", "Model for UPM Rpt. Gain [db]" },
 				new string[] { "Model Phase [deg]", "Model for UPM Rpt. Phase [deg]" },
 				new Color[] { Colors.Blue, Colors.Red },

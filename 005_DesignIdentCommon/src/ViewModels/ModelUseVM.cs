@@ -31,6 +31,24 @@ namespace DesignIdentCommon.ViewModels
         private bool _PlantModelSupported = true;
         public bool PlantModelSupported { get { return _PlantModelSupported; } set { _PlantModelSupported = value; OnPropertyChanged("PlantModelSupported"); } }
         public bool IsDataChanged { get; set; }
+
+        bool _UPM_RptSupported = true;
+        /// <summary>
+        /// False when the connected controller knows neither UPM report message.
+        /// </summary>
+        public bool UPM_RptSupported { get { return _UPM_RptSupported; } set { _UPM_RptSupported = value; OnPropertyChanged("UPM_RptSupported"); } }
+        public Models.ModelRangeM ModelRange { get; } = new Models.ModelRangeM();
+
+        /// <summary>
+        /// Label, tooltip and range of the model range field, from the controller's UPM report
+        /// message while connected.
+        /// </summary>
+        public void UpdateUPMRptTexts()
+        {
+            SyvaZo.Services.MessageData data = (UPM_RptSupported && SyvaZo.CommAPIWrapper.Instance.IsConnected)
+                ? SyvaZo.CommAPIWrapper.MessagesContainer.GetDataFromMnemonic(ModelTabVM.UPMRptStr) : null;
+            ModelRange.UpdateTexts(data);
+        }
         public StatsVM Stats { get; }
 
         public ModelUseVM( StatsVM statsVM)

@@ -7,7 +7,7 @@
  * and each raises PropertyChanged so bound views refresh.
  */
 using AlgorithmsWrapper;
-using DesignIdentCommon.ModelsComponents;
+using DesignIdentCommon.ModelComponents;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -99,6 +99,84 @@ namespace DesignIdentCommon.ViewModels
             }
         }
 
+        string _CostTextM;
+        string _CostTextL;
+        string _ModelFitCostL;
+        string _ModelFitCostLTT;
+        bool _IsDual;
+
+        /// <summary>
+        /// Titles of the motor (or single) and load responses the costs are shown for.
+        /// </summary>
+        public string CostTextM
+        {
+            get => _CostTextM;
+            set { _CostTextM = value; OnPropertyChanged("CostTextM"); }
+        }
+        public string CostTextL
+        {
+            get => _CostTextL;
+            set { _CostTextL = value; OnPropertyChanged("CostTextL"); }
+        }
+        public string ModelFitCostL
+        {
+            get => _ModelFitCostL;
+            set { _ModelFitCostL = value; OnPropertyChanged("ModelFitCostL"); }
+        }
+        public string ModelFitCostLTT
+        {
+            get => _ModelFitCostLTT;
+            set { _ModelFitCostLTT = value; OnPropertyChanged("ModelFitCostLTT"); }
+        }
+        public bool IsDual
+        {
+            get => _IsDual;
+            set { _IsDual = value; OnPropertyChanged("IsDual"); }
+        }
+
+        public void OnLoaded(bool isDual)
+        {
+            IsDual = isDual;
+            ModelFitCost = ModelFitCostL = "";
+            ModelFitCostTT = ModelFitCostLTT = "";
+        }
+
+        /// <summary>
+        /// Fit costs of the motor model against the measured lines of the selected plants, and of
+        /// the load model (null when single) against the load lines.
+        /// </summary>
+        public void UpdateCosts(List<FactorBase> usedM, List<FactorBase> usedL, ModelSuggestVM suggest)
+        {
+            int plantIdx = suggest.AvailablePlants?.Count == 1 ? suggest.AvailablePlants[0] : -1;
+            UpdateStats(usedM, suggest.GraphParent, plantIdx, suggest.SuggestMinFreq, suggest.SuggestMaxFreq);
+            if (usedL == null)
+                return;
+            try
+            {
+                AutoModelFittingCostOutParams outp = new AutoModelFittingCostOutParams();
+                bool success = Algorithms.Instance.AutoModelFittingCost(GetParams(usedL, suggest.GraphParent, plantIdx, suggest.SuggestMinFreq, suggest.SuggestMaxFreq, 1), outp);
+                ModelFitCostL = success ? outp.Cost.ToString("F3") : $"Err: {outp.ErrCode}";
+                ModelFitCostLTT = "Real-time Model fit optimizer cost";
+            }
+            catch (Exception exc)
+            {
+                ModelFitCostL = "can't calc";
+                ModelFitCostLTT = exc.Message;
+            }
+        }
+
+        /// <summary>
+        /// Shows the feed-forward values of an AutoModelV2 result, times 10^6 under AMAT scaling.
+        /// </summary>
+        public void UpdateFFW(AutoModel_V2OutParams outp, bool scalingAMAT)
+        {
+            double factor = scalingAMAT ? 1000000 : 1;
+            CalcAccFFWTooltip = _DefaultAccFFW_TT;
+            CalcVelFFWTooltip = _DefaultVelFFW_TT;
+            CalcAccFFw = (outp.AccFFW * factor).ToString("F3");
+            CalcVelFFw = (outp.VelFFW * factor).ToString("F3");
+        }
+
         public void UpdateStats(List<FactorBase> usedF, string graphParent, int plantIdx, double minFreq, double maxFreq)
         {
 
@@ -158,7 +236,7 @@ namespace DesignIdentCommon.ViewModels
         /// Throws when the gain or integral factor is absent, or when filling the line data returns
         /// a nonzero code.
         /// </summary>
-        public static AutoModelFittingCostInParams GetParams(List<FactorBase> usedF, string graphParent, int plantIdx, double minFreq, double maxFreq)
+        public static AutoModelFittingCostInParams GetParams(List<FactorBase> usedF, string graphParent, int plantIdx, double minFreq, double maxFreq, int dsIdx = 0)
         {
             FactorGain gf = (FactorGain)usedF.FirstOrDefault(d => d.Type == FactorType.Gain);
             FactorIntegrals fi = (FactorIntegrals)usedF.FirstOrDefault(d => d.Type == FactorType.Integrals);
@@ -170,6 +248,8 @@ namespace DesignIdentCommon.ViewModels
             // Loads the measured frequency, gain and phase arrays for the given plant index,
             // passing the minFreq and maxFreq band; a return of 0 means success.
             int err = DesignIdentHelper.FillMultiPlant_InParams_Base_LinesData_NoModel(graphParent, seedParams, plantIdx, minFreq, maxFreq);
+            if (err == 0 && seedParams.NumberOfPlants <= dsIdx)
+                err = -106;
             if (err != 0)
                 throw new Exception($"Failed preparing Plant data: {err}");
 
@@ -180,9 +260,9 @@ namespace DesignIdentCommon.ViewModels
             // lists, in factor order.
             AutoMdl_Step02OutParams outParams_Step02 = new AutoMdl_Step02OutParams()
             {
-                RawFreqOut = seedParams.Freqs[0],
-                RawMagMeanOut = seedParams.Gains[0],
-                RawPhaMeanOut = seedParams.Phases[0],
+                RawFreqOut = seedParams.Freqs[dsIdx],
+                RawMagMeanOut = seedParams.Gains[dsIdx],
+                RawPhaMeanOut = seedParams.Phases[dsIdx],
                 ResonanceFreq = frs.Select(d => d.Frequency).ToList(),
                 ResDamping = frs.Select(d => d.Damping).ToList(),
                 AntiResonanceFreq = fars.Select(d => d.Frequency).ToList(),

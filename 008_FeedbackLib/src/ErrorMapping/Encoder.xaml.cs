@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
@@ -192,6 +193,21 @@ namespace FeedbackLib.ErrorMapping {
 			// All four nodes must be present; a missing key throws when it is looked up in the
 			// dictionary.
 			var dict = XmlTextWriterExt.GetAllNamesToInnerTextDict(node.ChildNodes);
+			XmlFileHandler.SetComboIndexByText(CBOX_Encoder, dict["Encoder"]);
+			SITB_StartPosition.Text = dict["StartPosition"];
+			SITB_TableLength  .Text = dict["TableLength"];
+			SITB_PositionGap  .Text = dict["PositionGap"];
+		}
+
+		public void WriteEncoderDataCsv(StreamWriter sw) {
+			// The same four keys as the XML file, one "key,value" line each.
+			sw.WriteLine($"Encoder,{CBOX_Encoder.Text}");
+			sw.WriteLine($"StartPosition,{SITB_StartPosition.Text}");
+			sw.WriteLine($"TableLength,{SITB_TableLength.Text}");
+			sw.WriteLine($"PositionGap,{SITB_PositionGap.Text}");
+		}
+
+		public void ReadEncoderDataCsv(Dictionary<string, string> dict) {
 			XmlFileHandler.SetComboIndexByText(CBOX_Encoder, dict["Encoder"]);
 			SITB_StartPosition.Text = dict["StartPosition"];
 			SITB_TableLength  .Text = dict["TableLength"];

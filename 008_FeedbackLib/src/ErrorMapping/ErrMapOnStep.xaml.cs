@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using SyvaZo;
+using GeneralComms;
 using PCSuiteCommons;
 using PCSuiteCommons.CustomControls;
 using PCSuiteControls;

@@ -9,14 +9,14 @@ namespace MotionLib.CNC
         /// Callback that supplies trajectory data on demand.
         /// </summary>
         Func<TrajectoryData> RequestTrajectory { get; set; }
-        int StartSpeed { get; }
-        int EndSpeed { get; }
+        long StartSpeed { get; }
+        long EndSpeed { get; }
         string InvolvedAxesLetters { get; }
         /// <summary>
         /// Discards state derived from the segment so it is rebuilt on next use.
         /// </summary>
         void Invalidate();
 
-        List<int> GetTargets();
+        List<double> GetTargets();
     }
 }

@@ -21,7 +21,7 @@ namespace MotionLib.CNC
         /// <summary>
         /// otherParams is optional and defaults to null when a segment needs no extra parameters.
         /// </summary>
-        void InitSegment(List<char> selectedAxes, List<int> targetPositions, List<int> otherParams = null);
+        void InitSegment(List<char> selectedAxes, List<double> targetPositions, List<long> otherParams);
         void SetMemberAxes(List<char> participatingAxes);
         string GetDescription();
         /// <summary>
@@ -45,5 +45,19 @@ namespace MotionLib.CNC
         ISegment Clone();
         void WriteToXml(XmlTextWriterExt writer);
         string GetUserProgramStr(char axis, char group);
+    }
+
+    /// <summary>
+    /// A segment that stops the vector motion: the next motion segment starts from rest.
+    /// </summary>
+    public interface IMotionBlockingSegment : ISegment
+    {
+    }
+
+    /// <summary>
+    /// A segment that leaves the vector motion as it is (settings, outputs, data).
+    /// </summary>
+    public interface IMotionInvariantSegment : ISegment
+    {
     }
 }

@@ -6,12 +6,9 @@ using System;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Windows.Controls;
-using static DataRecLib.GdCommon.Signals;
-using static MotionLib.CNC.Seg_VectorParams;
 using static PCSuiteCommons.Commons;
 using static PCSuiteCommons.CustomControls.SmartIntTextBox;
 using Control = System.Windows.Controls.Control;
-using GraphModifier = GeneralComms.GraphModifier;
 using MenuItem = System.Windows.Controls.MenuItem;
 
 namespace MotionLib.CNC

@@ -17,7 +17,7 @@ namespace MotionLib.PTP
         public string EndFlag { get; }
         public int EndVal { get; }
         #endregion
-        public MotionWaitParams(List<char> axes, int maxMotionTimeMs, string endFlag, int endVal)
+        public MotionWaitParams(List<char> axes, int maxMotionTimeMs, string endFlag = "MotionStat", int endVal = 0)
         {
             Axes = axes;
             MaxMotionTimeMs = maxMotionTimeMs;

@@ -5,7 +5,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using PCSuiteControls.UsrControls;
+
 
 namespace MotionLib.PTP
 {

@@ -71,7 +71,7 @@ namespace MotionLib.PTP
             // Disabled until the start handler or the error handler runs; if neither is raised,
             // the panel stays disabled.
             _Parent.IsEnabled = false;
-            _MoveAbsolute.Start(Axis, targetNumber == 1 ? _MoveParams.SITB_Target1.Value : _MoveParams.SITB_Target2.Value, isRepetitive ? EMotionMode.Repetitive : EMotionMode.Regular, _CommonCommands.SITB_Accel.Value, _CommonCommands.SITB_Decel.Value, 
+            _MoveAbsolute.Start(Axis, targetNumber == 1 ? _MoveParams.SITB_Target1.Value : _MoveParams.SITB_Target2.Value, isRepetitive ? EMotionMode.PTP_Rep : EMotionMode.PTP, _CommonCommands.SITB_Accel.Value, _CommonCommands.SITB_Decel.Value, 
                 _CommonCommands.SITB_AccelFact.Value, _CommonCommands.SITB_EmrgDec.Value, _CommonCommands.SITB_Speed.Value, _CommonCommands.SmoothValue, _MoveParams.SITB_WaitBetweenRep.Value);
         }
         private void MoveRelative(bool isForward, bool isRepetitive)
@@ -95,7 +95,7 @@ namespace MotionLib.PTP
                 
             _Parent.IsEnabled = false;
             _MoveRelative.Start(Axis, _MoveParams.SITB_RelDistance.Value,
-                isRepetitive ? EMotionMode.Repetitive : EMotionMode.Regular,
+                isRepetitive ? EMotionMode.PTP_Rep : EMotionMode.PTP,
                 _CommonCommands.SITB_Accel.Value,
                 _CommonCommands.SITB_Decel.Value,
                 _CommonCommands.SITB_AccelFact.Value,

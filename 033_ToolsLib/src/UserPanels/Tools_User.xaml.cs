@@ -10,7 +10,6 @@
 using SyvaZo;
 using SyvaZo.Services;
 using GeneralServices;
-using GeneralServices.HandlersMenus;
 using GeneralServices.Interfaces;
 using QualaTix;
 using PCSuiteControls;

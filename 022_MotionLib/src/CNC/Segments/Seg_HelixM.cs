@@ -17,7 +17,7 @@ using MotionLib.CNC.Axes;
 using MotionLib.CNC.Trajectory;
 using PCSuiteCommons.CustomControls;
 using static MotionLib.CNC.Segments.Helper_Seg;
-using static MotionLib.CNC.Segments.Helper_MotionSeg;
+using static MotionLib.CNC.Helper_MotionSeg;
 
 namespace MotionLib.CNC.Segments
 {

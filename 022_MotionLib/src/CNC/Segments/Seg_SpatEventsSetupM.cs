@@ -6,7 +6,6 @@
  * into the properties and the event model. IsSegmentValid gates GetDescription, and both
  * program-text builders put a commented parameter header before the parameter lines.
  */
-using PCSuiteCommons.Helpers;
 using PCSuiteCommons.Views.MultiLangHelpers;
 using System;
 using System.Linq;
@@ -17,7 +16,6 @@ using PCSuiteCommons;
 using SyvaZo.Services;
 using SyvaZo;
 using static SyvaZo.CommAPIWrapper;
-using PCSuiteCommons.NetHelpers;
 using MessageProperties = SyvaZo.Services.MessageData;
 using System.Text;
 using System.Runtime.CompilerServices;

@@ -4,7 +4,6 @@
  * IsSegmentValid checks each index and their order, and GetDescription shows either the range or
  * the error. Both program builders write a commented header before the parameter lines.
  */
-using PCSuiteCommons.Helpers;
 using PCSuiteCommons.Views.MultiLangHelpers;
 using System;
 using System.Linq;
@@ -14,13 +13,10 @@ using System.Windows;
 using PCSuiteCommons;
 using SyvaZo.Services;
 using static SyvaZo.CommAPIWrapper;
-using SyvaZo.DownloadHelpers;
-using PCSuiteCommons.NetHelpers;
 using MessageProperties = SyvaZo.Services.MessageData;
 using System.Text;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
-using PCSuiteCommons.Services;
 using QualaTix;
 
 namespace MotionLib.CNC.Segments

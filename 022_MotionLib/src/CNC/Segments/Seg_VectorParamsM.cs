@@ -7,7 +7,6 @@
  * against fixed bounds and controller message limits, and the program builders write a commented
  * header before the parameter lines.
  */
-using PCSuiteCommons.Helpers;
 using PCSuiteCommons.Views.MultiLangHelpers;
 using System;
 using System.Linq;
@@ -17,13 +16,11 @@ using System.Windows;
 using PCSuiteCommons;
 using SyvaZo.Services;
 using SyvaZo;
-using static SyvaZo.CommAPIWrapper;
 using SyvaZo.DownloadHelpers;
-using PCSuiteCommons.NetHelpers;
+using static SyvaZo.CommAPIWrapper;
 using System.Text;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
-using PCSuiteCommons.Services;
 using System.IO.Ports;
 using MotionLib.Jerk;
 using QualaTix;

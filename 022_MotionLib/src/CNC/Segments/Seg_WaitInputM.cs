@@ -6,7 +6,6 @@
  * resets the unused input's field before serializing. Descriptions come from SegmentTriggerHelper,
  * which combines an input expression, the trigger type and the value.
  */
-using PCSuiteCommons.Helpers;
 using PCSuiteCommons.Views.MultiLangHelpers;
 using System;
 using System.Linq;
@@ -16,9 +15,8 @@ using System.Windows;
 using PCSuiteCommons;
 using SyvaZo.Services;
 using SyvaZo;
-using static SyvaZo.CommAPIWrapper;
 using SyvaZo.DownloadHelpers;
-using PCSuiteCommons.NetHelpers;
+using static SyvaZo.CommAPIWrapper;
 using MessageProperties = SyvaZo.Services.MessageData;
 using System.Text;
 using System.Runtime.CompilerServices;

@@ -168,6 +168,8 @@ namespace MotionLib.CNC.Segments
             return "";
         }
 
+        public abstract string GetUserProgramStr(char axis, char group);
+
         public static SegmentCommons CommonsM { get; } = new SegmentCommons();
 
         public void SetMemberAxes(List<char> participatingAxes)

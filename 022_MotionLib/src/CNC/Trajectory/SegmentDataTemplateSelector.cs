@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using MotionLib.CNC.Segments;
 
 namespace MotionLib.CNC.Trajectory
 {

@@ -1,5 +1,6 @@
 using SyvaZo.Services;
 using PCSuiteCommons;
+using GeneralServices;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
