@@ -100,6 +100,21 @@ namespace ConfigurationLib
         public event SimpleEvent DownloadEndedEvent;
         public event SimpleEvent ErrorEvent;
 
+        public static string EncAbsValTT(bool encAbsMBSupported) =>
+            "EncAbsVal; The raw absolute value as read from the absolute encoder"
+            + (encAbsMBSupported ? ",\nafter (!) masking some bits (EncAbsMB) and handling direction control (EncDir)" : "");
+
+        public static string AuxEncAbsValTT(bool auxEncAbsMBSupported) =>
+            "AuxEncAbsVal; The raw absolute value as read from the auxiliary absolute encoder"
+            + (auxEncAbsMBSupported ? ",\nafter (!) masking some bits (AuxEncAbsMB) and handling direction control (AuxEncDir)" : "");
+
+        // The host hands the page its shared data recorder; the page records through it.
+        public void SetDataRecorder(GraphicViewerControl gvc)
+        {
+            if (gvc != null)
+                GVC = gvc;
+        }
+
         public GraphicViewerControl GVC
         {
             get { return _GVC; }
@@ -782,8 +797,7 @@ namespace ConfigurationLib
             TBLOCK_EncDirNoEffect.Text =  _EncAbsMBSupported ? "No effect (abs. encoder)" : "Direction control and maximal speed have no effect with absolute encoders";
             TBLOCK_EncDirNoEffect.Margin = _EncAbsMBSupported ? new Thickness(350,0,0,0) : new Thickness(5, 0, 0, 0);
 
-            TBOX_EncAbsVal.ToolTip = "EncAbsVal; The raw absolute value as read from the absolute encoder"
-                                     + (_EncAbsMBSupported ? ",\nafter (!) masking some bits (EncAbsMB) and handling direction control (EncDir)" : "");
+            TBOX_EncAbsVal.ToolTip = EncAbsValTT(_EncAbsMBSupported);
 
             var showAbs = _EncAbsBitsSupported && isAbsEnc;
             SP_IndexPosStatus.Visibility = !isAbsEnc ? Visibility.Visible : Visibility.Collapsed;

@@ -335,7 +335,7 @@ namespace FeedbackLib
                 return;
             }
 
-            bool remConn = CiCommons.RemoteConnected(int.Parse(results[0].MsgReceived));
+            bool remConn = CiCommons.IsRemoteConnected(int.Parse(results[0].MsgReceived));
             Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
             {
                 CTRL_DiscNote.Visibility = remConn ? Visibility.Collapsed : Visibility.Visible;

@@ -66,7 +66,7 @@ namespace BRALAZA
             _DSC = new DataControlsSync(ToolStr);
             _StatusCommands = new List<MsgToControlArgs>
             {
-                new MsgToControlArgs(nameof(IOsParams.DInPort), _Inputs.SITB_DInPort)
+                new MsgToControlArgs(IOsParams.SDInPort, _Inputs.SITB_DInPort)
             };
 
             _GetIOsParams.OnDone += GotIOsParams;
@@ -313,7 +313,7 @@ namespace BRALAZA
                 _Outputs.FillParamsForApplyAll(p);
             } ));
             // The reply goes to SentIOsParams, which clears the modified marks only on success.
-            _SendIOsParams.Send(p.GetAssignments("A"));
+            _SendIOsParams.Send(p.GetAssignemts("A"));
         }
 
         public void RefreshAll()

@@ -54,7 +54,7 @@ namespace BRALAZA
             BRDR_Duplicate.Visibility = Visibility.Hidden; // Occupy space in the StackPanel
             // Displayed numbering starts at 1, while InputNum starts at 0.
             TBLOCK_InNum.Text = (inputNum + 1).ToString();
-            LED_Port.ToolTip = Local.Format(Local.LEDPortToolTip, nameof(IOsParams.DInPort), inputNum, "");
+            LED_Port.ToolTip = Local.Format(Local.LEDPortToolTip, IOsParams.SDInPort, inputNum, "");
             LED_Log.ToolTip = Local.Format(Local.LEDLogToolTip, nameof(IOsParams.DInLog), inputNum, "");
 
             // The item changes nothing itself; the parent's handler flips the bit in its logic

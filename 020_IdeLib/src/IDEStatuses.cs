@@ -14,6 +14,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using SyvaZo;
 using SyvaZo.Services;
+using UPLCompiler.Header;
 using GeneralComms;
 using PCSuiteCommons;
 using PCSuiteControls;

@@ -31,7 +31,8 @@ using PCSuiteControls;
 using StatusesLib;
 using StatusesLib.Watch;
 using UPLCompiler;
-using UPLCompiler.DebugInfo;
+using static UPLCompiler.DebugInfo;
+using UPLCompiler.Header;
 using UPLCompiler.Preprocess.Results;
 using DefinevarData = UPLCompiler.Preprocess.Results.DefinevarData;
 

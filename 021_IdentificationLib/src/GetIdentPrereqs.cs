@@ -22,6 +22,16 @@ namespace IdentificationLib
         public int OpenLoopOn { get; private set; }
         public int MotorOn { get; private set; }
         public int FastIdDownSam { get; private set; }
+        public bool GantryOn { get; private set; }
+        public bool DualLoopOn { get; private set; }
+        public bool GantryDLoopOn { get; private set; }
+
+        /// <summary>
+        /// Shown instead of a frequency response type for a loop setup that identification
+        /// doesn't support.
+        /// </summary>
+        public string InvalidSetup => string.Format("Identification is not supported with {0} = {1}, {2} = {3} and {4} = {5}",
+            "GantryOn", GantryOn ? 1 : 0, "DualLoopOn", DualLoopOn ? 1 : 0, "GantryDLoopOn", GantryDLoopOn ? 1 : 0);
 
         /// <summary>
         /// GotPrereqs runs when the bulk send completes.
@@ -77,7 +87,14 @@ namespace IdentificationLib
                     axis + "MotorType",
                     axis + "ControlMode",
                     axis + "MotorOn",
+                    StatusesLib.GantryAxes.LinearAxis(axis) + "GantryOn",
+                    axis + "DualLoopOn",
                 };
+            // GantryDLoopOn is requested only where the firmware has it; otherwise it is off.
+            if (StatusesLib.GantryAxes.GantryDLoopOnSupported)
+                list.Add(StatusesLib.GantryAxes.LinearAxis(axis) + "GantryDLoopOn");
+            else
+                GantryDLoopOn = false;
             // The last three values are only requested if the firmware knows the AmpType mnemonic.
             // Otherwise they are set to 0.
             if (SyvaZo.CommAPIWrapper.MessagesContainer.AllMnemonicsHashLow.Contains("AmpType".ToLower()))
@@ -93,6 +110,30 @@ namespace IdentificationLib
                 OpenLoopOn = 0;
             }
             _Sender.Send(list);
+        }
+
+        /// <summary>
+        /// isAdditive runs the identification in closed loop. A force run reads the same values.
+        /// </summary>
+        public void GetIdentPrerequisites(string axis, bool isAdditive, bool isForce)
+        {
+            GetIdentPrerequisites(axis, isAdditive);
+        }
+
+        /// <summary>
+        /// For runs without a user to ask: false, with the reason, when the motor and amplifier
+        /// can't be identified or both GantryOn and DualLoopOn are on.
+        /// </summary>
+        public bool IsCanRunIdent(out string errorMessage)
+        {
+            if (!IsCompatibleMotorAndAmplifier(out errorMessage))
+                return false;
+            if (GantryOn && DualLoopOn)
+            {
+                errorMessage = InvalidSetup;
+                return false;
+            }
+            return true;
         }
 
         /// <summary>
@@ -181,6 +222,10 @@ namespace IdentificationLib
             MotorType = int.Parse(results[i++].MsgReceived);
             ControlMode = int.Parse(results[i++].MsgReceived);
             MotorOn = int.Parse(results[i++].MsgReceived);
+            GantryOn = results[i++].MsgReceived != "0";
+            DualLoopOn = results[i++].MsgReceived != "0";
+            if (StatusesLib.GantryAxes.GantryDLoopOnSupported)
+                GantryDLoopOn = results[i++].MsgReceived != "0";
             // This must repeat the same condition as GetIdentPrerequisites so the result indexes
             // line up.
             if (SyvaZo.CommAPIWrapper.MessagesContainer.AllMnemonicsHashLow.Contains("AmpType".ToLower()))

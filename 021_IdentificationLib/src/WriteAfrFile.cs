@@ -57,6 +57,32 @@ namespace IdentificationLib
             }
         }
         /// <summary>
+        /// Appends the results as line lineIdx of appendToFile, or writes them to a new
+        /// identification file named from the start time and axis, whose about data holds the
+        /// frequency response type, the transfer function (an index of DesignFuncs) and the
+        /// post-processing amount. Returns the path; a failure throws.
+        /// </summary>
+        public static string WriteOrAppend(IdentResults ir, string appendToFile, int lineIdx, int transferFuncIdx, DateTime startTime,
+                                           string axis, string freqRespType, int postProcessAmount)
+        {
+            string file = appendToFile;
+            if (string.IsNullOrEmpty(file))
+            {
+                file = GetIdentOutputDir() + $"IdentificationData_{GeneralServices.CommonStrings.ToFileNameDT(startTime)}_{axis}.afr";
+                InitiateAfrFile(file, new GraphAboutData
+                {
+                    FrequencyResponseFileType = GraphAboutData.FRFT_Ident,
+                    FrequencyResponseType = freqRespType,
+                    TransferFunctionType = DesignIdentCommon.DesignIdentHelper.DesignFuncs[transferFuncIdx],
+                    PostProcessAmount = postProcessAmount,
+                    RecordingTime = startTime.ToString(CultureInfo.InvariantCulture),
+                }, "");
+            }
+            AddLine(file, lineIdx, ir.Frequency, ir.Gain, ir.Phase, ir.HarmonicsQuality, ir.NoiseQuality);
+            return file;
+        }
+
+        /// <summary>
         /// Always recreates the file. Plants get line indexes from 1, so there must be no more than
         /// MaxPlants of them. The quality lists may be null.
         /// </summary>

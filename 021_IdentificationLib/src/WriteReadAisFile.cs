@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.XPath;
 using SyvaZo.Services;
-using IdentificationLib.BasicIdent;
+using IdentificationLib.TransferFunction;
 
 namespace IdentificationLib
 {

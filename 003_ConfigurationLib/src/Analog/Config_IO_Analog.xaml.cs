@@ -119,6 +119,12 @@ namespace ConfigurationLib.Analog
             CONF_AnalogOutput.ApplyAll();
         }
 
+        public void AppendSnapshotParams(GeneralComms.SnapshotParams p)
+        {
+            CONF_AnalogInput.AppendSnapshotParams(p);
+            CONF_AnalogOutput.AppendSnapshotParams(p);
+        }
+
         public string Axis
         {
             get

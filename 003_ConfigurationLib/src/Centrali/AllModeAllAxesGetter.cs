@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
 using StatusesLib;
+using GeneralComms;
 using PCSuiteCommons;
 using SyvaZo.Services;
 using SyvaZo;

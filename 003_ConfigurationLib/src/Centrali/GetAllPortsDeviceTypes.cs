@@ -7,7 +7,6 @@ namespace ConfigurationLib.Centrali
     using GeneralComms;
     using GeneralServices;
     using PCSuiteCommons;
-    using PCSuiteCommons.Pipes;
     using CharterLib;
 
     using SyvaZo.Services;

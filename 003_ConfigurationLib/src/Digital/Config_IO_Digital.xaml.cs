@@ -5,8 +5,6 @@ namespace ConfigurationLib.Digital
     using System.Windows.Controls;
     using GeneralComms;
     using GeneralServices;
-    using PCSuiteCommons.Pipes;
-    using PCSuiteCommons.Translation;
     using PCSuiteCommons.CustomControls;
     using SyvaZo.Services;
 
@@ -135,6 +133,9 @@ namespace ConfigurationLib.Digital
         }
 
         public bool IsDataChanged() => _DOut.IsDataChanged || _DIn.IsDataChanged;
+
+        // The same discrete I/O parameters as the current discrete I/O page.
+        public void AppendSnapshotParams(SnapshotParams p) => p.AppendParams(Discrete.IOsParams.GetParams(""));
 
         /// <summary>
         /// Starts the output → input → BiDirConfig refresh chain.

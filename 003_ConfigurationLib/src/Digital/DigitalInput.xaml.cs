@@ -12,7 +12,7 @@ using GeneralComms;
 using GeneralServices;
 using PCSuiteCommons;
 using PCSuiteControls;
-using static ConfigurationLib.Config_IO_Common;
+using static ConfigurationLib.Digital.Config_IO_Common;
 
 namespace ConfigurationLib.Digital
 {
@@ -78,7 +78,7 @@ namespace ConfigurationLib.Digital
         #region Communication
 
         private readonly APISendWrapper _GetNumOfInputs = new APISendWrapper(true);
-        private readonly APISendWrapper _GetDeviceType = new APISendWrapper(true);
+        private readonly StatusesLib.RemoteUnitID _RemoteUnitID = new StatusesLib.RemoteUnitID(false);
         private readonly APISendWrapper _DInModeSOM = new APISendWrapper(true);
 
         private readonly List<string> _DownloadCommandsList = new List<string>();
@@ -126,8 +126,7 @@ namespace ConfigurationLib.Digital
 
             _GetNumOfInputs.ServiceEndedEvent += GotNumOfInputs;
             _GetNumOfInputs.ErrorEvent += OnError;
-            _GetDeviceType.ServiceEndedEvent += GotDeviceType;
-            _GetDeviceType.ErrorEvent += OnError;
+            _RemoteUnitID.OnDone += GotDeviceType;
             _DInModeSOM.ServiceEndedEvent += DInModeCommunicatorEvent;
             _DInModeSOM.ErrorEvent += (sender, args) => { ErrorEvent?.Invoke(this, args); };
             _AllModeAllAxesGetter.JobsDoneEvent += ContinueApplyAllForMaster;
@@ -271,21 +270,20 @@ namespace ConfigurationLib.Digital
                 _NumOfHighInputs = _NumOfLowInputs > 31 ? GetNumByMaxValue(DInLogHigh) : 0;
             }
 
-            _GetDeviceType.SendMessage(Axis, "CiDeviceType");
+            _RemoteUnitID.Refresh(Axis);
         }
 
-        private void GotDeviceType(object o, SyvaZoEventArgs args)
+        private void GotDeviceType()
         {
-            int.TryParse(args.MsgReceived, out int devType);
             // If the remote port is down, the count reply cannot be used, so the device type
             // decides the number of low inputs.
             if (!StatusesLib.CiInfoHandler.Instance.IsPortConnected(Axis[0]))
             {
-                _NumOfLowInputs = InputsOutputsHelper.GetNumOfDiscreteInputs(devType);
+                _NumOfLowInputs = StatusesLib.CiCommons.NumOfDiscreteInputs(_RemoteUnitID);
                 _NumOfHighInputs = 0;
             }
 
-            NumOfBidirIOs = InputsOutputsHelper.GetNumOfBiDirDiscreteIOs(devType);
+            NumOfBidirIOs = StatusesLib.CiCommons.NumOfBiDirDiscreteIOs(_RemoteUnitID);
             ContinueConnect();
         }
         #endregion

@@ -37,7 +37,7 @@ namespace ConfigurationLib.Discrete
 			OnRefreshSetup = onRefreshSetup;
 			TBLOCK_Port.Text						= $"Port {port}:";
 			CC_Arrow.Visibility = TBLOCK_Const.Visibility = Visibility.Hidden;
-			SetNote(0);
+			SetNote(EnableOp.Disabled);
 
 			CBOX_What.Items.Add("Used as Source");
 			CBOX_What.Items.Add("Constant \"0\"");
@@ -105,10 +105,10 @@ namespace ConfigurationLib.Discrete
 			return CBOX_What.SelectedIndex - 1;
 		}
 
-		internal void SetNote(int state)
+		internal void SetNote(EnableOp state)
 		{
-			TBLOCK_NoteB.Visibility = state == 1 ? Visibility.Visible : Visibility.Collapsed;
-			TBLOCK_NoteR.Visibility = state == 2 ? Visibility.Visible : Visibility.Collapsed;
+			TBLOCK_NoteB.Visibility = state == EnableOp.Valid ? Visibility.Visible : Visibility.Collapsed;
+			TBLOCK_NoteR.Visibility = state == EnableOp.InValid ? Visibility.Visible : Visibility.Collapsed;
 		}
 
 		internal void ClearChanged()
@@ -117,4 +117,13 @@ namespace ConfigurationLib.Discrete
 			DataChanged = false;
 		}
 	}
+}
+
+namespace ConfigurationLib.Discrete
+{
+	/// <summary>
+	/// The note a multiplexer unit shows: none, blue (takes an active port) or red (its port is
+	/// not active).
+	/// </summary>
+	internal enum EnableOp { Disabled, Valid, InValid }
 }

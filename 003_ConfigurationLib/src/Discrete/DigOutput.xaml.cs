@@ -13,3 +13,14 @@ namespace ConfigurationLib.Discrete
 		BiDirectional
 	}
 }
+
+namespace ConfigurationLib
+{
+	/// <summary>
+	/// Discrete-output modes: 0 leaves the output plain; any other mode gives it a special function.
+	/// </summary>
+	public static class DOutput
+	{
+		public enum SpecialModes { disabled = 0 }
+	}
+}

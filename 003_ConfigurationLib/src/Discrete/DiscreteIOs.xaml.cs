@@ -7,8 +7,6 @@ using PCSuiteControls;
 using PCSuiteCommons;
 using StatusesLib;
 using GeneralServices;
-using StatusesLib.Embedded;
-using StatusesLib.CiScreens;
 using GeneralComms;
 using PCSuiteCommons.CustomControls;
 using SyvaZo.Services;

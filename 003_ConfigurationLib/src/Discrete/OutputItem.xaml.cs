@@ -86,7 +86,7 @@ namespace ConfigurationLib.Discrete
             "20 - Homing done"
         };
 
-        static List<string> DOutTypeItems { get; } = new List<string>
+        internal static List<string> DOutTypeItems { get; } = new List<string>
         {
             "0 - Sink",
             "1 - Source"
@@ -262,9 +262,9 @@ namespace ConfigurationLib.Discrete
             // table, indexed by BiDirBit. Other outputs use the discrete output table, indexed by
             // OutputNum.
             if (BiDirBit >= 0)
-                HWInfoHandler.SetHwInfo(hwInfo?.BiDirect, BiDirBit, TBLOCK_HWInfo_1, TBLOCK_HWInfo_2, simpleView: true);
+                HWInfoHandler.SetHwInfo(hwInfo?.BiDirect, BiDirBit, TBLOCK_HWInfo_1, TBLOCK_HWInfo_2, isCollapse: true);
             else
-                HWInfoHandler.SetHwInfo(hwInfo?.DOutputs, OutputNum, TBLOCK_HWInfo_1, TBLOCK_HWInfo_2, simpleView: true);
+                HWInfoHandler.SetHwInfo(hwInfo?.DOutputs, OutputNum, TBLOCK_HWInfo_1, TBLOCK_HWInfo_2, isCollapse: true);
         }
         
         #endregion

@@ -95,7 +95,7 @@ namespace DesignIdentCommon.ModelComponents
          return damping > MaxDamping;
       }
 
-      protected static string GetParamsStr(string[] actual)
+      protected static string GetParamsStr(params string[] actual)
       {
          // Example: ["Frequency","Damping"] first builds "[Type,Frequency,Damping,". The loop then
          // adds five "Reserved," entries so that seven labels follow Type, matching Serialize's

@@ -36,8 +36,8 @@ namespace DesignIdentCommon.Views
 
             Charter.IdentHelper.GetResponseTitles(gd, out string respStr, out _MotorStr, " -> ");
             CTRL_ModelTab.ClearButtons();
-            CTRL_ModelTab.AddButton(_MotorStr, null);
-            CTRL_ModelTab.AddButton(respStr, null);
+            CTRL_ModelTab.AddButton(_MotorStr);
+            CTRL_ModelTab.AddButton(respStr);
             CTRL_ModelTab.ClickButton(_MotorStr);
 
             // Detaching before attaching keeps one subscription across repeated file loads.

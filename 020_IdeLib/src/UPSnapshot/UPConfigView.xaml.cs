@@ -117,7 +117,7 @@ namespace IdeLib.UPSnapshot
                         var translatedMnemonic = _CDB.GetParameterFromCanDescription(tmp, CommAPIWrapper.MessagesContainer);
                         string axis = null, mnemonic = null;
                         int index = 0;
-                        _MH.SplitMessage(translatedMnemonic, ref axis, ref mnemonic, ref index);
+                        _MH.SplitMessage(translatedMnemonic, out axis, out mnemonic, out index);
                         // SplitMessage can report -1 for a mnemonic without an index; the selector
                         // then receives 0.
                         if(index == -1) index = 0;

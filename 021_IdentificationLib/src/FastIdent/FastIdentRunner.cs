@@ -31,11 +31,20 @@ namespace IdentificationLib.FastIdent {
         private readonly APISendWrapper _Cleanup = new APISendWrapper(false);
 
         private readonly RevertParams _RevertParams = new RevertParams();
+        private readonly IdentificationLib.GetIdentPrereqs _Prereqs;
 
         private FastIdentSetupM _Setup;
         private string _Axis;
         private bool _Aborted;
         private bool _ProcessingRunning;
+
+        /// <summary>
+        /// With the prerequisites read before the run, a motor that is on (in open loop) or an axis
+        /// in open-loop mode is turned off without asking.
+        /// </summary>
+        public FastIdentRunner(IdentificationLib.GetIdentPrereqs prereqs) : this() {
+            _Prereqs = prereqs;
+        }
 
         public FastIdentRunner() {
             _CommandsSender.OnDone += (List<SyvaZoEventArgs> r, string e) => {
@@ -85,8 +94,10 @@ namespace IdentificationLib.FastIdent {
 
         private void ContinueStart() {
             var cmds = new List<string>();
-            if (_Setup.NeedMotorOff) cmds.Add(_Axis + "MotorOn=0");
-            if (_Setup.NeedOpenLoopOff) cmds.Add(_Axis + "OpenLoopOn=0");
+            bool olOn = _Prereqs != null && _Prereqs.OpenLoopOn != 0;
+            bool motorOn = _Prereqs != null && _Prereqs.MotorOn != 0 && !_Setup.CommonM.RunInClosedLoop;
+            if (_Setup.NeedMotorOff || olOn || motorOn) cmds.Add(_Axis + "MotorOn=0");
+            if (_Setup.NeedOpenLoopOff || olOn) cmds.Add(_Axis + "OpenLoopOn=0");
             cmds.Add(string.Format("{0}{1}={2}", _Axis, IdentSetup.GetMaxPosErr(_Setup.CommonM.RunInClosedLoop), _Setup.MaxPosErr));
             cmds.Add(string.Format("{0}{1}={2}", _Axis, IdentSetup.GetMaxVelErr(_Setup.CommonM.RunInClosedLoop), _Setup.MaxVelErr));
             cmds.Add(string.Format("{0}{1}={2}", _Axis, "InjectCurrAmp", _Setup.CurrentToUse));

@@ -13,9 +13,8 @@ using SyvaZo.Services;
 using Charter;
 using DesignIdentCommon;
 using GeneralComms;
-using GeneralComms.TuningCommons;
+using static GeneralComms.TuningCommons;
 using GeneralServices;
-using IdentificationLib.BasicIdent;
 using QualaTix;
 using PCSuiteControls;
 using PCSuiteControls.ParameterSelection;
@@ -115,6 +114,20 @@ namespace IdentificationLib.TransferFunction
                 TransferFuncChanged?.Invoke();
             }
         } // AnyPointInjectPoint
+
+        private string _TransferFuncAxis;
+        /// <summary>
+        /// Axis whose signal is measured; null for the identified axis itself.
+        /// </summary>
+        public string TransferFuncAxis
+        {
+            get { return _TransferFuncAxis; }
+            set
+            {
+                DataChanged = true;
+                SetProperty(ref _TransferFuncAxis, value);
+            }
+        } // TransferFuncAxis
 
         // Ident state variables:
         private bool _ForceMode;
@@ -271,12 +284,13 @@ namespace IdentificationLib.TransferFunction
         // Copy constructor
         public TransferFuncModel(TransferFuncModel other)
         {
-            // Copies the four persisted settings and reuses the source's command objects rather
+            // Copies the persisted settings and reuses the source's command objects rather
             // than creating new ones.
             TransferFuncIdx = other.TransferFuncIdx;
             AnyPointOut = other.AnyPointOut;
             AnyPointIn = other.AnyPointIn;
             AnyPointInjectPoint = other.AnyPointInjectPoint;
+            TransferFuncAxis = other.TransferFuncAxis;
             FuncInfoCommand = other.FuncInfoCommand;
             SetAnyPointInOutCommand = other.SetAnyPointInOutCommand;
             SetDefaultInputCommand = other.SetDefaultInputCommand;
@@ -352,6 +366,20 @@ namespace IdentificationLib.TransferFunction
             return ""; // empty for none-gantry single loop axes (for simplicity)
         } // FreqRespTypeExtToChartName
         #endregion Freq response type extension and name's conversion from recorder frequency response task params
+
+        /// <summary>
+        /// The axis and the signal an identification measures: for the user-defined function its
+        /// output message, otherwise the position of TransferFuncAxis (or of the identified axis).
+        /// </summary>
+        public void GetAxisAndMessage(string currAxis, out string axis, out string msg)
+        {
+            axis = TransferFuncAxis ?? currAxis;
+            msg = "Pos";
+            if (ToAnyPoint && !string.IsNullOrEmpty(AnyPointOut))
+            {
+                MnemonicHelper.SplitMessage(AnyPointOut, out axis, out msg, out _);
+            }
+        }
 
         public void SetDefaults()
         {

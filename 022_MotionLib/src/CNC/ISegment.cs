@@ -61,3 +61,23 @@ namespace MotionLib.CNC
     {
     }
 }
+
+namespace MotionLib.CNC
+{
+    /// <summary>
+    /// Segment type ids as the controller's trajectory buffer knows them (Helper_Seg.TypeToData
+    /// holds the segments of each id).
+    /// </summary>
+    public enum SegmentType
+    {
+        TRAJ_ST_PTP_RAPID_MOTION = 1,
+        TRAJ_ST_ARC = 2,
+        TRAJ_ST_HELIX = 3,
+        TRAJ_ST_AUTO_CORNER = 14,
+        TRAJ_ST_3D_ARC = 20,
+        /// <summary>
+        /// Drill-frame parameters: no segment of this version writes it.
+        /// </summary>
+        TRAJ_ST_DRILL_FRAME_PARAMS = 26
+    }
+}

@@ -3,6 +3,7 @@ using SyvaZo.Services;
 using GeneralComms;
 using Microsoft.Win32;
 using System;
+using MotionLib.CNC.Segments;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Windows.Controls;
@@ -48,18 +49,18 @@ namespace MotionLib.CNC
             }
 
             IMotionSegment next = null;
-            Seg_VectorParams overSpeedSegment = null;
+            Seg_VectorParamsM overSpeedSegment = null;
             // The scan starts just after current. A vector-params segment met on the way scales
             // the end speed that is compared against the next segment.
             for (int i = current.SegmentIndex; i < segs.Count; i++)
             {
                 ISegment seg = segs[i];
-                if (seg is Seg_VectorParams) { overSpeedSegment= seg as Seg_VectorParams; }
+                if (seg is Seg_VectorParamsM) { overSpeedSegment= seg as Seg_VectorParamsM; }
 
                 if (! (seg is IMotionInvariantSegment)) 
                 {
                     //TJ merge
-                    if (current is Seg_LinearMotion && seg is Seg_AutoCornerMotion)
+                    if (current is Seg_LinearMotionM && seg is Seg_AutoCornerMotionM)
                     {
                         continue;
                     }
@@ -87,7 +88,7 @@ namespace MotionLib.CNC
                 {
                     // Example: an end speed of 1000 with SpeedPercent 80 gives 800, which must be
                     // no more than next.StartSpeed.
-                    endSpeed = (int)Math.Round(endSpeed * overSpeedSegment.SITB_SpeedPercent.Value / 100.0);
+                    endSpeed = (int)Math.Round(endSpeed * overSpeedSegment.SFTB_SpeedPercent.LongValue / 100.0);
                 }
                 if (endSpeed > next.StartSpeed) { return "'End' must be <= next Motion seg. 'Speed'"; }
             }
@@ -95,19 +96,19 @@ namespace MotionLib.CNC
 
 
             double motionTime = double.NaN;
-            if (current is Seg_LinearMotion)
+            if (current is Seg_LinearMotionM)
             {
                 motionTime = CalcLinearSegMotionTime(prev, current);
             }
-            else if (current is Seg_Arc)
+            else if (current is Seg_ArcM)
             {
                 motionTime = CalcArcSegMotionTime(prev, current);
             }
-            else if (current is Seg_3dArc)
+            else if (current is Seg_3dArcM)
             {
                 motionTime = Calc3dArcSegMotionTime(prev, current);
             }
-            else if (current is Seg_Helix)
+            else if (current is Seg_HelixM)
             {
                 motionTime = CalcHelixSegMotionTime(prev, current);
             }
@@ -120,11 +121,11 @@ namespace MotionLib.CNC
             }
 
             // *** type-specific verifications ***
-            if (current is Seg_AutoCornerMotion)
+            if (current is Seg_AutoCornerMotionM)
             {
                 // A corner with no previous or next motion fails, because null is not a
-                // Seg_LinearMotion.
-                if (!(prev is Seg_LinearMotion && next is Seg_LinearMotion))
+                // Seg_LinearMotionM.
+                if (!(prev is Seg_LinearMotionM && next is Seg_LinearMotionM))
                 {
                     return "Must be between Linear motion segments";
                 }
@@ -142,11 +143,11 @@ namespace MotionLib.CNC
 
             if(current.InvolvedAxesLetters != next.InvolvedAxesLetters)
             {
-                if(current is Seg_AutoCornerMotion)
+                if(current is Seg_AutoCornerMotionM)
                 {
                     return "Corner axes must match motion axes";
                 }
-                if (next is Seg_AutoCornerMotion)
+                if (next is Seg_AutoCornerMotionM)
                 {
                     return "Motion axes must match corner axes";
                 }
@@ -239,18 +240,18 @@ namespace MotionLib.CNC
             var tlist = prev.GetTargets();
             if (clist.Count != tlist.Count) { return double.NaN; }
 
-            var seg = current as Seg_Arc;
+            var seg = current as Seg_ArcM;
 
-            bool isCcw = seg.RADIOB_CCW.IsChecked == true;
-            int turns = seg.SITB_AddCircles.Value;
+            bool isCcw = !seg.DirCW;
+            int turns = (int)seg.SFTB_AddCircles.LongValue;
             var sx = tlist[0];
             var sy = tlist[1];
             var ex = clist[0];
             var ey = clist[1];
 
             // calc the angle of the 2 dots
-            var cx = seg.SITB_Center_1.Value;
-            var cy = seg.SITB_Center_2.Value;
+            var cx = seg.SFTB_Center_1.LongValue;
+            var cy = seg.SFTB_Center_2.LongValue;
 
             double xx = ex - cx;
             double yy = ey - cy;
@@ -311,19 +312,19 @@ namespace MotionLib.CNC
             var tlist = prev.GetTargets();
             if (clist.Count != tlist.Count) { return double.NaN; }
 
-            var seg = current as Seg_3dArc;
+            var seg = current as Seg_3dArcM;
 
-            bool isCcw = seg.RADIOB_CCW.IsChecked == true;
-            int turns = seg.SITB_AddCircles.Value;
+            bool isCcw = !seg.CW_Selected;
+            int turns = (int)seg.SFTB_AddCircles.LongValue;
             var sx = tlist[0];
             var sy = tlist[1];
             var sz = tlist[2];
             var ex = clist[0];
             var ey = clist[1];
             var ez = clist[2];
-            var cx = seg.SITB_Center_1.Value;
-            var cy = seg.SITB_Center_2.Value;
-            var cz = seg.SITB_Center_3.Value;
+            var cx = seg.SFTB_Center_1.LongValue;
+            var cy = seg.SFTB_Center_2.LongValue;
+            var cz = seg.SFTB_Center_3.LongValue;
 
 
             double xa = sx - cx;

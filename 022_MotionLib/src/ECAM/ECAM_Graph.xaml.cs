@@ -23,6 +23,11 @@ namespace MotionLib.ECAM
         private readonly BulkSender _BulkSender = new BulkSender(true);
         private ECAM_TableDataEvent_Args _TableDataEvent_Args;
 
+        /// <summary>
+        /// True from the table request until its replies arrive.
+        /// </summary>
+        public bool ReadingTable { get; private set; }
+
         #endregion
 
         #region Ctor
@@ -61,6 +66,7 @@ namespace MotionLib.ECAM
             {
                 strList.Add($"AGenData[{i}]");
             }
+            ReadingTable = true;
             _BulkSender.Send(strList);
         }
 
@@ -69,6 +75,7 @@ namespace MotionLib.ECAM
         /// </summary>
         private void GotTableData(List<SyvaZoEventArgs> results, string error)
         {
+            ReadingTable = false;
             if (!string.IsNullOrEmpty(error))
             {
                 return;

@@ -13,7 +13,7 @@ namespace MotionLib.EtherCAT
     public partial class OperMode : UserControl
     {
         /// <summary>
-        /// Mode numbers as reported by the drive; ParseOperMode and SetOperationModeDsiplay only
+        /// Mode numbers as reported by the drive; ParseOperMode and SetOperationModeDisplay only
         /// recognise these three, anything else shows as unknown.
         /// </summary>
         public const int ProfPos = 1;
@@ -76,7 +76,7 @@ namespace MotionLib.EtherCAT
             TBOX_OperMode.Text = ParseOperMode(operMode);
         }
 
-        public void SetOperationModeDsiplay(int operModeDisp)
+        public void SetOperationModeDisplay(int operModeDisp)
         {
             // Drops the previous mode's subscriptions first, so values for fields that are about
             // to be hidden stop updating.

@@ -95,7 +95,7 @@ namespace MotionLib.PTP
                     if (val != 0)
                     {
                         _State[axis] = "Motion did not end normally:\n" +
-                                        MotionReasonTexts.GetText(val);
+                                        MotionReasonTexts.GetText(val, MotionReasonTexts.MotionEndedType.Usual);
                         HandleNextAxis();
                         return;
                     }

@@ -79,6 +79,7 @@ namespace ToolsLib.Homing
         public Button BTN_RefreshAll => CTRL_HomingCtrl.BTN_RefreshAll;
         public Button BTN_StartHoming => CTRL_HomingCtrl.BTN_StartHoming;
         public Button BTN_CancelHoming => CTRL_HomingCtrl.BTN_CancelHoming;
+        public Button BTN_QuickPerformHome => CTRL_HomingCtrl.BTN_QuickPerformHome;
 
         /// <summary>
         /// Each sender has its own completion handler, wired in the constructor: download,
@@ -403,7 +404,7 @@ namespace ToolsLib.Homing
             dlg.InitSourceFolder(@"PCSuiteData\PredefinedHomingSequences", ".hpre");
             dlg.ShowDialog();
             if (dlg.SelectedFile != null)
-                LoadFile(dlg.SelectedFile);
+                LoadFile(dlg.SelectedFile.FilePath);
         }
 
         private void BTN_Load_OnClick(object sender, RoutedEventArgs e)

@@ -48,7 +48,8 @@ namespace ToolsLib.Homing
                 {
                     try
                     {
-                        homingSteps[i].Invalidate();
+                        if (!homingSteps[i].IsStepValid())
+                            throw new Exception(homingSteps[i].StepTypeStr);
                     } catch(Exception ex)
                     {
                         err += $"{i + 1}: {ex.Message}\n";
@@ -61,8 +62,8 @@ namespace ToolsLib.Homing
                     // empty line.
                     throw new Exception(Local.Format(Local.Error_InvalidParametersAtSteps, err.TrimEnd(new char[] { '\n' })));
                 }
-                if (validateDInMode && (homingSteps.Any(d => d.StepType == (int)HomingType.JogIntoLimit) || 
-                                        homingSteps.Any(d => d.StepType == (int)HomingType.JogToHomeSwitchChange)))
+                if (validateDInMode && (homingSteps.Any(d => d.CBOX_StepType.SelectedIndex == (int)HomingType.JogIntoLimit) || 
+                                        homingSteps.Any(d => d.CBOX_StepType.SelectedIndex == (int)HomingType.JogToHomeSwitchChange)))
                 {
                     // Get all DInMode values
                     List<string> toSend = new List<string>();
@@ -131,7 +132,7 @@ namespace ToolsLib.Homing
                     // thread, because this callback is not guaranteed to run on it.
                     step.SITB_Param_1.Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() =>
                     {
-                        stepType = step.StepType;
+                        stepType = step.CBOX_StepType.SelectedIndex;
                         speed = step.SITB_Param_1.Value;
                     }));
 

@@ -32,7 +32,7 @@ namespace MotionLib.CNC.Segments
         /// <summary>
         /// Every segment type by its controller id, in menu order.
         /// </summary>
-        public static Dictionary<int, SegmentData> TypeToData { get; } = new Dictionary<int, SegmentData>()
+        internal static Dictionary<int, SegmentData> TypeToData { get; } = new Dictionary<int, SegmentData>()
         {
             { Seg_LinearMotionM.Type, new SegmentData("Linear motion", "Linear motion", typeof(Seg_LinearMotionM), () => true, "Seg_LinearMotionT", "") },
             { Seg_ArcM.Type, new SegmentData("Arc motion", "Arc motion", typeof(Seg_ArcM), () => true, "Seg_ArcT", "", 2) },
@@ -238,7 +238,7 @@ namespace MotionLib.CNC.Segments
         /// Writes the user program of a trajectory file without building its segments. Skipped
         /// segments are listed in status.
         /// </summary>
-        public static string CncXmlToUserProgram(string root, XmlHandler reader, char axis, char group, out string status, bool offlineMode)
+        public static StringBuilder CncXmlToUserProgram(string root, XmlHandler reader, char axis, char group, out string status, bool offlineMode)
         {
             StringBuilder stat = new StringBuilder();
             StringBuilder sb = new StringBuilder();
@@ -276,7 +276,7 @@ namespace MotionLib.CNC.Segments
             }
 
             status = stat.ToString();
-            return sb.ToString();
+            return sb;
         }
     }
 }

@@ -6,7 +6,7 @@
  * into the properties and the event model. IsSegmentValid gates GetDescription, and both
  * program-text builders put a commented parameter header before the parameter lines.
  */
-using PCSuiteCommons.Views.MultiLangHelpers;
+
 using System;
 using System.Linq;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@
  * IsSegmentValid checks each index and their order, and GetDescription shows either the range or
  * the error. Both program builders write a commented header before the parameter lines.
  */
-using PCSuiteCommons.Views.MultiLangHelpers;
+
 using System;
 using System.Linq;
 using System.Collections.Generic;

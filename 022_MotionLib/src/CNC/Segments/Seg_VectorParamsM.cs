@@ -7,7 +7,7 @@
  * against fixed bounds and controller message limits, and the program builders write a commented
  * header before the parameter lines.
  */
-using PCSuiteCommons.Views.MultiLangHelpers;
+
 using System;
 using System.Linq;
 using System.Collections.Generic;

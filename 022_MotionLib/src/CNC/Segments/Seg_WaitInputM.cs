@@ -6,7 +6,7 @@
  * resets the unused input's field before serializing. Descriptions come from SegmentTriggerHelper,
  * which combines an input expression, the trigger type and the value.
  */
-using PCSuiteCommons.Views.MultiLangHelpers;
+
 using System;
 using System.Linq;
 using System.Collections.Generic;

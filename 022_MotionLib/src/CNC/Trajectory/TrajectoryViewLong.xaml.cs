@@ -118,7 +118,7 @@ namespace MotionLib.CNC.Trajectory
         /// Passing -1 returns every segment. Any other value returns the first nSegments segments,
         /// with their lines concatenated in order.
         /// </summary>
-        public List<string> GetTrajectory(int nSegments)
+        public List<string> GetTrajectory(int nSegments = -1)
         {
             if (nSegments == -1) nSegments = Segments.Count;
             List<string> res = new List<string>();
