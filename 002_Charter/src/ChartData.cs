@@ -34,7 +34,7 @@ namespace Charter
         /// <summary>
         /// The index of a gain or phase chart in a frequency-response graph.
         /// </summary>
-        public enum ChartType { Gain, Phase }
+        public enum ChartType { Gain = 1, Phase = 2 }
 
         public const int ModelIdx = 0;
         public const string ModelFreqStr = FreqStr + "_0";

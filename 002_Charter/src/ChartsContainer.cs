@@ -88,12 +88,12 @@ namespace Charter
         }
 
         /// <summary>
-        /// Replaces the chart in the wrapper at the chart's own index.
+        /// Replaces the chart in the wrapper at the chart's own index (counted from 1).
         /// </summary>
         public void SetChartDataByIndex(ChartData chartData)
         {
-            if (chartData.ChartIndex >= 0 && chartData.ChartIndex < _ChartContainers.Count)
-                _ChartContainers[chartData.ChartIndex].SetChartData(chartData, true, _ChartContainers.Count == 1);
+            if (chartData.ChartIndex >= 1 && chartData.ChartIndex <= _ChartContainers.Count)
+                _ChartContainers[chartData.ChartIndex - 1].SetChartData(chartData, true, _ChartContainers.Count == 1);
         }
 
         public void InitiateCharts()

@@ -40,6 +40,10 @@ namespace Charter
 		/// The smoothing applied to an identification result, kept with the file.
 		/// </summary>
 		public int PostProcessAmount { get; set; }
+		/// <summary>
+		/// Whether the model's factors may be used for EPP.
+		/// </summary>
+		public bool EPP_Supported { get; set; } = true;
 
 		public bool IsPlant => FrequencyResponseType?.StartsWith(FRT_Ident) == true;
 		public bool IsForceAny => FrequencyResponseType == FRT_ForceStr || FrequencyResponseType == FRT_ForcePivStr;

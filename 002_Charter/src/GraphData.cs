@@ -62,6 +62,23 @@ namespace Charter
         public DesignControlSets ControlSets { get; set; }
 
         /// <summary>
+        /// The gain and phase charts of a frequency-response graph.
+        /// </summary>
+        public ChartData GainChart => Charts?.FirstOrDefault(c => c.ChartIndex == (int)ChartData.ChartType.Gain);
+        public ChartData PhaseChart => Charts?.FirstOrDefault(c => c.ChartIndex == (int)ChartData.ChartType.Phase);
+
+        /// <summary>
+        /// The model lines, found by their titles; a single model's lines count as the motor's.
+        /// </summary>
+        public ChartLine ModelFreq => LineTitled(IdentHelper.ModelFreqStr);
+        public ChartLine ModelGainMotor => LineTitled(IdentHelper.ModelGainMotorStr) ?? LineTitled(IdentHelper.ModelGainStr);
+        public ChartLine ModelPhaseMotor => LineTitled(IdentHelper.ModelPhaseMotorStr) ?? LineTitled(IdentHelper.ModelPhaseStr);
+        public ChartLine ModelGainLoad => LineTitled(IdentHelper.ModelGainLoadStr);
+        public ChartLine ModelPhaseLoad => LineTitled(IdentHelper.ModelPhaseLoadStr);
+
+        private ChartLine LineTitled(string title) => Lines?.FirstOrDefault(l => l.Title == title);
+
+        /// <summary>
         /// Stores whether this chart has been modified.
         /// </summary>
         public bool Modified { get; set; }

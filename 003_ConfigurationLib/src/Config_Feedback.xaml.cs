@@ -1190,7 +1190,7 @@ namespace ConfigurationLib
             var rec = new RecDataSetup { Period = SLIDER_AS_RecTime.Value, Gap = -1, Resolution = SLIDER_AS_RecGap.Value };
 
             // Triggering always uses the first vector added for the chosen mode.
-            var triggersParams = new TriggerParamsValues(ETriggerStates.TriggerGreaterThan, Verts[0].CanCode, angle, -1, 0);
+            var triggersParams = new TriggerParamsValues((int)TriggerType.GreaterThan, Verts[0].CanCode, angle, -1, 0);
             rec.TriggersParamsMgr.TriggersParams[0] = new TriggerParams(triggersParams, 1, 1);
             rec.TriggersParamsMgr.TriggersPosition = 10;
 

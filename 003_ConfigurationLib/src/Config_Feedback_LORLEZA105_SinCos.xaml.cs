@@ -20,7 +20,7 @@ namespace ConfigurationLib
             InitializeComponent();
             // The recorder gets only a name here, so unlike the two-encoder page no
             // apply-and-record callback is attached.
-            CTRL_Rec.Initialize("LORLEZA105_Main");
+            CTRL_Rec.Initialize("LORLEZA105_Main", null);
 
         }
 

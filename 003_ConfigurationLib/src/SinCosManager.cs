@@ -62,7 +62,7 @@ namespace ConfigurationLib
         {
             SinCosSupported = CommAPIWrapper.MessagesContainer.Contains("SinCosSetup");
             SinCosSignalsSupported = CommAPIWrapper.MessagesContainer.Contains("SinCosSignals");
-            _MUL.SetAGD101(CommAPIWrapper.Instance.CurrentConnectionData.ControllerType == (byte)EControllerType.AGD101);
+            _MUL.SetAGD101(CommAPIWrapper.Instance.CurrentConnectionData.ControllerType == (byte)SyvaZo.Shared.ProductTypes.AGD101_EC_ID);
         }
         internal void AppendSnapshotParams(SnapshotParams p)
         {

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using SyvaZo;
 using SyvaZo.Shared;
+using CharterLib;
 using GeneralComms;
 
 namespace IdentificationLib

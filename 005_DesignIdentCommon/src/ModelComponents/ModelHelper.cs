@@ -23,8 +23,8 @@ namespace DesignIdentCommon.ModelComponents
         /// Motor curves are drawn in DarkCyan and load curves in Cyan, so the two stay apart on a
         /// shared chart.
         /// </summary>
-        public static Color DefaultColorM { get; } = Colors.DarkCyan;
-        public static Color DefaultColorL { get; } = Colors.Cyan;
+        public static Color DefaultColorM => Colors.DarkCyan;
+        public static Color DefaultColorL => Colors.Cyan;
         public const string ResAnd2ndOrderPoleStr = "Resonance / 2'nd order pole";
 
         /// <summary>

@@ -135,7 +135,7 @@ namespace IdentificationLib.TransferFunction
                     aInModeVal = aInMode.Value;
                 });
 
-                AInPortStatus.ParseAInMode(aInModeVal, out asV300Vel, out axisInAForceEncoderMask);
+                AInPortStatus.ParseAInMode(aInModeVal.ToString(), out asV300Vel, out axisInAForceEncoderMask);
 
                 // Matches when ParseAInMode's first output is 3 and the mask includes this axis.
                 // For example, mask 5 with axis index 2 gives 5 & 4 = 4, so HasForceSensor becomes

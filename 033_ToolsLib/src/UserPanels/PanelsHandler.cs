@@ -145,7 +145,7 @@ namespace ToolsLib.UserPanels
 
                 if (index >= 0 && index < LMM.ListItems.Count)
                 {
-                    LMM.ListSelectedItem = LMM.ListItems[index];
+                    LMM.ListSelectedIndex = index;
                 }
             }
             catch (Exception e)

@@ -1,0 +1,32 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace TesterLib.Views
+{
+    /// <summary>
+    /// The tests list and the settings of the selected test of a constant velocity ripple sequence.
+    /// </summary>
+    public partial class ConstVelMotionView : UserControl
+    {
+        public ConstVelMotionView()
+        {
+            InitializeComponent();
+            DataContextChanged += (s, e) => Bind();
+        }
+
+        /// <summary>The settings grid shows the test selected in the list.</summary>
+        private void Bind()
+        {
+            if (DataContext is TestsSetup ts)
+            {
+                GRID_Test.DataContext = ts.ListManagerM.ListSelectedItem;
+                ts.ListManagerM.SelectedItemChanged -= OnSelected;
+                ts.ListManagerM.SelectedItemChanged += OnSelected;
+            }
+        }
+
+        private void OnSelected(object item) => GRID_Test.DataContext = item;
+
+        private void BTN_Add_OnClick(object sender, RoutedEventArgs e) => ((TestsSetup)DataContext).ListManagerM.AddItem();
+    }
+}
