@@ -1038,7 +1038,7 @@ namespace IdeLib
         {
             CTRL_Editor.LoadFile(fileData);
             if (_CurrHL_LineIndex >= 0 && fileData.Ext == ".pup2")
-                CTRL_Editor.MarkLineInOpenFile(_CurrHL_LineIndex, _IsRunError ? FileData.LineMarkTypes.DebugErr : FileData.LineMarkTypes.DebugEnter);
+                CTRL_Editor.MarkLineInOpenFile(_CurrHL_LineIndex, _IsRunError ? FileData.LineMarkTypes.RunErr : FileData.LineMarkTypes.Step);
         }
         
         /// <summary>
@@ -1741,7 +1741,7 @@ namespace IdeLib
                 return;
             }
 
-            string ctrlChecksumNoDate = new HeaderParser(progInfo).GetChecksumNoDate();
+            int ctrlChecksumNoDate = new HeaderParser(progInfo).GetChecksumNoDate();
             if (ctrlChecksumNoDate == CompRes.BinChecksumNoD)
                 ModalDialogHandler.Instance.Force(IdeStr, "Comparison result: Identical.\nThe user program stored in the connected controller is identical (checksum comparison) to the project opened in the IDE.", EDialogTheme.Success);
             else

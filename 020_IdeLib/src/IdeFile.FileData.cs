@@ -238,7 +238,7 @@ namespace IdeLib
         /// </summary>
         private static readonly string _FlowKeywords;
         private static readonly string _FuncKeywords;
-        private static readonly char[] _Trim = { ' ', '\t', '\r', '\n' };
+        internal static readonly char[] Trim = { ' ', '\t', '\r', '\n' };
         private static readonly char[] _CT = { ' ', '\t' };
         /// <summary>
         /// Set during OnComment and OnUncomment so that ScintillaOnInsertCheck skips auto-indent on
@@ -466,7 +466,7 @@ namespace IdeLib
             int n = 0;
             for (int nLine = 0; nLine <= currLine; nLine++)
             {
-                string trimmedLine = Scintilla.Lines[nLine].Text.Trim(_Trim);
+                string trimmedLine = Scintilla.Lines[nLine].Text.Trim(Trim);
                 if (Consts.FlowStartKeywords.Any(d => trimmedLine.StartsWith(d)) ||
                     trimmedLine.StartsWith("case") ||
                     trimmedLine == "default" ||

@@ -12,6 +12,7 @@ namespace TuningLib.PIV
 	{
 		event SimpleEvent UploadEndedEvent, DownloadEndedEvent, ErrorEvent;
 		Visibility ButtonsVisibility { set; }
+		bool ButtonsVisible { set; }
 		bool IsDataChanged { get; }
 		string Axis { get; set; }
 		void Connect(string axis);

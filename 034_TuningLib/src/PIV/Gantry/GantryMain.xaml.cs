@@ -42,6 +42,11 @@ namespace TuningLib.PIV.Gantry
             set => SP_CommandButtons.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
         }
 
+        public Visibility ButtonsVisibility
+        {
+            set => SP_CommandButtons.Visibility = value;
+        }
+
         public bool IsDataChanged { get; private set; }
 
         public static bool SimpleYaw => !CommAPIWrapper.MessagesContainer.Contains("GantryYawRef");
