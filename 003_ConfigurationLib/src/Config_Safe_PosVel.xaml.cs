@@ -194,7 +194,7 @@ namespace ConfigurationLib
 
             // The download starts only after the merged mask is in the hidden box, because the
             // Invoke above completes first.
-            _DataControlsSync.StartDownloading(Axis, downloadRangeParams: true);
+            _DataControlsSync.StartDownloading(Axis);
         }
 
         private void DownloadEndedEventHandler(object sender, SimpleEvent_EventArgs e)

@@ -149,7 +149,7 @@ namespace ConfigurationLib
             }
 
             SetCmdsOrder(); //VEncOn. VEnable must be after write to _VEncSrc. SetCmdsOrder before download/upload and Snapshot
-            _DataControlsSync.StartDownloading(Axis, downloadRangeParams: true);
+            _DataControlsSync.StartDownloading(Axis);
         }
 
         public void AppendSnapshotParams(SnapshotParams p)

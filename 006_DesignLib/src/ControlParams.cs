@@ -197,12 +197,12 @@ namespace DesignLib
 
         internal void FillCLI_ControlParams(CLI_ControlParams p)
         {
-            p.PosGain = PosGain;
+            p.PosGain = (int)Math.Round(PosGain);
             p.PosKi = ControlParamsHandler.PosKiSupported ? PosKi : 0;
-            p.AccFFW = AccFFW;
-            p.VelFFW = VelFFW;
-            p.VelGain = VelGain;
-            p.VelKi = VelKi;
+            p.AccFFW = (int)Math.Round(AccFFW);
+            p.VelFFW = (int)Math.Round(VelFFW);
+            p.VelGain = (int)Math.Round(VelGain);
+            p.VelKi = (int)Math.Round(VelKi);
             p.ForceGain = ForceGain;
             p.ForceKi = ForceKi;
             p.ForceFFW = ForceFFW;

@@ -1,7 +1,7 @@
 using SyvaZo;
 using SyvaZo.Services;
 using SyvaZo.Shared;
-using DataRecLib.SlowDataLogger;
+using DataRecLib.DataLogger;
 using GeneralServices;
 using System;
 using System.ComponentModel;

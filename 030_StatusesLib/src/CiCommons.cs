@@ -128,6 +128,20 @@ namespace StatusesLib
             return list[2] + list[5] + list[6];
         }
 
+        /// <summary>
+        /// The same count for a unit given by its device type (type and subtype packed, as
+        /// GetTypeSubType splits them) and amplifier revision.
+        /// </summary>
+        public static int NumOfDiscreteInputs(int ciDeviceType, int ampRev)
+        {
+            GetTypeSubType(ciDeviceType, out int type, out int subType);
+            var list = DescriptionByType(type, subType, ampRev);
+            if (list == null)
+                return 0;
+
+            return list[2] + list[5] + list[6];
+        }
+
         public static int NumOfIsoDiscreteInputs(RemoteUnitID ruID)
         {
             var list = DescriptionByType(ruID);
@@ -217,19 +231,21 @@ namespace StatusesLib
 
             return list[8];
         }
-        private static List<int> DescriptionByType(RemoteUnitID ruID)
+        private static List<int> DescriptionByType(RemoteUnitID ruID) => DescriptionByType(ruID.Type, ruID.SubType, ruID.AmpRev);
+
+        private static List<int> DescriptionByType(int type, int subTypeNum, int ampRev)
         {
-            if (ruID.Type == AmpType && ruID.SubType == LORLEZA101_ST && ruID.AmpRev == 2)
+            if (type == AmpType && subTypeNum == LORLEZA101_ST && ampRev == 2)
                 return _RemoteNameToIOs[TempLORLEZA101_v2];
 
-            if (!CiCommons.TypeToSubTypes.ContainsKey(ruID.Type))
+            if (!CiCommons.TypeToSubTypes.ContainsKey(type))
                 return null;
 
-            var subTypes = CiCommons.TypeToSubTypes[ruID.Type];
-            if (!subTypes.ContainsKey(ruID.SubType))
+            var subTypes = CiCommons.TypeToSubTypes[type];
+            if (!subTypes.ContainsKey(subTypeNum))
                 return null;
 
-            var subType = subTypes[ruID.SubType];
+            var subType = subTypes[subTypeNum];
             if (!_RemoteNameToIOs.ContainsKey(subType))
                 return null;
 

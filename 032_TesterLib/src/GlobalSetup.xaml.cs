@@ -29,6 +29,9 @@ namespace TesterLib
 	public partial class GlobalSetup : UserControl, INotifyPropertyChanged
 	{
 		public const string TesterStr = "Tester";
+		/// <summary>The controller parameters that turn a motor on/off and set its motion mode.</summary>
+		public const string MotorOnParAssignment = "MotorOn";
+		public const string MotionModeParAssignment = "MotionMode";
 		/// <summary>
 		/// InitAxesList always builds exactly this many axis models, for indexes 0 to 7, and
 		/// ReadFromXML reads that many saved axis nodes in order.

@@ -7,6 +7,7 @@ using ConfigurationLib;
 using ConfigurationLib.Centrali;
 using ConfigurationLib.Discrete;
 using SyvaZo;
+using SyvaZo.Services;
 using SyvaZo.Shared;
 using Tests.CommServer;
 using Xunit;

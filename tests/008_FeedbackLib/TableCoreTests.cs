@@ -3,6 +3,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using FeedbackLib.ErrorMapping;
 using SyvaZo;
+using SyvaZo.Services;
 using SyvaZo.Shared;
 using Tests.CommServer;
 using Xunit;

@@ -91,7 +91,7 @@ namespace ConfigurationLib.Centrali
             // entries (highest index 22 or more).
             LBL_Comm.Visibility = LBL_Varnt.Visibility = getData.MaxArrayIndex >= 22 ? Visibility.Visible : Visibility.Collapsed;
             InitControls(CommAPIWrapper.IdentityContainer.NumberOfAxes);
-            var stat2 = UnitStatHandler.ResolveErrForInfo(unitStat, UnitStatHandler.FaultTypes.InitializeRequired);
+            var stat2 = UnitStatHandler.ResolveFirstActiveError(unitStat);
             TBLOCK_UnitStat.Text = stat2 != null ? "Warning! " + stat2.ShortErr : "";
             // Must follow InitControls, which creates the check boxes it reads. A port with no
             // saved setting defaults to unchecked and hidden, even though InitControls creates the

@@ -25,7 +25,6 @@ namespace DesignIdentCommon.ViewModels
 
         readonly string _GraphParent;
         readonly ModelOptionsVM _Options;
-        readonly ModelSuggestVM _Suggest;
         readonly Action<bool, bool> _OnChanged;     // (refreshModel, forceShowModel)
         FactorBase _SelectedFactor;
         bool _ShowDampingErr;
@@ -64,7 +63,6 @@ namespace DesignIdentCommon.ViewModels
             IsMotor = isMotor;
             _GraphParent = graphParent;
             _Options = options;
-            _Suggest = suggest;
             _OnChanged = onChanged;
             RemoveFactorCommand = new RemoveFactorCommand(this);
         }

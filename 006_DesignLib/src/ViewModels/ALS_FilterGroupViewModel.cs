@@ -3,7 +3,7 @@ using Charter.Presentation.Common;
 using System;
 using System.Collections.Generic;
 using TuningLib.PIV;
-using PcSuiteCommons;
+using PCSuiteCommons;
 
 namespace DesignLib.ViewModels
 {

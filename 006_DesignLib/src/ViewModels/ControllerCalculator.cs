@@ -3,7 +3,7 @@ using AlgorithmsWrapper;
 using Charter;
 using DesignIdentCommon;
 using DesignLib.Properties;
-using PcSuiteCommons;
+using PCSuiteCommons;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -37,6 +37,14 @@ namespace PCSuiteCommons.CustomControls
 
         private bool _SettingText;
 
+        /// <summary>
+        /// True for a finite number that a 64-bit integer can hold (2^63 itself is out).
+        /// </summary>
+        public static bool ValidValue(double value)
+        {
+            return !double.IsNaN(value) && value >= long.MinValue && value < -(double)long.MinValue;
+        }
+
         public override void SetDoubleValue(double value)
         {
             _SettingText = true;

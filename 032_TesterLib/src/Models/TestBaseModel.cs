@@ -1,5 +1,5 @@
 using GeneralServices;
-using PCSuiteCommons;
+using SyvaZo.Services;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

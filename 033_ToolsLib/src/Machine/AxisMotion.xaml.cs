@@ -271,7 +271,7 @@ namespace ToolsLib.Machine
 
                 _SendTarget.SetAbsTrgt(Axis, absTargetPos);
             }
-            else _MoveHandler.Start(Axis, _IsRepetitive ? EMotionMode.Repetitive : EMotionMode.OneTime);
+            else _MoveHandler.Start(Axis, _IsRepetitive ? EMotionMode.PTP_Rep : EMotionMode.PTP);
         }
         //---------------------------------------------------------------------
         private int GetNotScaledParam(SmartDoubleTextBox sdtb, double factor)

@@ -51,7 +51,7 @@ namespace ToolsLib.Machine
 		}
 		public void Disconnect()
 		{
-			_StatusHandler.Disconnect(fullDisconnect: true);
+			_StatusHandler.Disconnect(true);
 		}
 	}
 }

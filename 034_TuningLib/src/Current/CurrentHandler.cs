@@ -248,7 +248,7 @@ namespace TuningLib.Current
             _StatusHandler.Connect(axis, _StatusCommands);
             MeasureModel.Connect(axis);
             CurrentOL.Connect();
-            TuningGeneralServices.InitInjectTypeCombo(CurrentCommand.CBOX_InjectType);
+            TuningCommons.InitInjectTypeCombo(CurrentCommand.CBOX_InjectType);
             CurrentCommand.RefreshPredefParams();
 
             // Clearing first keeps a reconnect from duplicating parameters.

@@ -15,7 +15,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using static SyvaZo.CommAPIWrapper;
 using IdentificationLib;
-using TuningLib.Identification;
 
 namespace TuningLib.Phasing
 {

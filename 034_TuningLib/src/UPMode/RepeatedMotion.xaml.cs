@@ -12,7 +12,6 @@
 using SyvaZo;
 using SyvaZo.Services;
 using Charter;
-using Commanders;
 using CharterLib;
 using DataRecLib;
 using GeneralComms;

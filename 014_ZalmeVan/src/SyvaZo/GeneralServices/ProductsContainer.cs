@@ -16,7 +16,8 @@ namespace GeneralServices
 
         public static bool IsPulseSync(int productType) => productType == ProductTypes.PULSE_SYNC_ID;
 
-        public string GetNameByID(int id) => id.IdToName();
+        /// <summary>The product's current name; "Unknown" for an id that names no product (callers skip such connections).</summary>
+        public string GetNameByID(int id) => ProductTypes.ProductIdToName_V3.TryGetValue(id, out var name) ? name : "Unknown";
 
         public int GetIDByName(string name) => name.NameToId();
 

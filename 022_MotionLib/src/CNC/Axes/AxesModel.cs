@@ -146,7 +146,7 @@ namespace MotionLib.CNC.Axes
          List<char> selectedAxes = new List<char>();
          foreach (var involvedAxis in involvedAxes)
          {
-            if (false)
+            if (!SmartFreeTextBox.ValidValue(involvedAxis.Target))
             {
                return Local.Format(Local.AreInvolvedAxesValid_InvalidTargetPos, involvedAxis.SelectedAxis);
             }

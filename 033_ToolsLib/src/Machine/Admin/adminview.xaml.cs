@@ -79,7 +79,7 @@ namespace ToolsLib.Machine.Admin
 
     public List<MUI_AxisSetup> GetAxesData()
     {
-      return _AxesSetup.Select(axisSetup => axisSetup.GetSetupDataFromUI()).ToList();
+      return _AxesSetup.Select(axisSetup => axisSetup.GetSetupDataFromUI(false)).ToList();
     }
 
     public List<BitStatSetupData> GetBitStatData()

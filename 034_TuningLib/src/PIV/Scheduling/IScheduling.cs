@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace TuningLib.PIV.Scheduling
 {
-    interface IScheduling
+    public interface IScheduling
     {
         List<MsgToControlArgs> Commands { get; }
     }

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using IdeLib;
+using SyvaZo;
+using SyvaZo.Services;
+using UPLCompiler;
+using UPLCompiler.Header;
+using Xunit;
+
+namespace Tests.IdeLib
+{
+    /// <summary>
+    /// The IDE's compile, C header and compare jobs on a project made from its default template.
+    /// IdeControl is a WPF control and can't load here, so the compiler callbacks below are IdeControl's
+    /// look-ups as it wires them, against the client library's parameter database (the offline container).
+    /// </summary>
+    public class IdeCompileTests : IDisposable
+    {
+        private static ControllerMessagesContainer _Messages;
+        private static readonly CommAPI _Api = new CommAPI();
+        private readonly string _Dir = Path.Combine(Path.GetTempPath(), "ide-" + Guid.NewGuid().ToString("N"));
+
+        public IdeCompileTests()
+        {
+            Directory.CreateDirectory(_Dir);
+            if (_Messages == null)
+            {
+                var db = Path.Combine(_Dir, "params.db");
+                using (var s = typeof(CommAPI).Assembly.GetManifestResourceStream("SyvaZo.Data.SyvaZoParams.db"))
+                using (var f = File.Create(db))
+                    s.CopyTo(f);
+                var messages = new ControllerMessagesContainer();
+                Assert.Equal("", messages.InitContainerFromFile(db));
+                _Messages = messages;
+            }
+            WireIdeCallbacks();
+        }
+
+        public void Dispose() => Directory.Delete(_Dir, true);
+
+        private static void WireIdeCallbacks()
+        {
+            MessageData Data(string p) => _Messages.MnemonicToData.TryGetValue(p.ToUpper(), out var d) ? d : null;
+            UplRunner.OnProgress = null;
+            UplRunner.GetComplexCanDescription = p => CanDescriptionBuilder.GetCanDescriptionFromParameterIDE(p, _Api, _Messages);
+            UplRunner.GetCanMsgFromMnemonic = p =>
+            {
+                CanDescriptionBuilder.GetCanMessageFromMessageIDE(p, _Api, _Messages, out byte[] msg, out int len);
+                return new UplRunner.MsgCAN { Msg = msg, Len = len };
+            };
+            UplRunner.GetMinMnemonicValue = p => Data(p) == null || Data(p).IsDynamicPtr ? null : Data(p).MinValue;
+            UplRunner.GetMaxMnemonicValue = p => Data(p) == null || Data(p).IsDynamicPtr ? null : Data(p).MaxValue;
+            UplRunner.GetMaxMnemonicArrayIndex = p => Data(p) == null || !Data(p).IsArray ? null : Data(p).MaxArrayIndex;
+            UplRunner.GetIsMnemonicReadOnly = p => Data(p)?.ReadOnly;
+            UplRunner.GetIsMnemonicFunction = p => Data(p)?.IsCommand;
+            UplRunner.GetIsMnemonicFuncWithParam = p => Data(p) == null ? null : Data(p).ParamWithFunc && Data(p).IsCommand;
+            UplRunner.GetIsDefineNameLegal = name =>
+            {
+                name = name.ToLower();
+                if (_Messages.AllMnemonicsHashLow.Contains(name))
+                    return false;
+                int axisIdx = name[0] - 'a';
+                return axisIdx < 0 || axisIdx > _Api.NumberOfAxes || !_Messages.AllMnemonicsHashLow.Contains(name.Substring(1));
+            };
+            UplRunner.WarnOnAllocatedDefinevarUse = true;
+            UplRunner.AllowRedefinition = false;
+            UplRunner.AllowLowLevelControlKeywords = false;
+            UplRunner.AllowIndirectArrayIndex = true;
+            UplRunner.GlobalVarsSupported = false;
+            UplRunner.NumOfAxes = _Api.NumberOfAxes;
+        }
+
+        /// <summary>A new project's files as CreateProjectItem writes them, with an optional extra main line.</summary>
+        private CompilationResult CompileTemplate(string extraLine = null)
+        {
+            var puh = Path.Combine(_Dir, "demo.puh2");
+            var pup = Path.Combine(_Dir, "demo.pup2");
+            File.WriteAllText(puh, ProjectFileHandler.GetDefaultPuhFileText(puh, CreateProjectItem.Templates.Minimal));
+            var pupText = ProjectFileHandler.GetDefaultPupFileText(puh, pup, CreateProjectItem.Templates.Minimal);
+            if (extraLine != null)
+                pupText = pupText.Replace("endofmain", extraLine + "\r\nendofmain");
+            File.WriteAllText(pup, pupText);
+            return UplRunner.PreprocessAndCompile(_Dir, new List<string> { pup, puh }, "demo.cup2", "demo.cupb2");
+        }
+
+        [Fact]
+        public void DefaultTemplateCompilesAndWritesItsFiles()
+        {
+            var res = CompileTemplate();
+            Assert.Equal("demo.cup2", new HeaderParser(res.Header).FileName);
+            Assert.Equal("main", new HeaderParser(res.BinHeader).Tasks.Single().Name);
+            Assert.Equal("MY_EXAMPLE1", res.Defines.Single().Name);
+
+            var cup = Path.Combine(_Dir, "demo.cup2");
+            var cupb = Path.Combine(_Dir, "demo.cupb2");
+            res.WriteLowLevelFiles(cup, cupb, "1.0.0");
+            Assert.StartsWith(res.Header, File.ReadAllText(cup));
+            Assert.True(new FileInfo(cupb).Length > res.BinBody.Length);
+        }
+
+        [Fact]
+        public void GenerateC_HeaderWritesDefinevarsDefinesAndTasks()
+        {
+            var res = CompileTemplate();
+            Assert.Equal("", ProjectFileHandler.GenerateC_Header(_Dir, "demo", res));
+
+            var text = File.ReadAllText(_Dir + "\\" + "demo_DefineVars.h");
+            Assert.StartsWith("#pragma once", text);
+            Assert.Contains(res.GetDefinevarsC_Header(), text);
+            Assert.Contains("MyExampleVar1", text);
+            Assert.Contains("#define MY_EXAMPLE1 \"10000\"", text);
+            Assert.Contains("#define main 1", text);
+        }
+
+        [Fact]
+        public void GenerateC_HeaderReportsAnUnwritableFolder()
+        {
+            var res = CompileTemplate();
+            Assert.NotEqual("", ProjectFileHandler.GenerateC_Header(Path.Combine(_Dir, "missing", "dir"), "demo", res));
+        }
+
+        [Fact]
+        public void CompareMatchesTheControllersProgInfoOnlyForTheSameProgram()
+        {
+            var compiled = CompileTemplate();
+            // What the controller reports for the program downloaded from this build, and from another one.
+            var sameProgInfo = compiled.BinHeader;
+            var otherProgInfo = CompileTemplate("MyExampleVar1 = MY_EXAMPLE1").BinHeader;
+
+            Assert.Equal(compiled.BinChecksumNoD, new HeaderParser(sameProgInfo).GetChecksumNoDate());
+            Assert.NotEqual(compiled.BinChecksumNoD, new HeaderParser(otherProgInfo).GetChecksumNoDate());
+        }
+    }
+}
