@@ -134,7 +134,7 @@ namespace ConfigurationLib
 
             // The trigger always watches the first vector. In mode 0 that is signals[1] at 2500,
             // and in mode 3 it is the cosine vector at 0.
-            var trigData = new CharterLib.TriggerParamsValues(5, vectors[0].CanCode, setPointOnTrigger, -1, 0); // if Sine[1] or Sine[4], abs(2.5V)
+            var trigData = new CharterLib.TriggerParamsValues(5, vectors[0].CanCode, (int)setPointOnTrigger, -1, 0); // if Sine[1] or Sine[4], abs(2.5V)
             rd.TriggersParamsMgr.TriggersParams[0] = new CharterLib.TriggerParams(trigData, GC_Mode: 1, EdgeMode: 1);
             rd.TriggersParamsMgr.TriggersPosition = 10;
 

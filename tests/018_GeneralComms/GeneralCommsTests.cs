@@ -123,6 +123,9 @@ namespace Tests.GeneralComms
                         }
                         else if (req[1] == "Message")
                             reply = "2";
+                        // A reply that comes back while BulkSender.Send is still running is dropped
+                        // as a collision: answer after a network-like delay.
+                        Thread.Sleep(50);
                         if (reply != null)
                             s.Send(Encoding.Latin1.GetBytes(reply + ">\r"));
                     }

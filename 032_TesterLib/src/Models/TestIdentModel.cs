@@ -25,7 +25,7 @@ namespace TesterLib.Models
 
         public TestIdentModel()
         {
-            Setup = new IdentSetup(new IdentState());
+            Setup = new IdentSetup(new IdentState(null));
             FastIdentSetup = new FastIdentSetupM(Setup);
         }
 

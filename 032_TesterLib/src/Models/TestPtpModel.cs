@@ -99,7 +99,7 @@ namespace TesterLib.Models
             {
                 string.Format("{0}InTargetTol={1}", AxisToTest, TargetTolerance),
                 string.Format("{0}InTargetTime={1}", AxisToTest, TargetTimeMsec),
-                string.Format("{0}{1}={2}", AxisToTest, "MotionMode", (int)MotionModes.PointToPoint),
+                string.Format("{0}{1}={2}", AxisToTest, "MotionMode", (int)MotionLib.EMotionMode.PTP),
             };
         }
 

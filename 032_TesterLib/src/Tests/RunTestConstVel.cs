@@ -92,7 +92,7 @@ namespace TesterLib.Tests
             for (int i = 0; i < SyvaZo.CommAPIWrapper.IdentityContainer.MaxNumOfRecVectors; i++)
                 motParams.Add($"A{recParams.RecParam}[{i + 1}]={(i < saveTrg.Count ? saveTrg[i] : 0)}");
             OnStatus?.Invoke($"Executing repetition {_RepCnt + 1} of {_Test.NumberOfRep}");
-            _MoveAndRec.PerformMoveRecAndUpload(axis, motParams, _Test.MaxTimeToWait, motionTime * 1000d);
+            _MoveAndRec.PerformMoveRecAndUpload(axis, motParams, _Test.MaxTimeToWait, motionTime * 1000d, 0, 0);
         }
 
         private void RecMotionDone(RecUploadResult rec)

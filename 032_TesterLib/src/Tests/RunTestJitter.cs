@@ -107,7 +107,7 @@ namespace TesterLib.Tests
             for (int i = 0; i < IdentityContainer.MaxNumOfRecVectors; i++)
                 cmds.Add($"A{recParams.RecParam}[{i + 1}]={(i < _TestAxes.Count ? posMes.GetCanMessage(_TestAxes[i]) : 0)}");
             var trg = new TriggerParamsValues(0, "APos", 0, -1, 0);
-            cmds.AddRange(TriggerParams.GetSingleTrigDownloadCommands("A", trg));
+            cmds.AddRange(TriggerParams.GetSingleTrigDownloadCommands("A", trg, 0));
             cmds.Add("A" + recParams.RecStop);
             cmds.Add("A" + recParams.RecStart);
             _SendRecParams.Send(cmds);
