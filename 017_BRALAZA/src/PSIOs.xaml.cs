@@ -77,8 +77,8 @@ namespace BRALAZA
             _Outputs.BTN_RefreshOutputs.Click += (s, e) => RefreshIOsParams(true);
 
             TAB_Buttons.ButtonClickedEvent += TAB_Buttons_Clicked;
-            TAB_Buttons.AddButton(PSInputs.DInStr, Local.Tab_DiscreteInputs);
-            TAB_Buttons.AddButton("Discrete Outputs", Local.Tab_DiscreteOutputs);
+            TAB_Buttons.AddButton(PSInputs.DInStr);
+            TAB_Buttons.AddButton("Discrete Outputs");
             // The click handler is attached first so that this restore sets CC_IO.Content; it
             // defaults to the inputs tab when no setting is stored.
             TAB_Buttons.ClickButton(SettingsHandler.Instance.GetSettingsDataSetDefaultOnFail(PSDiscreteIO_LastTabStr, PSInputs.DInStr));

@@ -96,7 +96,7 @@ namespace BRALAZA
 		{
 			foreach (Control ctrl in _AllControls)
 			{
-				ctrl.SetControlColorNotModified();
+				Services.SetControlColorNotModified(ctrl);
 			}
 			DataChanged = false;
 		}

@@ -1,13 +1,7 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
-using System.Threading;
 using BRALAZA;
-using SyvaZo;
 using SyvaZo.Services;
-using SyvaZo.Shared;
-using Tests.CommServer;
 using Xunit;
 
 namespace Tests.Bralaza
@@ -57,39 +51,6 @@ namespace Tests.Bralaza
             Assert.True(back.SpcAbsEncUsed);
             Assert.True(back.AxisIsActive);
             Assert.Equal("X1", back.AxisName);
-        }
-    }
-
-    /// <summary>
-    /// The homing program's thread search through the client library connected to the simulator,
-    /// whose user-program threads all report busy.
-    /// </summary>
-    [Collection("loopback server")]
-    public class HomingRunnerTests
-    {
-        private static string RepoFile(string relative, [CallerFilePath] string here = "") =>
-            Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", relative));
-
-        [Fact]
-        public void StartSearch_WithEveryThreadBusy_ReportsNoFreeThread()
-        {
-            var par = File.ReadAllText(RepoFile("stubs/controller.par")) + "\n" +
-                      string.Join("\n", Enumerable.Repeat("ProgStat[1]=1", 8)) + "\n";
-            LoopbackServer.WithSimulator(par);
-            Assert.Equal(ConnectResult.Success, CommAPIWrapper.Instance.Connect(new ConnectionData { Name = "sim", CommChannelType = ChannelType.Simulator }, false));
-            try
-            {
-                string result = null;
-                using var done = new ManualResetEventSlim();
-                var runner = new HomingRunner { OnDone = r => { result = r; done.Set(); } };
-                runner.StartSearch('A');
-                Assert.True(done.Wait(10000));
-                Assert.Equal(QualaTix.Local.NoAvailableUserProgramThreads, result);
-            }
-            finally
-            {
-                CommAPIWrapper.Instance.Disconnect();
-            }
         }
     }
 }

@@ -38,7 +38,12 @@ namespace Tests.IdeLib
             WireIdeCallbacks();
         }
 
-        public void Dispose() => Directory.Delete(_Dir, true);
+        public void Dispose()
+        {
+            // GenerateC_Header joins its path with "\\", which off Windows names a file beside the folder.
+            File.Delete(_Dir + "\\" + "demo_DefineVars.h");
+            Directory.Delete(_Dir, true);
+        }
 
         private static void WireIdeCallbacks()
         {
@@ -127,7 +132,7 @@ namespace Tests.IdeLib
             var compiled = CompileTemplate();
             // What the controller reports for the program downloaded from this build, and from another one.
             var sameProgInfo = compiled.BinHeader;
-            var otherProgInfo = CompileTemplate("MyExampleVar1 = MY_EXAMPLE1").BinHeader;
+            var otherProgInfo = CompileTemplate("AAbsTrgt = 5").BinHeader;
 
             Assert.Equal(compiled.BinChecksumNoD, new HeaderParser(sameProgInfo).GetChecksumNoDate());
             Assert.NotEqual(compiled.BinChecksumNoD, new HeaderParser(otherProgInfo).GetChecksumNoDate());
