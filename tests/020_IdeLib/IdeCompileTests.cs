@@ -16,6 +16,7 @@ namespace Tests.IdeLib
     /// IdeControl is a WPF control and can't load here, so the compiler callbacks below are IdeControl's
     /// look-ups as it wires them, against the client library's parameter database (the offline container).
     /// </summary>
+    [Collection("upl compiler")] // the compiler keeps its tables in statics: one compile at a time
     public class IdeCompileTests : IDisposable
     {
         private static ControllerMessagesContainer _Messages;

@@ -10,6 +10,7 @@ using Xunit;
 
 namespace Tests.UplCompiler
 {
+    [Collection("upl compiler")] // the compiler keeps its tables in statics: one compile at a time
     public class UplRunnerTests : IDisposable
     {
         private static readonly string[] Header =

@@ -32,6 +32,16 @@ namespace MotionLib.MultiAxes
         public string Axis => string.IsNullOrEmpty(Name) ? "" : Name.Substring(Name.Length - 1);
         private int AxisIdx => Axis.ToAxisIdx();
 
+        /// <summary>
+        /// The name the machine setup gives the axis; shown beside the check box instead of the letter.
+        /// </summary>
+        public string Alias
+        {
+            get => _Alias;
+            set { _Alias = value; _CheckShow.Content = string.IsNullOrEmpty(value) ? Axis : value; }
+        }
+        private string _Alias;
+
         public bool IsShow => _CheckShow.IsChecked == true;
         public int MotionType => _ComboType.SelectedIndex;
 
@@ -51,7 +61,7 @@ namespace MotionLib.MultiAxes
             panel.Children.Add(_ComboType);
             Content = panel;
 
-            Loaded += (s, e) => _CheckShow.Content = Axis;
+            Loaded += (s, e) => _CheckShow.Content = string.IsNullOrEmpty(_Alias) ? Axis : _Alias;
             _CheckShow.Checked += (s, e) => RaiseIsShowChanged();
             _CheckShow.Unchecked += (s, e) => RaiseIsShowChanged();
             _ComboType.SelectionChanged += (s, e) =>
