@@ -48,7 +48,7 @@ namespace PCSuite
                 // thread that raised the event until the update finishes.
                 Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                 {
-                    GraphData graphData = new GraphFileHandler().ReadFile(identFile, false);
+                    GraphData graphData = new GraphFileHandler().ReadFile(identFile);
                     // If ReadFile returns null, the charts keep whatever they showed before.
                     if (graphData == null)
                         return;

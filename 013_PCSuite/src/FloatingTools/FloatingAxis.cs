@@ -26,7 +26,7 @@ namespace PCSuite.FloatingTools
         /// </summary>
         private bool _ActiveAxisUsed = false;
 
-        public FloatingAxis(TextBlock axisLetter, Label axisLabel, ComboBox axisCombo, Action<string> onAxisChanged)
+        public FloatingAxis(TextBlock axisLetter, Label axisLabel, ComboBox axisCombo, Action<string> onAxisChanged = null)
         {
             _AxisLabel = axisLabel;
             _AxisLetter = axisLetter;

@@ -45,7 +45,7 @@ namespace PCSuite.FloatingTools
 
             // The same name, StandaloneGV, is given as the graph parent and as the page name for
             // the default data recorder settings file.
-            GraphicViewer = new GraphicViewerControl(nDataRecChannels: 1)
+            GraphicViewer = new GraphicViewerControl(recSysID: 1)
             {
                 GraphParent = "StandaloneGV",
                 FatherPageNameForDefaultDataRecSettingsFile = "StandaloneGV"

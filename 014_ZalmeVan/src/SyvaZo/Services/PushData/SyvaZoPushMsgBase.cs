@@ -28,8 +28,8 @@ namespace SyvaZo.Services.PushData
         public class PrintfMessage
         {
             public int Thread { get; internal set; }
-            public int TimeSec { get; internal set; }
-            public int TimeTick { get; internal set; }
+            public uint TimeSec { get; internal set; }
+            public uint TimeTick { get; internal set; }
             public string Message { get; internal set; }
         }
 
@@ -55,7 +55,7 @@ namespace SyvaZo.Services.PushData
                 int count = Read(1);
                 for (int i = 0; i < count; i++)
                 {
-                    var pm = new PrintfMessage { Thread = Read(1), TimeSec = Read(4), TimeTick = Read(4) };
+                    var pm = new PrintfMessage { Thread = Read(1), TimeSec = (uint)Read(4), TimeTick = (uint)Read(4) };
                     int len = Read(1);
                     if (pos + len > b.Length)
                         return null;
