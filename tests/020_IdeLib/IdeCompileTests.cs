@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using IdeLib;
 using SyvaZo;
+using SyvaZo.InternalServices;
 using SyvaZo.Services;
 using UPLCompiler;
 using UPLCompiler.Header;
@@ -78,8 +79,8 @@ namespace Tests.IdeLib
             UplRunner.NumOfAxes = _Api.NumberOfAxes;
         }
 
-        /// <summary>A new project's files as CreateProjectItem writes them, with an optional extra main line.</summary>
-        private CompilationResult CompileTemplate(string extraLine = null)
+        /// <summary>A new project's files as CreateProjectItem writes them, with an optional extra main line and tasks after main.</summary>
+        private CompilationResult CompileTemplate(string extraLine = null, string tasks = "")
         {
             var puh = Path.Combine(_Dir, "demo.puh2");
             var pup = Path.Combine(_Dir, "demo.pup2");
@@ -87,17 +88,31 @@ namespace Tests.IdeLib
             var pupText = ProjectFileHandler.GetDefaultPupFileText(puh, pup, CreateProjectItem.Templates.Minimal);
             if (extraLine != null)
                 pupText = pupText.Replace("endofmain", extraLine + "\r\nendofmain");
-            File.WriteAllText(pup, pupText);
+            File.WriteAllText(pup, pupText + tasks);
             return UplRunner.PreprocessAndCompile(_Dir, new List<string> { pup, puh }, "demo.cup2", "demo.cupb2");
         }
 
         [Fact]
-        public void DefaultTemplateCompilesAndWritesItsFiles()
+        public void TemplateProgramCompilesToEncodedBinaryAndWritesItsFiles()
         {
-            var res = CompileTemplate();
+            var res = CompileTemplate("#definevar Count\r\nlabel: Again\r\nfor (Count = 0; Count < 3; Count++)\r\n    MyExampleVar1 = MyExampleVar1 + MY_EXAMPLE1\r\nend\r\n" +
+                                      "runtask(Blinker, 2, 3)\r\ngoto: Again", "\r\ntask: Blinker\r\nAOutPort[1] = 1\r\nendoftask");
             Assert.Equal("demo.cup2", new HeaderParser(res.Header).FileName);
-            Assert.Equal("main", new HeaderParser(res.BinHeader).Tasks.Single().Name);
+            Assert.Equal(new[] { "main", "Blinker" }, new HeaderParser(res.BinHeader).Tasks.Select(t => t.Name));
             Assert.Equal("MY_EXAMPLE1", res.Defines.Single().Name);
+
+            // every body line has its CAN message in the binary body, and each jump lands on the start of the line it names
+            var messages = Tests.UplCompiler.ControllerKeywords.SplitBinaryBody(res.BinBody);
+            Assert.Equal(res.Body.Count, messages.Count);
+            Assert.All(messages, m => Assert.NotEmpty(m));
+            int Caret(IEnumerable<int> lengths, int line) => lengths.Take(line).Sum(l => l + 1);
+            var jumps = res.Body.Select((l, i) => (l, i)).Where(x => x.l.StartsWith("AJump")).ToList();
+            Assert.Equal(4, jumps.Count);
+            foreach (var (line, i) in jumps)
+            {
+                int target = Enumerable.Range(0, res.Body.Count + 1).Single(t => Caret(res.Body.Select(l => l.Length), t) == int.Parse(line.Split(',')[1]));
+                Assert.Equal(Caret(messages.Select(m => m.Length), target), BitConverter.ToInt32(messages[i], 4).ReverseBytesInt32());
+            }
 
             var cup = Path.Combine(_Dir, "demo.cup2");
             var cupb = Path.Combine(_Dir, "demo.cupb2");

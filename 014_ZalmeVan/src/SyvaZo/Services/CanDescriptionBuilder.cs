@@ -4,9 +4,10 @@
  * into the binary form that Ethernet and CAN channels carry. The binary form is
  *   bytes 0-3   the CAN description, most significant byte first: alone, it reads the parameter
  *               or runs the command
- *   bytes 4-    for a write: the value, most significant byte first, 4 bytes for int and float
- *               (so a write fits one CAN frame), 8 for long and double (floating values as their
- *               IEEE bits)
+ *   bytes 4-    for a write, or a command that takes a parameter (flag W): the value, most
+ *               significant byte first, 4 bytes for int, float and a command's parameter (so a
+ *               write fits one CAN frame), 8 for long and double (floating values as their IEEE
+ *               bits)
  * which is what RxTxHelper.ConvertSyvaZoMsgToTx reads back from "text,b1-b2-...,len".
  * Errors use the service codes the server uses for the same faults (CommCommons 4015-4019).
  */
@@ -102,7 +103,7 @@ namespace SyvaZo.Services
             {
                 if (!double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double v))
                     return CommCommons.SIM_INVALID_ASSIGN_VAL;
-                if (data.IsInt)
+                if (data.IsInt || data.IsCommand)
                 {
                     if (v < int.MinValue || v > int.MaxValue || v != Math.Floor(v))
                         return CommCommons.SIM_INVALID_ASSIGN_VAL;
@@ -124,13 +125,14 @@ namespace SyvaZo.Services
         }
 
         /// <summary>
-        /// Splits "{axis}{mnemonic}[{index}]={value}" and checks it against the database.
+        /// Splits "{axis}{mnemonic}[{index}]={value}", or "...,{value}" as a W command takes it,
+        /// and checks it against the database.
         /// </summary>
         private static short Resolve(string message, int numOfAxes, ControllerMessagesContainer messages, out MessageData data, out int axisIdx, out int index, out string value)
         {
             data = null; axisIdx = 0; index = 0; value = null;
             string text = (message ?? "").Trim().TrimEnd(CommCommons.CR_Char);
-            int eq = text.IndexOf('=');
+            int eq = text.IndexOfAny(new[] { '=', ',' });
             if (eq >= 0)
             {
                 value = text.Substring(eq + 1).Trim();
@@ -154,7 +156,7 @@ namespace SyvaZo.Services
                 return CommCommons.SIM_UNRESOLVED_PARAM;
             if (index < 0 || index > data.MaxArrayIndex || (data.IsArray && index == 0 && br >= 0))
                 return CommCommons.SIM_INVALID_INDEX;
-            if (value != null && data.IsCommand)
+            if (value != null && data.IsCommand && !data.ParamWithFunc)
                 return CommCommons.SIM_PARAM_IS_COMMAND;
             if (value != null && data.ReadOnly)
                 return CommCommons.SIM_INVALID_ASSIGN_VAL;
