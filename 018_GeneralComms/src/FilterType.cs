@@ -39,6 +39,8 @@ public class FilterType
     private readonly string _FiltDef;
 
     public FilterTypes Type { get; }
+    public string FiltOnName => _FiltOn;
+    public string FiltDefName => _FiltDef;
 
     public string Name { get; }
     /// <summary>

@@ -29,6 +29,11 @@ namespace MotionLib
         Vector,
         CNCB,
         SplineBuffer,
-        FPOS
+        FPOS,
+        /// <summary>
+        /// Cyclic synchronous position: the motion comes from the EtherCAT master, as the anomaly
+        /// detection page shows it (value chosen here: the next free one).
+        /// </summary>
+        CSP
     }
 }

@@ -34,7 +34,7 @@ namespace StatusesLib
 			return text;
 		}
 
-		public static string GetOperationModeText(int operationMode, int currCmdSrc)
+		public static string GetOperationModeText(int operationMode, int currCmdSrc = -1)
 		{
 			switch (operationMode)
 			{

@@ -85,6 +85,36 @@ namespace DataRecLib.Models
         public bool UseActiveAxis = true;
         public TriggerParamsMgr TriggersParamsMgr { get; set; } = new TriggerParamsMgr(1);
 
+        /// <summary>
+        /// The first trigger and the trigger position, as a single-trigger setup (the predefined
+        /// recording templates) gives them; the source is a CAN code.
+        /// </summary>
+        public int TriggerSource
+        {
+            get => TriggersParamsMgr.TriggersParams[0].TrigValsContainer.RecTrigSrcCCC;
+            set => TriggersParamsMgr.TriggersParams[0].TrigValsContainer.RecTrigSrc = SyvaZo.Services.CanDescriptionBuilder.GetParameterFromCanDescription(value, SyvaZo.CommAPIWrapper.MessagesContainer);
+        }
+        public int TriggerType
+        {
+            get => TriggersParamsMgr.TriggersParams[0].TrigValsContainer.RecTrigTyp;
+            set => TriggersParamsMgr.TriggersParams[0].TrigValsContainer.RecTrigTyp = value;
+        }
+        public int TriggerMask
+        {
+            get => TriggersParamsMgr.TriggersParams[0].TrigValsContainer.RecTrigMask;
+            set => TriggersParamsMgr.TriggersParams[0].TrigValsContainer.RecTrigMask = value;
+        }
+        public int TriggerValue
+        {
+            get => TriggersParamsMgr.TriggersParams[0].TrigValsContainer.RecTrigVal;
+            set => TriggersParamsMgr.TriggersParams[0].TrigValsContainer.RecTrigVal = value;
+        }
+        public int TriggerPosition
+        {
+            get => TriggersParamsMgr.TriggersPosition;
+            set => TriggersParamsMgr.TriggersPosition = value;
+        }
+
         public readonly List<Chart> ChartsData = new List<Chart>();
     }
 }

@@ -73,7 +73,7 @@ namespace TesterLib.Models
         /// Reads the file (an empty name clears the reference) and selects the plants; an unreadable
         /// file is reported and leaves no reference.
         /// </summary>
-        public void ReadAndSetAfrFile(string file, int plantIdx, int plantTwoIdx)
+        public void ReadAndSetAfrFile(string file, int plantIdx = -1, int plantTwoIdx = -1)
         {
             GData = null;
             Plants = null;

@@ -183,13 +183,13 @@ namespace TuningLib.AnomalyDetect
 				p.Add($"{_Axis}Accel={SITB_Accel.Value}");
 				p.Add($"{_Axis}Decel={SITB_Decel.Value}");
 				p.Add($"{_Axis}Jerk={CBOX_Smooth.SelectedIndex}");
-				p.Add($"{_Axis}MotionMode={(int)EMotionMode.Position}");
+				p.Add($"{_Axis}MotionMode={(int)EMotionMode.PTP}");
 				// Zeroing the absolute target before the relative one lets the relative move start
 				// from a known state.
 				p.Add($"{_Axis}AbsTrgt=0");
 				p.Add($"{_Axis}RelTrgt={SITB_RelTarget.Value}");
 			}
-			TriggerParamsValues t = new TriggerParamsValues((int)APITriggers.Positive, _Axis + RisingEdgeSrc, 0, -1, 0);
+			TriggerParamsValues t = new TriggerParamsValues((int)CharterLib.TriggerType.GreaterThan, _Axis + RisingEdgeSrc, 0, -1, 0);
 			p.AddRange(TriggerParams.GetSingleTrigDownloadCommands(_Axis, t, 0, 1));
 			// Every recording slot is written; slots beyond the two signals are cleared to 0 so
 			// earlier selections are not recorded.

@@ -33,6 +33,7 @@ using StatusesLib;
 using MotionLib;
 using AlgorithmsWrapper;
 using System.Windows.Controls;
+using DeviceCommunicationNs.Devices.AlvaDor_NS;
 
 namespace TuningLib.Current
 {
@@ -686,7 +687,7 @@ namespace TuningLib.Current
         {
             StopRecordingEvent?.Invoke();
             _DisableCmd.MotorOff(Axis);
-            _DisableCmd.SetInjectType(Axis, (int)InjectType.NoInject);
+            _DisableCmd.SetInjectType(Axis, (int)TuningCommons.InjectTypes.None);
             if (openLoopOff) _DisableCmd.SetOpenLoopOn(Axis, 0);
         }
         
@@ -813,7 +814,7 @@ namespace TuningLib.Current
                 return;
             }
 
-            if (_PiPrelim.InjectType != (int)InjectType.NoInject)
+            if (_PiPrelim.InjectType != (int)TuningCommons.InjectTypes.None)
             {
                 ModalDialogHandler.Instance.Show(CurrentTuning.ToolNameL,
                     $"Auto-tuning isn't possible while Injection is ON;\nPlease disable the injection and retry");

@@ -197,8 +197,8 @@ namespace TuningLib.Current
                         ctrlSet = new CtrlSet(
                             rm: (int)SDTB_Rm.Value,
                             lm: (int)SDTB_Lm.Value,
-                            currentKi: SITB_CurrKi.Value,
-                            currentKp: SITB_CurrGain.Value
+                            currKi: SITB_CurrKi.Value,
+                            currGain: SITB_CurrGain.Value
                         );
                     }
                 )

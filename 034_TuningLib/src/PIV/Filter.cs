@@ -50,10 +50,20 @@ namespace TuningLib.PIV
         public static string GetFiltDefMessage(bool isPos) => isPos ? "PosFiltDef" : "VelFiltDef";
         private int TypeIdx => CBOX_Type.SelectedIndex;
 
-        public Filter(bool isPosition, int index)
+        /// <summary>
+        /// The mnemonics of this filter's kind, e.g. PosFiltOn and PosFiltDef.
+        /// </summary>
+        private readonly string _FiltOnName, _FiltDefName;
+
+        public Filter(bool isPosition, int index) : this(isPosition ? FilterTypes.Pos : FilterTypes.Vel, index) { }
+
+        public Filter(FilterTypes type, int index)
         {
             InitializeComponent();
-            IsPosition = isPosition;
+            var filterType = new FilterType(type);
+            IsPosition = type == FilterTypes.Pos;
+            _FiltOnName = filterType.FiltOnName;
+            _FiltDefName = filterType.FiltDefName;
             FilterIndex = index;
             CHECKB_UseAndIdx.Content = index + 1;
             CBOX_Type.ToolTip = FiltDefTT(1);
@@ -85,7 +95,7 @@ namespace TuningLib.PIV
         {
             // The offset is 1-based within the filter's block: 1 is the type, 2..5 are the
             // parameters. For index 2 and offset 3 the slot is 13.
-            return $"{GetFiltDefMessage(IsPosition)}[{FiltDefCount*FilterIndex + offset}];";
+            return $"{_FiltDefName}[{FiltDefCount*FilterIndex + offset}];";
         }
 
         /// <summary>
@@ -109,9 +119,9 @@ namespace TuningLib.PIV
         public List<MsgToControlArgs> GetParamsToDownload()
         {
             var list = new List<MsgToControlArgs>();
-            var filtDef = GetFiltDefMessage(IsPosition);
+            var filtDef = _FiltDefName;
             // The on flag is indexed by filter number (1-based), not by FiltDef slot.
-            list.Add(new MsgToControlArgs($"{GetFiltOnMessage(IsPosition)}[{FilterIndex + 1}]", CHECKB_UseAndIdx));
+            list.Add(new MsgToControlArgs($"{_FiltOnName}[{FilterIndex + 1}]", CHECKB_UseAndIdx));
             list.Add(new MsgToControlArgs($"{filtDef}[{FilterIndex * 5 + 1}]", CBOX_Type));
             for (var i = 0; i < 4; ++i)
             {
@@ -133,7 +143,7 @@ namespace TuningLib.PIV
         {
             _Axis = axis;
             _IsUploading = true;
-            _TypeSOM.SendMessage(axis, $"{GetFiltDefMessage(IsPosition)}[{FilterIndex * 5 + 1}]");
+            _TypeSOM.SendMessage(axis, $"{_FiltDefName}[{FilterIndex * 5 + 1}]");
         }
 
         public List<double> GetFiltDefParams(bool isScalePercents)
@@ -281,11 +291,11 @@ namespace TuningLib.PIV
             }));
             var list = new List<MsgToControlArgs>
             {
-                new MsgToControlArgs($"{GetFiltOnMessage(IsPosition)}[{FilterIndex + 1}]", CHECKB_UseAndIdx)
+                new MsgToControlArgs($"{_FiltOnName}[{FilterIndex + 1}]", CHECKB_UseAndIdx)
             };
             for (var i = 0; i < _Parameters.Count; ++i)
             {
-                _ParamsArgs[i].SetMessage($"{GetFiltDefMessage(IsPosition)}[{FilterIndex * 5 + 2 + i}]");
+                _ParamsArgs[i].SetMessage($"{_FiltDefName}[{FilterIndex * 5 + 2 + i}]");
                 list.Add(_ParamsArgs[i]);
             }
             _Uploader.StartUploading(list, _Axis);

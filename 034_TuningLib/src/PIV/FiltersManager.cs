@@ -43,14 +43,16 @@ namespace TuningLib.PIV
         private string _Axis; // current filter only
         private int _CurrentUploadedFilter;
 
-        public FiltersManager(bool isPosition)
+        public FiltersManager(bool isPosition) : this(isPosition ? FilterTypes.Pos : FilterTypes.Vel) { }
+
+        public FiltersManager(FilterTypes type)
         {
             InitializeComponent();
-            IsPosition = isPosition;
+            IsPosition = type == FilterTypes.Pos;
 
             for (var i = 0; i < MaxNumOfFilters; ++i)
             {
-                var filter = new Filter(isPosition, i) { Visibility = Visibility.Hidden };
+                var filter = new Filter(type, i) { Visibility = Visibility.Hidden };
                 filter.DataChangedEvent += InvokeDataChangedEvent;
                 filter.ApplyRequestedEvent += () => RecalculateTransformEvent?.Invoke();
                 filter.ErrorEvent += (s, e) => ErrorEvent?.Invoke(s, e);

@@ -149,7 +149,7 @@ namespace TuningLib.PIV
 
         private void ShowFilterChart(int filterIdx)
         {
-            var values = _FiltersManager.GetFiltDefParams(filterIdx, applyRoundOnEnd: true);
+            var values = _FiltersManager.GetFiltDefParams(filterIdx, true);
             // filterIdx is 0-based from the button, so the title shows filterIdx + 1 to match the
             // controller's 1-based numbering.
             ModalFilterChart.ShowFilterChartNoScale(string.Format("{0} Filter #{1}", _TypeStr, filterIdx + 1), values);

@@ -411,6 +411,13 @@ namespace TuningLib.Phasing
             }
         }
 
+        /// <summary>
+        /// The step voltage in percent of the PWM maximum, from a raw step value (ComtMode[2]
+        /// units), the step time as the controller holds it (ComtMode[3]) and the PWM maximum
+        /// (CiIdentity[14]), as FinishUploadEndedEvent shows it: 5, 10 and 1000 give 5%.
+        /// </summary>
+        public static double StepVoltagePercent(int stepVoltage, int comtTime, int pwmMax) => stepVoltage * comtTime / (double)pwmMax * 100;
+
         private void FinishUploadEndedEvent(object sender, SimpleEvent_EventArgs e, int neededIdentity)
         {
             Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>

@@ -9,6 +9,7 @@
  */
 using SyvaZo;
 using SyvaZo.Services;
+using ParamInfo = SyvaZo.Services.ParamInfo;
 using GeneralComms;
 using GeneralServices;
 using MathNet.Numerics;

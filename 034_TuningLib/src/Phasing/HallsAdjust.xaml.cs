@@ -375,7 +375,7 @@ namespace TuningLib.Phasing
         }));
 
       GVC.SetRecordingData(recSetup);
-      GVC.StartRecording(chartsOnly: true);
+      GVC.StartRecording(true);
 
       // Speed is chosen so the relative move takes about the selected motion time; acceleration of
       // five times speed reaches full speed in about 0.2 s.

@@ -62,7 +62,7 @@ namespace TuningLib.Spring {
             _GraphData = new GraphData {
                 Charts = new List<ChartData>{damperChart},
                 Lines = new List<ChartLine>{_PosDS, _ValueDS},
-                RecHeader = new DataRecHeader(1),
+                RecHeader = new Charter.DataRecHeader(1),
                 About = new GraphAboutData()
             };
             GraphsHandler.Instance.AddOrUpdate(graphParent, _GraphData);

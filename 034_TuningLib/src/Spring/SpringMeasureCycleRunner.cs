@@ -111,7 +111,7 @@ namespace TuningLib.Spring {
                     _SOM.SendMessage(_Axis, "MotorOn");
                 } else {
                     int.TryParse(e.MsgReceived, out int reason);
-                    ErrorEvent?.Invoke(Local.Format(Local.Error_IncorrectMotionReason, MotionReasonTexts.GetText(reason)));
+                    ErrorEvent?.Invoke(Local.Format(Local.Error_IncorrectMotionReason, MotionReasonTexts.GetText(reason, MotionReasonTexts.MotionEndedType.Usual)));
                 }
             } else if (parameter == "MotorOn") {
                 //motor on

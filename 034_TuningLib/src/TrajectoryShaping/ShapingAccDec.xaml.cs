@@ -79,7 +79,7 @@ namespace TuningLib.TrajectoryShaping
             {
                 AccDecTable.CreateTable(new List<GridTable.ColumnData>(),
                     new GridTable.RowsData(),
-                    isTransposed: false);
+                    true);
 
                 return;
             }
@@ -99,7 +99,7 @@ namespace TuningLib.TrajectoryShaping
 
             AccDecTable.CreateTable(columns,
                                     rowsData,
-                                    isTransposed: false);
+                                    true);
 
             // Factor values go through this scaling with seven decimals, the same scaling the
             // shaping frequencies and damping use on the input shaping page.

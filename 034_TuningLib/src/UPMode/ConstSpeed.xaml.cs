@@ -38,6 +38,7 @@ using System.Windows.Threading;
 using System.Diagnostics;
 using static PCSuiteCommons.Commons;
 using TesterLib;
+using DeviceCommunicationNs.Devices.AlvaDor_NS;
 
 namespace TuningLib.UPMode
 {
@@ -647,7 +648,7 @@ namespace TuningLib.UPMode
 		        $"{Axis}EmrgDec={accel}",
 		        $"{Axis}{MessageHandler.CTRL_RelTrgt}=0",
 		        $"{Axis}{MessageHandler.CTRL_AbsTrgt}={PosFrom}",
-		        $"{Axis}{MessageHandler.CTRL_MotionMode}={(int)MotionMode.PTP}",
+		        $"{Axis}{MessageHandler.CTRL_MotionMode}={(int)MotionLib.EMotionMode.PTP}",
 	        };
 
 	        _Mover.PerformMoveOnly(Axis, downloadCommands, maxTime);
@@ -766,7 +767,7 @@ namespace TuningLib.UPMode
                 $"{Axis}Decel={accel}",
                 $"{Axis}{MessageHandler.CTRL_RelTrgt}=0",
                 $"{Axis}{MessageHandler.CTRL_AbsTrgt}={PosTo}",
-		        $"{Axis}{MessageHandler.CTRL_MotionMode}={(int)MotionMode.PTP}",
+		        $"{Axis}{MessageHandler.CTRL_MotionMode}={(int)MotionLib.EMotionMode.PTP}",
 
 		        // Recording params
 		        $"{Axis}{resolver.RecGap}={recGap}",
@@ -775,7 +776,7 @@ namespace TuningLib.UPMode
 
 	        // Triggers
 	        TriggerParamsValues trigParams = new TriggerParamsValues(trigType, $"{Axis}{MessageHandler.CTRL_ComtAng}", trigComtAng, -1, 0);
-	        downloadCommands.AddRange(TriggerParams.GetSingleTrigDownloadCommands(Axis, trigParams));
+	        downloadCommands.AddRange(TriggerParams.GetSingleTrigDownloadCommands(Axis, trigParams, 0));
 
             // Every recorder slot is written. Slots beyond the requested signals are set to 0.
             for (var i = 0; i < CommAPIWrapper.IdentityContainer.MaxNumOfRecVectors; ++i)

@@ -30,6 +30,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using DeviceCommunicationNs.Devices.AlvaDor_NS;
 
 namespace TuningLib.UPMode
 {
