@@ -153,6 +153,8 @@ namespace PCSuite
             TAB_AllTabs.AddButton(FPosStr, Local.Tab_FPOS);
             TAB_AllTabs.AddButton("Easy Data Recording", Local.Tab_EasyDataRecording);
             TAB_AllTabs.ButtonClickedEvent += AllTabsOnButtonClickedEvent;
+            TAB_FPOS.AddButton(FPosStr, Local.Tab_FPOS);
+            TAB_FPOS.AddButton("Easy Data Recording", Local.Tab_EasyDataRecording);
             
             // set DataContexts
 

@@ -1,8 +1,8 @@
 /*
  * Shows a row of read-only, non-focusable TextBoxes in a uniform grid that act as tab-like
- * buttons, each identified by its text. Clicking one, or calling ClickButton with its text,
- * restores every button to the control's background, tints the chosen one and raises
- * ButtonClickedEvent with its text. Only one button is highlighted at a time.
+ * buttons, each identified by its key (its text unless a key is given). Clicking one, or calling
+ * ClickButton with its key, restores every button to the control's background, tints the chosen one and raises
+ * ButtonClickedEvent with its key. Only one button is highlighted at a time.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -26,9 +26,9 @@ namespace PCSuiteControls
         public string SelectedText { get; set; }
 
         /// <summary>
-        /// The buttons are keyed by their text, so the selected key is the selected text.
+        /// The key of the button clicked last; a button added by text alone is keyed by its text.
         /// </summary>
-        public string SelectedTabKey => SelectedText;
+        public string SelectedTabKey { get; private set; }
 
         /// <summary>
         /// Height and width of each button; NaN (the default) lets the grid size them.
@@ -90,14 +90,23 @@ namespace PCSuiteControls
         #region Functions
 
         /// <summary>
-        /// Text is the identity, so a duplicate text is ignored; the cast assumes BAR_Main holds
+        /// The key is the identity, so a duplicate key is ignored; the cast assumes BAR_Main holds
         /// only TextBoxes.
         /// </summary>
         public void AddButton(string buttonText)
         {
+            AddButton(buttonText, buttonText);
+        }
+
+        /// <summary>
+        /// Adds a button that shows buttonText and is found, clicked and reported by key (held in
+        /// its Tag), so the shown text may be localized.
+        /// </summary>
+        public void AddButton(string key, string buttonText)
+        {
             foreach (var child in BAR_Main.Children)
             {
-                if (((TextBox)child).Text == buttonText)
+                if ((string)((TextBox)child).Tag == key)
                 {
                     return;
                 }
@@ -108,6 +117,7 @@ namespace PCSuiteControls
             TextBox newTextBox = new TextBox()
             {
                 Text = buttonText,
+                Tag = key,
                 HorizontalContentAlignment = HorizontalAlignment.Center,
                 VerticalContentAlignment = VerticalAlignment.Center,
                 IsReadOnly = true,
@@ -126,16 +136,25 @@ namespace PCSuiteControls
             BAR_Main.Children.Add(newTextBox);
         }
 
-        public void RenameButton(string oldName, string newName)
+        /// <summary>
+        /// Gives the button of oldKey a new key and a new shown text.
+        /// </summary>
+        public void RenameButton(string oldKey, string newKey, string newText)
         {
             foreach (TextBox child in BAR_Main.Children)
             {
-                if (child.Text == oldName)
+                if ((string)child.Tag == oldKey)
                 {
-                    child.Text = newName;
+                    child.Tag = newKey;
+                    child.Text = newText;
                     return;
                 }
             }
+        }
+
+        public void RenameButton(string oldName, string newName)
+        {
+            RenameButton(oldName, newName, newName);
         }
 
 
@@ -147,7 +166,7 @@ namespace PCSuiteControls
         {
             foreach (TextBox child in BAR_Main.Children)
             {
-                if (child.Text == buttonText)
+                if ((string)child.Tag == buttonText)
                 {
                     BAR_Main.Children.Remove(child);
                     return;
@@ -162,13 +181,13 @@ namespace PCSuiteControls
 
         /// <summary>
         /// Calls the handler directly with null arguments, so the outcome is the same as a real
-        /// click; unknown text does nothing.
+        /// click; an unknown key does nothing.
         /// </summary>
         public void ClickButton(string buttonText)
         {
             foreach (TextBox child in BAR_Main.Children)
             {
-                if (child.Text == buttonText)
+                if ((string)child.Tag == buttonText)
                 {
                     ClickedEvent(child, null);
                     return;
@@ -198,11 +217,12 @@ namespace PCSuiteControls
             }
 
             SelectedText = currentText.Text;
+            SelectedTabKey = (string)currentText.Tag;
             if (SelectionType == ETabSelectionType.ForeGround)
                 currentText.Foreground = SelectionFG;
             else
                 currentText.Background = _SelectedButtonColor;
-            ButtonClickedEvent?.Invoke(this, new SimpleEvent_EventArgs(currentText.Text));
+            ButtonClickedEvent?.Invoke(this, new SimpleEvent_EventArgs((string)currentText.Tag));
         }
 
         private void TextBox_MouseEnter(object sender, MouseEventArgs e)
