@@ -148,9 +148,9 @@ namespace MotionLib.CNC
 			// which is MaxArrayIndex - 1 entries.
 			for (int i = 0; i < md.MaxArrayIndex - 1; i++)
 			{
-				// The same dummy instance is re-addressed on each pass, so every padded entry in
-				// the list ends up with the message of the last one.
-				var arg = i < _Parameters.Count ? _ParamsArgs[i] : _DummyArgs;
+				// Each padded entry gets its own argument on the dummy box, so each keeps its own
+				// index.
+				var arg = i < _Parameters.Count ? _ParamsArgs[i] : new MsgToControlArgs("", _DummyArgs.UiControl);
 				arg.SetMessage(string.Format("{0}[{1}]", PosFDef, 2 + i));
 				ls.Add(arg);
 			}
