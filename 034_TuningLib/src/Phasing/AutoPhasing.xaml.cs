@@ -25,6 +25,18 @@ namespace TuningLib.Phasing
     {
         public static string ToolStr => PerformAutoPhasing.AutoPhasing;
 
+        /// <summary>
+        /// The page shares one Halls-angle checkbox between this panel and HallsAdjust; it is shown
+        /// here only between SetHallsAngleSW and ClearHallsAngleSW.
+        /// </summary>
+        public AutoPhasing(Direction direction, CheckBox hallsAngleSW) : this(direction)
+        {
+        }
+
+        public void SetHallsAngleSW(CheckBox hallsAngleSW) => CC_HallsAngleSW.Content = hallsAngleSW;
+
+        public void ClearHallsAngleSW() => CC_HallsAngleSW.Content = null;
+
         public AutoPhasing(Direction direction)
         {
             _Direction = direction;

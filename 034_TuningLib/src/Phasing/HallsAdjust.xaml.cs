@@ -81,6 +81,18 @@ namespace TuningLib.Phasing
     private double _ComtAngGain;
     private int _PosRef;
 
+    /// <summary>
+    /// The page shares one Halls-angle checkbox between this panel and AutoPhasing; it is shown
+    /// here only between SetHallsAngleSW and ClearHallsAngleSW.
+    /// </summary>
+    public HallsAdjust(CheckBox hallsAngleSW) : this()
+    {
+    }
+
+    public void SetHallsAngleSW(CheckBox hallsAngleSW) => CC_HallsAngleSW.Content = hallsAngleSW;
+
+    public void ClearHallsAngleSW() => CC_HallsAngleSW.Content = null;
+
     public HallsAdjust()
     {
       InitializeComponent();
