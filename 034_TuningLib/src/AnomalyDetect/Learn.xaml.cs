@@ -63,6 +63,32 @@ namespace TuningLib.AnomalyDetect
 		private readonly SmartIntTextBox _MotionMode = new();
 		public ParameterSelectionM ParamSelectM { get; private set; } = new ParameterSelectionM("Signal:", false);
 
+		/// <summary>
+		/// The motion case (bound slot) that a learn's bounds are written to; the bounds panel shows
+		/// it.
+		/// </summary>
+		public ComboBox AnomDtctCnfg_11 { get; } = new ComboBox();
+		private readonly ComboBox _AnomDtctCnfg_12;
+		/// <summary>
+		/// Params entries from this index on are the motion settings that CSP leaves out.
+		/// </summary>
+		private int _FirstMotionParam = 5;
+
+		/// <summary>
+		/// anomDtctCnfg12 is the page's AnomDtctCnfg[12] selector: the page writes it at once, so it
+		/// is uploaded here but never downloaded.
+		/// </summary>
+		public Learn(ComboBox anomDtctCnfg12) : this()
+		{
+			_AnomDtctCnfg_12 = anomDtctCnfg12;
+			Params.InsertRange(0, new List<MsgToControlArgs>()
+			{
+				new("AnomDtctCnfg[11]", AnomDtctCnfg_11),
+				new("AnomDtctCnfg[12]", anomDtctCnfg12) { DontDownload = true },
+			});
+			_FirstMotionParam += 2;
+		}
+
 		public Learn()
 		{
 			InitializeComponent();
@@ -86,8 +112,8 @@ namespace TuningLib.AnomalyDetect
 			_AnomDtctSt_1.TextChanged += (_, _) => { SetState(); };
 			((TextBoxBase)_MotionMode).TextChanged += (_, _) => { SetMotionMode(); };
 
-			// Order matters: SetMotionMode marks entries from index 5 on (Speed onward) as not
-			// downloaded in CSP, so motion settings must stay at the end.
+			// Order matters: SetMotionMode marks entries from _FirstMotionParam on (Speed onward) as
+			// not downloaded in CSP, so motion settings must stay at the end.
 			Params = new List<MsgToControlArgs>()
 			{
 				new("AnomDtctCnfg[1]", _SignalCCC),
@@ -108,6 +134,14 @@ namespace TuningLib.AnomalyDetect
 
 		public void Connect(string axis)
 		{
+			// One selector item per motion case, that is per AnomDtctGap entry.
+			int nCases = MessagesContainer.GetDataFromMnemonic("AnomDtctGap")?.MaxArrayIndex ?? 0;
+			foreach (ComboBox cbox in new[] { AnomDtctCnfg_11, _AnomDtctCnfg_12 })
+			{
+				if (cbox == null || cbox.Items.Count == nCases) continue;
+				cbox.Items.Clear();
+				for (int i = 1; i <= nCases; i++) cbox.Items.Add($"#{i}");
+			}
 			JerkHandler.InitSmoothCombo(CBOX_Smooth, true);
 			ParamSelectM.Connect(axis);
 		}
@@ -199,6 +233,11 @@ namespace TuningLib.AnomalyDetect
 			p.Add($"{_Axis}{r.RecStop}");
 			p.Add($"{_Axis}{r.RecStart}");
 			return p;
+		}
+
+		public void DownloadEnded()
+		{
+			Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => ParamSelectM.SetNotModified()));
 		}
 
 		public void UploadEnded()
@@ -313,7 +352,7 @@ namespace TuningLib.AnomalyDetect
 			TBLOCK_MotionMode.Text = mode;
 			SP_MotionParams.Visibility = isCSP ? Visibility.Hidden : Visibility.Visible;
 			LBL_PlusOne.Visibility = isCSP ? Visibility.Visible : Visibility.Hidden;
-			for (int i = 5; i < Params.Count; ++i) { Params[i].DontDownload = isCSP; }
+			for (int i = _FirstMotionParam; i < Params.Count; ++i) { Params[i].DontDownload = isCSP; }
 		}
 
 		private void BTN_On_Click(string what)
