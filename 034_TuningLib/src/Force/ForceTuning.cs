@@ -7,6 +7,8 @@ using GeneralComms;
 using QualaTix;
 using PCSuiteCommons.CustomControls;
 using StatusesLib;
+using TuningLib.PIV;
+using TuningLib.Spring;
 
 namespace TuningLib.Force
 {
@@ -30,6 +32,72 @@ namespace TuningLib.Force
         private readonly ModeSwitching _ModeSwitching;
         private readonly SmartIntTextBox _SITB_OperationMode = new SmartIntTextBox();
         private bool _ForcePIVOnSup;
+
+        public MeasureControlVM MeasureVM { get; }
+        /// <summary>
+        /// The compensation table's measurement inputs (positions, speed, wait), on the
+        /// Compensation Table tab.
+        /// </summary>
+        public MeasurementInputs CompFiltMeasInputs { get; } = new MeasurementInputs();
+        /// <summary>
+        /// Set on Connect: the controller has the force compensation table (CompFiltTble).
+        /// </summary>
+        public bool CompFiltSupported { get; private set; }
+        /// <summary>
+        /// Raised on every tab change: true when the Compensation Table tab is shown.
+        /// </summary>
+        public event Action<bool> CompFiltTabSelectedEvent;
+        public bool ForceFltDataChanged => _ForceFilters.IsDataChanged;
+
+        private readonly Filters _ForceFilters = new Filters(FilterTypes.Frc);
+        private const string TuningTab = "Tuning";
+        private const string ForceFltTab = "Force Filter";
+        private const string CompFiltTab = "Compensation Table";
+
+        /// <summary>
+        /// Adds the force feedback filter and the compensation table measurement (driven through
+        /// measureVM by the page) as tabs beside the tuning parameters.
+        /// </summary>
+        public ForceTuning(ModeSwitching ms, MeasureControlVM measureVM) : this(ms)
+        {
+            MeasureVM = measureVM;
+            SP_CompFilt.DataContext = measureVM;
+            CC_CompFiltMeasInputs.Content = CompFiltMeasInputs;
+            CC_ForceFlt.Content = _ForceFilters;
+
+            TAB_Force.AddButton(TuningTab);
+            TAB_Force.AddButton(ForceFltTab);
+            TAB_Force.AddButton(CompFiltTab);
+            TAB_Force.ButtonClickedEvent += (s, e) => ShowTab(e.Message);
+            TAB_Force.ClickButton(TuningTab);
+        }
+
+        private void ShowTab(string tab)
+        {
+            foreach (UIElement child in SP_Root.Children)
+            {
+                if (child != TAB_Force)
+                    child.Visibility = tab == TuningTab ? Visibility.Visible : Visibility.Collapsed;
+            }
+            CC_ForceFlt.Visibility = tab == ForceFltTab ? Visibility.Visible : Visibility.Collapsed;
+            SP_CompFilt.Visibility = tab == CompFiltTab ? Visibility.Visible : Visibility.Collapsed;
+            CompFiltTabSelectedEvent?.Invoke(tab == CompFiltTab);
+        }
+
+        /// <summary>
+        /// Raises CompFiltTabSelectedEvent again for the tab shown now.
+        /// </summary>
+        public void RefreshTabState() => ShowTab(TAB_Force.SelectedTabKey ?? TuningTab);
+
+        public void RefreshForceFlt() => _ForceFilters.RefreshAll();
+
+        public void ApplyForceFlt() => _ForceFilters.ApplyAll();
+
+        public void AppendSnapshotParams(SnapshotParams p)
+        {
+            p.AppendParams(ParametersS);
+            _ForceFilters.AppendSnapshotParams(p);
+        }
 
         //================================================================================================================
         public ForceTuning(ModeSwitching ms)
@@ -56,11 +124,15 @@ namespace TuningLib.Force
             // Connects with no status bindings; the real list is attached later by Initialize,
             // which needs the sensor variant first.
             _StatusHandler.Connect(axis, new List<MsgToControlArgs>{ });
+
+            CompFiltSupported = CommAPIWrapper.MessagesContainer.GetDataFromMnemonic("CompFiltTble") != null;
+            _ForceFilters.Connect(axis);
         }
 
         public void Disconnect()
         {
             _StatusHandler.Disconnect();
+            _ForceFilters.Disconnect();
             // Clears the mode text so a stale mode is not shown after the link drops.
             TBOX_OperationMode.Text = "";
         }
@@ -68,6 +140,7 @@ namespace TuningLib.Force
         public void ChangeAxis(string axis)
         {
             _StatusHandler.Axis = axis;
+            _ForceFilters.Axis = axis;
         }
 
         /// <summary>
