@@ -14,6 +14,7 @@ using Charter.DataRec;
 using DataRecLib;
 using GeneralComms;
 using GeneralServices;
+using GeneralServices.Interfaces;
 using MathNet.Numerics.Statistics;
 using MotionLib.PTP;
 using QualaTix;

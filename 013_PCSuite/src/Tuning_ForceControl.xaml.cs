@@ -30,6 +30,7 @@ using PCSuiteCommons.CustomControls;
 using PCSuiteControls;
 using StatusesLib;
 using TuningLib;
+using TuningLib.Current;
 using TuningLib.Force;
 using TuningLib.Spring;
 using static GeneralComms.TuningCommons;
@@ -1015,7 +1016,7 @@ namespace PCSuite
                 InjectPoints injectPoint = NoForceSensor ?
                                                InjectPoints.Current :
                                                InjectPoints.Force;
-                var injectType = InjectTypes.BiggerFromAbove;
+                var injectType = InjectTypes.None;
 
                 // Invoke is synchronous, so the combo index is read on the UI thread before Send
                 // uses it, and it replaces the initial value.
@@ -1152,7 +1153,7 @@ namespace PCSuite
 
             // The measured force is added to the first trigger value, so a trigger of 50 with a
             // current force of 200 fires at 250; an unparsed reply adds 0.
-            recSetup.TriggersParamsMgr.TriggersParams[0].TrigValsContainer.RecTrigVal += res;
+            recSetup.TriggersParamsMgr.TriggersParams[0].TrigValsContainer.RecTrigVal += (int)Math.Round(res);
             _GraphicViewerControl.SetRecordingData(recSetup);
 
             ContinueCommandAfterInjectType();
@@ -1179,7 +1180,7 @@ namespace PCSuite
         private void DisableForceCommandEventHandler()
         {
             _DisableCmd.MotorOff(_Axis);
-            _DisableCmd.InjectionOff(_Axis);
+            _DisableCmd.SetInjectType(_Axis, (int)InjectTypes.None);
 
             if (!_ExternalGraphicsEnabled && PerformAutoDataRec)
             {

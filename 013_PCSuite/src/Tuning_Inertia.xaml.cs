@@ -25,7 +25,7 @@ namespace PCSuite {
         /// </summary>
         private readonly Operation _Operation = new Operation();
         private readonly Statuses _Statuses = new Statuses();
-        private readonly Configuration _Configuration = new Configuration();
+        private readonly TuningLib.Inertia.Configuration _Configuration = new TuningLib.Inertia.Configuration();
         /// <summary>
         /// Shown in the graph area in place of the viewer while the graph is forfeited.
         /// </summary>
@@ -82,7 +82,7 @@ namespace PCSuite {
         public bool IsCanExitPage() {
             // When nothing has changed this returns true without asking. Otherwise the dialog's
             // answer decides whether the page may be left.
-            return !IsDataChanged() || ModalDialogHandler.Instance.Show(Configuration.ToolNameL, CommonStrings.LooseChanges, EDialogTheme.Default, Local.Yes, Local.No);
+            return !IsDataChanged() || ModalDialogHandler.Instance.Show(TuningLib.Inertia.Configuration.ToolNameL, CommonStrings.LooseChanges, EDialogTheme.Default, Local.Yes, Local.No);
         }
 
         public bool IsDataChanged() {
