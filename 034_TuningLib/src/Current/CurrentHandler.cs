@@ -60,6 +60,10 @@ namespace TuningLib.Current
         public Action StartRecordingEvent { get; set; }
         public Action StopRecordingEvent { get; set; }
         /// <summary>
+        /// Hands the winding measurement's uploaded recording (Va and Ia) to the recording page.
+        /// </summary>
+        public Action<DataRecLib.RecUploadResult> SetRecordingResEvent { get; set; }
+        /// <summary>
         /// Invoked in DonePiPrelim before auto-tune changes any gain, so the earlier PI values can
         /// be restored from the snapshot.
         /// </summary>
@@ -188,6 +192,7 @@ namespace TuningLib.Current
 
             MeasureModel = new MeasureHandler(CurrentTuning);
             MeasureModel.RequestDisableCommand += () => DisableCommand(false);
+            MeasureModel.RecordingUploaded += res => SetRecordingResEvent?.Invoke(res);
 
             // The callback marks the page dirty whenever the sync reports a changed control.
             _DataControlsSync = new DataControlsSync(CurrentTuning.ToolNameL, () => IsDataChanged = true);

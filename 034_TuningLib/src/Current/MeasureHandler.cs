@@ -41,6 +41,10 @@ namespace TuningLib.Current
         /// Raised before anything is sent, so that a running current command is stopped first.
         /// </summary>
         public event Action RequestDisableCommand;
+        /// <summary>
+        /// The measurement's recording, once uploaded.
+        /// </summary>
+        public event Action<RecUploadResult> RecordingUploaded;
 
         public string Axis { get; set; }
         public bool MeasureInProgress { get; private set; }
@@ -213,6 +217,7 @@ namespace TuningLib.Current
         private void Uploaded(RecUploadResult res)
         {
             if (CancelMeasure) { Finish(Local.Error_MeasureCanceled); return; }
+            RecordingUploaded?.Invoke(res);
             var time = res.Lines.FirstOrDefault(l => l.Title == "Recording Time");
             var va = res.Lines.FirstOrDefault(l => l.Title == Axis + "Va");
             var ia = res.Lines.FirstOrDefault(l => l.Title == Axis + "Ia");
