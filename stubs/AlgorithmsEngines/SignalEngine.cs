@@ -138,6 +138,46 @@ namespace AlgorithmsEngines
         }
 
         /// <summary>
+        /// Winding resistance [ohm] and inductance [H] from a recorded phase voltage va and current
+        /// ia: least squares of va = R ia + L dia/dt (central differences; values first low-pass
+        /// filtered at filterHz when it is positive), with factor volts-per-unit over amps-per-unit.
+        /// The line-to-line values of a star winding are twice the phase values.
+        /// </summary>
+        public static int EstimateRL(IList<double> time, IList<double> va, IList<double> ia, double factor, double filterHz,
+            out double rLineToLine, out double lLineToLine)
+        {
+            rLineToLine = lLineToLine = 0;
+            if (time == null || va == null || ia == null || time.Count != va.Count || time.Count != ia.Count) return EngineErrors.BadInput;
+            int n = time.Count;
+            if (n > MaxPoints) return EngineErrors.TooLong;
+            if (n < 10 || !(factor > 0)) return EngineErrors.BadInput;
+            double ts = (time[n - 1] - time[0]) / (n - 1);
+            if (!(ts > 0)) return EngineErrors.BadInput;
+            double[] v = va.ToArray(), i = ia.ToArray();
+            if (filterHz > 0)
+            {
+                double a = Math.Exp(-2 * Math.PI * filterHz * ts);
+                for (int k = 1; k < n; k++) { v[k] = a * v[k - 1] + (1 - a) * v[k]; i[k] = a * i[k - 1] + (1 - a) * i[k]; }
+            }
+            // Normal equations of the two-parameter fit.
+            double sii = 0, sid = 0, sdd = 0, svi = 0, svd = 0;
+            for (int k = 1; k < n - 1; k++)
+            {
+                double d = (i[k + 1] - i[k - 1]) / (2 * ts);
+                sii += i[k] * i[k]; sid += i[k] * d; sdd += d * d;
+                svi += v[k] * i[k]; svd += v[k] * d;
+            }
+            double det = sii * sdd - sid * sid;
+            if (!(Math.Abs(det) > 1e-12 * sii * sdd)) return EngineErrors.NotIdentified;
+            double r = (svi * sdd - svd * sid) / det * factor;
+            double l = (sii * svd - sid * svi) / det * factor;
+            if (!(r > 0) || !(l > 0)) return EngineErrors.NotIdentified;
+            rLineToLine = 2 * r;
+            lLineToLine = 2 * l;
+            return EngineErrors.Ok;
+        }
+
+        /// <summary>
         /// Compensation table of the electrical-angle periodic disturbance: the position error of
         /// the constant-speed run (velocity vel, counts per electrical cycle encRes / polePairs) is
         /// fitted by least squares with the first harmonics of the electrical angle; each harmonic is

@@ -206,8 +206,9 @@ namespace AlgorithmsWrapper
     {
         public bool EstimateRL_LineToLine(EstimateRLInOutParams inOutParams)
         {
-            inOutParams.ErrorCode = EngineErrors.NotAvailable;
-            return false;
+            inOutParams.ErrorCode = SignalEngine.EstimateRL(inOutParams.TimeList, inOutParams.VaList, inOutParams.IaList,
+                inOutParams.Factor, inOutParams.FilterHz, out inOutParams.R, out inOutParams.L);
+            return inOutParams.ErrorCode == 0;
         }
     }
 

@@ -36,6 +36,7 @@ namespace TuningLib.Current
         internal const int PredefAmpPercent = 50;
 
         private readonly APISendWrapper _GetContCl = new APISendWrapper(true);
+        private bool _ContinueRefresh;
 
         public CurrentCommand()
         {
@@ -46,14 +47,14 @@ namespace TuningLib.Current
             Parameters.Add(new MsgToControlArgs("InjectCurrDC", SITB_InjectCurrDC));
 
             _GetContCl.ServiceEndedEvent += GotContCl;
-            _GetContCl.ErrorEvent += (s, e) => OnPredefinedCurrAmpRefreshed?.Invoke();
+            _GetContCl.ErrorEvent += (s, e) => { if (_ContinueRefresh) OnPredefinedCurrAmpRefreshed?.Invoke(); };
 
             CHECKB_PredefCommand.IsChecked = SettingsHandler.Instance.GetBoolSettingsDataSetDefaultOnFail("Current_PredefCommand", true);
             CHECKB_PredefCommand.Unchecked += (s, e) => SettingsHandler.Instance.SetSettingsData("Current_PredefCommand", false.ToString());
-            // Editing any predefined value means the command is no longer the predefined one.
-            SDTB_InjectFreq.PreviewKeyDown += (s, e) => CHECKB_PredefCommand.IsChecked = false;
-            SITB_InjectCurrAmp.PreviewKeyDown += (s, e) => CHECKB_PredefCommand.IsChecked = false;
-            SITB_InjectCurrDC.PreviewKeyDown += (s, e) => CHECKB_PredefCommand.IsChecked = false;
+            // Typing in any predefined value means the command is no longer the predefined one.
+            SDTB_InjectFreq.PreviewTextInput += (s, e) => CHECKB_PredefCommand.IsChecked = false;
+            SITB_InjectCurrAmp.PreviewTextInput += (s, e) => CHECKB_PredefCommand.IsChecked = false;
+            SITB_InjectCurrDC.PreviewTextInput += (s, e) => CHECKB_PredefCommand.IsChecked = false;
             CBOX_InjectType.DropDownOpened += (s, e) => CHECKB_PredefCommand.IsChecked = false;
         }
 
@@ -74,9 +75,15 @@ namespace TuningLib.Current
         /// Reads ContCl and sets the predefined amplitude from it; OnPredefinedCurrAmpRefreshed
         /// follows in every case.
         /// </summary>
-        internal void RefreshDefaultCurrAmp()
+        internal void RefreshDefaultCurrAmp() => ReadContCl(true);
+
+        /// <summary>
+        /// Only the refresh continues after the read; ticking the box just fills the values in.
+        /// </summary>
+        private void ReadContCl(bool continueRefresh)
         {
             RefreshPredefParams();
+            _ContinueRefresh = continueRefresh;
             _GetContCl.SendMessage(Axis, "ContCl");
         }
 
@@ -86,14 +93,14 @@ namespace TuningLib.Current
         {
             if (!e.IsError && int.TryParse(e.MsgReceived, out var contCl))
                 Dispatcher.Invoke(() => SITB_InjectCurrAmp.Value = GetPredefCurrAmp(contCl));
-            OnPredefinedCurrAmpRefreshed?.Invoke();
+            if (_ContinueRefresh) OnPredefinedCurrAmpRefreshed?.Invoke();
         }
 
         private void CHECKB_PredefCommand_Checked(object sender, RoutedEventArgs e)
         {
             SettingsHandler.Instance.SetSettingsData("Current_PredefCommand", true.ToString());
             if (string.IsNullOrEmpty(Axis)) RefreshPredefParams();
-            else RefreshDefaultCurrAmp();
+            else ReadContCl(false);
         }
     }
 }

@@ -129,9 +129,23 @@ namespace TuningLib.Current
             if (_Tuning != null) _Tuning.BTN_Measure.IsEnabled = true;
         }
 
+        /// <summary>
+        /// Without a connection no reply can come, so a running measurement ends here.
+        /// </summary>
         public void Disconnect()
         {
-            if (MeasureInProgress) CancelMeasure = true;
+            if (MeasureInProgress)
+            {
+                _RecTimeout.Stop();
+                _WaitRec.Stop();
+                _Upload.Stop();
+                _GetPrereq.Stop();
+                _SendStart.Stop();
+                _SendStop.Stop();
+                _Error = Local.Error_MeasureCanceled;
+                Completed();
+            }
+            if (_Tuning != null) _Tuning.BTN_Measure.IsEnabled = false;
         }
 
         /// <summary>
@@ -258,6 +272,11 @@ namespace TuningLib.Current
             _WaitRec.Stop();
             _Upload.Stop();
             _Error = error;
+            if (!CommAPIWrapper.Instance.IsConnected)
+            {
+                Completed();
+                return;
+            }
             _SendStop.Send(new List<string> { Axis + "InjectType=0", Axis + "MotorOn=0" });
         }
 
