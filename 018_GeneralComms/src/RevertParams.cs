@@ -12,14 +12,21 @@ namespace GeneralComms
 	{
 		private List<SyvaZoEventArgs> _Results;
 
-		private readonly BulkSender _Sender = new BulkSender(true);
+		private readonly BulkSender _Sender;
 
 		public Action OnDoneRead { get; set; }
 		public Action OnDoneWrite { get; set; }
 		public Action<string> OnError { get; set;}
 
-		public RevertParams()
+		public RevertParams() : this(true) { }
+
+		/// <summary>
+		/// isNotifyOnFault false leaves a failed read or write to the caller's OnError, without the
+		/// sender's own error dialog.
+		/// </summary>
+		public RevertParams(bool isNotifyOnFault)
 		{
+			_Sender = new BulkSender(true, isNotifyOnFault);
 			_Sender.OnDone += DoneSending;
 		}
 
