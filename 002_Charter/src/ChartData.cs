@@ -405,6 +405,7 @@ namespace Charter
         public static Color GetColor(int index) => ColorsList[index % ColorsList.Count];
 
         public bool IsReference => Title.EndsWith(RefPostfix);
+        public bool IsModel => Title.EndsWith(ModelPostfix);
         public List<double> Data { get; set; }
         public string Title { get; set; }
         /// <summary>

@@ -76,6 +76,10 @@ namespace Charter
         public ChartLine ModelGainLoad => LineTitled(IdentHelper.ModelGainLoadStr);
         public ChartLine ModelPhaseLoad => LineTitled(IdentHelper.ModelPhaseLoadStr);
 
+        /// <summary>
+        /// The line indexes of the measured (non-model) data, ascending.
+        /// </summary>
+        public List<int> IndexesNoModel => Lines.Where(l => !l.IsModel).Select(l => ChartData.GetIndexFromLineTitle(l.Title)).Where(i => i > 0).Distinct().OrderBy(i => i).ToList();
         private ChartLine LineTitled(string title) => Lines?.FirstOrDefault(l => l.Title == title);
 
         /// <summary>

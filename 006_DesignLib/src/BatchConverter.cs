@@ -31,7 +31,7 @@ namespace DesignLib
             {
                 FileName = Path.GetFileName(file);
 
-                Charter.GraphData gd = new Charter.GraphFileHandler().ReadFile(file, false);
+                Charter.GraphData gd = new Charter.GraphFileHandler().ReadFile(file);
                 ChartLines = gd.Lines.Where(d => !d.IsModel).ToList();
 
                 // This is the point count of the longest line; Max throws
@@ -98,7 +98,7 @@ namespace DesignLib
                     // batch.
                     using (StreamWriter sw = new StreamWriter(Path.ChangeExtension(di, ".csv")))
                     {
-                        Charter.GraphData gd = new Charter.GraphFileHandler().ReadFile(di, false);
+                        Charter.GraphData gd = new Charter.GraphFileHandler().ReadFile(di);
                         sw.WriteLine($"Created at: {GeneralServices.CommonStrings.ToDisplayDT(DateTime.Now)}");
                         sw.WriteLine($"PCSuite version: {GeneralServices.AssemblyVersionContainer.Version}");
                         sw.WriteLine();
@@ -130,13 +130,13 @@ namespace DesignLib
                 }
                 // The message gives the file count and the folder of the first file only, although
                 // each table is written beside its own source.
-                _ = PCSuiteControls.ModalDialogHandler.Instance.Force(DesignIdentCommon.DI_Str.DesignStrL,
+                PCSuiteControls.ModalDialogHandler.Instance.Force(DesignIdentCommon.DI_Str.DesignStrL,
                     QualaTix.Local.Format(QualaTix.Local.BatchConverter_ConversionSuccess,
                     files.Length, Path.GetDirectoryName(files[0])));
             }
             catch (Exception ex)
             {
-                _ = PCSuiteControls.ModalDialogHandler.Instance.Force(DesignIdentCommon.DI_Str.DesignStrL,
+                PCSuiteControls.ModalDialogHandler.Instance.Force(DesignIdentCommon.DI_Str.DesignStrL,
                     QualaTix.Local.Format(QualaTix.Local.BatchConverter_ConversionFailure, ex.Message),
                     dialogTheme: PCSuiteControls.EDialogTheme.ERROR);
             }
@@ -202,13 +202,13 @@ namespace DesignLib
                         }
                         sw.WriteLine(sb.ToString());
                     }
-                    _ = PCSuiteControls.ModalDialogHandler.Instance.Force(DesignIdentCommon.DI_Str.DesignStrL,
+                    PCSuiteControls.ModalDialogHandler.Instance.Force(DesignIdentCommon.DI_Str.DesignStrL,
                         QualaTix.Local.Format(QualaTix.Local.BatchConverter_MergeSuccess, saveDir));
                 }
             }
             catch (Exception ex)
             {
-                _ = PCSuiteControls.ModalDialogHandler.Instance.Force(DesignIdentCommon.DI_Str.DesignStrL,
+                PCSuiteControls.ModalDialogHandler.Instance.Force(DesignIdentCommon.DI_Str.DesignStrL,
                     QualaTix.Local.Format(QualaTix.Local.BatchConverter_MergeFailure, ex.Message),
                     dialogTheme: PCSuiteControls.EDialogTheme.ERROR);
             }

@@ -11,6 +11,7 @@ using Charter;
 using DesignIdentCommon;
 using DesignIdentCommon.ViewModels;
 using DesignLib.ViewModels;
+using GeneralServices;
 using PCSuiteControls;
 using System;
 using System.Collections.Generic;
@@ -120,7 +121,7 @@ namespace DesignLib
 
 
         private readonly ALS_ViewModel _AlsVM;
-        private readonly ModelVM _ModelVM;
+        private readonly ModelTabVM _ModelVM;
         private readonly Action<XmlTextWriter> _WriteTimeResponseDataCallback;
         /// <summary>
         /// Shared with the model and table view models; it strips hidden lines on load and wraps
@@ -134,7 +135,7 @@ namespace DesignLib
         /// </summary>
         private readonly Regex TextBoxRegex = new Regex(@"\w", RegexOptions.Compiled);
 
-        internal Design_Management(Design_ControlParams paramsTab, ALS_ViewModel alsVM, ModelVM modelVM, Action<XmlTextWriter> writeTimeResponseDataCallback)
+        internal Design_Management(Design_ControlParams paramsTab, ALS_ViewModel alsVM, ModelTabVM modelVM, Action<XmlTextWriter> writeTimeResponseDataCallback)
         {
             InitializeComponent();
 
@@ -231,8 +232,7 @@ namespace DesignLib
             // Parameters and table handling
             ////////////////////////////////////
             IgnoreRefreshRequest = true;
-            _ModelVM.ModelManage.Init();
-            _ModelVM.ReadDataFromXML(filePath);
+            _ModelVM.FileLoaded(filePath, true);
 
             // removeHidden lines before manageTable create lines
             _RemovedLines.RemoveHiddenLinesOnLoad(gd);
@@ -343,14 +343,12 @@ namespace DesignLib
                     }
                 }
 
-                var designHdr = new DesignData()
+                var designHdr = new Charter.Design.DesignData(TableVM.PlantNotes, _ModelVM.ModelManage.ShowModel, gd.About.Design.ControllerData)
                 {
-                    PlantNotes = TableVM.PlantNotes,
-                    ShowModel = _ModelVM.ModelManage.ShowModel,
-                    WriteTimeResponseDataCallback = _WriteTimeResponseDataCallback,
+                    WriteTimeResponseDataCallback = w => _WriteTimeResponseDataCallback(w),
                 };
 
-                success = _ModelVM.WriteDesignIdentFile(fileName, gd, designHdr);
+                success = _ModelVM.WriteDesignFile(fileName, gd, designHdr);
 
                 // Restores the snapshot after writing, so the in-memory Design charts keep their
                 // own zoom, marker and rider data.
@@ -370,6 +368,74 @@ namespace DesignLib
 
             return success;
         }
+        /// <summary>
+        /// Asks for a plant, identification or design file and loads it; the start folder is kept
+        /// in the settings under InitialLoadPath.
+        /// </summary>
+        internal void OpenFile()
+        {
+            var dlg = new Microsoft.Win32.OpenFileDialog
+            {
+                Filter = FileFilter,
+                InitialDirectory = SettingsHandler.Instance.GetSettingsDataSetDefaultOnFail(InitialLoadPath, "")
+            };
+            if (dlg.ShowDialog() != true) { return; }
+            SettingsHandler.Instance.SetSettingsData(InitialLoadPath, Path.GetDirectoryName(dlg.FileName));
+            LoadPlantOrDesignFile(dlg.FileName);
+        }
+
+        /// <summary>
+        /// Asks for the new name; the extension chosen (.afr, .xls or .m) picks the format.
+        /// </summary>
+        internal void SaveAsFile()
+        {
+            var dlg = new Microsoft.Win32.SaveFileDialog
+            {
+                Filter = FileFilter + "|Excel (*.xls)|*.xls|Script (*.m)|*" + MExt,
+                FileName = FileName ?? ""
+            };
+            if (dlg.ShowDialog() != true) { return; }
+            SaveAsDesignFile(dlg.FileName);
+        }
+
+        /// <summary>
+        /// Adds plants of another file to the loaded design, without that file's model: the
+        /// plants picked in ImportWindow get the next free line indexes and join the charts that
+        /// held them in their own file.
+        /// </summary>
+        internal void ImportFromFileNoModel()
+        {
+            var dlg = new Microsoft.Win32.OpenFileDialog { Filter = FileFilter };
+            if (dlg.ShowDialog() != true) { return; }
+            GraphData src = new GraphFileHandler().ReadFile(dlg.FileName);
+            if (src == null) { return; }
+
+            var gd = GraphsHandler.Instance["Design"];
+            List<int> own = gd.IndexesNoModel;
+            var wnd = new ImportWindow(src.About.IsDual, MaxPlants - own.Count, src);
+            wnd.ShowDialog();
+            if (wnd.Imports.Count == 0) { return; }
+
+            int next = own.Count == 0 ? 1 : own.Max() + 1;
+            foreach (int idx in wnd.Imports)
+            {
+                foreach (ChartLine line in src.Lines.Where(l => !l.IsModel && ChartData.GetIndexFromLineTitle(l.Title) == idx).ToList())
+                {
+                    line.Title = IdentHelper.ReplaceLineTitleIndex(line.Title, next);
+                    line.IsVisibleOnGraph = true;
+                    gd.Lines.Add(line);
+                    for (int c = 0; c < src.Charts.Count && c < gd.Charts.Count; c++)
+                    {
+                        if (src.Charts[c].ChartLines.Contains(line)) { gd.Charts[c].ChartLines.Add(line); }
+                    }
+                }
+                next++;
+            }
+            gd.ControlSets.LoadedDataChanged = true;
+            TableVM.PopulateTable();
+            RequestRefresh?.Invoke(true);
+        }
+
         #region History table
 
         /// <summary>
@@ -488,6 +554,8 @@ namespace DesignLib
 
         public const string InitialLoadPath = "DesignGraphFile_LoadGraph_StartDirectory";
         public const string MExt = ".m";
+        private const string FileFilter = "Frequency response (*.afr)|*.afr";
+        private const int MaxPlants = 6;
         private string _FilePath;
         private string _FreqRespFT;
         private string _FreqRespT;

@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 
 using Charter;
-using DesignIdentCommon.ModelsComponents;
+using DesignIdentCommon.ModelComponents;
 using DesignIdentCommon.ViewModels;
 using PCSuiteControls;
 using GeneralServices;
@@ -24,7 +24,7 @@ namespace DesignLib
         /// <summary>
         /// Saves design data in a MATLAB file
         /// </summary>
-        public static void SaveAsMFile(string mFile, string originalFileName, ModelVM modelVM)
+        public static void SaveAsMFile(string mFile, string originalFileName, ModelTabVM modelVM)
         {
             var sb = new StringBuilder();
             GraphData data = GraphsHandler.Instance["Design"];
@@ -46,7 +46,7 @@ namespace DesignLib
             sb.AppendLine(@"% Phase in Degrees");
             sb.AppendLine(@"%");
 
-            if (!AddDataSources(sb, data, modelVM.AvailablePlants))
+            if (!AddDataSources(sb, data, modelVM.ModelSuggest.AvailablePlants))
             {
                 return;   // issue while retrieving values, exit
             }
@@ -61,7 +61,7 @@ namespace DesignLib
             sb.AppendLine(@"%");
             sb.AppendLine(@"% Model components:");
             sb.AppendLine(@"%");
-            AddFactors(sb, modelVM.Factors.ToList());
+            AddFactors(sb, modelVM.MotorFactors);
 
             // add all control parameters including filters
             sb.AppendLine(@"%");
@@ -311,7 +311,7 @@ namespace DesignLib
 
             for (int j = 0; j < fl.Count; j++)
             {
-                var pivFlt = new TuningLib.PIV.Filter { IsPosition = isPos };
+                var pivFlt = new TuningLib.PIV.Filter(isPos, j);
                 pivFlt.Deserialize(fl[j]);
 
                 string isUsedStr = pivFlt.IsUsed ? @"1" : @"0";

@@ -1,5 +1,4 @@
 using DesignLib.Models;
-using Charter.Presentation.Common;
 using System;
 using System.Collections.Generic;
 using TuningLib.PIV;

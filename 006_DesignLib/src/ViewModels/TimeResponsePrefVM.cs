@@ -17,10 +17,8 @@ using System.Xml;
 using SyvaZo.Services;
 using AlgorithmsWrapper;
 using DesignLib.TimeResponseCommands;
-using DesignLib.Views.VelocityLoop.TimeSimulationView;
 using PCSuiteCommons;
 using PCSuiteCommons.Converters;
-using PCSuiteCommons.ViewModel;
 using PCSuiteControls;
 
 namespace DesignLib.ViewModels
