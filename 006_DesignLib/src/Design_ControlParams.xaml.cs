@@ -23,6 +23,10 @@ namespace DesignLib
         public Action RecalculateTransformEvent { get; set; }
         public Action UndoEvent { get; set; }
         public Action RedoEvent { get; set; }
+        /// <summary>
+        /// Raised when a write to the controller has ended: empty on success, else why not.
+        /// </summary>
+        public Action<string> DownloadEndedEvent { get; set; }
 
         public string Axis { get; set; }
         public bool IsDataChanged { get; private set; }
@@ -47,8 +51,8 @@ namespace DesignLib
         private readonly APISendWrapper _CalcFiltersSOM = new APISendWrapper(true);
         private readonly FiltersManager _GetPosFilters = new FiltersManager(true);
         private readonly FiltersManager _GetVelFilters = new FiltersManager(false);
-        private readonly FiltersManager PosFilters = new FiltersManager(true);
-        private readonly FiltersManager VelFilters = new FiltersManager(false);
+        internal readonly FiltersManager PosFilters = new FiltersManager(true);
+        internal readonly FiltersManager VelFilters = new FiltersManager(false);
 
         public Design_ControlParams()
         {
@@ -685,14 +689,14 @@ namespace DesignLib
                 EnableForULDL(true);
             };
 
-            _ControlParamsDownloader.OnDone += (err) => { if (!string.IsNullOrEmpty(err)) EnableForULDL(true); else _GetMotorOnSOM.SendMessage(Axis, "MotorOn"); } ;
+            _ControlParamsDownloader.OnDone += (err) => { if (!string.IsNullOrEmpty(err)) { EnableForULDL(true); DownloadEndedEvent?.Invoke(err); } else _GetMotorOnSOM.SendMessage(Axis, "MotorOn"); } ;
             _GetMotorOnSOM.ServiceEndedEvent += (object sender, SyvaZoEventArgs args) => { if (args.MsgReceived == "0") { PosFilters.StartDownloading(Axis); return; }
                                                       Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => {_GetPosFilters.NumOfFilters = PosFilters.NumOfFilters;}));
                                                       _GetPosFilters.StartUploading(Axis); };
             PosFilters.DownloadEndedEvent += (sender, args) => VelFilters.StartDownloading(Axis);
             VelFilters.DownloadEndedEvent += (sender, args) => _CalcFiltersSOM.SendMessage(Axis, "CalcFilters");
             _CalcFiltersSOM.ServiceEndedEvent += (object sender, SyvaZoEventArgs args) => Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => 
-                {BTN_WriteToController.Background = _ButtonBackground; EnableForULDL(true);}));
+                {BTN_WriteToController.Background = _ButtonBackground; EnableForULDL(true); DownloadEndedEvent?.Invoke("");}));
             
             _GetPosFilters.UploadEndedEvent += (sender, args) => Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
             {

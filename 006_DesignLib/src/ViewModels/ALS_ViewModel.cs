@@ -135,10 +135,10 @@ namespace DesignLib.ViewModels
         /// <summary>
         /// Refreshes the filter rows from the parameters tab's filters.
         /// </summary>
-        public void SetFiltersByControlParams(TuningLib.PIV.FiltersManager posFilters, TuningLib.PIV.FiltersManager velFilters)
+        public void SetFiltersByControlParams()
         {
-            PosFilters.SetFilterByControlParams(posFilters);
-            VelFilters.SetFilterByControlParams(velFilters);
+            PosFilters.SetFilterByControlParams(_ParamsTab.PosFilters);
+            VelFilters.SetFilterByControlParams(_ParamsTab.VelFilters);
         }
 
         private void RunOptimization()
