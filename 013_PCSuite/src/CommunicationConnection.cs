@@ -553,7 +553,7 @@ namespace PCSuite
 			switch (CBOX_CommType.SelectedIndex)
 			{
 				case 0:	//RS-232
-					tmpData.CommChannelType = CommType.RS232;
+					tmpData.CommChannelType = CommType.RS_232;
 					CANVAS_CAN_Params.Visibility = Visibility.Hidden;
 					CANVAS_Ethernet_Params.Visibility = Visibility.Hidden;
 					CANVAS_Simulation_Params.Visibility = Visibility.Hidden;
@@ -575,7 +575,7 @@ namespace PCSuite
 					LBL_ET_Type.Content = "(TCP/IP)";
 					break;
 				case 3:
-					tmpData.CommChannelType = CommType.Simulation;
+					tmpData.CommChannelType = CommType.Simulator;
 					CANVAS_CAN_Params.Visibility = Visibility.Hidden;
 					CANVAS_RS_Params.Visibility = Visibility.Hidden;
 					CANVAS_Ethernet_Params.Visibility = Visibility.Hidden;
@@ -768,7 +768,7 @@ namespace PCSuite
 			switch (CBOX_CommType.SelectedIndex)
 			{
 				case 0:	//RS-232
-					conn.CommChannelType = CommType.RS232;
+					conn.CommChannelType = CommType.RS_232;
 					int tmp;
 					// The RS-232 baud comes from the selected ComboBoxItem's content, and the port
 					// from the combo's text, so a re-added port name is kept.
@@ -851,7 +851,7 @@ namespace PCSuite
 
 			switch (data.CommChannelType)
 			{
-				case CommType.RS232:
+				case CommType.RS_232:
 					// Unknown baud rates fall back to the 115200 item, and a saved port that is
 					// not currently listed is added so it can be shown.
 					CBOX_RSBaud.SelectedIndex = FromRsBaudToIndex(data.Rs232_BaudRate);

@@ -489,7 +489,7 @@ namespace GeneralServices
 
 	/// <summary>
 	/// Lets SplitMessage and RemoveArrayIndex be called on a MnemonicHelper instance and on the
-	/// message itself as well as statically, and EqualsOIC on a string.
+	/// message itself as well as statically, and EqualsOIC / StartsWithOIC on a string.
 	/// </summary>
 	public static class MnemonicHelperExtensions
 	{
@@ -504,6 +504,8 @@ namespace GeneralServices
 		public static string RemoveArrayIndex(this string message) => MnemonicHelper.RemoveArrayIndex(message);
 
 		public static bool EqualsOIC(this string a, string b) => MnemonicHelper.EqualsOIC(a, b);
+
+		public static bool StartsWithOIC(this string s, string prefix) => MnemonicHelper.StartsWithOIC(s, prefix);
 	}
 
 	public class MnemonicHelper

@@ -94,7 +94,7 @@ namespace IdentificationLib
         /// True inside (-390,-240), (-30,120) or (330,570) degrees, with the bounds excluded. For
         /// example, 0 is inside, while -180 and 120 are not.
         /// </summary>
-        private static bool IsInversePhase(double p0)
+        internal static bool IsInversePhase(double p0)
         {
             return p0 > -390 && p0 < -240 ||
                    p0 > -30 && p0 < 120 ||

@@ -16,6 +16,12 @@ namespace IdentificationLib
         public List<double> HarmonicsQuality { get; }
         public List<double> NoiseQuality { get; }
 
+        /// <summary>
+        /// The first phase lies in an inverse band (IdentResult's test), so the feedback direction
+        /// is reversed.
+        /// </summary>
+        public bool InversedPhase => Phase != null && Phase.Count > 0 && IdentResult.IsInversePhase(Phase[0]);
+
         public IdentResults(List<double> frequency, List<double> gain, List<double> phase)
         {
             Frequency = frequency;

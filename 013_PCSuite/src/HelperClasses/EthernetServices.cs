@@ -5,6 +5,8 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Threading;
+using System.Windows;
+using SyvaZo.Services;
 
 namespace PCSuite.HelperClasses
 {
@@ -83,6 +85,60 @@ namespace PCSuite.HelperClasses
             }
         }
 
+
+        /// <summary>
+        /// The wired adapters that have an IPv4 address (only Preferred addresses when
+        /// preferredOnly); a lookup failure is reported in Error.
+        /// </summary>
+        public static ARPTools.EthernetLookupResults GetActiveEthernetAdapters(bool preferredOnly)
+        {
+            return ARPTools.GetInterNetworkEthernetInterfaces(preferredOnly);
+        }
+
+        /// <summary>
+        /// Gives the adapter the static address subnet.hostId with the mask, as SetStaticIP_IfNeed
+        /// does for the first adapter, and remembers its former address for
+        /// RevertIP_ChangeIfNeed. Returns an empty string on success, otherwise the reason.
+        /// </summary>
+        public static string SetStaticIPOnAdapter(ARPTools.LookupResult adapter, string subnet, int hostId, string mask)
+        {
+            string ipv4 = $"{subnet}.{hostId}";
+            try
+            {
+                IPAddress parsedIp;
+                if (!IPAddress.TryParse(ipv4, out parsedIp) || parsedIp.AddressFamily != AddressFamily.InterNetwork)
+                    throw new Exception("Invalid IP address");
+
+                NetworkInterface nic = adapter.Ipv4Interface;
+                var prevIP = nic.GetIPProperties().UnicastAddresses.FirstOrDefault(ip => ip.Address.AddressFamily == AddressFamily.InterNetwork);
+                string cmd = $"interface ip set address name=\"{nic.Name}\" static {parsedIp} {mask}";
+                var p = Process.Start(new ProcessStartInfo("netsh", cmd) { Verb = "runas", WindowStyle = ProcessWindowStyle.Hidden });
+                if (p == null)
+                    throw new Exception("Failed running 'netsh' utility");
+                if (!p.WaitForExit(5000))
+                    throw new Exception("Timeout");
+
+                _PrevIP_Nic = nic;
+                _PrevIP = prevIP;
+                return "";
+            }
+            catch (Exception e)
+            {
+                return e.Message;
+            }
+        }
+
+        /// <summary>
+        /// Opens the adapter window for the controller at deviceIp: when an adapter is already on
+        /// the subnet it only checks that the controller answers, otherwise the user picks the
+        /// adapter to set. True once the controller answers; false when the user closes it first.
+        /// </summary>
+        public static bool ShowAdapterSelectionWindow(string subnet, string deviceIp, Window owner)
+        {
+            bool isConfigured = GetActiveEthernetAdapters(true).IsSubnetSetOnAny(subnet + ".");
+            var wnd = new SetNetworkAdapterWindow(subnet, deviceIp, owner, isConfigured);
+            return wnd.ShowDialog() == true;
+        }
 
         /// <summary>
         /// Deletes the cached ARP entry for the address and returns without waiting for arp to

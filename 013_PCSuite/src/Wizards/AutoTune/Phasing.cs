@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Timers;
 using SyvaZo.Services;
+using ParamInfo = SyvaZo.Services.ParamInfo;
 using GeneralComms;
 using QualaTix;
 

@@ -113,7 +113,8 @@ namespace SyvaZo.Extensions
     /// </summary>
     public class SyvaZoRemoteFpgaInfo
     {
-        public int FPGAVersion { get; }
+        /// <summary>The version text as the file writes it (e.g. "1.234"), compared as text with the version read back.</summary>
+        public string FPGAVersion { get; }
         public int FPGASize { get; }
         public int UnitType { get; }
         public int UnitSubType { get; }
@@ -134,7 +135,7 @@ namespace SyvaZo.Extensions
                     d[line.Substring(0, c).Trim()] = line.Substring(c + 1).Trim();
             }
             int Int(string k) => d.TryGetValue(k, out var v) && int.TryParse(v, out int i) ? i : throw new Exception($"'{k}' is missing in {verFile}");
-            FPGAVersion = Int("FPGAVersion");
+            FPGAVersion = d.TryGetValue("FPGAVersion", out var fv) ? fv : throw new Exception($"'FPGAVersion' is missing in {verFile}");
             FPGASize = Int("FPGASize");
             UnitType = Int("UnitType");
             UnitSubType = Int("UnitSubType");
