@@ -24,6 +24,7 @@ using GeneralComms;
 using QualaTix;
 using SyvaZo.Services;
 using ConfigurationLib.Centrali;
+using ConfigurationLib.UserUnits;
 using System.Linq;
 
 namespace PCSuite
@@ -86,6 +87,7 @@ namespace PCSuite
                 new KeyValuePair<string, Func<IConfiguration>>("Basic Configuration", () => new Config_OperationMode()),
                 new KeyValuePair<string, Func<IConfiguration>>("Motor", () => new Config_Motor()),
                 new KeyValuePair<string, Func<IConfiguration>>("Feedbacks", () => new Config_Feedback()),
+                new KeyValuePair<string, Func<IConfiguration>>("User Units", () => new Config_UserUnits()),
                 new KeyValuePair<string, Func<IConfiguration>>("Motion Configuration", () => new Config_Move()),
                 new KeyValuePair<string, Func<IConfiguration>>("Protections: Position and Velocity", () => new Config_Safe_PosVel()),
                 new KeyValuePair<string, Func<IConfiguration>>("Protections: Power and Current", () => new Config_Safe_PowerCurrent()),

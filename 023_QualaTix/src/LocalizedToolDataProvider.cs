@@ -119,6 +119,7 @@ namespace QualaTix
                 { "Basic Configuration", new LocalizedToolData(MenuIcons.S_Config_Config, MenuIcons.S_Config_ConfigTT, "config") },
                 { "Motor", new LocalizedToolData(MenuIcons.S_Config_Motor, MenuIcons.S_Config_MotorTT, "motor") },
                 { "Feedbacks", new LocalizedToolData(MenuIcons.S_Config_Feedbacks, MenuIcons.S_Config_FeedbacksTT, "feedback") },          
+                { "User Units", new LocalizedToolData(MenuIcons.S_Config_UserUnits, MenuIcons.S_Config_UserUnits, "uunits") },
                 { "Motion Configuration", new LocalizedToolData(MenuIcons.S_Config_Move, MenuIcons.S_Config_MoveTT, "move") },
                 { "Protections: Position and Velocity", new LocalizedToolData(MenuIcons.S_Config_ProtPosVel, MenuIcons.S_Config_ProtPosVelTT, "protPosVel") },
                 { "Protections: Power and Current", new LocalizedToolData(MenuIcons.S_Config_ProtPwrCrnt, MenuIcons.S_Config_ProtPwrCrntTT, "protPwrCrnt") },
@@ -143,6 +144,7 @@ namespace QualaTix
                 { "Force Control", new LocalizedToolData(MenuIcons.S_TuneForce, MenuIcons.S_TuneForceTT, "force") },
                 { "Spring Compensation", new LocalizedToolData(MenuIcons.S_TuneSpring, MenuIcons.S_TuneSpringTT, "spring") },
                 { "Anomaly Detection", new LocalizedToolData(MenuIcons.S_TuneAnomaly, MenuIcons.S_TuneAnomalyTT, "anomaly") },  
+                { "Draw Control", new LocalizedToolData(MenuIcons.S_TuneDraw, MenuIcons.S_TuneDraw, "draw") },
                 
                 //Motions
                 { "Motions", new LocalizedToolData(MenuIcons.M_Motion, MenuIcons.M_MotionTT, "m_motion") },
