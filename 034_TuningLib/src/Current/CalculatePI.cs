@@ -9,7 +9,7 @@ namespace TuningLib.Current
 {
     public static class CalculatePI
     {
-        internal static ResultPI CalculateSafe(ParamsPI paramsPI)
+        public static ResultPI CalculateSafe(ParamsPI paramsPI)
         {
             // Line-to-line brushless values are halved to phase values; this changes the passed
             // object.
