@@ -22,6 +22,7 @@ using GeneralComms;
 using GeneralServices;
 using GeneralServices.Interfaces;
 using MotionLib;
+using MotionLib.CNC;
 using MotionLib.MultiAxes;
 using MotionLib.Vector;
 using QualaTix;

@@ -27,6 +27,7 @@ using System.Windows.Threading;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Text;
+using Encoder = FeedbackLib.ErrorMapping.Encoder;
 using PCSuiteCommons;
 
 namespace PCSuite
