@@ -29,6 +29,7 @@ using MotionLib;
 using MotionLib.CNC;
 using MotionLib.CNC.Converter;
 using MotionLib.CNC.Trajectory;
+using Helper_Seg = MotionLib.CNC.Segments.Helper_Seg;
 using MotionLib.MultiAxes;
 using QualaTix;
 using PCSuiteCommons;

@@ -698,11 +698,11 @@ namespace PCSuite
 
             if (direction < 0)
             {
-                vm.RangeFrom = Math.Max(vm.RangeFrom - offset, 0);
+                vm.RangeFrom = (int)Math.Max(vm.RangeFrom - offset, 0);
             }
             else
             {
-                vm.RangeFrom = Math.Min(vm.RangeFrom + offset, encoder.TableLength * encoder.PositionGap);
+                vm.RangeFrom = (int)Math.Min(vm.RangeFrom + offset, encoder.TableLength * encoder.PositionGap);
             }
 
             BuildTable(isInit3d: true, needValidate: true, resetRangeFrom: true);

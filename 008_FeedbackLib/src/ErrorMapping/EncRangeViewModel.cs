@@ -4,6 +4,7 @@
  */
 using System;
 using System.ComponentModel;
+using System.Windows.Input;
 
 namespace FeedbackLib.ErrorMapping
 {
@@ -56,6 +57,10 @@ namespace FeedbackLib.ErrorMapping
         /// Plain auto-property; changing it raises no PropertyChanged.
         /// </summary>
         public bool InvertChecked { get; set; }
+        /// <summary>
+        /// Moves the range by a page; the host sets it, its parameter is the direction ("-1" or "1").
+        /// </summary>
+        public ICommand FlipCommand { get; set; }
         #endregion
         #region - Events -
         public event PropertyChangedEventHandler PropertyChanged;

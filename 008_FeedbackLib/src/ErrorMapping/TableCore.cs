@@ -169,6 +169,15 @@ namespace FeedbackLib.ErrorMapping
 		}
 
 		/// <summary>
+		/// One list per column, column c written from start + c * colLen.
+		/// </summary>
+		public void SetValuesRange(int start, List<List<int>> columns, int colLen)
+		{
+			for (int c = 0; c < columns.Count; c++)
+				SetValuesRange(start + c * colLen, columns[c]);
+		}
+
+		/// <summary>
 		/// startIdx is used directly as a list index. Values are column-major within a layer: with
 		/// nRows 4 and nCols 3, layer 1, column 2 begins at startIdx + 12 + 8 = startIdx + 20.
 		/// </summary>

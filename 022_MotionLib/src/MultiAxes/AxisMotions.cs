@@ -18,6 +18,10 @@ namespace MotionLib.MultiAxes
         public Action UploadEndedEvent { get; set; }
         public Action DownloadEndedEvent { get; set; }
         public Action<string> ErrorEvent { get; set; }
+        /// <summary>
+        /// A field was edited since the last Refresh or Apply.
+        /// </summary>
+        public bool DataChanged { get; private set; }
 
         private readonly CommonCommands _CommonCommands = new CommonCommands { IsParamsOnly = true };
         private readonly MoveParams _MoveParams = new MoveParams();
@@ -53,10 +57,11 @@ namespace MotionLib.MultiAxes
 
         public AxisMotions()
         {
-            _DataControlsSync = new DataControlsSync("Multi axes motion");
-            _DataControlsSync.UploadEndedEvent += (s, e) => UploadEndedEvent?.Invoke();
+            _DataControlsSync = new DataControlsSync("Multi axes motion", () => DataChanged = true);
+            _DataControlsSync.UploadEndedEvent += (s, e) => { DataChanged = false; UploadEndedEvent?.Invoke(); };
             _DataControlsSync.DownloadEndedEvent += (s, e) =>
             {
+                DataChanged = false;
                 // A jog downloads its profile first and then starts the motion.
                 if (_IsPtp)
                     DownloadEndedEvent?.Invoke();
