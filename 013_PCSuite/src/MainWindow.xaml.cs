@@ -257,6 +257,29 @@ namespace PCSuite
                 ((BRALAZA.PanelConfig)tc.Tool).OnRequestToolNavigation = ChangeTool;
                 ((BRALAZA.PanelConfig)tc.Tool).OnRequestAxisChange = _AxisCombo.SetAxis;
             });
+            // The block-diagram editor downloads with the communications to itself, and sends
+            // signals to the charter and the graphic status window (there is one of it).
+            actions.Add("Draw Control", tc =>
+            {
+                Tuning_Draw draw = (Tuning_Draw)tc.Tool;
+                draw.ExclusiveCommsAccessRequested = () => SetExclusiveComms(true);
+                draw.ExclusiveCommsAccessRequestEnded = () => SetExclusiveComms(false);
+                draw.DCV.AddToFloatingChart = (chartIdx, ccc) =>
+                {
+                    OpenFloating("Charter");
+                    ((FloatingCharter)_FloatingWindows["Charter"]).AddToChartFromDraw(chartIdx, ccc);
+                };
+                draw.DCV.SetTrigger = ccc =>
+                {
+                    OpenFloating("Charter");
+                    ((FloatingCharter)_FloatingWindows["Charter"]).SetTriggerFromDraw(ccc);
+                };
+                draw.DCV.AddToFloatingGraphicStatus = (wndIdx, ccc) =>
+                {
+                    OpenFloating("Graphic Status");
+                    ((FloatingGraphicStatus)_FloatingWindows["Graphic Status"]).SetParamFromDraw(ccc);
+                };
+            });
             return actions;
         }
 
