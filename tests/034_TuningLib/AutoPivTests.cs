@@ -101,5 +101,25 @@ namespace Tests.TuningLib
             Assert.Single(grid.GetBestPointsByCost(Quality.Low));
             Assert.Equal(3, grid.GetBestPointsByCost(Quality.Ultra).Count);
         }
+
+        [Fact]
+        public void SearchConvergesOnlyWhenTheLastRunsStayWithinTheDelta()
+        {
+            var point = new ParamsGridPoint(new ParamsRun(new List<double> { 100 }));
+            foreach (var c in new[] { 5.0, 2.0, 1.0, 1.005, 0.998 })
+            {
+                var run = new ParamsRun(new List<double> { c });
+                run.SetCost(new Cost { TotalCost = c });
+                point.Add_NM_Run(run);
+            }
+
+            // The last three differ by 0.7%: within 1%, not within 0.5%; four runs reach back to 2.0.
+            Assert.False(point.CheckAndSetConvergence(3, 0.5));
+            Assert.False(point.CheckAndSetConvergence(4, 1));
+            Assert.False(point.Converged);
+            Assert.True(point.CheckAndSetConvergence(3, 1));
+            Assert.True(point.Converged);
+            Assert.Equal(0.998, point.GetMinCostRun().Costs.TotalCost);
+        }
     }
 }

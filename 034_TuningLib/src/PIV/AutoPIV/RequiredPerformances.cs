@@ -23,7 +23,6 @@ namespace TuningLib.PIV.AutoPIV
         /// <summary>A settling time that is not reached within this many recordings is taken as it stands.</summary>
         public const int MaxRecTimeFactor = 4;
 
-        private readonly OptimizationParams _OptParams;
         private string _Axis = "";
 
         private bool _MinJitterTuning;
@@ -57,9 +56,9 @@ namespace TuningLib.PIV.AutoPIV
         /// <summary>Position and current in minimal-jitter tuning; otherwise position, error and velocity.</summary>
         public int NumOfCharts => MinJitterTuning ? 2 : 3;
 
+        /// <summary>The requirements hold for whichever parameters are tuned, so optParams is not kept.</summary>
         public RequiredPerformances(OptimizationParams optParams)
         {
-            _OptParams = optParams;
         }
 
         public void TryValidate()
