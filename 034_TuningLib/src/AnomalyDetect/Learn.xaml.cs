@@ -142,6 +142,8 @@ namespace TuningLib.AnomalyDetect
 				cbox.Items.Clear();
 				for (int i = 1; i <= nCases; i++) cbox.Items.Add($"#{i}");
 			}
+			// The bounds always go to a slot; the upload then shows the controller's choice.
+			if (AnomDtctCnfg_11.SelectedIndex < 0 && nCases > 0) AnomDtctCnfg_11.SelectedIndex = 0;
 			JerkHandler.InitSmoothCombo(CBOX_Smooth, true);
 			ParamSelectM.Connect(axis);
 		}
