@@ -98,6 +98,8 @@ namespace DesignLib
             _Management.ActiveSetNameChangedEvent = name => TI_Sets.Header = "Design Sets (" + name + ")";
             _Management.RequestRefresh = _ => Recalculate();
             _ParamsTab.RecalculateTransformEvent = Recalculate;
+            _ParamsTab.UndoEvent = Recalculate;
+            _ParamsTab.RedoEvent = Recalculate;
             _ModelVM.ModelChangedEvent = Recalculate;
             _AlsVM.OptimizationEndedEvent = () => _AlsVM.CalculateCurrentCost();
             _TimeResponseVM.RecalculateGraphEvent = RecalculateTimeResponse;
