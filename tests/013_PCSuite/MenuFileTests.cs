@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.PortableExecutable;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using PCSuiteControls.Menus;
@@ -42,14 +44,22 @@ namespace Tests.MainProgram
             Assert.All(tools, t => Assert.NotNull(t.NameLocal));
             Assert.Contains(tools, t => t.Name == "Point to Point" && t.IsInitialFav);
 
+            // The pages derive from WPF types, which this test run doesn't load, so each class is
+            // looked up in its assembly's metadata (PCSuite when the entry names no assembly).
             Assembly pcSuite = typeof(PCSuite.HelperClasses.AxisComboBoxM).Assembly;
             foreach (ToolDescription t in tools.Where(t => t.PageClass != "NA"))
             {
-                System.Type type = string.IsNullOrEmpty(t.PageAssembly)
-                    ? pcSuite.GetType(t.PageClass)
-                    : System.Type.GetType(t.PageClass + "," + t.PageAssembly);
-                Assert.True(type != null, t.Name + " -> " + t.PageClass);
+                Assembly asm = string.IsNullOrEmpty(t.PageAssembly) ? pcSuite : Assembly.Load(t.PageAssembly);
+                Assert.True(TypeNames(asm).Contains(t.PageClass), t.Name + " -> " + t.PageClass);
             }
+        }
+
+        private static HashSet<string> TypeNames(Assembly asm)
+        {
+            using var pe = new PEReader(File.OpenRead(asm.Location));
+            MetadataReader md = pe.GetMetadataReader();
+            return md.TypeDefinitions.Select(h => md.GetTypeDefinition(h))
+                .Select(d => md.GetString(d.Namespace) + "." + md.GetString(d.Name)).ToHashSet();
         }
 
         [Fact]
