@@ -25,7 +25,12 @@ namespace FeedbackLib
       readonly DataControlsSync _DataControlsSync;
       private readonly List<MsgToControlArgs> _UploadCommands = new List<MsgToControlArgs>();
 
-      public Action EventTypeChanged { get; set; }
+      public Action OnEventTypeChanged { get; set; }
+      /// <summary>
+      /// Raised with the EventPulseRes read from the axis (0: width in us, 1: in ns), where the
+      /// controller has it.
+      /// </summary>
+      public Action<int> OnEventPulseResChanged { get; set; }
 
       public event SimpleEvent UploadEndedEvent;
       public event SimpleEvent ErrorEvent;
@@ -62,6 +67,7 @@ namespace FeedbackLib
       private readonly TextBox _EventOnTB = new TextBox();
       private readonly SmartIntTextBox _EncTypeSITB = new SmartIntTextBox();
       private readonly SmartIntTextBox _EncSinCosHWEnSITB = new SmartIntTextBox();
+      private readonly SmartIntTextBox _PulseResSITB = new SmartIntTextBox();
 
       private bool _EventTableSrcExists = false;
 
@@ -99,6 +105,7 @@ namespace FeedbackLib
          _EventOnTB.TextChanged += (s, e) => { TBOX_EventOn.Text = _EventOnTB.Text == "0" ? "Disabled" : "Enabled"; };
 
          _EncTypeSITB.DataChangedEvent += (x) => { SetSingleEnc(); };
+         _PulseResSITB.DataChangedEvent += (x) => OnEventPulseResChanged?.Invoke(_PulseResSITB.Value);
          SITB_BegPos.DataChangedEvent += SetSignInfo;
          SITB_Gap.DataChangedEvent += SetSignInfo;
          SITB_EndPos.DataChangedEvent += SetSignInfo;
@@ -118,6 +125,8 @@ namespace FeedbackLib
          if (LockEventSrc.LockSrcSupported)
             _UploadCommands.Add(EncSinCosHWEn_Args);
          AddCommandsNoEventOn(_UploadCommands);
+         if (CommAPIWrapper.MessagesContainer.Contains("EventPulseRes"))
+            _UploadCommands.Add(new MsgToControlArgs("EventPulseRes", _PulseResSITB) { DontDownload = true });
          _DataControlsSync.InitCommands(_UploadCommands, null);
 
          var statusCommands = new List<MsgToControlArgs>()
@@ -162,6 +171,11 @@ namespace FeedbackLib
          IsDataChanged = false;
       }
       // Plugin specific end.
+
+      public void AppendSnapshotParams(SnapshotParams p)
+      {
+         p.AppendParams(_UploadCommands);
+      }
 
       // Plugin specific start.
       public void RefreshAll()
@@ -276,7 +290,7 @@ namespace FeedbackLib
 
          SetSingleEnc();
 
-         EventTypeChanged?.Invoke();
+         OnEventTypeChanged?.Invoke();
       }
 
       private void SetSingleEnc()

@@ -133,6 +133,11 @@ namespace FeedbackLib
 
         #region Public methods
 
+        public void AppendSnapshotParams(SnapshotParams p)
+        {
+            p.AppendParams(_UploadCommands);
+        }
+
         public void Connect(string axis)
         {
             // Poulate lists of data transporters

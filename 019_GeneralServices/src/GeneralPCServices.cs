@@ -506,6 +506,8 @@ namespace GeneralServices
 		public static bool EqualsOIC(this string a, string b) => MnemonicHelper.EqualsOIC(a, b);
 
 		public static bool StartsWithOIC(this string s, string prefix) => MnemonicHelper.StartsWithOIC(s, prefix);
+
+		public static int ArrayIndex(this string message) => MnemonicHelper.ArrayIndex(message);
 	}
 
 	public class MnemonicHelper
