@@ -46,6 +46,10 @@ namespace Charter
 		public bool EPP_Supported { get; set; } = true;
 
 		public bool IsPlant => FrequencyResponseType?.StartsWith(FRT_Ident) == true;
+		/// <summary>
+		/// A force plant without the PIV loops (not "Plant Force PIV").
+		/// </summary>
+		public bool IsForce => FrequencyResponseType == FRT_ForceStr;
 		public bool IsForceAny => FrequencyResponseType == FRT_ForceStr || FrequencyResponseType == FRT_ForcePivStr;
 		public bool IsGantry => FrequencyResponseType?.Contains("Gantry") == true;
 		/// <summary>

@@ -181,12 +181,12 @@ namespace DesignLib
         /// </summary>
         internal ControlParams(Controller c, ControlParams cp)
         {
-            PosGain = c.Params.PosGain;
+            PosGain = c.PosGain;
             PosKi = ControlParamsHandler.PosKiSupported ? Math.Max(0, cp.PosKi) : 0;
             AccFFW = Math.Max(0, cp.AccFFW);
             VelFFW = Math.Max(0, cp.VelFFW);
-            VelGain = c.Params.VelGain;
-            VelKi = c.Params.VelKi;
+            VelGain = c.VelGain;
+            VelKi = c.VelKi;
             ForceGain = Math.Max(0, cp.ForceGain);
             ForceKi = Math.Max(0, cp.ForceKi);
             ForceFFW = Math.Max(0, cp.ForceFFW);

@@ -23,6 +23,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using TuningLib.PIV;
+using DesignControlSet = Charter.Design.DesignControlSet;
 
 namespace DesignLib
 {
@@ -130,7 +131,7 @@ namespace DesignLib
         /// <summary>
         /// The labels are cleared first, so switching scaling never leaves a stale hint, and any
         /// scaling other than the two handled leaves all labels empty. Only the displayed divisor
-        /// changes, never a field value; for example, PostrackDivided shows "/1000" beside position
+        /// changes, never a field value; for example, ZENTETOR shows "/1000" beside position
         /// gain and "/1000000" beside acceleration feed-forward.
         /// </summary>
         public void SetScaling(DesignControllerData.ScalingTypes scaling)
@@ -141,7 +142,7 @@ namespace DesignLib
             LBL_VelFFWScale.Content = "";
             LBL_VelGainScale.Content = "";
             LBL_VelKiScale.Content = "";
-            if (scaling == DesignControllerData.ScalingTypes.PostrackDivided)
+            if (scaling == DesignControllerData.ScalingTypes.ZENTETOR)
             {
                 LBL_PosGainScale.Content = string.Format("/{0}", 1000);
                 LBL_AccFFWScale.Content = string.Format("/{0}", 1000000);
@@ -149,7 +150,7 @@ namespace DesignLib
                 LBL_VelGainScale.Content = string.Format("/{0}", 1000);
                 return;
             }
-            if (scaling==DesignControllerData.ScalingTypes.PositionMapper)
+            if (scaling==DesignControllerData.ScalingTypes.OFR)
             {
                 LBL_PosGainScale.Content = string.Format("/{0}", 1000);
                 LBL_VelKiScale.Content = string.Format("/{0}", 1000);

@@ -59,6 +59,16 @@ namespace TuningLib.PIV
 
         public List<int> VelFiltDef { get; } = new List<int>();
 
+        /// <summary>
+        /// Whether the controller has the position-loop integrator; read like GantryMain.PosKiSup.
+        /// </summary>
+        public static bool PosKiSupported => CommAPIWrapper.MessagesContainer.GetDataFromMnemonic("PosKi")?.MaxValue > 0;
+
+        /// <summary>
+        /// Whether the controller has the force loop's position feed-forward.
+        /// </summary>
+        public static bool ForceFFWPSupported => CommAPIWrapper.MessagesContainer.GetDataFromMnemonic("ForceFFWP")?.MaxValue > 0;
+
         #endregion Properties-
         //-
 
