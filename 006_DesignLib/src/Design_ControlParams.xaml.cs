@@ -23,6 +23,10 @@ namespace DesignLib
         public Action RecalculateTransformEvent { get; set; }
         public Action UndoEvent { get; set; }
         public Action RedoEvent { get; set; }
+        /// <summary>
+        /// Raised when a write to the controller has ended: empty on success, else why not.
+        /// </summary>
+        public Action<string> DownloadEndedEvent { get; set; }
 
         public string Axis { get; set; }
         public bool IsDataChanged { get; private set; }
@@ -683,14 +687,14 @@ namespace DesignLib
                 EnableForULDL(true);
             };
 
-            _ControlParamsDownloader.OnDone += (err) => { if (!string.IsNullOrEmpty(err)) EnableForULDL(true); else _GetMotorOnSOM.SendMessage(Axis, "MotorOn"); } ;
+            _ControlParamsDownloader.OnDone += (err) => { if (!string.IsNullOrEmpty(err)) { EnableForULDL(true); DownloadEndedEvent?.Invoke(err); } else _GetMotorOnSOM.SendMessage(Axis, "MotorOn"); } ;
             _GetMotorOnSOM.ServiceEndedEvent += (object sender, SyvaZoEventArgs args) => { if (args.MsgReceived == "0") { PosFilters.StartDownloading(Axis); return; }
                                                       Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => {_GetPosFilters.NumOfFilters = PosFilters.NumOfFilters;}));
                                                       _GetPosFilters.StartUploading(Axis); };
             PosFilters.DownloadEndedEvent += (sender, args) => VelFilters.StartDownloading(Axis);
             VelFilters.DownloadEndedEvent += (sender, args) => _CalcFiltersSOM.SendMessage(Axis, "CalcFilters");
             _CalcFiltersSOM.ServiceEndedEvent += (object sender, SyvaZoEventArgs args) => Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => 
-                {BTN_WriteToController.Background = _ButtonBackground; EnableForULDL(true);}));
+                {BTN_WriteToController.Background = _ButtonBackground; EnableForULDL(true); DownloadEndedEvent?.Invoke("");}));
             
             _GetPosFilters.UploadEndedEvent += (sender, args) => Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
             {
@@ -703,6 +707,7 @@ namespace DesignLib
                 {
                     ModalDialogHandler.Instance.Show(ParamsStr, "'" + Axis + "'" + AxisHelper.AxisPostfix + " motor is ON\nFilter parameters NOT downloaded to controller.");
                     EnableForULDL(true);
+                    DownloadEndedEvent?.Invoke("Motor is ON: filter parameters not downloaded");
                 }
             }));
 
@@ -717,6 +722,7 @@ namespace DesignLib
                     ModalDialogHandler.Instance.Show(ParamsStr, "'" + Axis + "'" + AxisHelper.AxisPostfix + " motor is ON\nFilter parameters NOT downloaded to controller.");
                 }
                 EnableForULDL(true);
+                DownloadEndedEvent?.Invoke(AreFiltersTheSame(_GetVelFilters, VelFilters) ? "" : "Motor is ON: filter parameters not downloaded");
             }));
         }
 

@@ -41,6 +41,10 @@ namespace TuningLib.Current
         /// Raised before anything is sent, so that a running current command is stopped first.
         /// </summary>
         public event Action RequestDisableCommand;
+        /// <summary>
+        /// The measurement's recording, once uploaded.
+        /// </summary>
+        public event Action<RecUploadResult> RecordingUploaded;
 
         public string Axis { get; set; }
         public bool MeasureInProgress { get; private set; }
@@ -125,9 +129,23 @@ namespace TuningLib.Current
             if (_Tuning != null) _Tuning.BTN_Measure.IsEnabled = true;
         }
 
+        /// <summary>
+        /// Without a connection no reply can come, so a running measurement ends here.
+        /// </summary>
         public void Disconnect()
         {
-            if (MeasureInProgress) CancelMeasure = true;
+            if (MeasureInProgress)
+            {
+                _RecTimeout.Stop();
+                _WaitRec.Stop();
+                _Upload.Stop();
+                _GetPrereq.Stop();
+                _SendStart.Stop();
+                _SendStop.Stop();
+                _Error = Local.Error_MeasureCanceled;
+                Completed();
+            }
+            if (_Tuning != null) _Tuning.BTN_Measure.IsEnabled = false;
         }
 
         /// <summary>
@@ -213,6 +231,7 @@ namespace TuningLib.Current
         private void Uploaded(RecUploadResult res)
         {
             if (CancelMeasure) { Finish(Local.Error_MeasureCanceled); return; }
+            RecordingUploaded?.Invoke(res);
             var time = res.Lines.FirstOrDefault(l => l.Title == "Recording Time");
             var va = res.Lines.FirstOrDefault(l => l.Title == Axis + "Va");
             var ia = res.Lines.FirstOrDefault(l => l.Title == Axis + "Ia");
@@ -253,6 +272,11 @@ namespace TuningLib.Current
             _WaitRec.Stop();
             _Upload.Stop();
             _Error = error;
+            if (!CommAPIWrapper.Instance.IsConnected)
+            {
+                Completed();
+                return;
+            }
             _SendStop.Send(new List<string> { Axis + "InjectType=0", Axis + "MotorOn=0" });
         }
 
