@@ -49,10 +49,8 @@ namespace DesignLib
         private readonly DataControlsDL _ControlParamsDownloader = new DataControlsDL();
         private readonly APISendWrapper _GetMotorOnSOM = new APISendWrapper(true);
         private readonly APISendWrapper _CalcFiltersSOM = new APISendWrapper(true);
-        private readonly FiltersManager _GetPosFilters = new FiltersManager(true);
-        private readonly FiltersManager _GetVelFilters = new FiltersManager(false);
-        internal readonly FiltersManager PosFilters = new FiltersManager(true);
-        internal readonly FiltersManager VelFilters = new FiltersManager(false);
+        private readonly FiltersManager _GetPosFilters = new FiltersManager { IsPosition = true };
+        private readonly FiltersManager _GetVelFilters = new FiltersManager { IsPosition = false };
 
         public Design_ControlParams()
         {
@@ -85,10 +83,10 @@ namespace DesignLib
             _ParamsCanvases = new List<Canvas> { CANVAS_PosGain, CANVAS_AccFFW, CANVAS_VelFFW, CANVAS_VelGain, CANVAS_VelKi };
 
             InitControlParams();
-            CC_PosFilters.Content = PosFilters;
-            CC_VelFilters.Content = VelFilters;
+            PosFilters.IsPosition = true;
             PosFilters.DataChangedEvent += DataChanged;
             PosFilters.RecalculateTransformEvent += SaveParamsAndInvokeRecalcEvent;
+            VelFilters.IsPosition = false;
             VelFilters.DataChangedEvent += DataChanged;
             VelFilters.RecalculateTransformEvent += SaveParamsAndInvokeRecalcEvent;
             FiltersPosRB.IsChecked = true;
