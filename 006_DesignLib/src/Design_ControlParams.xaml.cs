@@ -49,8 +49,10 @@ namespace DesignLib
         private readonly DataControlsDL _ControlParamsDownloader = new DataControlsDL();
         private readonly APISendWrapper _GetMotorOnSOM = new APISendWrapper(true);
         private readonly APISendWrapper _CalcFiltersSOM = new APISendWrapper(true);
-        private readonly FiltersManager _GetPosFilters = new FiltersManager { IsPosition = true };
-        private readonly FiltersManager _GetVelFilters = new FiltersManager { IsPosition = false };
+        private readonly FiltersManager _GetPosFilters = new FiltersManager(true);
+        private readonly FiltersManager _GetVelFilters = new FiltersManager(false);
+        internal readonly FiltersManager PosFilters = new FiltersManager(true);
+        internal readonly FiltersManager VelFilters = new FiltersManager(false);
 
         public Design_ControlParams()
         {
@@ -83,10 +85,10 @@ namespace DesignLib
             _ParamsCanvases = new List<Canvas> { CANVAS_PosGain, CANVAS_AccFFW, CANVAS_VelFFW, CANVAS_VelGain, CANVAS_VelKi };
 
             InitControlParams();
-            PosFilters.IsPosition = true;
+            CC_PosFilters.Content = PosFilters;
+            CC_VelFilters.Content = VelFilters;
             PosFilters.DataChangedEvent += DataChanged;
             PosFilters.RecalculateTransformEvent += SaveParamsAndInvokeRecalcEvent;
-            VelFilters.IsPosition = false;
             VelFilters.DataChangedEvent += DataChanged;
             VelFilters.RecalculateTransformEvent += SaveParamsAndInvokeRecalcEvent;
             FiltersPosRB.IsChecked = true;
