@@ -34,6 +34,7 @@ namespace TuningLib.PIV
         public Action DataChangedEvent { get; set; }
         public Action RecalculateTransformEvent { get; set; }
 
+        public bool IsPosition { get; }
         public bool IsDataChanged { get; set; }
         private readonly List<Filter> _Filters = new List<Filter>();
         private readonly DataControlsDL _Downloader = new DataControlsDL();
@@ -42,51 +43,16 @@ namespace TuningLib.PIV
         private string _Axis; // current filter only
         private int _CurrentUploadedFilter;
 
-        /// <summary>
-        /// Setting it builds the filter rows of that kind, position or velocity; the design page
-        /// sets it after the default constructor.
-        /// </summary>
-        public bool IsPosition
-        {
-            get => _IsPosition;
-            set
-            {
-                _IsPosition = value;
-                CreateFilters(value ? FilterTypes.Pos : FilterTypes.Vel);
-            }
-        }
-        private bool _IsPosition;
+        public FiltersManager(bool isPosition) : this(isPosition ? FilterTypes.Pos : FilterTypes.Vel) { }
 
-        public FiltersManager()
+        public FiltersManager(FilterTypes type)
         {
             InitializeComponent();
+            IsPosition = type == FilterTypes.Pos;
 
-            // A finished download means the drive matches the GUI, so the changed flag is cleared.
-            _Downloader.OnDone += _ =>
-            {
-                IsDataChanged = false; 
-                DownloadEndedEvent?.Invoke(this, new SimpleEvent_EventArgs());
-            };
-        }
-
-        public FiltersManager(bool isPosition) : this()
-        {
-            IsPosition = isPosition;
-        }
-
-        public FiltersManager(FilterTypes type) : this()
-        {
-            _IsPosition = type == FilterTypes.Pos;
-            CreateFilters(type);
-        }
-
-        private void CreateFilters(FilterTypes type)
-        {
-            SP_Filters.Children.Clear();
-            _Filters.Clear();
             for (var i = 0; i < MaxNumOfFilters; ++i)
             {
-                var filter = new Filter(type, i) { Visibility = i < _NumOfFilters ? Visibility.Visible : Visibility.Hidden };
+                var filter = new Filter(type, i) { Visibility = Visibility.Hidden };
                 filter.DataChangedEvent += InvokeDataChangedEvent;
                 filter.ApplyRequestedEvent += () => RecalculateTransformEvent?.Invoke();
                 filter.ErrorEvent += (s, e) => ErrorEvent?.Invoke(s, e);
@@ -95,6 +61,13 @@ namespace TuningLib.PIV
                 SP_Filters.Children.Add(filter);
                 _Filters.Add(filter);
             }
+
+            // A finished download means the drive matches the GUI, so the changed flag is cleared.
+            _Downloader.OnDone += _ =>
+            {
+                IsDataChanged = false; 
+                DownloadEndedEvent?.Invoke(this, new SimpleEvent_EventArgs());
+            };
         }
 
         /// <returns>Returns empty string if all filters are ok. Otherwise returns PVA type + error message</returns>
