@@ -67,6 +67,8 @@ namespace TuningLib.PIV
             ToolType = toolType;
             bool gantry = toolType == MainToolType.Types.Gantry || toolType == MainToolType.Types.FloatingGantry;
             MainTool = gantry ? new GantryMain(toolType) : (IMainToolPIV)new PIVMain();
+            if (MainTool is GantryMain gantryMain)
+                gantryMain.BTN_SetDataRec.Command = new CommandSetDataRecSetup(this);
             Scheduling = new SchedulingMain(toolType) { SchedulingModeChanged = index => MainTool.SetSchedulingMode(index) };
 
             MainTool.UploadEndedEvent += StepEnded;
