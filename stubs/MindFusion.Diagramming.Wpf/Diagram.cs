@@ -2,7 +2,8 @@
 // undo history, events and XML persistence, written for this project from its callers. Items added
 // or removed through the collections raise ItemAdded/ItemRemoved; commands run through
 // ExecuteCommand are kept for Undo/Redo; SaveToXml/LoadFromXml write and read the stand-in's own
-// XML layout (each item's class and the values its SaveToXml writes).
+// XML layout (each item's class and the values its SaveToXml writes). A node dropped from a
+// NodeListView is cloned and added as a created node.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -232,6 +233,25 @@ namespace MindFusion.Diagramming.Wpf
                     Links.Remove(l);
             }
             ItemRemoved?.Invoke(this, new ItemEventArgs(item));
+        }
+
+        /// <summary>
+        /// A node dragged from a NodeListView: a clone of it, centred on the drop point, is offered
+        /// to NodeCreating and, unless cancelled, added and reported through NodeCreated.
+        /// </summary>
+        protected override void OnDrop(DragEventArgs e)
+        {
+            base.OnDrop(e);
+            if (!(e.Data.GetData(typeof(DiagramNode)) is DiagramNode prototype)) return;
+            var node = (DiagramNode)prototype.Clone(false);
+            var p = AlignPointToGrid(e.GetPosition(this));
+            node.Bounds = new Rect(p.X - node.Bounds.Width / 2, p.Y - node.Bounds.Height / 2, node.Bounds.Width, node.Bounds.Height);
+            var creating = new NodeValidationEventArgs(node);
+            NodeCreating?.Invoke(this, creating);
+            if (creating.Cancel) return;
+            Nodes.Add(node);
+            NodeCreated?.Invoke(this, new NodeEventArgs(node));
+            e.Handled = true;
         }
 
         public void ExecuteCommand(Command command)

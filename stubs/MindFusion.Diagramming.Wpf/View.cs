@@ -1,6 +1,7 @@
 // Stand-in for the MindFusion WPF diagramming library: DiagramView, behaviours, commands and event
 // arguments, written for this project from its callers. The view is a content control that shows
 // its Diagram and keeps zoom and scroll values; behaviours and commands hold what their callers set.
+// NodeListView is a list box whose selected node can be dragged onto a Diagram.
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -190,5 +191,13 @@ namespace MindFusion.Diagramming.Wpf
 
         public static void SetLabel(DependencyObject node, string label) => node.SetValue(LabelProperty, label);
         public static string GetLabel(DependencyObject node) => (string)node.GetValue(LabelProperty);
+
+        /// <summary>Moving the mouse with the left button down drags the selected node; a Diagram it is dropped on adds a clone of it.</summary>
+        protected override void OnMouseMove(System.Windows.Input.MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            if (e.LeftButton == System.Windows.Input.MouseButtonState.Pressed && SelectedItem is DiagramNode node)
+                DragDrop.DoDragDrop(this, new DataObject(typeof(DiagramNode), node), DragDropEffects.Copy);
+        }
     }
 }
