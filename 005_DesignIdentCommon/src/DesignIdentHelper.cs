@@ -1,6 +1,7 @@
 using AlgorithmsWrapper;
 using Charter;
 using DesignIdentCommon.Models;
+using PCSuiteCommons;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -175,6 +176,41 @@ namespace DesignIdentCommon
             // already holds the grid-only data.
             nicholsGraph.Lines.InsertRange(0, GraphsHandler.Instance[graphParent].Lines);
             return true;
+        }
+
+        /// <summary>
+        /// The Nichols cursor readout over the curves AppendNicholsDataToGridGraph built in
+        /// nicholsGraphParent: each holds the gain with its phase line as X axis, and its frequency
+        /// line is named as it is with "Frequency" for "Nichols".
+        /// </summary>
+        public static string GetNicholsStatusText(string nicholsGraphParent, double phase, double gain)
+        {
+            var g = GraphsHandler.Instance.Contains(nicholsGraphParent) ? GraphsHandler.Instance[nicholsGraphParent] : null;
+            var curves = g?.Charts?.FirstOrDefault()?.ChartLines.Where(l => !l.Title.Contains("grid") && l.XAxis != null)
+                .Select(l => (Freq: g.Lines.FirstOrDefault(d => d.Title == l.Title.Replace(ChartData.NicholsStr, "Frequency"))?.Data, Gain: l.Data, Phase: l.XAxis.Data))
+                .Where(c => c.Freq != null);
+            return GetNicholsStatusText(curves ?? Enumerable.Empty<(List<double>, List<double>, List<double>)>(), phase, gain);
+        }
+
+        /// <summary>
+        /// The cursor's phase and gain and the frequency of the curves' point nearest to it (in
+        /// degrees and dB); without any point, the phase and gain alone.
+        /// </summary>
+        public static string GetNicholsStatusText(IEnumerable<(List<double> Freq, List<double> Gain, List<double> Phase)> curves, double phase, double gain)
+        {
+            var text = "Phase=" + phase.ToHumanDisplay() + ", Gain=" + gain.ToHumanDisplay();
+            double nearest = double.MaxValue, freq = double.NaN;
+            foreach (var c in curves)
+                for (var i = 0; i < Math.Min(c.Freq.Count, Math.Min(c.Gain.Count, c.Phase.Count)); i++)
+                {
+                    var d = (c.Phase[i] - phase) * (c.Phase[i] - phase) + (c.Gain[i] - gain) * (c.Gain[i] - gain);
+                    if (d < nearest)
+                    {
+                        nearest = d;
+                        freq = c.Freq[i];
+                    }
+                }
+            return double.IsNaN(freq) ? text : text + ", Freq=" + freq.ToHumanDisplay() + " Hz";
         }
 
         /// <summary>

@@ -61,6 +61,13 @@ namespace DesignLib
         private string _Axis;
         private bool _IsOffline;
 
+        static Design_Main()
+        {
+            // The Nichols chart's cursor readout (asked for by the chart) comes from the design's
+            // Nichols curves.
+            DesignRidersBridge.FrequencyGetter.GetNicholsStatusText = (phase, gain) => DesignIdentHelper.GetNicholsStatusText(ChartData.NicholsGP, phase, gain);
+        }
+
         public Design_Main()
         {
             InitializeComponent();

@@ -4,7 +4,8 @@
  * Connect/Disconnect and auto-connect), the axis selector with its per-controller history, the
  * snapshot manager, the floating windows and the status strip. Connecting starts with the
  * communication server and the controller, then connects the tool, the snapshots, the status
- * strip and every open floating window on the selected axis.
+ * strip and every open floating window on the selected axis. The charter floating window is
+ * disabled while the tool shown holds its own recorder viewer, unless it overrides.
  */
 using System;
 using System.Collections.Generic;
@@ -93,7 +94,7 @@ namespace PCSuite
             {
                 { "Algorithms Statuses", () => new FloatingAlgsStats() { RequestToolNavigation = NavigateTo } },
                 { "Aux", () => new FloatingAux() },
-                { "Charter", () => new FloatingCharter() },
+                { "Charter", () => new FloatingCharter() { RequestOverrideDataRec = OverrideDataRec, RequestRecordingDataFilePath = CurrentToolDataRecFile } },
                 { "Digital Inputs", () => new FloatingDIn() },
                 { "Digital Outputs", () => new FloatingDOut() },
                 { "Data Logger", () => new FloatingDataLogger() },
@@ -358,6 +359,7 @@ namespace PCSuite
             CBOX_Axis.Visibility = tc.BaseInterface.DoShowAxisCombo() ? Visibility.Visible : Visibility.Collapsed;
             SP_GeneralButtons.Visibility = tc.BaseInterface.DoShowGeneralButtons() ? Visibility.Visible : Visibility.Collapsed;
             _Snapshots.SetActiveTool(tc);
+            UpdateCharterIsEnabled();
             WebHelper.InitializeApplicationNotes(BTN_AppNotes, tc.Description.Name);
             if (CommAPIWrapper.Instance.IsConnected && tc.BaseInterface.IsAllowedConnected())
             {
@@ -397,6 +399,10 @@ namespace PCSuite
                 _FloatingWindows.Add(name, fw);
             }
             Window wnd = (Window)fw;
+            if (fw is FloatingCharter)
+            {
+                UpdateCharterIsEnabled();
+            }
             wnd.Show();
             wnd.Activate();
             if (CommAPIWrapper.Instance.IsConnected && !(fw.NotForSingleAxis && CommAPIWrapper.IdentityContainer.NumberOfAxes == 1))
@@ -414,6 +420,56 @@ namespace PCSuite
             {
                 page.RefreshAll();
             }
+        }
+
+        /// <summary>
+        /// The recording tool shown now when it holds its own recorder viewer in its current view,
+        /// else null.
+        /// </summary>
+        private IRecordingTool RecorderHoldingTool()
+        {
+            ToolContainer tc = _Navigator?.CurrentTool;
+            return tc?.GraphicViewer != null && tc.Tool is IRecordingTool rt && rt.IsGraphicControlEnabledInCurrentView() ? rt : null;
+        }
+
+        /// <summary>
+        /// The charter is disabled while the tool shown holds the recorder, unless it overrides;
+        /// the tool then has its viewer back.
+        /// </summary>
+        private void UpdateCharterIsEnabled()
+        {
+            if (!_FloatingWindows.TryGetValue("Charter", out IFloatingWindow fw) || ((FloatingCharter)fw).IsOverriding)
+            {
+                return;
+            }
+            IRecordingTool rt = RecorderHoldingTool();
+            ((FloatingCharter)fw).SetIsEnabled(rt == null);
+            rt?.ForfeitGraphicControl(false);
+        }
+
+        /// <summary>
+        /// The charter's Override: the tool holding the recorder gives up its viewer.
+        /// </summary>
+        private bool OverrideDataRec()
+        {
+            IRecordingTool rt = RecorderHoldingTool();
+            rt?.ForfeitGraphicControl(true);
+            return rt != null;
+        }
+
+        /// <summary>
+        /// The charter's "Take from built-in tool": the current tool's recorder settings file, saved
+        /// now; null when it has none.
+        /// </summary>
+        private string CurrentToolDataRecFile()
+        {
+            var gv = _Navigator.CurrentTool?.GraphicViewer;
+            if (gv == null)
+            {
+                return null;
+            }
+            gv.SaveCurrentSettingsToDefaultFile();
+            return File.Exists(gv.FatherPageNameForDefaultDataRecSettingsFile) ? gv.FatherPageNameForDefaultDataRecSettingsFile : null;
         }
 
         private void RefreshMUI()

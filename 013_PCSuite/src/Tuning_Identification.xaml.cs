@@ -2,7 +2,8 @@
  * The "Frequency response" tool: the identification setup of IdentificationLib and the run that
  * measures the axis' frequency response. Start builds the setup from the page, checks the
  * identification prerequisites and runs RunIdentification; its progress goes to IdentStatusesViewModel and
- * the results are written to an identification (.afr) file.
+ * the results are written to an identification (.afr) file. The setup's Save All, Load All and
+ * Load Defaults go through IdentRunViewModel (.ais files).
  */
 using System;
 using System.Collections.Generic;
@@ -21,6 +22,7 @@ namespace PCSuite
         private readonly RunIdentification _Run = new RunIdentification();
         private readonly IdentStatusesViewModel _Statuses = new IdentStatusesViewModel();
         private readonly GetIdentPrereqs _Prereqs = new GetIdentPrereqs(false);
+        private readonly IdentRunViewModel _SetupFileVM = new IdentRunViewModel(new IdentSetup(new IdentState(new List<GeneralLed>())));
         private IdentSetup _Setup;
         private string _Axis;
 
@@ -35,6 +37,20 @@ namespace PCSuite
             _Run.OnIdentificationEnded = OnIdentificationEnded;
             _Prereqs.ServiceEndedEvent = () => Dispatcher.Invoke(GotPrereqs);
             _Prereqs.ErrorEvent = err => Dispatcher.Invoke(() => { TBLOCK_Result.Text = err; SetRunning(false); });
+            // Save All writes what the setup view holds as an .ais file; what Load All or Load
+            // Defaults brings shows in the view.
+            CTRL_Setup.SaveSetupDataEvent = () =>
+            {
+                _SetupFileVM.Setup.SetSetupData(CTRL_Setup.GetSetupData(), CTRL_Setup.GetProtectionsData());
+                _SetupFileVM.SaveParams();
+            };
+            CTRL_Setup.LoadSetupDataEvent = _SetupFileVM.LoadParams;
+            CTRL_Setup.LoadDefaultSetupDataEvent = () => _SetupFileVM.LoadDefaults(true);
+            _SetupFileVM.PropertyChanged += (s, e) =>
+            {
+                CTRL_Setup.SetSetupData(_SetupFileVM.Setup.General);
+                CTRL_Setup.SetProtectionsData(_SetupFileVM.Setup.Protections);
+            };
             SetRunning(false);
             IsEnabled = false;
         }
