@@ -95,7 +95,7 @@ namespace Tests.Configuration
 
     /// <summary>
     /// The discrete I/O parameters as the page writes them back, through the client library
-    /// connected to the simulator (the parameter database has BiDirConfig and UserPWM, no
+    /// connected to the simulator (the parameter database has BiDirConfig, UserPWM and
     /// DInLogHigh; the stand-in controller is no remote-unit master).
     /// </summary>
     [Collection("loopback server")]
@@ -116,7 +116,7 @@ namespace Tests.Configuration
                 p.DOutMode.AddRange(new[] { 12, 13 });
                 Assert.Equal(new[]
                 {
-                    "BDInLog=1", "BDInFilt=2", "BDOutPort=3", "BDOutLog=4", "BDOutType=5", "BBiDirConfig=6",
+                    "BDInLog=1", "BDInFilt=2", "BDOutPort=3", "BDOutLog=4", "BDOutType=5", "BBiDirConfig=6", "BDInLogHigh=0",
                     "BUserPWMDiv=7", "BUserPWM[1]=8", "BUserPWM[2]=9", "BDInMode[1]=11", "BDOutMode[1]=12", "BDOutMode[2]=13"
                 }, p.GetAssignemts("B"));
             }

@@ -28,7 +28,11 @@ namespace Tests.GeneralComms
 
         public static void Connect(string extraParLines = "")
         {
-            LoopbackServer.WithSimulator(File.ReadAllText(RepoFile("stubs/controller.par")) + "\n" + extraParLines);
+            // The Simulator appends repeated names, so the stand-in's lines for the names a test sets are left out.
+            string Name(string line) => line.Split('=', '[')[0].Trim().ToLowerInvariant();
+            var set = extraParLines.Split('\n').Select(Name).ToHashSet();
+            var stand = File.ReadAllLines(RepoFile("stubs/controller.par")).Where(l => l.TrimStart().StartsWith("//") || !set.Contains(Name(l)));
+            LoopbackServer.WithSimulator(string.Join("\n", stand) + "\n" + extraParLines);
             var res = CommAPIWrapper.Instance.Connect(new ConnectionData { Name = "sim", CommChannelType = ChannelType.Simulator }, false);
             Assert.Equal(ConnectResult.Success, res);
         }

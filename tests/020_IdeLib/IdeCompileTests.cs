@@ -119,6 +119,15 @@ namespace Tests.IdeLib
             res.WriteLowLevelFiles(cup, cupb, "1.0.0");
             Assert.StartsWith(res.Header, File.ReadAllText(cup));
             Assert.True(new FileInfo(cupb).Length > res.BinBody.Length);
+
+            // the program-event and remote-CAN statements, which ProjectFile turns into controller assignments and commands
+            res = CompileTemplate("configprogevent(1, APos, 2, 1000, 255)\r\nenableprogevent(1)\r\ndisableprogevent(1)\r\n" +
+                                  "enableprogeventglobal()\r\ndisableprogeventglobal()\r\nremoteCANassign(&AVel, 20)\r\n" +
+                                  "AAbsTrgt = remoteCANinquire(&AVel)\r\nremoteCANcommand(&ABegin)");
+            messages = Tests.UplCompiler.ControllerKeywords.SplitBinaryBody(res.BinBody);
+            Assert.Equal(res.Body.Count, messages.Count);
+            Assert.All(messages, m => Assert.NotEmpty(m));
+            Assert.Contains(res.Body, l => l.StartsWith("ARemoteCANSend"));
         }
 
         [Fact]
