@@ -25,7 +25,7 @@ namespace DataRecLib.Views
             CBOX_Type.ItemsSource = Enumerable.Range(0, NumOfTriggerTypes).Select(Charter.About.TriggerType.GetTriggerTypeStr).ToList();
             CBOX_Suggest.ItemsSource = Suggestions;
             DataContextChanged += (s, e) =>
-                CC_Parameter.Content = e.NewValue is TriggerM trigger ? new ParameterSelectionVM(trigger.TriggerParameterSelectionM) : null;
+                PS_Parameter.DataContext = e.NewValue is TriggerM trigger ? new ParameterSelectionVM(trigger.TriggerParameterSelectionM) : null;
         }
     }
 }
