@@ -117,6 +117,7 @@ namespace PCSuiteControls.ListManager
             foreach (object item in removed)
                 ItemRemoved?.Invoke(item);
             OnPropertyChanged(nameof(ListSelectedIndex));
+            OnPropertyChanged(nameof(ListSelectedItem));
             SelectedItemChanged?.Invoke(null);
         }
 

@@ -1,4 +1,3 @@
-using System.Windows;
 using System.Windows.Controls;
 
 namespace TesterLib.Views
@@ -26,8 +25,6 @@ namespace TesterLib.Views
         }
 
         private void OnSelected(object item) => GRID_Test.DataContext = item;
-
-        private void BTN_Add_OnClick(object sender, RoutedEventArgs e) => ((TestsSetup)DataContext).ListManagerM.AddItem();
 
         /// <summary>Progress of a sinusoid identification, fed by the runner.</summary>
         public IdentificationLib.BasicIdent.IdentStatusesViewModel StatusesVM { get; } = new IdentificationLib.BasicIdent.IdentStatusesViewModel();

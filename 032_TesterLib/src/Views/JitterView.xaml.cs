@@ -1,4 +1,3 @@
-using System.Windows;
 using System.Windows.Controls;
 
 namespace TesterLib.Views
@@ -26,7 +25,5 @@ namespace TesterLib.Views
         }
 
         private void OnSelected(object item) => GRID_Test.DataContext = item;
-
-        private void BTN_Add_OnClick(object sender, RoutedEventArgs e) => ((TestsSetup)DataContext).ListManagerM.AddItem();
     }
 }
