@@ -33,6 +33,10 @@ namespace PCSuite
 
 			CC_Info.Content = this._WebBrowser;
 			this._WebBrowser.Navigate("http://www.cynevex.example/PC%20Suite%20News?Clean=1");
+			TAB_Info.AddButton(WebStr);
+			TAB_Info.AddButton(ReadmeStr);
+			// Opens on the tab saved by TAB_Info_Clicked, the news by default.
+			TAB_Info.ClickButton(SettingsHandler.Instance.GetSettingsDataSetDefaultOnFail(LastTabStr, WebStr));
 		}
 
 		#region readmeHandling
