@@ -1,6 +1,7 @@
 /*
  * The "Frequency response" tool: the identification setup of IdentificationLib and the run that
- * measures the axis' frequency response. Start builds the setup from the page, checks the
+ * measures the axis' frequency response. Start runs the setup the page holds (what Load All read,
+ * the closed-loop and transfer-function choices) with the view's general setup and protections, checks the
  * identification prerequisites and runs RunIdentification; its progress goes to IdentStatusesViewModel and
  * the results are written to an identification (.afr) file. The setup's Save All, Load All and
  * Load Defaults go through IdentRunViewModel (.ais files).
@@ -51,6 +52,8 @@ namespace PCSuite
                 CTRL_Setup.SetSetupData(_SetupFileVM.Setup.General);
                 CTRL_Setup.SetProtectionsData(_SetupFileVM.Setup.Protections);
             };
+            // The closed-loop choice and the transfer function bind to the setup the page holds.
+            CTRL_Setup.DataContext = _SetupFileVM.Setup;
             SetRunning(false);
             IsEnabled = false;
         }
@@ -68,7 +71,7 @@ namespace PCSuite
         {
             TBLOCK_Result.Text = "";
             SetRunning(true);
-            _Setup = new IdentSetup(new IdentState(new List<GeneralLed>()));
+            _Setup = _SetupFileVM.Setup;
             _Setup.SetSetupData(CTRL_Setup.GetSetupData(), CTRL_Setup.GetProtectionsData());
             _Prereqs.GetIdentPrerequisites(_Axis, _Setup.CommonM.RunInClosedLoop);
         }

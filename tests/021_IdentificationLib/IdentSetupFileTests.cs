@@ -21,6 +21,7 @@ namespace Tests.IdentificationLib
                 new GeneralSetupData { BiasToAddToExcitation = 5, NumberOfPeriodsToAnalyze = 12, NumberOfPoitsPerPeriod = 30, EstimationType = 1, OpenLoopExtractingType = 1, MinimalExcitationAmplitude = 200, MaximalExcitationAmplitude = 800 },
                 new ProtectionsData { MinimalOutputAmplitude = 0.5, MaximalOutputAmplitude = 750.25, MaximalPositionError = 1125, MaximalVelocityError = 5e4 });
             saved.CommonM.RunInClosedLoop = true;
+            saved.TFuncModel.TransferFuncIdx = saved.TFuncModel.TFuncs.FindIndex(t => t.Name == TFuncTypeModel.TFT_VelCL);
             string file = Path.Combine(Path.GetTempPath(), "IdentSetupFileTests.ais");
             WriteReadAisFile.Write(file, saved);
 
@@ -29,6 +30,7 @@ namespace Tests.IdentificationLib
             File.Delete(file);
 
             Assert.True(loaded.CommonM.RunInClosedLoop);
+            Assert.Equal(TFuncTypeModel.TFT_VelCL, loaded.TFuncModel.TransferName);
             Assert.Equivalent(saved.General, loaded.General, strict: true);
             Assert.Equivalent(saved.Protections, loaded.Protections, strict: true);
             Assert.Equivalent(saved.Table, loaded.Table, strict: true);

@@ -2,7 +2,8 @@
  * Shows a two-button bar for dual-loop data, one button for the motor model and one for the load
  * model, and passes the choice to the view model. When the view model raises OnFileLoaded, the bar
  * is rebuilt from the data's response titles and the motor button is selected. Each later click
- * calls SetDualModelType.
+ * calls SetDualModelType. Each time the view is loaded it runs ViewLoadedCommand, which decides
+ * whether the model commands are enabled.
  */
 using DesignIdentCommon.ViewModels;
 using System.Windows.Controls;
@@ -27,6 +28,7 @@ namespace DesignIdentCommon.Views
             _ModelTabVM = modelTabVM;
             DataContext = modelTabVM;
             _ModelTabVM.OnFileLoaded += OnFileLoaded;
+            Loaded += (s, e) => _ModelTabVM.ViewLoadedCommand.Execute(null);
         }
 
         void OnFileLoaded(Charter.GraphData gd)

@@ -98,6 +98,8 @@ namespace TesterLib.Models
                     Plants = GData.GainChart.ChartLines.Select(l => l.Title).ToList();
                 }
             }
+            // Plants has no notifying setter; the plant choices read the new list from here.
+            OnPropertyChanged(nameof(Plants));
             AFRFile = file ?? "";
             PlantIdx = plantIdx;
             PlantTwoIdx = plantTwoIdx;
