@@ -14,8 +14,9 @@ namespace GeneralServices
     public class ParametersFileReader
     {
         /// <summary>
-        /// The file's assignments. With replaceAxis the axis letter of each line becomes axis;
-        /// lines whose parameter (without axis and index) is in exclude are left out.
+        /// The file's assignments. With replaceAxis the axis letter of each line becomes axis; a
+        /// line written without an axis ("HomingDef[1]=3", as Homing's Save As writes) is kept as
+        /// it is. Lines whose parameter (without axis and index) is in exclude are left out.
         /// </summary>
         public List<string> ReadAllParameters(string fileName, string axis, bool replaceAxis = false, IEnumerable<string> exclude = null)
         {
@@ -25,10 +26,16 @@ namespace GeneralServices
             {
                 if (ex.Count > 0 && ex.Contains(Mnemonic(p).ToLowerInvariant()))
                     continue;
-                ret.Add(replaceAxis && !string.IsNullOrEmpty(axis) ? axis[0] + p.Substring(1) : p);
+                ret.Add(replaceAxis && !string.IsNullOrEmpty(axis) && HasAxis(p) ? axis[0] + p.Substring(1) : p);
             }
             return ret;
         }
+
+        /// <summary>
+        /// The axis letter is followed by the mnemonic's capital ("ASpeed"); a mnemonic alone
+        /// goes on in lower case ("HomingDef").
+        /// </summary>
+        private static bool HasAxis(string p) => char.IsUpper(p[1]);
 
         /// <summary>
         /// The file's assignments for the axes set in axes (by axis index).
