@@ -59,12 +59,13 @@ namespace MotionLib.CNC.Segments
 
         /// <summary>
         /// Changing this notifies InputType, which switches between the digital and analog
-        /// mnemonics; InitSegment reads the kind from _SFTB_InputType, where 0 means digital.
+        /// mnemonics, and writes the kind to _SFTB_InputType (0 digital, 1 analog), which
+        /// InitSegment reads back.
         /// </summary>
         public bool DiscreteSelected
         {
             get => _DiscreteSelected;
-            set { SetProperty(ref _DiscreteSelected, value); OnPropertyChanged(nameof(InputType)); }
+            set { SetProperty(ref _DiscreteSelected, value); OnPropertyChanged(nameof(InputType)); _SFTB_InputType.SetDoubleValue(value ? 0 : 1); }
         }
         bool _DiscreteSelected = true;
 
