@@ -303,6 +303,8 @@ namespace DesignLib
         {
             _Axis = axis;
             _ParamsTab.Connect(axis);
+            _ModelVM.Axis = axis;
+            _ModelVM.IsConnected = true;
             if (!_IsOffline)
                 MOTIONS.Connect(axis);
         }
@@ -311,6 +313,7 @@ namespace DesignLib
         {
             _ParamsTab.Disconnect();
             MOTIONS.Disconnect();
+            _ModelVM.IsConnected = false;
         }
 
         public bool DoShowCommunicationCombo() => true;
@@ -321,6 +324,7 @@ namespace DesignLib
         {
             _Axis = axis;
             _ParamsTab.Axis = axis;
+            _ModelVM.Axis = axis;
             MOTIONS.Axis = axis;
         }
 

@@ -95,7 +95,7 @@ namespace DesignIdentCommon.ViewModels
 			}
 		}
 
-		public string Axis { get; set; }         // irrelevant in Design
+		public string Axis { get; set; }         // the axis Download/Upload address; the Design page sets it on Connect and AxisChanged
 		public bool IsDataChanged
 		{
 			// Reports true if this tab or any sub-model has unsaved edits; setting true marks only

@@ -749,6 +749,14 @@ namespace DesignLib.ViewModels
 
                             break;
                         }
+                    case XmlIsConsiderEPP:
+                        {
+                            Boolean isConsiderEpp;
+                            if (Boolean.TryParse(childNode.InnerText, out isConsiderEpp))
+                                IsConsiderEPP = isConsiderEpp;
+
+                            break;
+                        }
                     case XmlConsiderEppSelectedIndex:
                         {
                             Int32 considerEppSelectedIndex;
