@@ -25,7 +25,6 @@ namespace DrawControl.BlockDialogWindows
         public FromBlockDialogWnd(FromBlock block, BaseDiagramM diagramM)
         {
             InitializeComponent();
-            DataContext = this;
 
             Block = block;
             // Edits go to this copy; the block's own SData changes only in
@@ -35,6 +34,7 @@ namespace DrawControl.BlockDialogWindows
 
             TBOX_LinkName.Text = block.LinkName;
 
+            DataContext = this;
             SetupWindow();
         }
 

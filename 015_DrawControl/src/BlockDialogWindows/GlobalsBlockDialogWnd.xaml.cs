@@ -27,7 +27,6 @@ namespace DrawControl.BlockDialogWindows
         public GlobalsBlockDialogWnd(GlobalsBlock block, BaseDiagramM diagramM)
         {
             InitializeComponent();
-            DataContext = this;
 
             TempSData = new StructureData(block.SData);
             Block = block;
@@ -44,6 +43,7 @@ namespace DrawControl.BlockDialogWindows
             // Unsubscribed on Closing, so the manager stops calling into a closed window.
             Closing += (s, e) => DCModeManager.Instance.DCModeChanged -= UpdateControlsByMode;
 
+            DataContext = this;
             SetupWindow();
 
             // sets the editor MaxHeight and MaxWidth properties at the beginning to prevent

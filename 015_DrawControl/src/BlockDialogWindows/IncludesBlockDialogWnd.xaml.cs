@@ -41,7 +41,6 @@ namespace DrawControl.BlockDialogWindows
         public IncludesBlockDialogWnd(IncludesBlock block, BaseDiagramM diagramM)
         {
             InitializeComponent();
-            DataContext = this;
             TempSData = new StructureData(block.SData);
             Block = block;
             DiagramM = diagramM;
@@ -75,6 +74,7 @@ namespace DrawControl.BlockDialogWindows
                 DCModeManager.Instance.DCModeChanged -= UpdateControlsByMode;
             };
 
+            DataContext = this;
             SetupWindow();
         }
 

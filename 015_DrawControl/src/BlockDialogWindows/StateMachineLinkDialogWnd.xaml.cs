@@ -110,7 +110,6 @@ namespace DrawControl.BlockDialogWindows
             var tempLink = new StateMachineLink(link);
 
             this.InitializeComponent();
-            DataContext = this;
 
             Link = link;
             DiagramM = diagramM;
@@ -125,6 +124,7 @@ namespace DrawControl.BlockDialogWindows
             // onwindow data
             TempSData = new StructureData(link.SData);
             TempAData = new ActionData(link.AData);
+            DataContext = this;
 
             _ParamsCtrl = new ParamsControl(link.AData, tempLink, diagramM.SchemeAxis);
             CC_ParamsArea.Content = _ParamsCtrl;

@@ -39,7 +39,6 @@ namespace DrawControl.BlockDialogWindows
         public ToBlockDialogWnd(ToBlock block, BaseDiagramM diagramM)
         {
             InitializeComponent();
-            DataContext = this;
 
             Block = block;
             TempSData = new StructureData(block.SData);
@@ -48,6 +47,7 @@ namespace DrawControl.BlockDialogWindows
             // name
             TBOX_LinkName.Text = block.LinkName;
 
+            DataContext = this;
             SetupWindow();
         }
 
