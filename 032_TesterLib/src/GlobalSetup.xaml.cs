@@ -267,12 +267,14 @@ namespace TesterLib
 		private void InitAxesList()
 		{
 			// The list is refilled in place because the property is get-only. A List raises no
-			// change events of its own, so the notification below makes the ItemsControl rebuild
-			// its checkboxes.
+			// change events of its own, and raising GlobalAxes again hands the ItemsControl the
+			// same list, which rebuilds nothing; its view is refreshed so the rows show the new
+			// models (otherwise typing after New would edit the dropped ones).
 			GlobalAxes.Clear();
 			for (var i = 0; i < MaxNumOfAxes; i++) {
 				GlobalAxes.Add(new AxisModel(i.ToAxis(), _CheckedChanged));
 			}
+			System.Windows.Data.CollectionViewSource.GetDefaultView(GlobalAxes).Refresh();
 			OnPropertyChanged(nameof(GlobalAxes));
 		}
 

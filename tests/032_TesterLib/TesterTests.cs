@@ -89,4 +89,25 @@ namespace Tests.TesterLib
             }
         }
     }
+
+    public class TestModelValidTests
+    {
+        [Fact]
+        public void PtpTest_RefusedUntilTestedAxisSettingsAreTyped()
+        {
+            // As the page makes it: a new PTP test on axis A, its own settings typed.
+            var test = (TestPtpModel)new TestDescriptionPTP().CreateTest();
+            test.TestName = "Settle";
+            test.RelativeDistance = 4000;
+            test.TargetTolerance = 20;
+            test.TargetTimeMsec = 5;
+            test.MaxMotionTimeMsec = 300;
+            Assert.Equal("The motion settings of axis A are not valid", test.IsValid());
+
+            test.TestAxisM.Accel = 1000;
+            test.TestAxisM.Decel = 1000;
+            test.TestAxisM.Speed = 500;
+            Assert.Equal("", test.IsValid());
+        }
+    }
 }
