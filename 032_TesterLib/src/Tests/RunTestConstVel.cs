@@ -134,7 +134,7 @@ namespace TesterLib.Tests
             if(_Test.WaitBetweenRepMsec>500)
                 OnStatus?.Invoke($"Waiting {_Test.WaitBetweenRepMsec} msec between repetitions");
 
-            _Settle.Interval = _Test.WaitBetweenRepMsec;
+            _Settle.Interval = Math.Max(1, _Test.WaitBetweenRepMsec); // a timer refuses 0
             _Settle.Start();
         }
 

@@ -131,7 +131,7 @@ namespace TesterLib.Tests
 
                 _RepetitionCounter++;
 
-                _WaitAfterPTPTimer.Interval = _Test.WaitBetweenRepMsec;
+                _WaitAfterPTPTimer.Interval = System.Math.Max(1, _Test.WaitBetweenRepMsec); // a timer refuses 0
                 _WaitAfterPTPTimer.Start();
 
             }
