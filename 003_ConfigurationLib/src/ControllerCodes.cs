@@ -40,10 +40,12 @@ namespace ConfigurationLib
     }
 
     /// <summary>
-    /// EncType values, the encoder type combo's indices (2 is the absolute encoder, as
-    /// GeneralServices.IsAbsEnc has it).
+    /// EncType values, the encoder type combo's indices: "Unknown" is item 0, so the types
+    /// start at 1 (1 incremental, 4 analog sine/cosine as the tuning setup's and the panel's
+    /// lists have them; 2 is the absolute encoder, as GeneralServices.IsAbsEnc has it; 5, which
+    /// the feedback page does not offer, is the dummy).
     /// </summary>
-    internal enum EEncType { Quad = 0, SinCos = 1, Abs = 2, Dummy = 4 }
+    internal enum EEncType { Quad = 1, SinCos = 4, Abs = 2, Dummy = 5 }
 
     /// <summary>
     /// EncType values the motor database writes, and the EncSubType it writes with them.

@@ -23,7 +23,7 @@ namespace Tests.GeneralComms
     /// </summary>
     internal static class SimController
     {
-        private static string RepoFile(string relative, [CallerFilePath] string here = "") =>
+        internal static string RepoFile(string relative, [CallerFilePath] string here = "") =>
             Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", relative));
 
         public static void Connect(string extraParLines = "")
@@ -257,6 +257,18 @@ namespace Tests.GeneralComms
             var esc = new EC_ObjectDef(0x1000, 4, 0, true);
             Assert.Equal((2, 3), (esc.QueryKey, esc.AssignKey));
             Assert.Throws<ArgumentException>(() => new EC_ObjectDef(0x1000, 3, 0, true));
+        }
+
+        [Fact]
+        public void InjectTypeCombo_FromTheShippedDatabase_ListsEachInjectTypeAtItsOwnIndex()
+        {
+            // The keys Services.PopulateComboBoxFromDB lists (those within Min .. Max, in order):
+            // the tuning pages send the combo's SelectedIndex as the InjectType.
+            var container = new ControllerMessagesContainer();
+            Assert.Equal("", container.InitContainerFromFile(SimController.RepoFile("014_ZalmeVan/src/SyvaZo/Data/SyvaZoParams.db")));
+            var msg = container.GetDataFromMnemonic("InjectType");
+            var listed = msg.ExtendedInfo?.Indexes[0].Values.Keys.Where(k => k >= msg.MinValue && k <= msg.MaxValue).ToList();
+            Assert.Equal(Enum.GetValues<TuningCommons.InjectTypes>().Select(t => (int)t), listed);
         }
     }
 }
