@@ -125,5 +125,24 @@ namespace Tests.Configuration
                 CommAPIWrapper.Instance.Disconnect();
             }
         }
+
+        [Fact]
+        public void NumOfIOs_CountsTheStandInsInputsAndOutputsFromTheDatabase()
+        {
+            // The Discrete I/Os page's Refresh: counts from the shipped database's array sizes and
+            // bit widths (log2(Max + 1)), checked against the product's fixed input count.
+            LoopbackServer.WithSimulator(File.ReadAllText(RepoFile("stubs/controller.par")));
+            Assert.Equal(ConnectResult.Success, CommAPIWrapper.Instance.Connect(new ConnectionData { Name = "sim", CommChannelType = ChannelType.Simulator }, false));
+            try
+            {
+                var n = new NumOfIOs(CommAPIWrapper.IdentityContainer.ProductType, CommAPIWrapper.IdentityContainer.ProductVariant);
+                Assert.Equal((29, 4, 4, 2), (n.InLow, n.InHigh, n.BidirIOs, n.NumOfBiDirLow));
+                Assert.Equal((16, 8, 4), (n.Outputs, n.OutFullIso, n.OutDiff));
+            }
+            finally
+            {
+                CommAPIWrapper.Instance.Disconnect();
+            }
+        }
     }
 }
