@@ -554,6 +554,7 @@ namespace DesignLib.ViewModels
             SecondChartSelectedIndex = 0;
             IsDataChanged = false;
             RecalcBtnColor = _DefaultBtnClr;
+            OnPropertyChanged(null); // the value wrappers announce nothing: the number boxes re-read them
         }
 
         /// <summary>
