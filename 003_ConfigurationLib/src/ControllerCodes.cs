@@ -48,9 +48,10 @@ namespace ConfigurationLib
     internal enum EEncType { Quad = 1, SinCos = 4, Abs = 2, Dummy = 5 }
 
     /// <summary>
-    /// EncType values the motor database writes, and the EncSubType it writes with them.
+    /// EncType values the motor database writes, and the EncSubType it writes with them
+    /// (SINCOS is the analog sine/cosine type of the EncType list, as EEncType.SinCos).
     /// </summary>
-    internal enum EncType { HallRslvr = 0, SINCOS = 1 }
+    internal enum EncType { HallRslvr = 0, SINCOS = EEncType.SinCos }
 
     internal enum EncSubType { NONE = 0 }
 
