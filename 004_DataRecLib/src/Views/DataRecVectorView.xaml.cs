@@ -1,7 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Charter;
+using Charter.BitsSelection;
 using DataRecLib.Models;
 using GeneralServices;
 
@@ -166,6 +169,24 @@ namespace DataRecLib.Views
 			}
 		}
 
-		private void ShowMoreButton_Click(object sender, RoutedEventArgs e) => TBTN_ShowMore.Content = TBTN_ShowMore.IsChecked == true ? "5": "6";
+		/// <summary>
+		/// Shows or hides the signal's 32 bits, a byte a row. A checked bit is marked in the line
+		/// colour of its index and, with Bits checked, charted as its own ON/OFF row.
+		/// </summary>
+		private void ShowMoreButton_Click(object sender, RoutedEventArgs e)
+		{
+			TBTN_ShowMore.Content = TBTN_ShowMore.IsChecked == true ? "5": "6";
+			UGRID_Bits.Visibility = TBTN_ShowMore.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
+			if (UGRID_Bits.Children.Count > 0 || !(DataContext is DataRecVectorM vector))
+				return;
+			for (int i = 0; i < 32; i++)
+			{
+				var bit = i;
+				var box = new CheckBox { Content = bit, IsChecked = vector.BitsSelectM.MarkedBits.Exists(b => b.BitIndex == bit), Foreground = new SolidColorBrush(ChartLine.GetColor(bit)) };
+				box.Checked += (s, a) => vector.BitsSelectM.MarkedBits.Add(new BitM(bit, ChartLine.GetColor(bit)));
+				box.Unchecked += (s, a) => vector.BitsSelectM.MarkedBits.RemoveAll(b => b.BitIndex == bit);
+				UGRID_Bits.Children.Add(box);
+			}
+		}
 	}
 }
