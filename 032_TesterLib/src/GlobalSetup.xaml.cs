@@ -191,13 +191,13 @@ namespace TesterLib
 				.ToList();
 			if (unsuported.Count == 1) {
 				throw new ArgumentException(
-					$"The following axis is unsupported by connected controller: '{unsuported[0]}'");
+					$"The following axis is unsupported by connected controller: '{unsuported[0].Axis}'");
 			}
 			if (unsuported.Count > 1) {
 				// Each axis is quoted and followed by a comma, and the last comma is trimmed, so
 				// two axes give 'a','b'.
 				string axes = unsuported.Aggregate("",
-					(c, n) => $"{c}'{n}',").TrimEnd(',');
+					(c, n) => $"{c}'{n.Axis}',").TrimEnd(',');
 				throw new ArgumentException("The following axes are unsupported by connected controller: " + axes);
 			}
 			// The loop throws on the first invalid axis, so only that one is reported.

@@ -111,6 +111,7 @@ namespace TesterLib.Tests
                 OnError?.Invoke(err);
                 return;
             }
+            _Test.FastIdentSetup.SliderCurM.MaxVal = _GetIdentPrereqs.PeakCL;
             SendInitialParams(_Test, new List<string>());
         }
         private void ReadyForNextFreq()
