@@ -41,7 +41,7 @@ namespace PCSuite
 
         private const string MenuFile = @"PCSuiteData\MenuItemsData.xml";
         private const string FavoritesPrefix = "Favorites";
-        private const string LastConnectionKey = "MainWindow_LastConnection";
+        private const string LastConnectionKey = "LastConnectionIdentifier";
 
         private readonly ToolsNavigator _Navigator;
         private readonly SnapshotViewModel _Snapshots;

@@ -39,7 +39,7 @@ namespace StatusesLib
         {
             try
             {
-                Process.Start(new ProcessStartInfo(url));
+                Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
             }
             catch (Exception e)
             {

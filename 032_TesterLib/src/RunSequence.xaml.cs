@@ -887,7 +887,7 @@ namespace TesterLib
                     return;
 
                 // Opens the report with the default program for its file type.
-                Process.Start(reportFilePath);
+                Process.Start(new ProcessStartInfo(reportFilePath) { UseShellExecute = true });
                 if (!string.IsNullOrEmpty(res))
                     Process.Start("PCSuiteViewer.exe", res);
                 // The reference chart is shown on the UI thread.

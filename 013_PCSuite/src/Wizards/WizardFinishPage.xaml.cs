@@ -1013,7 +1013,7 @@ namespace PCSuite.Wizards
         private void BTN_OpenReportsFolder_OnClick(object sender, RoutedEventArgs e)
         {
             if (Directory.Exists(Configuration_Wizards.WizardsUserDataDir))
-                System.Diagnostics.Process.Start(Configuration_Wizards.WizardsUserDataDir);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Configuration_Wizards.WizardsUserDataDir) { UseShellExecute = true });
         }
 
         /// <summary>

@@ -567,7 +567,7 @@ namespace IdentificationLib.TransferFunction
                 {
                     // Opens the file with its associated application; any failure is reported in a
                     // dialog instead of propagating.
-                    Process.Start(new ProcessStartInfo(fsNameExt));
+                    Process.Start(new ProcessStartInfo(fsNameExt) { UseShellExecute = true });
                 }
                 catch (Exception ex)
                 {
