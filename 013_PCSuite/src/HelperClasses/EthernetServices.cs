@@ -62,7 +62,7 @@ namespace PCSuite.HelperClasses
                 
                 // runas asks for elevation, because netsh needs administrator rights to change an
                 // adapter's address.
-                var p = Process.Start(new ProcessStartInfo("netsh", cmd) { Verb = "runas", WindowStyle = ProcessWindowStyle.Hidden });
+                var p = Process.Start(new ProcessStartInfo("netsh", cmd) { UseShellExecute = true, Verb = "runas", WindowStyle = ProcessWindowStyle.Hidden });
                 if(p == null)
                     throw new Exception("Failed running 'netsh' utility");
                 if(!p.WaitForExit(5000))
@@ -112,7 +112,7 @@ namespace PCSuite.HelperClasses
                 NetworkInterface nic = adapter.Ipv4Interface;
                 var prevIP = nic.GetIPProperties().UnicastAddresses.FirstOrDefault(ip => ip.Address.AddressFamily == AddressFamily.InterNetwork);
                 string cmd = $"interface ip set address name=\"{nic.Name}\" static {parsedIp} {mask}";
-                var p = Process.Start(new ProcessStartInfo("netsh", cmd) { Verb = "runas", WindowStyle = ProcessWindowStyle.Hidden });
+                var p = Process.Start(new ProcessStartInfo("netsh", cmd) { UseShellExecute = true, Verb = "runas", WindowStyle = ProcessWindowStyle.Hidden });
                 if (p == null)
                     throw new Exception("Failed running 'netsh' utility");
                 if (!p.WaitForExit(5000))
@@ -154,7 +154,7 @@ namespace PCSuite.HelperClasses
 
                 string cmd = "-d " + parsedIp;
                 
-                var p = Process.Start(new ProcessStartInfo("arp", cmd) { Verb = "runas", WindowStyle = ProcessWindowStyle.Hidden });
+                var p = Process.Start(new ProcessStartInfo("arp", cmd) { UseShellExecute = true, Verb = "runas", WindowStyle = ProcessWindowStyle.Hidden });
                 if(p == null)
                     throw new Exception("Failed running 'arp' utility");
                 
@@ -183,7 +183,7 @@ namespace PCSuite.HelperClasses
                     cmd += $"static {_PrevIP.Address} {_PrevIP.IPv4Mask}";
                 
                 
-                var p = Process.Start(new ProcessStartInfo("netsh", cmd) { Verb = "runas", WindowStyle = ProcessWindowStyle.Hidden });
+                var p = Process.Start(new ProcessStartInfo("netsh", cmd) { UseShellExecute = true, Verb = "runas", WindowStyle = ProcessWindowStyle.Hidden });
                 if(p == null)
                     throw new Exception("Failed running 'netsh' utility");
                 if(!p.WaitForExit(5000))
