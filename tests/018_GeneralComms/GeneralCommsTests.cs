@@ -270,5 +270,25 @@ namespace Tests.GeneralComms
             var listed = msg.ExtendedInfo?.Indexes[0].Values.Keys.Where(k => k >= msg.MinValue && k <= msg.MaxValue).ToList();
             Assert.Equal(Enum.GetValues<TuningCommons.InjectTypes>().Select(t => (int)t), listed);
         }
+
+        [Fact]
+        public void FeedForwardFilterCount_IsFFFiltOnsArraySize_AndTheStandInAnswersIt()
+        {
+            // Tuning > PIV's Filters.Connect: the feed-forward filter row shows as many filters as
+            // the count taken from the shipped database's FFFiltOn.
+            SimController.Connect();
+            try
+            {
+                var ffw = new FilterType(FilterTypes.FFW);
+                Assert.Equal(FilterType.MaxNumOfFFWFilters, ffw.VerifyNumOfFiltersOnConnect());
+                var (results, error) = RunBulk(new BulkSender(), ffw.GetFilterParams().Select(p => "A" + p).ToList());
+                Assert.Equal("", error);
+                Assert.Equal(6, results.Count);
+            }
+            finally
+            {
+                SimController.Disconnect();
+            }
+        }
     }
 }
