@@ -42,6 +42,10 @@ namespace Charter.About
                 TBOX_IndexOfFirstElement.Text = "NA";
                 TBOX_IndexOfTriggerLocation.Text = "NA";
                 TBOX_IndexOfLastElement.Text = "NA";
+
+                SP_Expression.Visibility = Visibility.Collapsed;
+                SP_Trigger2.Visibility = Visibility.Collapsed;
+                SP_Trigger3.Visibility = Visibility.Collapsed;
                 return;
             }
 
