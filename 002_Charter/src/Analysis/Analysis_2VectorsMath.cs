@@ -128,9 +128,9 @@ namespace Charter.Analysis
         private List<double> GetVectorData()
         {
             ChartLine fvector = Analysis_Base.VSI_FromCBox(CBOX_FirstVector).Line;
-            // The second vector is read even when operation 1 is None, so a selection in the
-            // hidden combo is still needed to avoid a null Line.
-            ChartLine svector = Analysis_Base.VSI_FromCBox(CBOX_SecondVector).Line;
+            // When operation 1 is None the hidden second combo is not read, and the first vector
+            // stands in for it.
+            ChartLine svector = CBOX_MathOperation1.SelectedIndex > 0 ? Analysis_Base.VSI_FromCBox(CBOX_SecondVector).Line : fvector;
             double.TryParse(TBOX_Constant.Text, out double constant);
             List<double> result = new List<double>();
 
