@@ -232,6 +232,13 @@ namespace Charter.Analysis
                             var curChart = gData.Charts.Find(d => d.ChartTitle == nvp.NewChartName);
                             if (curChart != null)
                             {
+                                var curXAxis = curChart.ChartXAxis;
+                                if (curXAxis != null && (curXAxis.Data.Count != xAxis.Count || curXAxis.Data.First() != xAxis.First() || curXAxis.Data.Last() != xAxis.Last()))
+                                {
+                                    throw new Exception("Can't add vector '" + nvp.Name + "' to chart " + curChart.ChartTitle + ".\n(Freq. X axes don't match)");
+                                }
+
+                                newLine.XAxis = curXAxis ?? new ChartLine() { Title = "Frequency [Hz]", Data = xAxis };
                                 curChart.ChartLines.Add(newLine);
                                 message = "Requested vector created and added to '" + curChart.ChartTitle + "'";
                             }
