@@ -121,10 +121,9 @@ namespace Charter.Analysis
             // If parsing fails (empty text, or a number above uint.MaxValue), the mask is 0, so
             // Mask gives 0 for every point and Clear Masked Bits leaves the value unchanged.
             _ = uint.TryParse(TBOX_BitsValue.Text, out mask);
-            // Convert.ToUInt32 rounds to the nearest integer and throws OverflowException for
-            // negative values or values above uint.MaxValue, which aborts building the whole
-            // vector.
-            uint dataUint = Convert.ToUInt32(data);
+            // Convert.ToUInt32 rounds to the nearest integer; negative, non-finite or values
+            // above uint.MaxValue are taken as 0 so the rest of the vector is still built.
+            uint dataUint = (data >= 0 && data < uint.MaxValue + 0.5) ? Convert.ToUInt32(data) : 0;
             if (CBOX_BitOperation.SelectedIndex == 0)
             {
                 dataUint = dataUint & mask;
