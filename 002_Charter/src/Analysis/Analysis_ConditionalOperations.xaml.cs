@@ -150,7 +150,7 @@ namespace Charter.Analysis
         private List<double> GetVectorData()
         {
             ChartLine vector1 = Analysis_Base.VSI_FromCBox(CBOX_FirstVector)?.Line;
-            ChartLine vector2 = Analysis_Base.VSI_FromCBox(CBOX_SecondVector)?.Line;
+            ChartLine vector2 = CBOX_ConditionalOperation1.SelectedIndex > 0 ? Analysis_Base.VSI_FromCBox(CBOX_SecondVector)?.Line : vector1;
 
             // Unparsable text leaves the constant at 0. The math constant is parsed as int, so
             // "2.5" becomes 0, not 2.
@@ -158,6 +158,8 @@ namespace Charter.Analysis
             int.TryParse(TBOX_MathConstant.Text, out int mathConstant);
 
             List<double> newData = new List<double>();
+            if (vector1 == null || vector2 == null)
+                return newData;
             // The output length is the shorter of the two series; e.g. 100 and 80 points give 80
             // values.
             for (int i = 0; i < vector1.Data.Count && i < vector2.Data.Count; i++)
