@@ -84,7 +84,7 @@ namespace Charter.Analysis
                     opType == 2) // power spectrum
                     outData = MathCalculations.GetPowerSpectrum(outData, samplingRate);
                 if (opType == 2) // power spectrum integrated
-                    outData = MathCalculations.GetPowerSpectrumIntegral(outData, samplingRate / timeData.Count);
+                    outData = MathCalculations.GetPowerSpectrumIntegral(outData, (double)samplingRate / timeData.Count);
 
                 if (_Analysis_Base.AddNewLine(outData, outX))
                     Reload?.Invoke();
