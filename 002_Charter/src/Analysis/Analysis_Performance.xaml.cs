@@ -88,7 +88,10 @@ namespace Charter.Analysis
                 // fallback sample is ever accepted.
                 if (valuetochange >= selectedChartData.GraphMarkerData.MajorX &&
                     valuetochange <= selectedChartData.GraphMarkerData.MinorX)
-                    range.Add(selectedDataSource.Data[idxOfSelection]);
+                {
+                    if (range.Count == 0 || idxOfSelection != startingIndex)
+                        range.Add(selectedDataSource.Data[idxOfSelection]);
+                }
                 else
                 {
                     // The midpoint sample lies outside the markers, so the lone sample from
@@ -293,11 +296,11 @@ namespace Charter.Analysis
             List<double> XCompare = selectedChartData.ChartXAxis.GetData();
             GetVerticalMarkersRangeIndexes(XCompare, selectedChartData.GraphMarkerData.MajorX, selectedChartData.GraphMarkerData.MinorX, out startingIndex, out endingIndex);
 
-            // Unlike the statistics path, startingIndex > endingIndex is not rejected here, so the
-            // +1 count below can be zero or negative. Indexes are checked against the X axis
+            // As in the statistics path, startingIndex > endingIndex is rejected here, so the
+            // +1 count below is at least one. Indexes are checked against the X axis
             // length while Y is read with the same indexes.
             if (startingIndex < 0 || startingIndex >= selectedChartData.ChartXAxis.Data.Count ||
-                endingIndex < 0 || endingIndex >= selectedChartData.ChartXAxis.Data.Count)
+                endingIndex < 0 || endingIndex >= selectedChartData.ChartXAxis.Data.Count || startingIndex > endingIndex)
             {
                 ModalDialogHandler.Instance.Show("Step",
                         "No data found to analyse.",
