@@ -43,7 +43,7 @@ namespace Charter
                     chartData.ZoomRect = null;
                     chartData.ChartLines.AddRange(findRefLines);
                     // The reference lines are also added to the graph's line list.
-                    allTargetDataSources.AddRange(findRefLines);
+                    allTargetDataSources.AddRange(findRefLines.Where(refLine => !allTargetDataSources.Contains(refLine)));
                 }
             }
         }
