@@ -113,9 +113,9 @@ namespace Charter
         #region Public functions
 
         /// <summary>
-        /// Loads the chart settings into the controls. It returns early in two places: if the graph
+        /// Loads the chart settings into the controls. It returns early in one place: if the graph
         /// has no lines, only the title and two check boxes are set after the lists are cleared. If
-        /// the chart has no X axis, the chart-vector list stays empty. Otherwise, lines already on
+        /// the chart has no X axis, no X-axis entry is selected. Lines already on
         /// the chart are taken out of the available list.
         /// </summary>
         public void SetPropetiesChartData(ChartData chartData)
@@ -212,14 +212,9 @@ namespace Charter
 
             #region Selecting current x Axis Value in combo box
 
-            // With no X axis set, the method stops here, before the chart-vector list is filled
-            // and before any line is selected.
-            if (_ChartData.ChartXAxis == null)
-            {
-                return;
-            }
-
-            for (int i = 0; i < CBOX_XAxisVector.Items.Count; i++)
+            // With no X axis set, no X-axis entry is selected; the chart-vector list is still
+            // filled below.
+            for (int i = 0; _ChartData.ChartXAxis != null && i < CBOX_XAxisVector.Items.Count; i++)
             {
                 // Matching is by Title, so a stored X axis that is a different object with the
                 // same title is still selected. If nothing matches, the combo keeps no selection.
@@ -353,7 +348,7 @@ namespace Charter
         /// Line chosen in the X-axis combo; the combo's items are ComboBoxItems wrapping ChartLine
         /// objects.
         /// </summary>
-        private ChartLine SelectedXAxis => (CBOX_XAxisVector.SelectedItem as ComboBoxItem).Content as ChartLine;
+        private ChartLine SelectedXAxis => (CBOX_XAxisVector.SelectedItem as ComboBoxItem)?.Content as ChartLine;
 
         /// <summary>
         /// Line selected in the chart-vector list; the property handlers below write to this
@@ -530,7 +525,7 @@ namespace Charter
             #region Update & call back to chart
 
             _ChartData.ChartTitle = TBOX_ChartTitle.Text;
-            _ChartData.ChartXAxis = SelectedXAxis;
+            _ChartData.ChartXAxis = SelectedXAxis ?? _ChartData.ChartXAxis;
             // ChartLines is rebuilt from the list box so its order matches the displayed order.
             _ChartData.ChartLines = new List<ChartLine>();
 
