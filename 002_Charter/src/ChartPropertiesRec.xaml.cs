@@ -210,9 +210,9 @@ namespace Charter
 				title = NewChartStr + i++;
 			} while (GraphsHandler.Instance[GraphParent].Charts.Any(d => d.ChartTitle == title));
 
-			// The new index is one above the highest, so it sorts last; Max needs at least one
-			// chart, and Lines[0] needs at least one line.
-			ChartData cd = new ChartData(title, GraphsHandler.Instance[GraphParent].Charts.Select(d => d.ChartIndex).Max() + 1,
+			// The new index is one above the highest, so it sorts last; with no charts Max sees
+			// zero, and Lines[0] needs at least one line.
+			ChartData cd = new ChartData(title, GraphsHandler.Instance[GraphParent].Charts.Select(d => d.ChartIndex).DefaultIfEmpty(0).Max() + 1,
 				new List<ChartLine>(), GraphsHandler.Instance[GraphParent].Lines[0]);
 
 			GraphsHandler.Instance[GraphParent].Charts.Add(cd);
