@@ -78,11 +78,12 @@ namespace Charter
         {
             foreach (ZedGraphWrapper graph in _ChartContainers)
             {
-                // Fills wrappers that have no data yet and replaces the chart with the same index.
-                // The last argument is true only when the panel holds one chart.
+                // Fills the first wrapper that has no data yet or replaces the chart with the same
+                // index. The last argument is true only when the panel holds one chart.
                 if (graph.GraphData == null || graph.GraphData.ChartIndex == chartData.ChartIndex)
                 {
                     graph.SetChartData(chartData, true, _ChartContainers.Count == 1);
+                    break;
                 }
             }
         }
@@ -408,7 +409,7 @@ namespace Charter
 
                     if (args.Type == AnalyzeTypes.CPS)
                     {
-                        psd = MathCalculations.GetPowerSpectrumIntegral(psd, sampleRate / allX.Count);
+                        psd = MathCalculations.GetPowerSpectrumIntegral(psd, (double)sampleRate / allX.Count(v => v >= xMin && v <= xMax));
                     }
 
                     // The frequency axis comes from the first line that succeeds, and every other
