@@ -72,13 +72,15 @@ namespace Charter.DataRec
 
 
         /// <summary>
-        /// Parameters are compared by ComplexCAN only, over this header's count, so other must have
-        /// at least as many parameters and trigger headers. TriggersMode, TriggersLogic, the
+        /// Parameters are compared by ComplexCAN only, and both headers must have the same number of
+        /// them; other must have at least as many trigger headers. TriggersMode, TriggersLogic, the
         /// element indices and SelectedGraphType are not compared. Headers that differ only in
         /// those fields count as equal.
         /// </summary>
         public bool IsEqual(DataRecHeader other)
         {
+            if (this.NumOfRecParams != other.NumOfRecParams) { return false; }
+
             for (int i = 0; i < this.NumOfRecParams; i++)
             {
                 if (!this.Params[i].Equals(other.Params[i]))
