@@ -55,6 +55,10 @@ namespace Charter.DataRec
             {
                 _GetParams.Send(_Params);
             }
+            else
+            {
+                IsInProgress = false;
+            }
 
             return _Params.Count;
         }
