@@ -88,9 +88,9 @@ namespace Charter
 			{
 				ProjectName = "";
 			}
-			if (string.IsNullOrEmpty(ControllerType))
+			if (string.IsNullOrEmpty(ControllerType) && (object)CommAPIWrapper.IdentityContainer != null)
 			{
-				// Unlike the firmware line below, this one has no null check on IdentityContainer.
+				// Like the firmware line below, this one has a null check on IdentityContainer.
 				ControllerType = ProductsContainer.Instance.GetNameByID(CommAPIWrapper.IdentityContainer.ProductType);
 			}
 			if (string.IsNullOrEmpty(ControllerFwVersion) && (object)CommAPIWrapper.IdentityContainer != null)
