@@ -157,9 +157,9 @@ namespace Charter
         /// </summary>
         public bool WriteFile(string filePath, GraphData graphData, bool retry = false)
         {
+            XmlTextWriterExt textWriter = null;
             try
             {
-                XmlTextWriterExt textWriter = null;
                 // With retry false, maxAttempts is 1, so the first IOException is rethrown at
                 // once.
                 int maxAttempts = retry ? 10 : 1;
@@ -220,6 +220,7 @@ namespace Charter
             }
             catch (Exception e)
             {
+                try { (textWriter as IDisposable)?.Dispose(); } catch { }
                 ModalDialogHandler.Instance.Show(GraphHandler, "Error writing Graph file " + filePath + ":\n" + e.Message + "\nPlease contact Cynevex for support");
                 return false;
             }
@@ -289,11 +290,11 @@ namespace Charter
                         }
                         if (xmlElement.Name == "Gain")
                         {
-                            dataSource.Gain = double.Parse(xmlElement.InnerText);
+                            dataSource.Gain = double.Parse(xmlElement.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                         }
                         if (xmlElement.Name == "Offset")
                         {
-                            dataSource.Offset = double.Parse(xmlElement.InnerText);
+                            dataSource.Offset = double.Parse(xmlElement.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                         }
                         if (xmlElement.Name == "Measurement1Idx")
                         {
@@ -334,7 +335,7 @@ namespace Charter
                             // trailing comma that RemoveEmptyEntries drops. Unlike DataList, a bad
                             // value throws here. Example: "1.5,2,-3," gives [1.5, 2, -3].
                             dataSource.Data = xmlElement.InnerText.Split(
-                                new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(d => Double.Parse(d)).ToList();
+                                new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(d => Double.Parse(d, System.Globalization.CultureInfo.InvariantCulture)).ToList();
                             dataSourceList.Add(dataSource);
                         }
                     }
@@ -430,10 +431,10 @@ namespace Charter
                     Dictionary<string, string> zoomRectElementDictionary = XmlTextWriterExt.GetAllNamesToInnerTextDict(xmlElementSection.ChildNodes);
                     chartData.ZoomRect = new ChartZoomRect
                     {
-                        Left = double.Parse(zoomRectElementDictionary["Left"]),
-                        Top = double.Parse(zoomRectElementDictionary["Top"]),
-                        Right = double.Parse(zoomRectElementDictionary["Right"]),
-                        Bottom = double.Parse(zoomRectElementDictionary["Bottom"])
+                        Left = double.Parse(zoomRectElementDictionary["Left"], System.Globalization.CultureInfo.InvariantCulture),
+                        Top = double.Parse(zoomRectElementDictionary["Top"], System.Globalization.CultureInfo.InvariantCulture),
+                        Right = double.Parse(zoomRectElementDictionary["Right"], System.Globalization.CultureInfo.InvariantCulture),
+                        Bottom = double.Parse(zoomRectElementDictionary["Bottom"], System.Globalization.CultureInfo.InvariantCulture)
                     };
                 }
             }
@@ -655,19 +656,19 @@ namespace Charter
             ZGraphWrapper.MarkerData markerData = new ZGraphWrapper.MarkerData
             {
                 Type = (MarkersTypes) Enum.Parse(typeof (MarkersTypes), markerElementDictionary["MarkerType"]),
-                MajorX = double.Parse(markerElementDictionary["MajorX"]),
-                MajorY = double.Parse(markerElementDictionary["MajorY"]),
-                MinorX = double.Parse(markerElementDictionary["MinorX"]),
-                MinorY = double.Parse(markerElementDictionary["MinorY"])
+                MajorX = double.Parse(markerElementDictionary["MajorX"], System.Globalization.CultureInfo.InvariantCulture),
+                MajorY = double.Parse(markerElementDictionary["MajorY"], System.Globalization.CultureInfo.InvariantCulture),
+                MinorX = double.Parse(markerElementDictionary["MinorX"], System.Globalization.CultureInfo.InvariantCulture),
+                MinorY = double.Parse(markerElementDictionary["MinorY"], System.Globalization.CultureInfo.InvariantCulture)
             };
             // The H_ values are optional so that older files still load; WriteMarkerData always
             // writes them.
             if (markerElementDictionary.ContainsKey("H_MajorX"))
             {
-                markerData.H_MajorX = double.Parse(markerElementDictionary["H_MajorX"]);
-                markerData.H_MajorY = double.Parse(markerElementDictionary["H_MajorY"]);
-                markerData.H_MinorX = double.Parse(markerElementDictionary["H_MinorX"]);
-                markerData.H_MinorY = double.Parse(markerElementDictionary["H_MinorY"]);
+                markerData.H_MajorX = double.Parse(markerElementDictionary["H_MajorX"], System.Globalization.CultureInfo.InvariantCulture);
+                markerData.H_MajorY = double.Parse(markerElementDictionary["H_MajorY"], System.Globalization.CultureInfo.InvariantCulture);
+                markerData.H_MinorX = double.Parse(markerElementDictionary["H_MinorX"], System.Globalization.CultureInfo.InvariantCulture);
+                markerData.H_MinorY = double.Parse(markerElementDictionary["H_MinorY"], System.Globalization.CultureInfo.InvariantCulture);
             }
             return markerData;
         }
@@ -694,7 +695,7 @@ namespace Charter
                         if (positionsElement.Name == "Position")
                         {
                             double val;
-                            double.TryParse(positionsElement.InnerText, out val);
+                            double.TryParse(positionsElement.InnerText, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val);
                             ridersData.RidersXPosition.Add(val);
                         }
                     }
@@ -1067,9 +1068,9 @@ namespace Charter
                         {
                             if (i < dataSource.Data.Count)
                             {
-                                // Values use the current culture here, unlike the XML file, so a
-                                // comma decimal separator would split cells.
-                                sb.Append(dataSource.Data[i]);
+                                // Values use the invariant culture, like the XML file, so a
+                                // comma decimal separator cannot split cells.
+                                sb.Append(dataSource.Data[i].ToString(System.Globalization.CultureInfo.InvariantCulture));
                             }
                             sb.Append(',');
                         }
