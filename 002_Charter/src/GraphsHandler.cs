@@ -75,7 +75,9 @@ namespace Charter
         {
             // Callers must have checked that the key exists, or this read throws
             // KeyNotFoundException.
-            _GraphParentToGraphData[key].Dispose();
+            var old = _GraphParentToGraphData[key];
+            if ((object)old != null && (object)old != (object)value)
+                old.Dispose();
             _GraphParentToGraphData[key] = value;
         }
     }
