@@ -343,8 +343,8 @@ namespace Charter
             bool isDual = gd.About.IsDual;
 
             // Returns null unless a non-empty frequency line exists and the gain and phase lists
-            // are non-empty and equally long.
-            if (freqLine == null || freqLine.Data.Count == 0 || gainLines.Count == 0 || phaseLines.Count == 0 || gainLines.Count != phaseLines.Count)
+            // are non-empty, equally long and hold two entries when dual.
+            if (freqLine == null || freqLine.Data.Count == 0 || gainLines.Count == 0 || phaseLines.Count == 0 || gainLines.Count != phaseLines.Count || (isDual && gainLines.Count < 2))
             {
                 return null;
             }
