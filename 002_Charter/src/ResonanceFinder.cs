@@ -62,7 +62,7 @@ namespace Charter
             var candidates = new List<ResonanceCandidate>();
             // A candidate is a strict local maximum with two rising samples before it and two
             // falling samples after it.
-            for (var i = 3; i < freq.Count - 2; i++)
+            for (var i = 2; i < freq.Count - 2; i++)
             {
                 if (gain[i - 2] < gain[i - 1] && 
                     gain[i - 1] < gain[i] &&
