@@ -22,7 +22,8 @@ namespace Charter
         private string _GraphFile;
         private bool _IsCancel;
         /// <summary>
-        /// The upload stays in progress until a reply has arrived for every requested parameter.
+        /// The upload stays in progress until a reply has arrived for every requested parameter,
+        /// or until a cancel takes effect.
         /// </summary>
         public bool IsInProgress => _ParamIndex < _ParamsList.Count;
 
@@ -101,6 +102,7 @@ namespace Charter
             // Cancel only takes effect at the next reply, and no file is written.
             if (_IsCancel)
             {
+                _ParamIndex = _ParamsList.Count;
                 UploadParametersEndedEvent?.Invoke("Upload Parameters canceled");
                 return;
             }
