@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using ZedGraph;
 
@@ -37,6 +38,12 @@ namespace Charter.ZGraphWrapper
         public RidersTypes RidersType { get; set; }
         public ChartZoomTypes ZoomMode { get; set; }
 
+        /// <summary>
+        /// The items of the last build. The control empties the strip itself before it calls
+        /// Build, so they are disposed from here, with their drop-down menus.
+        /// </summary>
+        private readonly List<ToolStripItem> _BuiltItems = new List<ToolStripItem>();
+
         public bool IsPropertiesEnabled { get; set; }
         public bool IsRidersOnDataPoints { get; set; }
         
@@ -54,6 +61,9 @@ namespace Charter.ZGraphWrapper
         {
             // Clearing first keeps repeated builds on the same strip from stacking duplicate items
             // and stale click handlers.
+            foreach (ToolStripItem item in _BuiltItems)
+                item.Dispose();
+            _BuiltItems.Clear();
             menuStrip.Items.Clear();
 
             var tsmi = new ToolStripMenuItem { Text = "Zoom XY", Checked = this.ZoomMode == ChartZoomTypes.XY };
@@ -314,6 +324,9 @@ namespace Charter.ZGraphWrapper
             tsmi = new ToolStripMenuItem { Text = "Properties", Enabled = IsPropertiesEnabled };
             tsmi.Click += (sender, args) => this.PropertiesEvent?.Invoke();
             menuStrip.Items.Add(tsmi);
+
+            foreach (ToolStripItem item in menuStrip.Items)
+                _BuiltItems.Add(item);
         }
 
         /// <summary>
