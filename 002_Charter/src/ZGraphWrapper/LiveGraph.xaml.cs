@@ -70,6 +70,7 @@ namespace Charter.ZGraphWrapper
             }
             _PPL.Add(x, y);
             // The control repaints on every sample.
+            _ZedGraphControl.AxisChange();
             _ZedGraphControl.Refresh();
         }
     }
