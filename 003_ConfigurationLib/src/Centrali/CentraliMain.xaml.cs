@@ -72,7 +72,7 @@ namespace ConfigurationLib.Centrali
         public void Connect(string axis)
         {
             // The setter marks the matching status panel active, but it runs before InitControls
-            // rebuilds the panels, so on the first connect there are none yet to mark.
+            // rebuilds the panels, so it is set again once the panels exist.
             Axis = axis;
             // Runs before the master check so a non-master unit gets the "applicable only for
             // Central-i Master" notice and the rest of Connect is skipped, leaving the buttons
@@ -91,6 +91,7 @@ namespace ConfigurationLib.Centrali
             // entries (highest index 22 or more).
             LBL_Comm.Visibility = LBL_Varnt.Visibility = getData.MaxArrayIndex >= 22 ? Visibility.Visible : Visibility.Collapsed;
             InitControls(CommAPIWrapper.IdentityContainer.NumberOfAxes);
+            Axis = axis;
             var stat2 = UnitStatHandler.ResolveFirstActiveError(unitStat);
             TBLOCK_UnitStat.Text = stat2 != null ? "Warning! " + stat2.ShortErr : "";
             // Must follow InitControls, which creates the check boxes it reads. A port with no
