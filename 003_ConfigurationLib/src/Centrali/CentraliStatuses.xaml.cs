@@ -300,7 +300,7 @@ namespace ConfigurationLib.Centrali
                         bool isCoreVersion = value != 4444;
                         for (int i = 0; i < _NumOfExtFpgaVerItems; i++)
                         {
-                            _StatusCommands[_ExtVerOffset + i].DontUpload = isCoreVersion;
+                            _StatusCommands[_ExtVerOffset + 3 + i].DontUpload = isCoreVersion;
                         }
                         TBOX_Version.ToolTip = "CiIdentity[" + (isCoreVersion ? "4" : "15,16,17,18,19") + "];";
 
@@ -350,7 +350,7 @@ namespace ConfigurationLib.Centrali
                     break;
                 case 20:
                 case 21:
-                    TBOX_CommAndAmp.Text = $"0x{_Identity_3toEnd[19].Value}/0x{_Identity_3toEnd[20].Value}";
+                    TBOX_CommAndAmp.Text = $"0x{_Identity_3toEnd[19].Value:X}/0x{_Identity_3toEnd[20].Value:X}";
                     break;
                 case 22:
                     {
