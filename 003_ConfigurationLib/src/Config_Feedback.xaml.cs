@@ -769,7 +769,7 @@ namespace ConfigurationLib
                     TBOX_AInPort.ToolTip = string.Format("{0}AInPort[{1}]", driver, index);
                     _AInPort.SetAxis(driver);
                     _AInPort.SetMessage(string.Format("AInPort[{0}]", index));
-                    _AInPort.DontUpload = false;
+                    _AInPort.DontUpload = !Tacho;
                 }));
             }
             catch (Exception e)
