@@ -182,11 +182,11 @@ namespace ConfigurationLib
         /// </summary>
         public void TrySetMaxInFreq()
         {
-            if (CBOX_MaxInFreq.SelectedIndex == CBOX_MaxInFreq.Items.Count - 1)
+            if (CBOX_MaxInFreq.SelectedIndex < 0 || CBOX_MaxInFreq.SelectedIndex == CBOX_MaxInFreq.Items.Count - 1)
             {
                 throw new Exception(LocalResources.MaxInFreqUnknown);
             }
-            if ((double)((ComboBoxItem)CBOX_MaxInFreq.SelectedItem).Tag > 250)
+            if (((ComboBoxItem)CBOX_MaxInFreq.SelectedItem)?.Tag is double freq && freq > 250)
             {
                 throw new Exception(LocalResources.MaxInFreqExceed);
             }
