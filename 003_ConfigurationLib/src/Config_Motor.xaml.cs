@@ -361,6 +361,8 @@ namespace ConfigurationLib
             {
                 var motor = _MotorDB.GetEntry(CBOX_MotorName.SelectedItem as string);
                 var encoder = CBOX_EncoderModel.SelectedItem as MotorDB_Encoder;
+                if (motor == null || encoder == null)
+                    return;
 
                 try
                 {
