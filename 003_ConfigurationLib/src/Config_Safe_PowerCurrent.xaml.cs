@@ -113,7 +113,7 @@ namespace ConfigurationLib
 		public void Disconnect()
 		{
 			_DataControlsSync.ClearControls();
-			// TBLOCK_CurrWarn is not reset here and keeps its last state.
+			TBLOCK_CurrWarn.Visibility = Visibility.Hidden;
 			TBLOCK_CurrProt.Visibility = Visibility.Hidden;
 			_IsCanExitTool = true;
 		}
