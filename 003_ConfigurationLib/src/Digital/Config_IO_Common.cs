@@ -242,6 +242,13 @@ namespace ConfigurationLib.Digital
                 .ToArray();
             int numOfSelected = bits.Sum();
 
+            // No bit within the axis count falls back to axis A, like a mask of 0.
+            if (numOfSelected == 0)
+            {
+                axisCB.SelectedIndex = 0;
+                return;
+            }
+
             // Index noaEtal is the "All" item.
             if (numOfSelected == noaEtal)
             {//all axes selected
