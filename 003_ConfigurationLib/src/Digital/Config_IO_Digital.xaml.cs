@@ -28,6 +28,7 @@ namespace ConfigurationLib.Digital
             InitializeComponent();
 
             _BiDirConfigSender.ServiceEndedEvent += new EventHandler<SyvaZoEventArgs>(GotBiDirConfig);
+            _BiDirConfigSender.ErrorEvent += new SimpleEvent((sender, args) => ErrorEvent?.Invoke(this, args));
             // Connecting is chained: the output page connects first, and only when it finishes
             // does the input page connect, so both pages never talk to the axis at once.
             _DOut.ConnectEnded += new SimpleEvent((sender, args) =>
@@ -236,8 +237,8 @@ namespace ConfigurationLib.Digital
         private void GotBiDirConfig(object sender, SyvaZoEventArgs e)
         {
             int val;
-            // An unparsable reply leaves val at 0.
-            int.TryParse(e.MsgReceived, out val);
+            // An unparsable read reply ends the upload with an error below.
+            bool parsed = int.TryParse(e.MsgReceived, out val);
 
             if (e.MsgSent.Contains("="))
             {
@@ -257,6 +258,12 @@ namespace ConfigurationLib.Digital
             }
             else
             {
+                if (!parsed)
+                {
+                    ErrorEvent?.Invoke(this, new SimpleEvent_EventArgs());
+                    return;
+                }
+
                 // Setting both box values would fire BiDirConfigChanged on each page. The flag
                 // keeps them from syncing into each other during the load.
                 _UpdatingBiDirConfig = true;
