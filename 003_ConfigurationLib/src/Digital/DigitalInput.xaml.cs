@@ -244,7 +244,7 @@ namespace ConfigurationLib.Digital
 				{
 					// Every input's combined mode word is collected so all ports can be checked
 					// for duplicates before anything is written.
-					modes.Add(GetModeValByCombos(_ModeCBoxes[i], _AxisCBoxes[i]));
+					modes.Add(_DInModePerAxis ? GetModeValByCombos(_ModeCBoxes[i], _AxisCBoxes[i]) : (uint)Math.Max(0, _ModeCBoxes[i].SelectedIndex));
 				}
 				_AllModeAllAxesGetter.BeginProcess(DInMode, CiNumOfInputs, Axis[0], modes);
 			}
