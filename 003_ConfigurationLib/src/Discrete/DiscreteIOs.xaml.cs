@@ -209,7 +209,7 @@ namespace ConfigurationLib.Discrete
 		{
 			// Shift binds tighter than &, so this tests bit number "bit" of val. For example, bit
 			// 3 with val 0x0C gives 8, so the bit is set.
-			bool isSet = (val & 1 << bit) > 0;
+			bool isSet = (val & 1 << bit) != 0;
 			// A clean refresh shows the controller state in dark green. Otherwise a newly set bit
 			// turns blue to mark a change since the last clean read, and an already coloured set
 			// bit keeps its colour.
