@@ -117,7 +117,7 @@ namespace ConfigurationLib.Discrete
 			}
 
 			//Parameters for CiMux are optional
-			if(CiMuxSupported())
+			if(CiMuxSupported() && resI < results.Count)
 			{
 				// CiMuxDir
 				CiMuxDir = int.Parse(results[resI++].MsgReceived);
