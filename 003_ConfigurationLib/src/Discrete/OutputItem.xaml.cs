@@ -241,7 +241,7 @@ namespace ConfigurationLib.Discrete
 
         internal void SetTypeCombo(int val, bool setClean) // forcing Type val from int
         {
-            CBOX_Type.SelectedIndex = (val & (1 << OutputNum)) > 0 ? 1 : 0;
+            CBOX_Type.SelectedIndex = (val & (1 << OutputNum)) != 0 ? 1 : 0;
             if (setClean)
                 CBOX_Type.Foreground = Commons.CLR_TextBlack;
         }
@@ -595,7 +595,7 @@ namespace ConfigurationLib.Discrete
                         itemStr = "A Enc. emul., line A";
                         break;
                     case 24:
-                        itemStr = "B Enc. emul., line B";
+                        itemStr = "A Enc. emul., line B";
                         break;
                 }
             else if (dOutSelectIndex == 15 && CommAPIWrapper.IdentityContainer.ProductType == (int) ECATProduct.Gt)
