@@ -76,6 +76,10 @@ namespace ConfigurationLib.Discrete
             // above is rebuilt on every call.
             if (NumOfIOs.AreEqual(_nIOs, nIOs))
             {
+                foreach (OutputItem item in SupportedOutputs)
+                {
+                    item.SetHwInfo(hwInfo);
+                }
                 return;
             }
 
@@ -347,9 +351,9 @@ namespace ConfigurationLib.Discrete
         private void ComboBox_SelectSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ComboBox_SelectionChanged(sender, e);
-            // The warning is shown while any output, supported or not, has a selection other than
+            // The warning is shown while any supported output has a selection other than
             // the first.
-            TBLOCK_WarnHW.Visibility = _Outputs.Any(d => d.CBOX_Select.SelectedIndex > 0) ? Visibility.Visible : Visibility.Collapsed;
+            TBLOCK_WarnHW.Visibility = SupportedOutputs.Any(d => d.CBOX_Select.SelectedIndex > 0) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
