@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -27,7 +28,7 @@ namespace ConfigurationLib
         internal MotorDB_Param(KeyValuePair<string, string> entry)
         {
             Name = entry.Key;
-            if (!double.TryParse(entry.Value, out double value))
+            if (!double.TryParse(entry.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double value))
                 throw new Exception("Invalid DB parameter: " + entry.Key + ": " + entry.Value);
             Value = value;
         }
@@ -56,6 +57,7 @@ namespace ConfigurationLib
                 case "Continuous Force":
                     return "[N]";
                 case "Torque Constant":
+                    return "[Nm/Arms]";
                 case "Force Constant":
                     return "[N/Arms]";
                 case "Back EMF Constant":
@@ -78,7 +80,7 @@ namespace ConfigurationLib
                 case "Coil WeightB":
                     return "[kg]";
                 case "Thermal Resistance":
-                    return "[W/Celsius]";
+                    return "[Celsius/W]";
             }
             return "";
         }
@@ -122,9 +124,7 @@ namespace ConfigurationLib
                 throw new Exception("Missing Encoder Resolution Units: " + entry.Value);
             Units = entry.Value.Remove(0, nDx);
             IsCounts = Units.Contains("Counts");
-            // TryParse uses the current culture, so a decimal point in the DB text depends on the
-            // machine locale.
-            var tryResDbl = double.TryParse(entry.Value.Substring(0, nDx), out double dblVal);
+            var tryResDbl = double.TryParse(entry.Value.Substring(0, nDx), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double dblVal);
             if (!tryResDbl)
                 throw new Exception("Invalid Encoder Resolution: " + entry.Value);
             ResDbl = dblVal;
