@@ -166,7 +166,7 @@ namespace ConfigurationLib.UserUnits
                         // The first failing axis stops the whole write. Groups finished before it
                         // are already cleared, and the failing group keeps its changed flag.
                         if (err != UUErrors.None)
-                            throw new Exception(Local.Format(Local.SettingGroupError, groupCtrl.Name, axis, err));
+                            throw new Exception(Local.Format(Local.SettingGroupError, groupCtrl.Group, axis, err));
                     }
                     // A group's flag is cleared only after all of its changed axes were accepted.
                     groupCtrl.ClearDataChanged();
