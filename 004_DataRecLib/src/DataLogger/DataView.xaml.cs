@@ -68,7 +68,7 @@ namespace DataRecLib.DataLogger
         private bool _FirstStat;
         private readonly SmartIntTextBox SITB_LoggerGap;
         /// <summary>
-        /// Set by Stop and cleared by Start; GotLogData checks it before appending, so a reply that
+        /// Set by Stop and cleared by Start and Connect; GotLogData checks it before appending, so a reply that
         /// arrives after Stop is dropped and the timer is not re-armed.
         /// </summary>
         private bool _Stopped;
@@ -265,6 +265,7 @@ namespace DataRecLib.DataLogger
             Clear();
             IsEnabled = false;
             _FirstStat = true;
+            _Stopped = false;
             IsConnected = true;
             // Elapsed time is derived from the last packet ID, so it is hidden when the controller
             // records by time.
