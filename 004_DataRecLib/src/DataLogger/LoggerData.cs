@@ -176,7 +176,7 @@ namespace DataRecLib.DataLogger
                     line.Append(LogEntries[p].ID).Append(',');
                     // Invariant culture keeps the decimal point from turning into a comma, which
                     // would break the comma split when loading.
-                    line.Append(LogEntries[p].ElapsedMsec.ToString(CultureInfo.InvariantCulture)).Append(',');
+                    line.Append((LogEntries[p].ElapsedMsec / 1000.0).ToString(CultureInfo.InvariantCulture)).Append(',');
                     foreach (var val in LogEntries[p].Values)
                     {
                         line.Append(val).Append(',');
@@ -224,7 +224,7 @@ namespace DataRecLib.DataLogger
                 },
                 RecHeader = new DataRecHeader(1)
                 {
-                    ActualLengthOfRecordedData = NumOfLoggedPackets,
+                    ActualLengthOfRecordedData = selected.Count,
                     RequestedLengthOfRecordedData = NumOfLoggedPackets,
                     RecordingGap = 0,
                     ControllerSampleRate = _SamplingRate
