@@ -43,10 +43,10 @@ namespace DataRecLib.DataLogger
                 return;
             }
             var selected = new List<int>();
-            // The slider works in seconds and the entries in msec, and the conversion truncates to
-            // whole msec.
+            // The slider works in seconds and the entries in msec, and the conversion truncates the
+            // start and rounds the end up to whole msec.
             var start = (int)(CTRL_RangeSlider.LowerValue * 1000);
-            var end = (int)(CTRL_RangeSlider.UpperValue * 1000);
+            var end = (int)Math.Ceiling(CTRL_RangeSlider.UpperValue * 1000);
             // Density is the step between kept packets. A value of 10 keeps every 10th packet
             // inside the range.
             for (var i = 0; i < _ElapsedMsec.Count; i += SITB_DilationFactor.Value)
