@@ -318,6 +318,7 @@ namespace DataRecLib.FaultSnapshot
                 return;
             }
             Leds.LED_HWProtections.Visibility = Visibility.Visible;
+            GB_HWProtect.Visibility = Visibility.Visible;
             Leds.InitHwProtectLeds();
         }
 
