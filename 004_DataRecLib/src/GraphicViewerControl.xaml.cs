@@ -858,7 +858,7 @@ namespace DataRecLib
             {
                 // Step per 0.5 ms tick so the bar goes from 100 down to roughly 0 over the
                 // estimated time, scaled to match practice.
-                _UploadingPBarStep = 1.0 / EstimateUploadTimeSec(numOfDataPoints);
+                _UploadingPBarStep = EstimateUploadTimeSec(numOfDataPoints) > 0 ? 1.0 / EstimateUploadTimeSec(numOfDataPoints) : 0;
                 _UploadingPBarTimer.Start();
             }
             
