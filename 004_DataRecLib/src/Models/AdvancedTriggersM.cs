@@ -324,6 +324,8 @@ namespace DataRecLib.Models
                 TriggersPosition = TrgrsPosition,
                 NumOfTriggers = NumOfTriggers
             };
+            tpm.TriggersLogicalConnection[0] = T1T2LogicalConnection;
+            tpm.TriggersLogicalConnection[1] = T2T3LogicalConnection;
             // Only the active triggers are stored; the remaining TriggersParams slots keep
             // whatever TriggerParamsMgr put there.
             for (int i = 0; i < NumOfTriggers; i++)
@@ -489,7 +491,7 @@ namespace DataRecLib.Models
                 sb.AppendLine(Triggers[i].CreateTriggerDescription());
                 if (IsLogicalMode)
                 {
-                    if (i == 0)
+                    if (i == 0 && NumOfTriggers > 1)
                     {
                         sb.AppendLine(T1T2LogicalConnection == 1 ? "AND" : "OR");
                     }
