@@ -963,7 +963,7 @@ namespace DataRecLib.Models
                     if (!StatusesLib.CiInfoHandler.Instance.IsPortConnected(fullMessage[0]))
                     {
                         MessageData msgData = CommAPIWrapper.MessagesContainer.GetDataFromMnemonic(vector.Mnemonic);
-                        if (!msgData.IsCommand && msgData.ReadOnly && msgData.IsAxisRelated)
+                        if (msgData != null && !msgData.IsCommand && msgData.ReadOnly && msgData.IsAxisRelated)
                         {
                             unitsNotConnected += " " + fullMessage + ",";
                         }
@@ -1014,6 +1014,7 @@ namespace DataRecLib.Models
 
             if (BI_MainSelectedIdx == 5)
             {
+                ContinueApplyTemplate();
                 return;
             }
             // The Positions template first samples PosRef to set its trigger level. IsConnected is
