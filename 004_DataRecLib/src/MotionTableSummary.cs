@@ -77,10 +77,10 @@ namespace DataRecLib
         }
         public void RefreshAll()
         {
-            StartUploading();
             // The enable flags come from the stored setting first; when the upload finishes,
             // DoneUploading overwrites them from the drive's values.
             SnapConfigHandler.LoadIsParamSelectionEnable(ParamsEnableSettingsStr);
+            StartUploading();
         }
 
         #region Sending/Receiving Parameters
@@ -98,6 +98,11 @@ namespace DataRecLib
         }
         private void DoneUploading(List<SyvaZo.Services.SyvaZoEventArgs> results, string state)
         {
+            if (!string.IsNullOrEmpty(state))
+            {
+                OnError?.Invoke("Error uploading snapshot parameters: " + state);
+                return;
+            }
             for (int i = 0; i < results.Count; i++)
             {
                 // Result i answers command i, that is drive index i+1; 0 means no source and any
