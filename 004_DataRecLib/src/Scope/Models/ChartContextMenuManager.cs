@@ -78,6 +78,7 @@ namespace DataRecLib.Scope.Models
         private readonly ToolStripSeparator _Seperator2 = new ToolStripSeparator();
         private readonly ToolStripSeparator _Seperator3 = new ToolStripSeparator();
         private readonly ToolStripSeparator _Seperator4 = new ToolStripSeparator();
+        private System.Drawing.Font _ScaledFont;
 
         /// <summary>
         /// Read on each access, so OnOpening sees the current state rather than one captured at
@@ -223,7 +224,13 @@ namespace DataRecLib.Scope.Models
             _ContextMenu.Items.Add(_Seperator4);
             _ContextMenu.Items.Add(_AnalyzeMenu);
 
-            DPIManager.Instance.DpiScaleChanged += () => { var _ = new System.Drawing.Font("Segoe UI", DPIManager.Instance.ScaledFontSize); };
+            DPIManager.Instance.DpiScaleChanged += () =>
+            {
+                var oldFont = _ScaledFont;
+                _ScaledFont = new System.Drawing.Font("Segoe UI", DPIManager.Instance.ScaledFontSize);
+                _ContextMenu.Font = _ScaledFont;
+                oldFont?.Dispose();
+            };
         }
 
         /// <summary>
