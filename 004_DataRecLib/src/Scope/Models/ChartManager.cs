@@ -113,6 +113,7 @@ namespace DataRecLib.Scope.Models
             InitChart();
             contextMenuManager.AssignContextMenu(_TChart);
             DPIManager.Instance.DpiScaleChanged += OnDpiScaleChanged;
+            _TChart.Disposed += (s, e) => DPIManager.Instance.DpiScaleChanged -= OnDpiScaleChanged;
             _ScopeContainer.ConfigFileLoaded += () =>
             {
                 // After a configuration file loads, only the plot background is updated from the
@@ -220,8 +221,9 @@ namespace DataRecLib.Scope.Models
                         if (args.Type == AnalyzeTypes.CPS || args.Type == AnalyzeTypes.CPSsqrt)
                         {
                             // The integration step is the sample rate divided by the number of
-                            // samples; for example, 1000 Hz with 500 points gives a step of 2.
-                            magnitude = MathCalculations.GetPowerSpectrumIntegral(magnitude, sigFreq / x.Count);
+                            // samples in the analysed window; for example, 1000 Hz with 500 points
+                            // gives a step of 2.
+                            magnitude = MathCalculations.GetPowerSpectrumIntegral(magnitude, sigFreq / x.Count(v => v >= sig_min && v <= sig_max));
                         }
 
                         if (args.Type == AnalyzeTypes.CPSsqrt)
