@@ -84,6 +84,8 @@ namespace DataRecLib.Scope.Models
             // right before every series draw.
             _TChart.BeforeDrawSeries += (s, e) => UpdateAnnotationsPosition();
             DPIManager.Instance.DpiScaleChanged += OnDpiScaleChanged;
+            // The DPI subscription is released together with the chart it serves.
+            _TChart.Disposed += (s, e) => DPIManager.Instance.DpiScaleChanged -= OnDpiScaleChanged;
         }
 
         internal void OnStart(Dictionary<string, SignalChartData> signalToChartData, Color textColor, Color bgColor, Color gridColor)
@@ -396,7 +398,7 @@ namespace DataRecLib.Scope.Models
         {
             // Places the t/dt box at the plot's left edge, 2 pixels above the bottom axis labels.
             _VMarkersAnnotation.Left = (int)_TChart.Panel.MarginLeft;
-            _VMarkersAnnotation.Top = _TChart.Bottom - (int)_TChart.Panel.MarginBottom - _TChart.Axes.Bottom.Labels.Height - _VMarkersAnnotation.Height - 2;
+            _VMarkersAnnotation.Top = _TChart.Height - (int)_TChart.Panel.MarginBottom - _TChart.Axes.Bottom.Labels.Height - _VMarkersAnnotation.Height - 2;
 
             SignalMarkersManagers.ForEach(manager => manager.UpdateAnnotationPos());
         }
@@ -409,7 +411,7 @@ namespace DataRecLib.Scope.Models
             for (int i = 0; i < VisibleSignalsVAnnotations.Count; i++)
             {
                 Annotation currAnnotation = VisibleSignalsVAnnotations[i];
-                currAnnotation.Top = (int)(_TChart.Top + (_TChart.Panel.MarginTop - currAnnotation.Height));
+                currAnnotation.Top = (int)(_TChart.Panel.MarginTop - currAnnotation.Height);
                 currAnnotation.Left = i == 0 ? (int)_TChart.Panel.MarginLeft : VisibleSignalsVAnnotations[i - 1].Left + VisibleSignalsVAnnotations[i - 1].Width;
             }
         }
