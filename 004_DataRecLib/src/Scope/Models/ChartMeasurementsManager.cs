@@ -59,6 +59,7 @@ namespace DataRecLib.Scope.Models
             _TChart.AfterDraw += (s, e) => UpdateAnnotations();
             _TChart.BeforeDraw += (s, e) => UpdateAnnotationsPosition();
             DPIManager.Instance.DpiScaleChanged += OnDpiScaleChanged;
+            _TChart.Disposed += (s, e) => DPIManager.Instance.DpiScaleChanged -= OnDpiScaleChanged;
         }
 
         private void UpdateAnnotations()
@@ -190,9 +191,11 @@ namespace DataRecLib.Scope.Models
             {
                 foreach (Steema.TeeChart.Tools.Annotation anno in VisibleAnnotations)
                 {
-                    var annoFont = new Font(anno.Shape.Font.Name, (float)anno.Shape.Font.Size);
-
-                    SizeF textSize = graphics.MeasureString(anno.Text, annoFont);
+                    SizeF textSize;
+                    using (var annoFont = new Font(anno.Shape.Font.Name, (float)anno.Shape.Font.Size))
+                    {
+                        textSize = graphics.MeasureString(anno.Text, annoFont);
+                    }
 
                     int textWidth = (int)Math.Ceiling(textSize.Width);
 
@@ -204,13 +207,15 @@ namespace DataRecLib.Scope.Models
                 for (int i = 0; i < VisibleAnnotations.Count; i++)
                 {
                     Steema.TeeChart.Tools.Annotation currAnno = VisibleAnnotations[i];
-                    var annoFont = new Font(currAnno.Shape.Font.Name, (float)currAnno.Shape.Font.Size);
-
                     currAnno.Width = maxWidth;
-                    SizeF textSize = graphics.MeasureString(currAnno.Text, annoFont, maxWidth);
+                    SizeF textSize;
+                    using (var annoFont = new Font(currAnno.Shape.Font.Name, (float)currAnno.Shape.Font.Size))
+                    {
+                        textSize = graphics.MeasureString(currAnno.Text, annoFont, maxWidth);
+                    }
                     currAnno.Height = (int)Math.Ceiling(textSize.Height) + 5;
 
-                    currAnno.Top = i == 0 ? (int)(_TChart.Top + _TChart.Panel.MarginTop) : VisibleAnnotations[i - 1].Top + VisibleAnnotations[i - 1].Height + 10;
+                    currAnno.Top = i == 0 ? (int)_TChart.Panel.MarginTop : VisibleAnnotations[i - 1].Top + VisibleAnnotations[i - 1].Height + 10;
                     currAnno.Left = (int)(_TChart.Width - _TChart.Panel.MarginRight - currAnno.Width) + 1;
                 }
             }
