@@ -324,7 +324,7 @@ namespace DataRecLib.Scope.Models
             var multiChartsNode = chartNodes.Cast<XmlNode>().FirstOrDefault(node => node.Name == MultiChartsS);
 
             _OscilChartM.ReadChartFromXML(oscilChartNode.ChildNodes);
-            ReadVectorsFromXML(oscilChartNode.SelectNodes("//Vector"), _OscilChartM);
+            ReadVectorsFromXML(oscilChartNode.SelectNodes(".//Vector"), _OscilChartM);
 
             ReadMultiChartsFromXML(multiChartsNode.ChildNodes);
         }
@@ -367,7 +367,7 @@ namespace DataRecLib.Scope.Models
                 var vectorsChartM = new DataRecVectorsChartM(false);
                 vectorsChartM.ReadChartFromXML(chartNode.ChildNodes);
                 
-                ReadVectorsFromXML(chartNode.SelectNodes("//Vector"), vectorsChartM);
+                ReadVectorsFromXML(chartNode.SelectNodes(".//Vector"), vectorsChartM);
 
                 _MultiChartMs.Add(vectorsChartM);
             }
