@@ -225,11 +225,12 @@ namespace DataRecLib.Scope.Models
 
                 // Reading _SamplingRate here is why Connect has to run first.
                 double loopPeriod = 1e3 / _SamplingRate;            // in msec
-                // The result is rounded down to whole groups of 16 samples, so the actual gap
-                // never exceeds the requested one. At 20000 Hz the loop period is 0.05 msec, and a
+                // The result is rounded down to whole groups of 16 samples, but is at least one
+                // group, so the actual gap exceeds the requested one only when the request is
+                // shorter than one group. At 20000 Hz the loop period is 0.05 msec, and a
                 // 1 msec request gives floor(1.25) = 1 group, that is 16 samples and 0.8 msec
                 // actual.
-                GapSamples = ((int)Math.Floor(value / loopPeriod / CountsPerGroup)) * CountsPerGroup;
+                GapSamples = Math.Max(1, (int)Math.Floor(value / loopPeriod / CountsPerGroup)) * CountsPerGroup;
                 GapMsecActual = GapSamples * loopPeriod;
             }
         }
