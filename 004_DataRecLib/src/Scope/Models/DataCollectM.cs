@@ -37,6 +37,10 @@ namespace DataRecLib.Scope.Models
         /// </summary>
         long _ForceTriggerIdx = -1;
 
+        // signal updates run one after another, in the order they were requested
+        readonly object _UpdateLock = new object();
+        Task _UpdateTask = Task.CompletedTask;
+
         readonly CommonM _Common;
 
         // AllSignals includes signals that are stored but NOT displayed
@@ -199,7 +203,8 @@ namespace DataRecLib.Scope.Models
         public void UpdateSignal(SignalConfigData configData)
         {
             // do this in the background, since it can potentially take a while
-            Task.Run(() =>
+            lock (_UpdateLock)
+            _UpdateTask = _UpdateTask.ContinueWith(_ =>
             {
                 SignalVectorPair target =
                     VisibleSignals.Single(s => s.Signal == configData.Signal);
@@ -222,7 +227,7 @@ namespace DataRecLib.Scope.Models
                     target.VectorM.OsciBitOffset = configData.BitOffset;
                 }
 
-            });
+            }, TaskScheduler.Default);
         }
 
         /// <summary>
@@ -380,7 +385,7 @@ namespace DataRecLib.Scope.Models
                         // points, 100 points after the trigger and no past data, zeroIdx is 901
                         // and the window runs from -0.901 s to 0.099 s at a 1 msec spacing.
                         zeroIdx = pastPoints + _Common.DataScopeCount - CountAfterTrigger;
-                        xScope_Min = -zeroIdx * dDataPointDistance;
+                        xScope_Min = -(zeroIdx - pastPoints) * dDataPointDistance;
                     }
                 }
                 // we just started scope, slide plot
