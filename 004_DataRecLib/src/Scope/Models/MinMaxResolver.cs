@@ -337,7 +337,8 @@ namespace DataRecLib.Scope.Models
             else if (e.MsgSent.Contains("RecStop"))
                 msg = Local.Format(Local.GraphicViewerControl_StopRecordingCommandFailed, CommAPIWrapper.GetFormattedErrorText(e));
 
-            msg += CommAPIWrapper.GetFormattedErrorText(e);
+            else
+                msg = CommAPIWrapper.GetFormattedErrorText(e);
 
             InvokeErrorAndEnd(msg);
         }
@@ -368,6 +369,7 @@ namespace DataRecLib.Scope.Models
             // The total is the requested duration plus 100 ms. For 2 s that is 2100 ms, so 1050 ms
             // elapsed reports 50%.
             _TotalDurationMs = _DurationSec * 1000 + 100;
+            _ProgressBarTimer.Elapsed -= ProgressBarTimer_Elapsed;
             _ProgressBarTimer.Elapsed += ProgressBarTimer_Elapsed;
             _ProgressBarTimer.Start();
         }
