@@ -333,7 +333,7 @@ namespace DataRecLib.Scope.Models
 
 			// Repositioning before every series draw keeps the labels aligned, because their pixel
 			// Top depends on the current axis scale.
-			_TChart.BeforeDrawSeries += (s, e) => OnHMarkerDragged();
+			_TChart.BeforeDrawSeries += OnBeforeDrawSeries;
 
 			// Keeps the label font in step with the DPI scale.
 			DPIManager.Instance.DpiScaleChanged += OnDpiScaleChanged;
@@ -348,7 +348,11 @@ namespace DataRecLib.Scope.Models
 			_TChart.Tools.Remove(_HMarker2);
 			_TChart.Tools.Remove(_HMarker1Annotation);
 			_TChart.Tools.Remove(_HMarker2Annotation);
+			_TChart.BeforeDrawSeries -= OnBeforeDrawSeries;
+			DPIManager.Instance.DpiScaleChanged -= OnDpiScaleChanged;
 		}
+
+		private void OnBeforeDrawSeries(object sender, Steema.TeeChart.Drawing.Graphics3D g) => OnHMarkerDragged();
 
 		public void ToggleHorizontalMarkers(bool show)
 		{
@@ -615,7 +619,7 @@ namespace DataRecLib.Scope.Models
 			if (SignalInfo.IsFloatingPoint)
 				current = before.Item2;
 			else
-				current = trigger.TrgrMask & (int)before.Item2;
+				current = trigger.TrgrMask & (long)before.Item2;
 
 			tt = (TriggerTypes)trigger.TrgrType;
 			switch (tt)
