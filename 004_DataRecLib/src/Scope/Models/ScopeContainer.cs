@@ -153,10 +153,16 @@ namespace DataRecLib.Scope.Models
                 // Sections are written in the order Charts, Common, Triggers, each at depth 1
                 // under the root. EndDocument closes the file.
                 XmlTextWriterExt writer = new XmlTextWriterExt(filePath, ScopeParametersS);
-                Charts.SaveConfig(writer, 1);
-                Common.SaveConfig(writer, 1);
-                Triggers.SaveConfig(writer, 1);
-                writer.EndDocument();
+                try
+                {
+                    Charts.SaveConfig(writer, 1);
+                    Common.SaveConfig(writer, 1);
+                    Triggers.SaveConfig(writer, 1);
+                }
+                finally
+                {
+                    writer.EndDocument();
+                }
             }
             catch (Exception ex)
             {
