@@ -48,7 +48,7 @@ namespace DataRecLib.Scope.Models
         public void CheckAndSetTrigger(long totalPoints)
         {
             if (!Triggered && IsTriggeredNow())
-                ForceTrigger(totalPoints - 1);
+                ForceTrigger(totalPoints);
         }
 
         public bool IsTriggeredNow() => Signal.IsTriggered(Trigger);
