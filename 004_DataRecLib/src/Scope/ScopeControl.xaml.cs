@@ -65,11 +65,7 @@ namespace DataRecLib.Scope
             EnableUI(false);
             // Dispatcher.Invoke runs EnableUI on the control's dispatcher, so this handler works
             // from any thread; the UI is disabled while inReset is true.
-            CommAPIWrapper.Instance.OnResetProgress += (bool inReset) =>
-                 Dispatcher.Invoke(() =>
-                 {
-                     EnableUI(!inReset);
-                 });
+            CommAPIWrapper.Instance.OnResetProgress += OnResetProgressChanged;
 
 
             // CommonM is built first because every other model takes it in its constructor.
@@ -114,6 +110,8 @@ namespace DataRecLib.Scope
 
         public void Connect(string axis)
         {
+            CommAPIWrapper.Instance.OnResetProgress -= OnResetProgressChanged;
+            CommAPIWrapper.Instance.OnResetProgress += OnResetProgressChanged;
             if (_IsConnected) return;
             // Support test: the scope counts as connected only if the controller's message list
             // contains "ScopeOn".
@@ -172,6 +170,7 @@ namespace DataRecLib.Scope
             // The UI is disabled even when the control was never connected; the teardown below
             // runs only once per connection.
             EnableUI(false);
+            CommAPIWrapper.Instance.OnResetProgress -= OnResetProgressChanged;
             if (!_IsConnected) return;
             _IsConnected = false;
             _ScopeContainer.Disconnect();
@@ -202,6 +201,14 @@ namespace DataRecLib.Scope
             _CommonM.DurationSec = _SuggestVectorsM.DurationSec;
             // Suggested recordings always use a gap of 1 millisecond.
             _CommonM.GapMsec = 1;
+        }
+
+        private void OnResetProgressChanged(bool inReset)
+        {
+            Dispatcher.Invoke(() =>
+            {
+                EnableUI(!inReset);
+            });
         }
 
         void EnableUI(bool isEnable)
