@@ -81,6 +81,11 @@ namespace DataRecLib.Scope
         private readonly Stopwatch _DebugPrint = new();
 
         /// <summary>
+        /// Window whose LocationChanged handler was attached on load.
+        /// </summary>
+        private Window? _HostWindow;
+
+        /// <summary>
         /// Constructor.
         /// </summary>
         /// <param name="scopeContainer"></param>
@@ -547,6 +552,7 @@ namespace DataRecLib.Scope
             if (window != null)
             {
                 window.LocationChanged += Window_LocationChanged;
+                _HostWindow = window;
             }
 
             // The DPI scale is set on load and again on each window move, because a move can take
@@ -556,11 +562,10 @@ namespace DataRecLib.Scope
 
         private void MyChartControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            Window window = Window.GetWindow(this);
-
-            if (window != null)
+            if (_HostWindow != null)
             {
-                window.LocationChanged -= Window_LocationChanged;
+                _HostWindow.LocationChanged -= Window_LocationChanged;
+                _HostWindow = null;
             }
         }
 
