@@ -337,6 +337,7 @@ namespace DataRecLib.SlowDataLogger
             Clear();
             IsEnabled = false;
             _FirstStat = true;
+            _Stopped = false;
             IsConnected = true;
 
             // The elapsed-time row is shown only for ID-based loggers, because only they compute
@@ -619,7 +620,7 @@ namespace DataRecLib.SlowDataLogger
                 _ActualPOF = tokens[1].Contains("Pause") ? 0 : 1;
                 ActualPofStr = _ActualPOF.ToString();
 
-                tokens = lines[idx++].Split(':');
+                tokens = lines[idx++].Split(new[] { ':' }, 2);
                 LogStartTime = tokens[1].TrimStart('\t');
 
                 // Adds one for the ID or time field, so PacketSize reads the same as it does for a
