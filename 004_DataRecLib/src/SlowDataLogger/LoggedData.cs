@@ -253,10 +253,10 @@ namespace DataRecLib.SlowDataLogger
                 {
                     foreach (var param in group.Params)
                     {
-                        // Params in a group are read up to the first empty slot.
+                        // Empty slots in a group are skipped.
                         if (param == null)
                         {
-                            break;
+                            continue;
                         }
                         sb.Append($"G{group.ID}:{param},");
                     }
@@ -280,7 +280,7 @@ namespace DataRecLib.SlowDataLogger
                         {
                             if (group.Params[j] == null)
                             {
-                                break;
+                                continue;
                             }
                             // Row i of every data list belongs to the same packet as _IDs[i],
                             // because AppendData adds and removes entries in step.
@@ -334,7 +334,7 @@ namespace DataRecLib.SlowDataLogger
 
             gd.RecHeader = new DataRecHeader
             {
-                ActualLengthOfRecordedData = NumOfLoggedPackets,
+                ActualLengthOfRecordedData = indexes.Count,
                 RequestedLengthOfRecordedData = NumOfLoggedPackets,
                 RecordingGap = _LogGap,
                 ControllerSampleRate = _SamplingRate
@@ -379,7 +379,7 @@ namespace DataRecLib.SlowDataLogger
                 {
                     if (values.Params[j] == null)
                     {
-                        break;
+                        continue;
                     }
 
                     var y = values.Data[j];
@@ -387,9 +387,9 @@ namespace DataRecLib.SlowDataLogger
 
                     for (var k = 0; k < y.Count; k++)
                     {
-                        // Every stored value must parse as a double under the current culture, or
+                        // Every stored value must parse as a double under the invariant culture, or
                         // the save throws.
-                        yValues[k] = double.Parse(y[k]);
+                        yValues[k] = double.Parse(y[k], CultureInfo.InvariantCulture);
                     }
 
                     var chartY = new List<double>();
