@@ -87,9 +87,9 @@ namespace DataRecLib.Views
 			if (CBOX_Main.SelectedIndex == -1)
 			{
 				// not found. clear?
-				CBOX_Additional_1.Items.Clear();
-				CBOX_Additional_2.Items.Clear();
-				CBOX_Additional_3.Items.Clear();
+				CBOX_Additional_1.ItemsSource = null;
+				CBOX_Additional_2.ItemsSource = null;
+				CBOX_Additional_3.ItemsSource = null;
 				return;
 			}
 
