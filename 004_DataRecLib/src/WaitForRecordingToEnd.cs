@@ -33,6 +33,8 @@ namespace DataRecLib
         /// </summary>
         private readonly Timer _WaitForNextRequest = new Timer { Interval = 50, AutoReset = false };
 
+        private volatile bool _Stopped;
+
 
 
         public WaitForRecordingToEnd(int recSysID = 1)
@@ -44,6 +46,7 @@ namespace DataRecLib
 
         public void Start()
         {
+            _Stopped = false;
             _RecResolver = new RecParamsResolver(_RecSysID);
             // Step one reads the total item count; each reply below triggers the next query in the
             // cycle.
@@ -52,11 +55,16 @@ namespace DataRecLib
 
         public void Stop()
         {
+            _Stopped = true;
             _WaitForNextRequest.Stop();
         }
 
         private void HandleMessageReceived(SyvaZoEventArgs e)
         {
+            if (_Stopped)
+            {
+                return;
+            }
             if (e.IsError)
             {
                 ErrorEvent?.Invoke($"Error occurred while waiting for the recording to end:\n{CommAPIWrapper.GetFormattedErrorText(e)}");
@@ -99,6 +107,10 @@ namespace DataRecLib
             // Stopping again here is harmless and keeps one tick from causing two queries.
             _WaitForNextRequest?.Stop();
 
+            if (_Stopped)
+            {
+                return;
+            }
             _SOM.SendMessage("A", _RecResolver.RecStat);
         }
     }
