@@ -7,6 +7,7 @@
 using DesignIdentCommon.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Numerics;
 using System.Windows;
 using System.Xml;
@@ -76,9 +77,10 @@ namespace DesignIdentCommon.ModelComponents
         {
             textWriter.WriteStartElement(Type.ToString());
             // Stored as "IsUsed;Frequency;Damping;IsUsedForEPP", for example "True;50;0.05;True".
-            // The numbers are formatted with the current culture, the same culture that
-            // double.TryParse reads them back with.
-            textWriter.WriteString($"{IsUsed}{";"}{Frequency}{";"}{Damping}{";"}{IsUsedForEPP}");
+            // The numbers are formatted with the invariant culture, the same culture that
+            // double.TryParse reads them back with; a record written in the current culture by
+            // older versions still reads.
+            textWriter.WriteString(FormattableString.Invariant($"{IsUsed}{";"}{Frequency}{";"}{Damping}{";"}{IsUsedForEPP}"));
             textWriter.WriteEndElement();
         }
 
@@ -92,9 +94,9 @@ namespace DesignIdentCommon.ModelComponents
             // Writing the field instead of IsUsed raises no UsedChangedEvent and does not clear
             // IsUsedForEPP.
             _IsUsed = used;
-            _ = double.TryParse(fParams[1], out double fr);
+            _ = double.TryParse(fParams[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double fr) || double.TryParse(fParams[1], out fr);
             Frequency = fr;
-            _ = double.TryParse(fParams[2], out double damp);
+            _ = double.TryParse(fParams[2], NumberStyles.Float, CultureInfo.InvariantCulture, out double damp) || double.TryParse(fParams[2], out damp);
             Damping = damp;
             // The fourth field is optional. A record without it loads with IsUsedForEPP false.
             UpdateIsUsedForEPP(fParams, 3);
