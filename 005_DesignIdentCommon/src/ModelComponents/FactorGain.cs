@@ -6,6 +6,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Numerics;
 using System.Windows;
@@ -27,7 +28,7 @@ namespace DesignIdentCommon.ModelComponents
 
         public override FactorType Type => FactorType.Gain;
         public override string TypeStr => "Gain";
-        public override string ParamsStr => GetParamsStr(new[] { string.Concat("Gain [", _UnitsStr, "]") });
+        public override string ParamsStr => GetParamsStr(new[] { string.Concat("Gain ", _UnitsStr ?? "[]") });
         public override string Units => _UnitsStr;
         public override bool IsValid => Gain > 0;
         public override string Characteristics => $"{Gain:F2} {_UnitsStr}";
@@ -83,7 +84,7 @@ namespace DesignIdentCommon.ModelComponents
         public override void WriteFactorToXML(XmlWriter textWriter)
         {
             textWriter.WriteStartElement(Type.ToString());
-            textWriter.WriteString($"{IsUsed}{";"}{Gain}{";"}{IsUsedForEPP}");
+            textWriter.WriteString(FormattableString.Invariant($"{IsUsed}{";"}{Gain}{";"}{IsUsedForEPP}"));
             textWriter.WriteEndElement();
         }
 
@@ -95,7 +96,7 @@ namespace DesignIdentCommon.ModelComponents
             if (fParams.Length < 2) return;
             bool.TryParse(fParams[0], out bool used);
             _IsUsed = used;
-            _ = double.TryParse(fParams[1], out double gain);
+            _ = double.TryParse(fParams[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double gain) || double.TryParse(fParams[1], out gain);
             Gain = gain;
             UpdateIsUsedForEPP(fParams, 2);
         }
