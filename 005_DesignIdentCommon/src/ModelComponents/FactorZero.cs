@@ -5,6 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Numerics;
 using System.Xml;
 
@@ -27,19 +28,19 @@ namespace DesignIdentCommon.ModelComponents
             ParamsStr = GetParamsStr(nameof(Frequency));
         }
         /// <summary>
-        /// Both values are converted to rad/s before dividing. If freq is passed as j·f, then at f
-        /// equal to Frequency the result is 1 + j, magnitude √2.
+        /// The argument is already in rad/s; the corner frequency is converted to rad/s before dividing.
+        /// If freq is passed as j·2πf, then at f equal to Frequency the result is 1 + j, magnitude √2.
         /// </summary>
         public override Complex ApplyFactor(Complex freq)
         {
-            Complex omega = 2 * Math.PI * freq;
+            Complex omega = freq;
             double omega0 = 2 * Math.PI * Frequency;
             return (omega + omega0) / omega0;
         }
         public override void WriteFactorToXML(XmlWriter textWriter)
         {
             textWriter.WriteStartElement(Type.ToString());
-            textWriter.WriteString($"{IsUsed}{";"}{Frequency}{";"}{IsUsedForEPP}");
+            textWriter.WriteString(FormattableString.Invariant($"{IsUsed}{";"}{Frequency}{";"}{IsUsedForEPP}"));
             textWriter.WriteEndElement();
         }
         /// <summary>
@@ -55,7 +56,7 @@ namespace DesignIdentCommon.ModelComponents
             }
             bool.TryParse(vals[0], out bool isOn);
             _IsUsed = isOn;
-            double.TryParse(vals[1], out double freq);
+            _ = double.TryParse(vals[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double freq) || double.TryParse(vals[1], out freq);
             Frequency = freq;
 
             UpdateIsUsedForEPP(vals, 2);
