@@ -8,6 +8,7 @@
  */
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Xml;
 
 namespace DesignIdentCommon.ViewModels
@@ -80,7 +81,7 @@ namespace DesignIdentCommon.ViewModels
         internal void WriteDataToXML(XmlWriter textWriter)
         {
             //// Generate XML
-            WriteElement(textWriter, "ModelRangeFreq", ModelRangeFreq.ToString("F4"));
+            WriteElement(textWriter, "ModelRangeFreq", ModelRangeFreq.ToString("F4", CultureInfo.InvariantCulture));
             textWriter.WriteWhitespace("\r\n" + "\t\t");
         }
 
@@ -111,7 +112,7 @@ namespace DesignIdentCommon.ViewModels
                 {
                     if (node.Name == "ModelRangeFreq")
                     {
-                        ModelRangeFreq = double.Parse(node.InnerText); continue;
+                        ModelRangeFreq = double.TryParse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out double freq) ? freq : double.Parse(node.InnerText); continue;
                     }
                 }
             }
