@@ -25,10 +25,10 @@ namespace DesignLib
                 Worst[designSet].FillData(retParams);
                 Mean[designSet].FillData(retParams);
                 _Counter = 1;
-                _PMCounter = 1;
-                _GMPCounter = 1;
-                _GMNCounter = 1;
-                _COCounter = 1;
+                _PMCounter = double.IsNaN(retParams.PM) ? 0 : 1;
+                _GMPCounter = double.IsNaN(retParams.GM_pos) ? 0 : 1;
+                _GMNCounter = double.IsNaN(retParams.GM_neg) ? 0 : 1;
+                _COCounter = double.IsNaN(retParams.CrossOver) ? 0 : 1;
                 return;
             }
 
@@ -66,27 +66,27 @@ namespace DesignLib
             if (!double.IsNaN(retParams.GM_pos))
             {
                 int counter = _GMPCounter + 1;
-                Mean[designSet].GM_pos = (Mean[designSet].GM_pos * _GMPCounter + retParams.GM_pos) / counter;
-                Mean[designSet].Freq_at_GMP = (Mean[designSet].Freq_at_GMP * _GMPCounter + retParams.Freq_at_GMP) / counter;
+                Mean[designSet].GM_pos = _GMPCounter == 0 ? retParams.GM_pos : (Mean[designSet].GM_pos * _GMPCounter + retParams.GM_pos) / counter;
+                Mean[designSet].Freq_at_GMP = _GMPCounter == 0 ? retParams.Freq_at_GMP : (Mean[designSet].Freq_at_GMP * _GMPCounter + retParams.Freq_at_GMP) / counter;
                 _GMPCounter = counter;
             }
             if (!double.IsNaN(retParams.GM_neg))
             {
                 int counter = _GMNCounter + 1;
-                Mean[designSet].GM_neg = (Mean[designSet].GM_neg * _GMNCounter + retParams.GM_neg) / counter;
-                Mean[designSet].Freq_at_GMN = (Mean[designSet].Freq_at_GMN * _GMNCounter + retParams.Freq_at_GMN) / counter;
+                Mean[designSet].GM_neg = _GMNCounter == 0 ? retParams.GM_neg : (Mean[designSet].GM_neg * _GMNCounter + retParams.GM_neg) / counter;
+                Mean[designSet].Freq_at_GMN = _GMNCounter == 0 ? retParams.Freq_at_GMN : (Mean[designSet].Freq_at_GMN * _GMNCounter + retParams.Freq_at_GMN) / counter;
                 _GMNCounter = counter;
             }
             if (!double.IsNaN(retParams.PM))
             {
                 int counter = _PMCounter + 1;
-                Mean[designSet].PM = (Mean[designSet].PM * _PMCounter + retParams.PM) / counter;
+                Mean[designSet].PM = _PMCounter == 0 ? retParams.PM : (Mean[designSet].PM * _PMCounter + retParams.PM) / counter;
                 _PMCounter = counter;
             }
             if (!double.IsNaN(retParams.CrossOver))
             {
                 int counter = _COCounter + 1;
-                Mean[designSet].CrossOver = (Mean[designSet].CrossOver * _COCounter + retParams.CrossOver) / counter;
+                Mean[designSet].CrossOver = _COCounter == 0 ? retParams.CrossOver : (Mean[designSet].CrossOver * _COCounter + retParams.CrossOver) / counter;
                 _COCounter = counter;
             }
 
