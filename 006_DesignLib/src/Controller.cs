@@ -67,7 +67,7 @@ namespace DesignLib
             writer.WriteWhitespace("\r\n\t");
             // xml element tag name cannot start with a digit, se this trick to build xml tag name.
             // Fo easier usability in Excel analysis, building a tag name with a PlantTitle (Sim file name) and an index
-            writer.WriteStartElement($"Controller_by_plant{SrcPlantTitle}_IDX_{idx + 1}");
+            writer.WriteStartElement($"Controller_by_plant{XmlConvert.EncodeLocalName(SrcPlantTitle)}_IDX_{idx + 1}");
             WriteElement(writer, "Stability", string.IsNullOrEmpty(UnstableDueToPlant) ? "stable" : "NOT STABLE due to Plant " + UnstableDueToPlant);
             WriteElement(writer, "PosGain", PosGain.ToString());
             WriteElement(writer, "VelKi", VelKi.ToString());
