@@ -322,7 +322,7 @@ namespace DesignLib.CurveMatch
                 double f = _InterpolatedFreq[i];
                 // Example: with plant frequencies 1, 2 and 4 and a grid frequency of 3, the loop
                 // stops at idx 2, so the value is interpolated between the samples at 2 and 4.
-                while (f > freqData[idx] && (idx < _InterpolatedFreq.Count))
+                while ((idx < freqData.Count - 1) && f > freqData[idx])
                 {
                     idx++;
                 }
