@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using SyvaZo.Services;
 using System.Xml;
 
@@ -86,32 +87,32 @@ namespace DesignLib
                 foreach (XmlNode node in nodes[0].ChildNodes)
                 {
                     if (node.Name == "PM_Desired")
-                        PM_Params.Desired = double.Parse(node.InnerText);
+                        PM_Params.Desired = double.Parse(node.InnerText, CultureInfo.InvariantCulture);
                     else if (node.Name == "PM_Bad")
-                        PM_Params.Bad = double.Parse(node.InnerText);
+                        PM_Params.Bad = double.Parse(node.InnerText, CultureInfo.InvariantCulture);
                     else if (node.Name == "PM_BadCost")
-                        PM_Params.BadCost = double.Parse(node.InnerText);
+                        PM_Params.BadCost = double.Parse(node.InnerText, CultureInfo.InvariantCulture);
                     // GM pos
                     else if (node.Name == "GM_DesiredPos")
-                        GM_ParamsPos.Desired = double.Parse(node.InnerText);
+                        GM_ParamsPos.Desired = double.Parse(node.InnerText, CultureInfo.InvariantCulture);
                     else if (node.Name == "GM_BadPos")
-                        GM_ParamsPos.Bad = double.Parse(node.InnerText);
+                        GM_ParamsPos.Bad = double.Parse(node.InnerText, CultureInfo.InvariantCulture);
                     else if (node.Name == "GM_BadCostPos")
-                        GM_ParamsPos.BadCost = double.Parse(node.InnerText);
+                        GM_ParamsPos.BadCost = double.Parse(node.InnerText, CultureInfo.InvariantCulture);
                     // GM neg
                     else if (node.Name == "GM_DesiredNeg")
-                        GM_ParamsNeg.Desired = double.Parse(node.InnerText);
+                        GM_ParamsNeg.Desired = double.Parse(node.InnerText, CultureInfo.InvariantCulture);
                     else if (node.Name == "GM_BadNeg")
-                        GM_ParamsNeg.Bad = double.Parse(node.InnerText);
+                        GM_ParamsNeg.Bad = double.Parse(node.InnerText, CultureInfo.InvariantCulture);
                     else if (node.Name == "GM_BadCostNeg")
-                        GM_ParamsNeg.BadCost = double.Parse(node.InnerText);
+                        GM_ParamsNeg.BadCost = double.Parse(node.InnerText, CultureInfo.InvariantCulture);
                     // CLPG
                     else if (node.Name == "CLPG_Desired")
-                        CLPG_Params.Desired = double.Parse(node.InnerText);
+                        CLPG_Params.Desired = double.Parse(node.InnerText, CultureInfo.InvariantCulture);
                     else if (node.Name == "CLPG_Bad")
-                        CLPG_Params.Bad = double.Parse(node.InnerText);
+                        CLPG_Params.Bad = double.Parse(node.InnerText, CultureInfo.InvariantCulture);
                     else if (node.Name == "CLPG_BadCost")
-                        CLPG_Params.BadCost = double.Parse(node.InnerText);
+                        CLPG_Params.BadCost = double.Parse(node.InnerText, CultureInfo.InvariantCulture);
                     else if (node.Name == ControlParamsFmMethodXML)
                     {
                         switch (node.InnerText)
