@@ -89,8 +89,8 @@ namespace DesignLib
                 res.AutoGainErr = ex.Message + "\nReverting to manual plant Gain calculation";
 
                 // calculate slope in start of the graph
-                double start_f = res.Frequency.Data[0];
-                double start_gain = res.Gain.Data[0];
+                double start_f = res.Frequency?.Data[0] ?? double.NaN;
+                double start_gain = res.Gain?.Data[0] ?? double.NaN;
 
                 //calc slope
                 res.PlantGain = Math.Pow(10, start_gain / 20) * Math.Pow(2.0 * Math.PI * start_f, 2.0);
