@@ -214,7 +214,7 @@ namespace DesignLib
             SetValueToSITB(CANVAS_VelGain.Children[selActiveSetIdx], velGain);
             SetValueToSITB(CANVAS_VelKi.Children[selActiveSetIdx], velKi);
             SetValueToSITB(CANVAS_AccFFW.Children[selActiveSetIdx], accFFW);
-            SetValueToSITB(CANVAS_VelFFW.Children[selActiveSetIdx], -1);
+            SetValueToSITB(CANVAS_VelFFW.Children[selActiveSetIdx], velFFW);
             FillParametersFromUI(GraphsHandler.Instance["Design"].ControlSets.ActiveSetData);
             DataChanged();
         }
