@@ -190,6 +190,7 @@ namespace DesignLib
             BTN_Set_2.Click += (sender, args) => BTN_SaveSet_OnClick(2);
             BTN_Set_3.Click += (sender, args) => BTN_SaveSet_OnClick(3);
             BTN_Set_4.Click += (sender, args) => BTN_SaveSet_OnClick(4);
+            BTN_Set_5.Click += (sender, args) => BTN_SaveSet_OnClick(5);
         }
 
         /// <summary>
