@@ -157,24 +157,26 @@ namespace DesignLib
             }
         }
         /// <summary>
-        /// Returns one set's bindings. The PIV entry for parameter i sits at i*5 + activeSet, so
-        /// velocity gain (i = 4) of set 2 is entry 22. Force entries start at 30 when PIV rows
-        /// exist, and at 0 otherwise. This arithmetic matches the layout when every PIV group
-        /// created five entries; activeSet is zero-based.
+        /// Returns one set's bindings. The PIV entry for parameter i sits at the field count of the
+        /// rows before it plus activeSet, so with five fields per row velocity gain (i = 4) of set 2
+        /// is entry 22. Force entries follow all PIV entries when PIV rows exist, and start at 0
+        /// otherwise; activeSet is zero-based.
         /// </summary>
         public List<MsgToControlArgs> ParamsBySet(int activeSet)
         {
             List<MsgToControlArgs>  pcl = new List<MsgToControlArgs>();
             if (_NeedPIV)
             {
+                int offset = 0;
                 for (int iParam = 0; iParam < _ParamsCanvases.Count; iParam++)
                 {
-                     pcl.Add(ControlParamsList[iParam * 5 + activeSet]);
+                     pcl.Add(ControlParamsList[offset + activeSet]);
+                     offset += _ParamsCanvases[iParam].Children.Count;
                 }
             }
             if (_IsForce)
             {
-                int start = _NeedPIV ? _ParamsCanvases.Count * 5 : 0;
+                int start = _NeedPIV ? _ParamsCanvases.Sum(c => c.Children.Count) : 0;
                 for (int iParam = 0; iParam < _ParamsCanvasesFrc.Count; iParam++)
                 {
                     // Each force parameter has one entry, so these are taken in order whatever
