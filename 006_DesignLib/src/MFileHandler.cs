@@ -124,7 +124,7 @@ namespace DesignLib
 
                 for (int j = 0; j < maxLength; j++)
                 {
-                    strParams.Append(((j < length) ? sources[i].Data[j] : 0));
+                    strParams.Append(((j < length) ? sources[i].Data[j] : 0).ToString(System.Globalization.CultureInfo.InvariantCulture));
                     if (j < (maxLength - 1))
                     {
                         strParams.Append(@" ");
@@ -160,9 +160,9 @@ namespace DesignLib
 
             if ((freqData != null) && (gainData != null) && (phaseData != null))
             {
-                sb.AppendLine(@"ModelFrequencies = [" + freqData.Data.Aggregate("", new Func<string, double, string>((s, d) => s + string.Format("{0} ", d))).TrimEnd(new char[] { }) + @"];");
-                sb.AppendLine(@"ModelGains = [" + gainData.Data.Aggregate("", new Func<string, double, string>((s, d) => s + string.Format("{0} ", d))).TrimEnd(new char[] { }) + @"];");
-                sb.AppendLine(@"ModelPhases = [" + phaseData.Data.Aggregate("", new Func<string, double, string>((s, d) => s + string.Format("{0} ", d))).TrimEnd(new char[] { }) + @"];");
+                sb.AppendLine(@"ModelFrequencies = [" + freqData.Data.Aggregate("", new Func<string, double, string>((s, d) => s + string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} ", d))).TrimEnd(new char[] { }) + @"];");
+                sb.AppendLine(@"ModelGains = [" + gainData.Data.Aggregate("", new Func<string, double, string>((s, d) => s + string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} ", d))).TrimEnd(new char[] { }) + @"];");
+                sb.AppendLine(@"ModelPhases = [" + phaseData.Data.Aggregate("", new Func<string, double, string>((s, d) => s + string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} ", d))).TrimEnd(new char[] { }) + @"];");
             }
         }
 
@@ -182,7 +182,7 @@ namespace DesignLib
 
                 for (int j = 0; j < parameters.Count; j++)
                 {
-                    strModel.Append(parameters[j]);
+                    strModel.Append(parameters[j].ToString(System.Globalization.CultureInfo.InvariantCulture));
                     if (j < (parameters.Count - 1))
                     {
                         strModel.Append(" ");
@@ -316,7 +316,7 @@ namespace DesignLib
 
                 string isUsedStr = pivFlt.IsUsed ? @"1" : @"0";
                 List<double> filtParams = pivFlt.GetFiltDefParams(true);  // GridId, RowId, BlockId, FilterType
-                string strFiltParams = filtParams.Aggregate("", new Func<string, double, string>((s, d) => s + string.Format("{0} ", d))).TrimEnd(new char[] { });
+                string strFiltParams = filtParams.Aggregate("", new Func<string, double, string>((s, d) => s + string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} ", d))).TrimEnd(new char[] { });
                 sb.AppendLine(string.Format("{0}({1}, {2}, 1:{3}) = [{4} {5}];\t% {6}", name, designIdx, j + 1, filtParams.Count + 1, isUsedStr, strFiltParams, pivFlt.GetParamsString()));
             }
         }
