@@ -163,6 +163,8 @@ namespace DesignLib {
 			// Quality
 			SetColorsMinIsGood(ListQuality, MultiDesignChartHandler.AllDesignsCosts);
 			foreach (var label in ListQuality) {
+				if (string.IsNullOrEmpty((string)label.Content))
+					continue;
 				double.TryParse((string)label.Content, out double d);
 				label.Content = double.IsNaN(d) ? "Can't calc." : NumbersHelper.ToHumanDisplay(d);
 			}
