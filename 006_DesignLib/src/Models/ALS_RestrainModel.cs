@@ -210,9 +210,11 @@ namespace DesignLib.Models
         {
             IsUse = false;
             IsRelative = false;
-            // Writes the field directly, so the setter's IsButtonEnabled update and its
-            // DataChangedEvent do not run here.
+            // Writes the field directly, so the setter's DataChangedEvent does not run here;
+            // IsButtonEnabled is updated by hand instead.
             _SelectedRestrainType = RestrainTypes[0];
+            IsButtonEnabled = true;
+            OnPropertyChanged("IsButtonEnabled");
             OnPropertyChanged("SelectedRestrainType");
 
             RestrainAtHzWrapper.ClearField();
