@@ -171,6 +171,7 @@ namespace DesignLib
 
                 if (chartFreq == null || chartGain == null || chartPhase == null)
                 {
+                    _ParamsTab.FillUIFromParameters(gd.ControlSets.ActiveSetData);
                     return "invalid chart data source lists";
                 }
 
