@@ -23,7 +23,7 @@ namespace DesignLib
         public void WriteReportToXML(XmlTextWriter writer, int idx)
         {
             writer.WriteWhitespace("\r\n\t");
-            writer.WriteStartElement($"Plant_{PlantTitle}_IDX_{idx + 1}");
+            writer.WriteStartElement(XmlConvert.EncodeLocalName($"Plant_{PlantTitle}_IDX_{idx + 1}"));
             WriteElement(writer, "StartFrequency", $"{FreqStart.ToString(FMT)}");
             WriteElement(writer, "EndFrequency", $"{FreqEnd.ToString(FMT)}");
             WriteElement(writer, "PlantGain", $"{PlantGain.ToString(FMT)}");
