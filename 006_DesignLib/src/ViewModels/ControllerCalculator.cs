@@ -6,6 +6,7 @@ using DesignLib.Properties;
 using PCSuiteCommons;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -179,10 +180,10 @@ namespace DesignLib.ViewModels
       var costs = validControllers.Select(d => d.Cost).Where(d => !double.IsNaN(d)).ToList();
 
       if (costs.Count == 0)
-        return 0;
+        return -1;
 
       double minCost = costs.Min();
-      int bestCtrlrIdx = costs.IndexOf(minCost);
+      int bestCtrlrIdx = Controllers.IndexOf(validControllers.First(d => d.Cost == minCost));
       return bestCtrlrIdx;
     }
 
@@ -217,11 +218,11 @@ namespace DesignLib.ViewModels
             }
             else if (valueNode.Name == "W12-d")
             {
-              methodData.W12_d = Double.Parse(valueNode.InnerText); ;
+              methodData.W12_d = Double.Parse(valueNode.InnerText, CultureInfo.InvariantCulture); ;
             }
             else if (valueNode.Name == "W12-gmean")
             {
-              methodData.W12_gmean = Double.Parse(valueNode.InnerText); ;
+              methodData.W12_gmean = Double.Parse(valueNode.InnerText, CultureInfo.InvariantCulture); ;
             }
           }
           res.Add(methodData);
