@@ -8,6 +8,7 @@ using QualaTix;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Threading;
 
@@ -464,20 +465,23 @@ namespace DrawLib
             }
             this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                                                                    {
-                                                                       _Table.SetValues(master, _GenDataResults);
-                                                                       _ECAM_Master.NumOfTableElements = String.Format("(Table elements: {0})", _Table.GetNumberOfRows());
+                                                                       if (_GenDataCommands.Count == 0 || !_GenDataCommands[0].Contains("="))
+                                                                       {
+                                                                           _Table.SetValues(master, _GenDataResults);
+                                                                           _ECAM_Master.NumOfTableElements = String.Format("(Table elements: {0})", _Table.GetNumberOfRows());
+                                                                       }
                                                                        TableRefreshed?.Invoke();
                                                                    }));
         }
 
         private void GenDataMessageReceived(SyvaZoEventArgs e)
         {
-            // Replies to assignments are not stored. A read reply that doesn't parse as an int is
+            // Replies to assignments are not stored. A read reply that doesn't parse as a number is
             // stored as 0.
             if (!e.MsgSent.Contains("="))
             {
-                int res;
-                int.TryParse(e.MsgReceived, out res);
+                double res;
+                double.TryParse(e.MsgReceived, NumberStyles.Float, CultureInfo.InvariantCulture, out res);
                 _GenDataResults.Add(res);
             }
 
