@@ -52,9 +52,13 @@ namespace DrawLib
                 int rowIndex = 0;
                 while (line != null)
                 {
-                    // A line without a comma gives one element, so reading splitted[1] below
-                    // throws.
+                    // A line without a comma gives one element and is skipped.
                     string[] splitted = line.Split(',');
+                    if (splitted.Length < 2)
+                    {
+                        line = reader.ReadLine();
+                        continue;
+                    }
 
                     if (splitted[0] == SplineTypeIdxStr)
                     {
@@ -94,8 +98,8 @@ namespace DrawLib
 
                     double masterValue;
                     double slaveValue;
-                    if (double.TryParse(splitted[0], out masterValue) &&
-                        double.TryParse(splitted[1], out slaveValue))
+                    if (double.TryParse(splitted[0], NumberStyles.Float, CultureInfo.InvariantCulture, out masterValue) &&
+                        double.TryParse(splitted[1], NumberStyles.Float, CultureInfo.InvariantCulture, out slaveValue))
                     {
                         simpleTable_MasterSlave.SetTextToCell(rowIndex, 0, 
                             masterValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
@@ -146,8 +150,8 @@ namespace DrawLib
             data.Master = master;
             data.Slave = slave;
             data.SplineTypeIdx = string.IsNullOrEmpty(splineTypeIdx) ? 0 : int.Parse(splineTypeIdx);
-            data.LeftSlope = string.IsNullOrEmpty(leftSlope) ? 0 : double.Parse(leftSlope);
-            data.RightSlope = string.IsNullOrEmpty(rightSlope) ? 0 : double.Parse(rightSlope);
+            data.LeftSlope = string.IsNullOrEmpty(leftSlope) ? 0 : double.Parse(leftSlope, CultureInfo.InvariantCulture);
+            data.RightSlope = string.IsNullOrEmpty(rightSlope) ? 0 : double.Parse(rightSlope, CultureInfo.InvariantCulture);
             data.MasterGap = string.IsNullOrEmpty(masterGap) ? 0 : int.Parse(masterGap);
         }
 
@@ -185,10 +189,10 @@ namespace DrawLib
                 }
 
                 writer.WriteLine("SplineTypeIdx," + splineTypeIdx);
-                // Doubles are formatted with the current culture; a comma decimal separator yields
-                // an extra field the reader ignores.
-                writer.WriteLine($"{LeftSlopeStr},{leftSlope}");
-                writer.WriteLine($"{RightSlopeIdxStr},{rightSlope}");
+                // Doubles are formatted with the invariant culture so the decimal separator is
+                // always a dot.
+                writer.WriteLine($"{LeftSlopeStr}," + leftSlope.ToString(CultureInfo.InvariantCulture));
+                writer.WriteLine($"{RightSlopeIdxStr}," + rightSlope.ToString(CultureInfo.InvariantCulture));
                 writer.WriteLine($"{MasterGapIdxStr},{masterGap}");
 
                 writer.Close();
