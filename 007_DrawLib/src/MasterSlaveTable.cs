@@ -37,9 +37,9 @@ namespace DrawLib
             if (string.IsNullOrEmpty(CellText)) { return true; }
 
             double value;
-            // Unparsable text leaves value at 0, so it fails the same way a typed 0 would outside
-            // the first row.
-            double.TryParse(CellText, out value);
+            // Unparsable text is treated as a negative value, so it fails the Master checks in
+            // every row.
+            if (!double.TryParse(CellText, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value)) { value = -1; }
 
             bool isValid = true;
             if (col == 0)
@@ -112,7 +112,7 @@ namespace DrawLib
             // An empty or unparsable previous cell reads as 0.
             string prevCellText = m_SimpleTable_MasterSlave.GetTextFromCell(row - 1, col);
             double prevCellValue;
-            double.TryParse(prevCellText, out prevCellValue);
+            double.TryParse(prevCellText, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out prevCellValue);
 
             // Equal values fail too, so Master must rise strictly, e.g. 0, 10, 10 is rejected at
             // the third row.
@@ -262,16 +262,16 @@ namespace DrawLib
                 { continue; }
 
                 double masterValue;
-                // Parsing uses the current culture, unlike the invariant format written by
+                // Parsing uses the invariant culture, matching the format written by
                 // SetValues.
-                if (!double.TryParse(raw[0], out masterValue))
+                if (!double.TryParse(raw[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out masterValue))
                 {
                     // Entry numbers are 1-based for the message shown to the user.
                     throw new ArgumentException($"Invalid Table entry {i + 1};{raw[0]} ({raw[0]})");
                 }
 
                 double slaveValue;
-                if (!double.TryParse(raw[1], out slaveValue))
+                if (!double.TryParse(raw[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out slaveValue))
                 {
                     throw new ArgumentException($"Invalid Table entry {i + 1};{raw[1]} ({raw[1]})");
                 }
@@ -286,7 +286,7 @@ namespace DrawLib
             double ret;
             // NumberOfRows - 2 skips the trailing new-row line the grid adds; with no data rows
             // the index is invalid and the result is 0.
-            double.TryParse(m_SimpleTable_MasterSlave.GetTextFromCell(m_SimpleTable_MasterSlave.NumberOfRows - 2, 0), out ret);
+            double.TryParse(m_SimpleTable_MasterSlave.GetTextFromCell(m_SimpleTable_MasterSlave.NumberOfRows - 2, 0), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out ret);
             return ret;
         }
 
