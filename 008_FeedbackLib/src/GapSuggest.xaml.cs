@@ -66,6 +66,10 @@ namespace FeedbackLib
                 {
                     throw (new Exception(Local.EventControl_EventDistanceGreaterThanZero));
                 }
+                if (SITB_FracNumEvents.Value < 1)
+                {
+                    throw (new Exception("The number of events must be greater than zero."));
+                }
                 // The distance must be at least the number of events, so EventRollCntr never
                 // exceeds the reduced distance.
                 if (SITB_FracDist.Value < SITB_FracNumEvents.Value)
