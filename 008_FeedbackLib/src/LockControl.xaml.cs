@@ -43,7 +43,7 @@ namespace FeedbackLib
                 TBLOCK_LockSrc.Visibility = Visibility.Collapsed;
 
                 // get if master and remote connected, if so, get answers from getter, otherwise, continue as usual
-                if (CommAPIWrapper.Instance.IdentityContainer.IsCiMaster)
+                if (CommAPIWrapper.IdentityContainer.IsCiMaster)
                 {
                     List<string> getter = new List<string>
                     {
@@ -115,7 +115,16 @@ namespace FeedbackLib
 
             TBLOCK_LockSrc.Visibility = Visibility.Collapsed;
 
-            _Uploader.OnDone += str => UploadEndedEventHandler(this, new SimpleEvent_EventArgs());
+            _Uploader.OnDone += str =>
+            {
+                if (!string.IsNullOrEmpty(str))
+                {
+                    ErrorEvent?.Invoke(this, new SimpleEvent_EventArgs(str));
+                    return;
+                }
+
+                UploadEndedEventHandler(this, new SimpleEvent_EventArgs());
+            };
             _Downloader.OnDone += DownloadEndedEventHandler;
             _GetMasterStuff.OnDone += GotMasterStuff;
 
