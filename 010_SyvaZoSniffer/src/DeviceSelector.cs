@@ -177,14 +177,17 @@ namespace SyvaZoSniffer
                     logger.LogDebugExt("DeviceSelector", $"Found Windows NIC for subnet: {nic.Name} ({nic.Description}) - ID: {nic.Id}");
                     foreach (var device in devices)
                     {
-                        // For each device, a name containing the interface Id is tried first, then
-                        // a device description containing the interface description. The first
-                        // device passing either test is returned.
+                        // A device whose name contains the interface Id is preferred over all
+                        // devices; only if none matches is a device description containing the
+                        // interface description accepted, first such device in order.
                         if (device.Name.IndexOf(nic.Id, StringComparison.OrdinalIgnoreCase) >= 0)
                         {
                             logger.LogDebug("DeviceSelector", $"Matched device by GUID: {device.Name}");
                             return device;
                         }
+                    }
+                    foreach (var device in devices)
+                    {
                         if (device.Description != null &&
                             device.Description.IndexOf(nic.Description, StringComparison.OrdinalIgnoreCase) >= 0)
                         {
