@@ -2,7 +2,7 @@
  * Keeps the sniffer's capture files on disk: a numbered ring of capture_NNN.pcapng files in
  * _current, and copies of that ring under Sessions, one folder per event type, with each snapshot
  * folder named by local time to the second. The constructor creates the folders and resumes
- * numbering after the highest file already present. RolloverFile prunes the ring and then advances
+ * numbering after the most recently written file. RolloverFile prunes the ring and then advances
  * the number. CreateSessionSnapshot copies the ring and then prunes older snapshots of the same
  * type. The index and path are shared under _lock, while CleanupAllSessions and the disk usage
  * queries run without it.
@@ -377,6 +377,7 @@ namespace SyvaZoSniffer
 
                 var files = currentDirInfo.GetFiles($"{CaptureFilePrefix}*{CaptureFileExt}");
                 int maxIndex = -1;
+                DateTime newestWrite = DateTime.MinValue;
 
                 foreach (var file in files)
                 {
@@ -386,12 +387,18 @@ namespace SyvaZoSniffer
                     // prefix.
                     if (int.TryParse(Path.GetFileNameWithoutExtension(file.Name).Substring(CaptureFilePrefix.Length), out int idx))
                     {
-                        if (idx > maxIndex) maxIndex = idx;
+                        DateTime written = file.LastWriteTimeUtc;
+                        if (maxIndex < 0 || written > newestWrite || (written == newestWrite && idx > maxIndex))
+                        {
+                            newestWrite = written;
+                            maxIndex = idx;
+                        }
                     }
                 }
 
-                // With capture_003 and capture_017 present, maxIndex is 17 and numbering resumes
-                // at 18; with no parsable file, -1 + 1 gives 0; and 999 wraps to 0.
+                // maxIndex holds the number of the most recently written file, so numbering
+                // resumes after it even when the ring has wrapped; with no parsable file, -1 + 1
+                // gives 0; and 999 wraps to 0.
                 _currentFileIndex = (maxIndex + 1) % 1000;
             }
             catch
