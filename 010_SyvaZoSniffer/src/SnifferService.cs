@@ -165,6 +165,7 @@ namespace SyvaZoSniffer
                         _currentConnectionInfo = connectionInfo;
                     }
 
+                    DisposeCurrentSession();
                     StartCaptureSession();
                 }
                 catch (Exception ex)
