@@ -232,6 +232,8 @@ namespace PCSuite
 
 			int idx = LBOX_Connections.SelectedIndex;
 			LBOX_Connections.Items.RemoveAt(idx);
+			_PrevSelectedIdx = -1;
+			ClearChangedStatus();
 
 			// The selection stays near the removed spot: index 0 stays 0, removing the last item
 			// selects the new last one, and otherwise the same index now holds the following item.
@@ -470,7 +472,7 @@ namespace PCSuite
 
 			// A remembered port that is missing from the fresh list is added back and reported, so
 			// the entry being edited keeps its saved port.
-			if (!ports.Contains(currentPort))
+			if (currentPort != null && !ports.Contains(currentPort))
 			{
 				CBOX_RSCom.Items.Add(currentPort);
 				ModalDialogHandler.Instance.Force(ToolNameL, Local.Format(Local.CommunicationConnection_Info_PortUnavailable, currentPort), EDialogTheme.Success);
@@ -658,9 +660,7 @@ namespace PCSuite
 				return true;
 			}
 
-			SetConnectionDataToControls((LBOX_Connections.SelectedItem as ConnectionDataWrapper)?.Data);
-			ClearChangedStatus();
-			return true;
+			return false;
 		}
 
 		/// <summary>
