@@ -175,6 +175,8 @@ namespace PCSuite
             if (!IsLooseChangesIfMade()) return;
             int selectedIndex = LBOX_Connections.SelectedIndex;
             LBOX_Connections.Items.RemoveAt(selectedIndex);
+            _PrevSelectedIdx = -1;
+            ClearChangedStatus();
             // Removal keeps the selection at the same position where possible. With three items,
             // deleting the last one (index 2) selects index 1, and deleting index 1 selects the
             // item that moved into index 1.
@@ -447,16 +449,13 @@ namespace PCSuite
 
         /// <summary>
         /// If there are no changes, or the user agrees to lose them, this returns true. Otherwise
-        /// the controls are reloaded from the selected entry and the changes are discarded, so
-        /// callers still continue.
+        /// it returns false, the changes are kept, and callers stop.
         /// </summary>
         private bool IsLooseChangesIfMade()
         {
             if (!_IsDataChanged || ModalDialogHandler.Instance.Show(ToolNameL, "Are you sure you wish to lose your changes?", EDialogTheme.NoError, "Yes", "No"))
                 return true;
-            SetConnectionDataToControls((LBOX_Connections.SelectedItem as ConnectionDataWrapper)?.Data);
-            ClearChangedStatus();
-            return true;
+            return false;
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)
