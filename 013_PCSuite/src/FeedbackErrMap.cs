@@ -466,7 +466,7 @@ namespace PCSuite
                     // values per encoder-2 step.
                     int b2dOffset = ActualRows * Encoder_2.ClosestIdxByEncRange(EncVM.Enc_2.RangeFrom, EncVM.Enc_2);
 
-                    int iTableDataStartIndex = b3dOffset + b2dOffset + iStartIndex;
+                    int iTableDataStartIndex = b3dOffset + SITB_MapStartIndex.Value;
                     // A full layer is fetched even though only UiRows x UiCols cells are shown.
                     // This is because the cell at (col, row) lives at col * ActualRows + row, and
                     // that offset spans the whole column height.
@@ -479,7 +479,7 @@ namespace PCSuite
                             // The index uses ActualRows, not UiRows, as the column stride. With
                             // 100 actual rows and 15 shown, column 2 row 0 is value 200, not value
                             // 30.
-                            tableData[col * ActualRows + row].InitSTB(uiList[row]);
+                            tableData[b2dOffset + iStartIndex - SITB_MapStartIndex.Value + col * ActualRows + row].InitSTB(uiList[row]);
                         }
                     }
                 }
