@@ -254,8 +254,16 @@ namespace PCSuite
             else if (extension == ".txt")
             {
                 string strToFile;
-                using (var reader = new StreamReader(filePath))
-                    strToFile = reader.ReadToEnd();
+                try
+                {
+                    using (var reader = new StreamReader(filePath))
+                        strToFile = reader.ReadToEnd();
+                }
+                catch (Exception ex)
+                {
+                    ModalDialogHandler.Instance.Show(ToolNameL, "Failed loading Error Map Table file: " + ex.Message);
+                    return;
+                }
                 FDBK_Tables.PopulateTable(strToFile);
             }
 
