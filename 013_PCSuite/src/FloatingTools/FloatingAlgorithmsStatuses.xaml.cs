@@ -293,13 +293,13 @@ namespace PCSuite.FloatingTools
                 new AlgStat(Local.AlgName_TorqueCompensation, "Config/MORE", "Additional configurations", new DisableCommand(this, new DisableInst("TorqCompMode")),
                     val => Dz_Enz(val, -1), val => Bz_Rnz(val, -1)),
                 new AlgStat(Local.AlgName_EnhancedSpeedRange, "Config/MORE", "Additional configurations",
-                    new DisableCommand(this, new DisableInst("ControlMode", false)), val => IsBitOn(val, 0) ? AlgStat.EB : AlgStat.DB,
+                    new DisableCommand(this, new DisableInst("ControlMode", false) { DisableBit = 0 }), val => IsBitOn(val, 0) ? AlgStat.EB : AlgStat.DB,
                     val => IsBitOn(val, 0) ? Commons.CLR_TextBlue : Commons.CLR_RedDark, "[bit_0]"),
                 new AlgStat(Local.AlgName_AvoidVectorControl, "Config/MORE", "Additional configurations",
-                    new DisableCommand(this, new DisableInst("ControlMode")), val => IsBitOn(val, 1) ? AlgStat.EB : AlgStat.DB,
+                    new DisableCommand(this, new DisableInst("ControlMode") { DisableBit = 1 }), val => IsBitOn(val, 1) ? AlgStat.EB : AlgStat.DB,
                     val => IsBitOn(val, 1) ? Commons.CLR_RedDark : Commons.CLR_TextBlue, "[bit_1]"),
                 new AlgStat(Local.AlgName_AvoidCurrentControl, "Config/MORE", "Additional configurations",
-                    new DisableCommand(this, new DisableInst("ControlMode")), val => IsBitOn(val, 2) ? AlgStat.EB : AlgStat.DB,
+                    new DisableCommand(this, new DisableInst("ControlMode") { DisableBit = 2 }), val => IsBitOn(val, 2) ? AlgStat.EB : AlgStat.DB,
                     val => IsBitOn(val, 2) ? Commons.CLR_RedDark : Commons.CLR_TextBlue, "[bit_2]"),
             ]);
             // The discrete-input row has no command, so it stays out of _AlgStats: Refresh never
@@ -326,8 +326,8 @@ namespace PCSuite.FloatingTools
             _IsConnected = false;
             _FloatingAxis.Clear();
             // Clearing hides every button, so a stale state cannot be acted on while disconnected.
-            foreach (AlgStat stat in _AlgStats) { stat.Clear(); }
-            _DioStatus.Clear();
+            foreach (AlgStat stat in _AlgStats ?? new List<AlgStat>()) { stat.Clear(); }
+            _DioStatus?.Clear();
             IsEnabled = false;
         }
 
