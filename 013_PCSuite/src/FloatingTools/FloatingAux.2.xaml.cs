@@ -113,6 +113,7 @@ namespace PCSuite.FloatingTools
                 if (!_Connected || port != _FloatingAxis.WindowAxis) return;
                 if (isConnected)
                 {
+                    IsErr = false;
                     RefreshParams();
                 }
                 else
