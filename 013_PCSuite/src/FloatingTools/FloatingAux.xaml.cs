@@ -203,6 +203,7 @@ namespace PCSuite.FloatingTools
 
             if (isConnected)
             {
+                IsErr = false;
                 RefreshParams();
             }
             else
