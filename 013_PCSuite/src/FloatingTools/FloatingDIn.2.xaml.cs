@@ -215,10 +215,11 @@ namespace PCSuite.FloatingTools
 
                 // Inputs the hardware info marks as not available get the disabled colour and the
                 // name "BAD", so UpdateLeds skips them and they never light up.
-                if (pInfo != null && pInfo.ContainsKey(i) && pInfo[i].IsNA)
+                var infoIdx = ledsList == _HighLeds ? _LowLeds.Count + i : i;
+                if (pInfo != null && pInfo.ContainsKey(infoIdx) && pInfo[infoIdx].IsNA)
                 {
                     led.LedColor = GeneralLed.DisabledLedColor;
-                    led.ToolTip = Tooltip + "Disabled: " + pInfo[i].WhyNA;
+                    led.ToolTip = Tooltip + "Disabled: " + pInfo[infoIdx].WhyNA;
                     led.Name = "BAD";
                 }
             }
