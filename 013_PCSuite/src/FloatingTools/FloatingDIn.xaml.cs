@@ -68,6 +68,11 @@ namespace PCSuite.FloatingTools
         /// until the remote unit has answered.
         /// </summary>
         private bool _Connected = false;
+        /// <summary>
+        /// True from Connect until Disconnect, so on a CI master the window counts as connecting
+        /// while the remote unit's reply is awaited.
+        /// </summary>
+        private bool _CiPending = false;
         private readonly RemoteUnitID _RemoteUnitID = new RemoteUnitID(false);
         private readonly StatusHandler _StatusHandler = new StatusHandler("UpdateRate_StatusTools");
         private bool _RealClose = false;
@@ -141,7 +146,9 @@ namespace PCSuite.FloatingTools
                 return;
             }
 
+            CiInfoHandler.Instance.UnregisterRemoteUnitListener(this);
             CiInfoHandler.Instance.RegisterRemoteUnitListener(this);
+            _CiPending = true;
 
             _FloatingAxis.Connect(axis);
 
@@ -165,13 +172,14 @@ namespace PCSuite.FloatingTools
         //==================================================================
         public void Disconnect()
         {
+            // Stops remote-unit connection events for this window.
+            CiInfoHandler.Instance.UnregisterRemoteUnitListener(this);
+            _CiPending = false;
+
             if (!_Connected)
             {
                 return;
             }
-
-            // Stops remote-unit connection events for this window.
-            CiInfoHandler.Instance.UnregisterRemoteUnitListener(this);
 
             _Connected = false;
             _StatusHandler.Disconnect(true);
@@ -241,10 +249,31 @@ namespace PCSuite.FloatingTools
         {
             // This path passes a high count of zero, so the high row stays hidden for a remote
             // unit.
+            if (!_Connected && !_CiPending)
+            {
+                return;
+            }
+
             RefreshNumOfInputs(CiCommons.NumOfDiscreteInputs(_RemoteUnitID), 0);
         }
 
         private static readonly Thickness _LedMargin = new Thickness(5, 5, 0, 0);
+
+        private static Dictionary<int, IOInfo> ShiftInfo(Dictionary<int, IOInfo> pInfo, int offset)
+        {
+            if (pInfo == null)
+            {
+                return null;
+            }
+
+            var shifted = new Dictionary<int, IOInfo>();
+            foreach (var kv in pInfo)
+            {
+                shifted[kv.Key - offset] = kv.Value;
+            }
+
+            return shifted;
+        }
 
         private void InitLeds(int nLeds, Dictionary<int, IOInfo> pInfo, List<Led> ledsList, WrapPanel wp, string dinp)
         {
@@ -336,7 +365,7 @@ namespace PCSuite.FloatingTools
                 if (nHigh > 0)
                 {
                     GBOX_High.Visibility = Visibility.Visible;
-                    InitLeds(nHigh, pInfo, _HighLeds, WP_High, "DInPortHigh");
+                    InitLeds(nHigh, ShiftInfo(pInfo, nLow), _HighLeds, WP_High, "DInPortHigh");
                     
                     list.Add(new MsgToControlArgs("DInPortHigh", _DInPortHighTB));
                 }
@@ -428,7 +457,7 @@ namespace PCSuite.FloatingTools
         private void FloatingDInWindow_OnClosing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // Disconnect runs on every close attempt, including one that is turned into a hide.
-            if (_Connected)
+            if (_Connected || _CiPending)
             {
                 Disconnect();
             }
