@@ -73,6 +73,8 @@ namespace PCSuite.FloatingTools
             SettingsHandler.Instance.SetSettingsData("FloatingErrorLog_IsOnTop", (CHECKB_OnTop.IsChecked == true) + "");
 
             _RealClose = true;
+            _AutoRefreshTimer.Stop();
+            _AutoRefreshTimer.Dispose();
             Close();
         }
         private bool _RealClose = false;
@@ -97,6 +99,7 @@ namespace PCSuite.FloatingTools
         private readonly APISendWrapper _ClearLog_SOM = new APISendWrapper(true);
         private readonly System.Timers.Timer _AutoRefreshTimer = new System.Timers.Timer() { AutoReset = true };
         private bool _IsInProcess = false;
+        private readonly object _RefreshLock = new object();
 
         #endregion
 
@@ -132,7 +135,11 @@ namespace PCSuite.FloatingTools
         {
             // _IsInProcess keeps timer ticks and button clicks from starting a second read while
             // one is running.
-            if (!_IsConnected || _IsInProcess) { return; }
+            lock (_RefreshLock)
+            {
+                if (!_IsConnected || _IsInProcess) { return; }
+                _IsInProcess = true;
+            }
             SetInProcess(true);
             _ErrorLogReader.Start();
         }
