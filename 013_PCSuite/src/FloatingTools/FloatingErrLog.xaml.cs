@@ -41,9 +41,11 @@ namespace PCSuite.FloatingTools
 
 		private bool _IsConnected;
 		/// <summary>
-		/// Guards against overlapping reads. Set and cleared only through SetInProcess.
+		/// Guards against overlapping reads. Set under _RefreshLock when a read starts, and
+		/// otherwise set and cleared through SetInProcess.
 		/// </summary>
 		private bool _IsInProcess;
+		private readonly object _RefreshLock = new object();
 		private bool _RealClose;
 
 		public FloatingErrLog()
@@ -91,6 +93,8 @@ namespace PCSuite.FloatingTools
 			WindowPositionHelper.SaveWindowPosition(this, WindowStr);
 			SettingsHandler.Instance.SetSettingsData("FloatingErrorLog_IsOnTop", CHECKB_OnTop.IsChecked.GetValueOrDefault().ToString());
 			_RealClose = true;
+			_AutoRefreshTimer.Stop();
+			_AutoRefreshTimer.Dispose();
 			Close();
 		}
 
@@ -122,7 +126,11 @@ namespace PCSuite.FloatingTools
 
 		private void Refresh()
 		{
-			if (!_IsConnected || _IsInProcess) return;
+			lock (_RefreshLock)
+			{
+				if (!_IsConnected || _IsInProcess) return;
+				_IsInProcess = true;
+			}
 			SetInProcess(true);
 			_ErrorLogReader.Start();
 		}
