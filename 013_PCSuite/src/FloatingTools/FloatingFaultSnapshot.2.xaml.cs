@@ -239,6 +239,7 @@ namespace PCSuite.FloatingTools
                 _StatusHandler.Connect(axis, _StatusCommands);
                 _FloatingAxis.Connect(axis);
                 // Refresh requests raised by the control fetch data through GetSnapshotData.
+                FaultSnapshotControl.Data.OnRefreshSnapshot -= GetSnapshotData;
                 FaultSnapshotControl.Data.OnRefreshSnapshot += GetSnapshotData;
             }
             Axis = axis;
