@@ -259,6 +259,7 @@ namespace PCSuite.FloatingTools
                 _StatusHandler.Connect(axis, _StatusCommands);
                 _FloatingAxis.Connect(axis);
                 // Lets the control's own refresh request run GetSnapshotData.
+                FaultSnapshotControl.Data.OnRefreshSnapshot -= GetSnapshotData;
                 FaultSnapshotControl.Data.OnRefreshSnapshot += GetSnapshotData;
             }
 
