@@ -105,6 +105,7 @@ namespace PCSuite.FloatingTools
             SettingsHandler.Instance.SetSettingsData(WindowTitle + "_AutoOpen", (CHECKB_AutoOpen.IsChecked == true).ToString());
             SettingsHandler.Instance.SetSettingsData(WindowTitle + "_Config", Setup.Serialize());
             _RealClose = true;
+            SyvaZo.CommAPIWrapper.Instance.OnResetProgress -= OnReset;
             Close();
         }
 
