@@ -45,7 +45,7 @@ namespace PCSuite.FloatingTools
 
             Loaded += (s, e) => WindowPositionHelper.RestoreWindowPosition(this, WindowTitle, this.GetVisualChild(0));
             // When focus leaves, the controls are covered with the disabled notice. They come back
-            // only when a refresh or apply finishes through DoneAndEnable.
+            // when a refresh or apply finishes through DoneAndEnable, or when the jerk dialog returns focus.
             Deactivated += (s, e) =>
             {
                 CTRL_Disabled.Visibility = Visibility.Visible;
@@ -174,6 +174,12 @@ namespace PCSuite.FloatingTools
             // focus.
             if(_HandlingJerk == false)
                 Refresh();
+            else
+            {
+                CTRL_Disabled.Visibility = Visibility.Hidden;
+                SP_CTRL.Visibility = Visibility.Visible;
+                IsEnabled = true;
+            }
         }
 
         private void BTN_RefreshAll_OnClick(object sender, RoutedEventArgs e)
