@@ -48,14 +48,17 @@ namespace PCSuite.FloatingTools
             TERMINAL_Buttons.PerformAutoPhasing += (sender, args) => Terminal_Box.PerformAutoPhasing(Terminal_Box.Axis);
             // The reset-progress event may fire off the UI thread, so the change goes through the
             // Dispatcher. The whole window stays disabled while a reset is in progress.
-            CommAPIWrapper.Instance.OnResetProgress +=
-                (bool inReset) =>
-                        Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
-                            new Action(() => { IsEnabled = !inReset; }));
+            CommAPIWrapper.Instance.OnResetProgress += CommAPIWrapper_OnResetProgress;
 
             CHECKB_OnTop.IsChecked = SettingsHandler.Instance.GetBoolSettingsDataSetDefaultOnFail("FloatingTerminal_IsOnTop", false);
             Loaded += (s, e) => WindowPositionHelper.RestoreWindowPosition(this, WindowStr, null);
             GotFocus += FloatingTerminal_GotFocus;
+        }
+
+        private void CommAPIWrapper_OnResetProgress(bool inReset)
+        {
+            Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
+                new Action(() => { IsEnabled = !inReset; }));
         }
 
         private void FloatingTerminal_GotFocus(object sender, System.Windows.RoutedEventArgs e)
@@ -97,6 +100,7 @@ namespace PCSuite.FloatingTools
             WindowPositionHelper.SaveWindowPosition(this, WindowStr);
             SettingsHandler.Instance.SetSettingsData("FloatingTerminal_IsOnTop", (CHECKB_OnTop.IsChecked == true).ToString());
             _RealClose = true;
+            CommAPIWrapper.Instance.OnResetProgress -= CommAPIWrapper_OnResetProgress;
             Close();
         }
 
