@@ -207,6 +207,7 @@ namespace PCSuite.FloatingTools {
     /// real time/date.
     /// </summary>
     private DateTime? _ControllerStartTime = null;
+    private readonly object _ControllerStartTimeLock = new object();
 
     /// <summary>
     /// Restores the on-top flag, the font size and the clear-on-new-session flag from settings. The
@@ -307,12 +308,12 @@ namespace PCSuite.FloatingTools {
           // and corresponding TickCount in a single response.
           //
           // Calculate boot time: BootTime = Now - CurrTime
-          _ControllerStartTime = DateTime.Now - TimeSpan.FromSeconds(currTime);
+          lock (_ControllerStartTimeLock) { _ControllerStartTime = DateTime.Now - TimeSpan.FromSeconds(currTime); }
         } else {
-          _ControllerStartTime = null;
+          lock (_ControllerStartTimeLock) { _ControllerStartTime = null; }
         }
       } catch (Exception)  {
-        _ControllerStartTime = null;
+        lock (_ControllerStartTimeLock) { _ControllerStartTime = null; }
       }
     }
 
@@ -381,14 +382,18 @@ namespace PCSuite.FloatingTools {
     /// <param name="timeSec">Seconds since controller boot</param>
     /// <param name="timeTick">Tick count within current second</param>
     private DateTime ConvertFirmwareTimestamp(uint timeSec, uint timeTick) {
-      // Fallback if boot time was not retrieved
-      if (!_ControllerStartTime.HasValue) {
-        // Estimate boot time from current time
-        _ControllerStartTime = DateTime.Now - TimeSpan.FromSeconds(timeSec);
+      DateTime startTime;
+      lock (_ControllerStartTimeLock) {
+        // Fallback if boot time was not retrieved
+        if (!_ControllerStartTime.HasValue) {
+          // Estimate boot time from current time
+          _ControllerStartTime = DateTime.Now - TimeSpan.FromSeconds(timeSec);
+        }
+        startTime = _ControllerStartTime.Value;
       }
       
       // Convert: BootTime + timeSec + (timeTick / currSampleRate) -> real world time
-      return _ControllerStartTime.Value + TimeSpan.FromSeconds(timeSec) + TimeSpan.FromMilliseconds(timeTick * 1000.0 / CommAPIWrapper.IdentityContainer.CurrentLoopSampleRate);
+      return startTime + TimeSpan.FromSeconds(timeSec) + TimeSpan.FromMilliseconds(timeTick * 1000.0 / CommAPIWrapper.IdentityContainer.CurrentLoopSampleRate);
     }
 
     /// <summary>
@@ -416,7 +421,7 @@ namespace PCSuite.FloatingTools {
       _IsConnected = false;
       
       // Clear controller boot time to release resources
-      _ControllerStartTime = null;
+      lock (_ControllerStartTimeLock) { _ControllerStartTime = null; }
     }
 
     /// <summary>
@@ -1012,16 +1017,40 @@ namespace PCSuite.FloatingTools {
     }
 
     /// <summary>
-    /// Replacements run in the listed order, with the doubled backslash collapsed first. For
-    /// example, the literal text a\nb becomes two lines.
+    /// Escapes are read left to right in one pass, so a doubled backslash becomes one backslash
+    /// and is not joined with the next character. For example, the literal text a\nb becomes two
+    /// lines.
     /// </summary>
     private static string ReplaceLiteralEscapes(string text) {
-      return text
-        .Replace(@"\\", @"\")        // "\\\\" -> "\" (very common with file paths)
-        .Replace(@"\r\n", Environment.NewLine)
-        .Replace(@"\n", Environment.NewLine)
-        .Replace(@"\r", Environment.NewLine)
-        .Replace(@"\t", "\t");
+      var sb = new StringBuilder(text.Length);
+      for (int i = 0; i < text.Length; i++) {
+        char c = text[i];
+        if (c == '\\' && i + 1 < text.Length) {
+          char n = text[i + 1];
+          if (n == '\\') {        // "\\\\" -> "\" (very common with file paths)
+            sb.Append('\\');
+            i++;
+            continue;
+          }
+          if (n == 'r' && i + 3 < text.Length && text[i + 2] == '\\' && text[i + 3] == 'n') {
+            sb.Append(Environment.NewLine);
+            i += 3;
+            continue;
+          }
+          if (n == 'n' || n == 'r') {
+            sb.Append(Environment.NewLine);
+            i++;
+            continue;
+          }
+          if (n == 't') {
+            sb.Append('\t');
+            i++;
+            continue;
+          }
+        }
+        sb.Append(c);
+      }
+      return sb.ToString();
     }
 
     /// <summary>
@@ -1137,6 +1166,9 @@ namespace PCSuite.FloatingTools {
         // the sum of its entries.
         int removedChars = new TextRange(first.ContentStart, first.ContentEnd).Text?.Length ?? 0;
         RTB_Log.Document.Blocks.Remove(first);
+        if (first == _LiveParagraph) {
+          _LiveParagraph = null;
+        }
 
         _RenderedChars -= removedChars;
         if (_RenderedChars < 0) {
