@@ -188,11 +188,12 @@ namespace PCSuite.HelperClasses
 		//********************************************
 		public void WriteList(List<ConnectionData> connectionDataList, string filePath, bool showErr = true)
 		{
+			XmlTextWriter xmlWriter = null;
 			try
 			{
 				// Opens the file, replacing any existing content; a null encoding makes the writer
 				// use UTF-8.
-				XmlTextWriter xmlWriter = new XmlTextWriter(filePath, null);
+				xmlWriter = new XmlTextWriter(filePath, null);
 				xmlWriter.WriteStartDocument();
 				// Line breaks and tabs are written by hand, putting each Connection on its own
 				// tab-indented block with fields two tabs deep.
@@ -308,6 +309,8 @@ namespace PCSuite.HelperClasses
 			{
 				// Failures never reach the caller as exceptions, only through InitError or the
 				// dialog.
+				// The file is released even when writing stopped part way.
+				try { xmlWriter?.Close(); } catch (Exception) { }
 				InitError = "Failed writing Connections List file: " + e.Message;
 				if (showErr)
 					ModalDialogHandler.Instance.Force(Owner, InitError);
