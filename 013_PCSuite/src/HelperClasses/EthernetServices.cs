@@ -67,6 +67,8 @@ namespace PCSuite.HelperClasses
                     throw new Exception("Failed running 'netsh' utility");
                 if(!p.WaitForExit(5000))
                     throw new Exception("Timeout");
+                if(p.ExitCode != 0)
+                    throw new Exception($"'netsh' exited with code {p.ExitCode}");
                 
                 // The previous settings are recorded only after netsh exits within the 5 second
                 // limit.
@@ -117,6 +119,8 @@ namespace PCSuite.HelperClasses
                     throw new Exception("Failed running 'netsh' utility");
                 if (!p.WaitForExit(5000))
                     throw new Exception("Timeout");
+                if (p.ExitCode != 0)
+                    throw new Exception($"'netsh' exited with code {p.ExitCode}");
 
                 _PrevIP_Nic = nic;
                 _PrevIP = prevIP;
@@ -193,7 +197,7 @@ namespace PCSuite.HelperClasses
             }
             catch (Exception e)
             {
-                return $"Failed reverting LAN adapter settings:\nName: {_PrevIP_Nic}\nIP address:{_PrevIP.Address}\nMask: {_PrevIP.IPv4Mask}.\nEx: {e.Message}";
+                return $"Failed reverting LAN adapter settings:\nName: {_PrevIP_Nic.Name}\nIP address:{_PrevIP.Address}\nMask: {_PrevIP.IPv4Mask}.\nEx: {e.Message}";
             }
         }
     }
