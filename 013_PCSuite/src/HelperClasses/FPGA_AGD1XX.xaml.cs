@@ -193,7 +193,7 @@ namespace PCSuite.HelperClasses
             {
                 // The combo list's index 0 is not a connection, so index n maps to
                 // ConnectionsDataList[n - 1]; e.g. index 3 uses entry 2.
-                if (CBOX_SelectConnection.SelectedIndex == 0) throw new Exception(Local.PleaseSelectConnection);
+                if (CBOX_SelectConnection.SelectedIndex <= 0) throw new Exception(Local.PleaseSelectConnection);
                 if (string.IsNullOrEmpty(TBOX_Password.Text)) throw new Exception(Local.PleaseEnterPassword);
                 if (!PasswordChecker.IsFwValid(TBOX_Password.Text)) throw new Exception(Local.IncorrectPassword);
 
@@ -207,6 +207,7 @@ namespace PCSuite.HelperClasses
 
                 LBL_CurrentFPGAVersion.Content = CommAPIWrapper.Versions.FPGAVersionStr;
                 RefreshFPGAVersion();
+                if (!BTN_Download.IsEnabled) throw new Exception(Local.InvalidVersionFile);
                 SP_Versions.Visibility = Visibility.Visible;
                 // The whole control is disabled while the drive is checked for running threads and
                 // powered motors.
@@ -283,7 +284,16 @@ namespace PCSuite.HelperClasses
             CommAPIWrapper.Instance.Disconnect();
 
             _StartTime = DateTime.Now;
-            byte[] data = File.ReadAllBytes(filePath);
+            byte[] data;
+            try
+            {
+                data = File.ReadAllBytes(filePath);
+            }
+            catch (Exception ex)
+            {
+                FinalizeProcess(ex.Message);
+                return;
+            }
             _DlFPGA.StartDownloading(CommAPIWrapper.Instance, _ConnData, password, data);
         }
 
@@ -353,7 +363,7 @@ namespace PCSuite.HelperClasses
             string fwVer = (string)LBL_FileVersion.Content;
             // Download is enabled only when a file is selected and the version label does not
             // contain "Invalid".
-            BTN_Download.IsEnabled = CBOX_RecentBrowse.SelectedIndex >= 0 && fwVer != null && !fwVer.Contains("Invalid");
+            BTN_Download.IsEnabled = CBOX_RecentBrowse.SelectedIndex >= 0 && !string.IsNullOrEmpty(fwVer) && !fwVer.Contains("Invalid");
 
             // Only real connection choices (index above 0) are saved for the next session.
             SettingsHandler.Instance.SetSettingsData(LastConnectionIndex, selected.ToString());
