@@ -96,12 +96,15 @@ namespace PCSuite.HelperClasses
         void RunTurnOff(List<int> activeThreads, List<char> axes)
         {
             // Programs are halted before motors are disabled.
-            if (activeThreads.Count > 0)
-                CommAPIWrapper.Instance.SendReceive(Manage_FW.GetMessage("AProgHaltAll", _IsUser1Mode));         // send halt to all user prog threads AProgHaltAll
+            if (activeThreads.Count > 0 && CommAPIWrapper.Instance.SendReceive(Manage_FW.GetMessage("AProgHaltAll", _IsUser1Mode)).IsError)         // send halt to all user prog threads AProgHaltAll
+            {
+                MotorsTurnedOff?.Invoke("Failed halting user program threads");
+                return;
+            }
             foreach (char ch in axes)
             {
                 if (CommAPIWrapper.Instance.SendReceive(Manage_FW.GetMessage(string.Format("{0}{1}=0", ch, "MotorOn"), _IsUser1Mode)).IsError)
-                    MotorsTurnedOff.Invoke(string.Format("Failed turning off axis {0}",ch));
+                    MotorsTurnedOff?.Invoke(string.Format("Failed turning off axis {0}",ch));
             }
             // Fires with "" after every axis has been tried, including after per-axis failure
             // messages.
