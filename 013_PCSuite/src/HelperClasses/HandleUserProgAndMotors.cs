@@ -106,7 +106,12 @@ namespace PCSuite.HelperClasses
         {
             if (activeThreads.Count > 0)
             {
-                CommAPIWrapper.Instance.SendReceive(new SyvaZoMessage("AProgHaltAll"));
+                SyvaZoEventArgs halt = CommAPIWrapper.Instance.SendReceive(new SyvaZoMessage("AProgHaltAll"));
+                if (halt.IsError)
+                {
+                    MotorsTurnedOff?.Invoke($"Failed halting user program threads: {halt.MsgReceived}");
+                    return;
+                }
             }
 
             foreach (char axis in axes)
@@ -114,7 +119,7 @@ namespace PCSuite.HelperClasses
                 SyvaZoEventArgs res = CommAPIWrapper.Instance.SendReceive(new SyvaZoMessage($"{axis}MotorOn=0"));
                 if (res.IsError)
                 {
-                    MotorsTurnedOff.Invoke(Local.Format(Local.FailedTurningOffAxis, axis));
+                    MotorsTurnedOff?.Invoke(Local.Format(Local.FailedTurningOffAxis, axis));
                     return;
                 }
             }
