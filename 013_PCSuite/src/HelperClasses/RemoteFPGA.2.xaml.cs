@@ -120,7 +120,7 @@ namespace PCSuite.HelperClasses
 				// call may assume the check has finished.
 				_HandleUserProgAndMotors.StartCheck(false);
 			}
-			catch (ArgumentException)
+			catch (ArgumentException ex) when (ex.GetType() == typeof(ArgumentException))
 			{
 				FinalizeProcess(null);
 			}
