@@ -148,6 +148,8 @@ namespace PCSuite.HelperClasses
                 // Re-reads the file so that the versions used for the download match what is on
                 // disk now.
                 RefreshFPGAVersion();
+                if (_FpgaInfo == null)
+                    throw new ArgumentException();
 
                 var connResult = CommAPIWrapper.Instance.Connect(connData, false);
                 if (connResult == ConnectResult.FailControllerInBootMode)
@@ -166,6 +168,10 @@ namespace PCSuite.HelperClasses
                 IsEnabled = false;
                 InProgress = true;
                 _HandleUserProgAndMotors.StartCheck();
+            }
+            catch (ArgumentOutOfRangeException ex)
+            {
+                FinalizeProcess(ex.Message);
             }
             catch (ArgumentException) // aborted by user
             {
