@@ -303,25 +303,34 @@ namespace PCSuite.HelperClasses
             BTN_SetIP.IsEnabled = false;
             ShowStatus("⚙️", Local.Format(Local.NetworkAdapter_CheckingConnectivity, _TargetDeviceIP), System.Windows.Media.Brushes.DarkOrange, true);//$"Checking connectivity to device at {_TargetDeviceIP}..."
 
-            // Nothing is reconfigured here; only reachability is tested.
-            bool pingSuccess = await Task.Run(() => ARPTools.PingAddress(IPAddress.Parse(_TargetDeviceIP)));
-
-            if (pingSuccess)
+            try
             {
-                ShowStatus("✓", Local.Format(Local.NetworkAdapter_ControllerResponding, _TargetDeviceIP), System.Windows.Media.Brushes.Green, false);//$"Controller is responding at {_TargetDeviceIP}"
-                _OperationSuccessful = true;
+                // Nothing is reconfigured here; only reachability is tested.
+                bool pingSuccess = await Task.Run(() => ARPTools.PingAddress(IPAddress.Parse(_TargetDeviceIP)));
 
-                // Brief delay to show success message
-                await Task.Delay(1500);
-                // Same 1.5-second success pause and true result as the setup path.
-                DialogResult = true;
-                Close();
+                if (pingSuccess)
+                {
+                    ShowStatus("✓", Local.Format(Local.NetworkAdapter_ControllerResponding, _TargetDeviceIP), System.Windows.Media.Brushes.Green, false);//$"Controller is responding at {_TargetDeviceIP}"
+                    _OperationSuccessful = true;
+
+                    // Brief delay to show success message
+                    await Task.Delay(1500);
+                    // Same 1.5-second success pause and true result as the setup path.
+                    DialogResult = true;
+                    Close();
+                }
+                else
+                {
+                    ShowStatus("⚠️", Local.NetworkAdapter_SubnetConfiguredNoDevice, System.Windows.Media.Brushes.OrangeRed, false);//"Your subnet is now configured, but different subnets do not communicate with each other. Please plug your ground controller device into the same subnet."
+                    // Shows the hidden button for the first time, already labelled Retry by the
+                    // constructor.
+                    BTN_SetIP.Visibility = Visibility.Visible;
+                    BTN_SetIP.IsEnabled = true;
+                }
             }
-            else
+            catch (Exception ex)
             {
-                ShowStatus("⚠️", Local.NetworkAdapter_SubnetConfiguredNoDevice, System.Windows.Media.Brushes.OrangeRed, false);//"Your subnet is now configured, but different subnets do not communicate with each other. Please plug your ground controller device into the same subnet."
-                // Shows the hidden button for the first time, already labelled Retry by the
-                // constructor.
+                ShowStatus("❌", ex.Message, System.Windows.Media.Brushes.Red, false);
                 BTN_SetIP.Visibility = Visibility.Visible;
                 BTN_SetIP.IsEnabled = true;
             }
