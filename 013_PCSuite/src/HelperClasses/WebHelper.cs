@@ -35,7 +35,7 @@ namespace PCSuite.HelperClasses
         public static void CheckForUpdates(string headerText)
         {
             RunBackgroundThenUI(
-                () => UpdateChecker.CheckAsync("17.0.0", VersionProvider.CompanyStr),
+                () => UpdateChecker.CheckAsync(typeof(WebHelper).Assembly.GetName().Version.ToString(3), VersionProvider.CompanyStr),
                 update =>
                 {
                     // A null result means there is no newer version; otherwise the dialog appears,
