@@ -447,21 +447,23 @@ namespace PCSuite
                 if (_ParamsDL == null)
                     throw new Exception(Local.ManageArrays_Error_SelectFileToDownload);
 
+                var toSend = _ParamsDL;
                 if (CHECKB_OtherAxis.IsChecked == true)
                 {
                     if (AxisDL == null)
                         throw new Exception(Local.ManageArrays_Error_SelectAxisToDownload);
 
                     // Replaces the first character of each line with the selected axis and keeps
-                    // the rest, so "A" + "X[3]=5" becomes AxisDL + "X[3]=5". The list is changed
-                    // in place, so later downloads of the same loaded file use the new axis.
+                    // the rest, so "A" + "X[3]=5" becomes AxisDL + "X[3]=5". A copy is changed,
+                    // so later downloads of the same loaded file start from the file's own axis.
+                    toSend = new List<string>();
                     for (int i = 0; i < _ParamsDL.Count; i++)
-                        _ParamsDL[i] = AxisDL + _ParamsDL[i].Substring(1);
+                        toSend.Add(AxisDL + _ParamsDL[i].Substring(1));
                 }
 
                 Enable(false);
                 // The page is disabled here and re-enabled in DoneDownload.
-                _Download.Send(_ParamsDL);
+                _Download.Send(toSend);
             }
             catch (Exception ex)
             {
