@@ -167,6 +167,8 @@ namespace PCSuite
                 // Running this again re-reads the version file, so the version saved for
                 // validation after the download matches the file about to be sent.
                 RefreshFPGAVersion();
+                if (!BTN_Download.IsEnabled)
+                    throw new Exception("Invalid FPGA data or version file");
 
                 var res = CommAPIWrapper.Instance.Connect(d, false);
                 if (res == ConnectResult.CRSBootCurrentlyRunning)
@@ -460,7 +462,7 @@ namespace PCSuite
             string verStr = (string)LBL_FileVersion.Content;
             // Download is allowed only when a file is selected and its version label does not show
             // the invalid marker set by RefreshFPGAVersion.
-            BTN_Download.IsEnabled = CBOX_RecentBrowse.SelectedIndex >= 0 && verStr != null && !verStr.Contains("Invalid");
+            BTN_Download.IsEnabled = CBOX_RecentBrowse.SelectedIndex >= 0 && !string.IsNullOrEmpty(verStr) && !verStr.Contains("Invalid");
 
             // Only real connections are remembered, because indexes at or below zero return early.
             GeneralServices.SettingsHandler.Instance.SetSettingsData(LastConnectionIndex, ind.ToString());
