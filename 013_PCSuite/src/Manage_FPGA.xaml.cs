@@ -223,6 +223,8 @@ namespace PCSuite
                 // Re-reads the .ver file so that _VerVersion matches the selected file before the
                 // download result is compared against it.
                 RefreshFPGAVersion();
+                if (!BTN_Download.IsEnabled)
+                    throw new Exception(Local.ManageFPGA_Error_InvalidVersionFile);
                 // Connects only to read the current FPGA version shown to the user.
                 // StartDownloadingFPGA disconnects again before it hands the connection data to
                 // _DlFPGA.
@@ -478,8 +480,8 @@ namespace PCSuite
         }
         /// <summary>
         /// The placeholder or no selection disables Download. Otherwise Download is enabled only if
-        /// a recent file is selected and the version label does not contain Invalid, and the index
-        /// is saved for the next auto-password start.
+        /// a recent file is selected and the version label shows the version read from the .ver
+        /// file, and the index is saved for the next auto-password start.
         /// </summary>
         private void CBOX_SelectConnection_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -491,7 +493,7 @@ namespace PCSuite
             }
 
             var fileVer = (string)LBL_FileVersion.Content;
-            BTN_Download.IsEnabled = CBOX_RecentBrowse.SelectedIndex >= 0 && fileVer != null && !fileVer.Contains("Invalid");
+            BTN_Download.IsEnabled = CBOX_RecentBrowse.SelectedIndex >= 0 && !string.IsNullOrEmpty(fileVer) && fileVer == _VerVersion;
             SettingsHandler.Instance.SetSettingsData(LastConnectionIndex, index.ToString());
         }
         #endregion Version Info
