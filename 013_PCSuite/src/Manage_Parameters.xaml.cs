@@ -165,7 +165,7 @@ namespace PCSuite
 
                 this.UploadHandler.IsEnabled = true;
                 this.CopyHandler.IsEnabled = true;
-                this.RevertHandler.IsEnabled = true;
+                this.RevertHandler.IsEnabled = !CommAPIWrapper.Instance.IdentityContainer.IsCiMaster;
             }));
         }
 
@@ -189,7 +189,7 @@ namespace PCSuite
 
                 this.DownloadHandler.IsEnabled = true;
                 this.CopyHandler.IsEnabled = true;
-                this.RevertHandler.IsEnabled = true;
+                this.RevertHandler.IsEnabled = !CommAPIWrapper.Instance.IdentityContainer.IsCiMaster;
             }));
         }
 
@@ -212,7 +212,7 @@ namespace PCSuite
                 ExclusiveCommsAccessRequestEnded?.Invoke();
                 this.UploadHandler.IsEnabled = true;
                 this.DownloadHandler.IsEnabled = true;
-                this.RevertHandler.IsEnabled = true;
+                this.RevertHandler.IsEnabled = !CommAPIWrapper.Instance.IdentityContainer.IsCiMaster;
             }));
         }
 
