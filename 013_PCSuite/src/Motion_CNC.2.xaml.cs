@@ -94,7 +94,7 @@ namespace PCSuite
                 if (command.Contains("PushType"))
                 {
                     _CNC.ProgressBarValue++;
-                    if (IsMultiPartTraj)
+                    if (_IsReadOnlyTrajectory)
                     {
                         Dispatcher.Invoke(DispatcherPriority.Normal,
                             new Action(() => _ReadOnlyTrajectory.DownloadedPBar.Value++));
@@ -191,12 +191,9 @@ namespace PCSuite
                 _Trajectory.SetDefaults();
             }
             _Trajectory.IsFeature_3_supported = CommAPIWrapper.IdentityContainer.CNC_Feature_3_Supported;
-            // Each Connect adds another handler to this event.
-            _ReadOnlyTrajectory.OnCloseRequested += () =>
-            {
-                SetTrajectoryType(false);
-                _Trajectory.SetDefaults();
-            };
+            // Each Connect keeps a single handler on this event.
+            _ReadOnlyTrajectory.OnCloseRequested -= ReadOnlyTrajectoryOnCloseRequested;
+            _ReadOnlyTrajectory.OnCloseRequested += ReadOnlyTrajectoryOnCloseRequested;
 
             // The tab bar is rebuilt because the Position Filter tab depends on the connected
             // device. A stale selection of that tab falls back to the CNC tab.
@@ -464,8 +461,15 @@ namespace PCSuite
                 };
                 ProjectFileHandler.WriteProjectData(projectData);
 
-                // Writes the current page state, not the converted source file.
-                WriteToFile(cncFile);
+                // Writes the current page state, or copies the given source file.
+                if (xmlFile == null)
+                {
+                    WriteToFile(cncFile);
+                }
+                else
+                {
+                    CopyAllText(xmlFile, cncFile);
+                }
 
                 ExternalIDE_RecentHandler.Instance.AddRecent(projectFile);
 
@@ -1095,6 +1099,12 @@ namespace PCSuite
         {
             CC_Trajectory.Content = isLong ? _ReadOnlyTrajectory : (object)_Trajectory;
             _IsReadOnlyTrajectory = isLong;
+        }
+
+        private void ReadOnlyTrajectoryOnCloseRequested()
+        {
+            SetTrajectoryType(false);
+            _Trajectory.SetDefaults();
         }
 
         private string ConvertFromG_IfNeed(string fileName)
