@@ -170,12 +170,12 @@ namespace PCSuite
             // segments, so ProgressBarValue equals the number of segments sent so far.
             _CNC_Data_Sender.OnBeforeSendNextCommand += command =>
                 {
-                    // For a multi-part trajectory the long view's own bar also counts against the
-                    // total segment count, across both senders.
+                    // For a long trajectory the long view's own bar also counts against the total
+                    // segment count, across both senders.
                     if (command.Contains("PushType"))
                     {
                         _CNC.ProgressBarValue++;
-                        if(IsMultiPartTraj)
+                        if(_IsReadOnlyTrajectory)
                             Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => _ReadOnlyTrajectory.DownloadedPBar.Value++));
                     }
                     else if (command.Contains("MotorOn"))
@@ -551,7 +551,10 @@ namespace PCSuite
                 ProjectFileHandler.WriteProjectData(new ProjectData(nameWithoutExt, projectFile) { FilesList = { new FileData(sourceFile, false, false) } });
 
                 // Write trajectory after all okay
-                WriteToFile(acncFile);
+                if (xmlFile == null)
+                    WriteToFile(acncFile);
+                else
+                    CopyAllText(xmlFile, acncFile);
                 
                 ExternalIDE_RecentHandler.Instance.AddRecent(projectFile);
                 ModalDialogHandler.Instance.AddToHistory(CNCStr, Local.Format(Local.CNC_UserProgramCreated, wantedPath), EDialogTheme.Green);
@@ -958,6 +961,22 @@ namespace PCSuite
             InitMultiTrajBatchSize();
             _CNC.SetActiveGroup(_Group);
             _EasyDataRec.SetActiveGroup(_Group);
+
+            // A long trajectory is built for a group, so it is rebuilt for the new one.
+            if (_IsReadOnlyTrajectory)
+            {
+                try
+                {
+                    string fileName = _ReadOnlyTrajectory.LoadedFile;
+                    string warnings;
+                    StringBuilder userProg = TrajectoryView.GetUserProgramStrFromXml(fileName, CNCStr, _Axis.ToAxisChar(), _Group, out warnings, false);
+                    _ReadOnlyTrajectory.LoadLongTrajectory(CNCStr, new XmlHandler(fileName), userProg, fileName);
+                }
+                catch (Exception ex)
+                {
+                    ModalDialogHandler.Instance.Show(CNCStr, Local.Format(Local.CNC_LoadFailed, ex.Message));
+                }
+            }
         }
 
         /// <summary>
