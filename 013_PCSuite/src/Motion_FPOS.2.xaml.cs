@@ -214,7 +214,6 @@ namespace PCSuite
 
             _StatusHandler.CommandsCycleEnded += StatusCycleEnded;
             _StatusHandler.StatusRefreshEnableChanged += delegate (bool isEnabled) { NoStatuses = !isEnabled; };
-            _StatusHandler.CommandsCycleEnded += StatusCycleEnded;
 
             // Polled cyclically by the status handler; the values feed StatusCycleEnded and the
             // ApplyAll guard.
