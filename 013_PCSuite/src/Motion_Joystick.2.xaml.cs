@@ -243,6 +243,7 @@ namespace PCSuite
             // The status handler is reconnected on the UI thread because this callback may arrive
             // from the reading thread and the text box is a UI element.
             Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() =>{
+                if (!_IsConnected) return;
                 _StatusCommands.Clear();
                 _StatusCommands.Add(new MsgToControlArgs(inPort, _TBOX_InPort));
                 _StatusHandler.Connect(_Axis, _StatusCommands);
