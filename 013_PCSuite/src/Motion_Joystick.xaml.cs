@@ -303,6 +303,8 @@ namespace PCSuite
 			// because _TBOX_InPort belongs to that thread while this callback may run on another.
 			Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)(() =>
 			{
+				if (!_IsConnected)
+					return;
 				_StatusCommands.Clear();
 				_StatusCommands.Add(new MsgToControlArgs(inPort, _TBOX_InPort));
 				_StatusHandler.Connect(_Axis, _StatusCommands);
