@@ -465,6 +465,7 @@ namespace PCSuite
                 Statuses[axisIdx].Disconnect();
                 MotionAxes[axisIdx].Disconnect();
             }
+            SetLabelsAccordingToPtpOrJog();
             ShowAxisChanged?.Invoke();
         }
 
