@@ -1093,7 +1093,7 @@ namespace PCSuite
                 foreach (var kvp in data.MAxesToBuffPos)
                 {
                     int axisnum = kvp.Key.ToAxisIdx();
-                    if (axisnum < 0 || axisnum > CommAPIWrapper.IdentityContainer.NumOfMotorAxes)
+                    if (axisnum < 0 || axisnum >= CommAPIWrapper.IdentityContainer.NumOfMotorAxes)
                         throw new Exception(Local.Format(Local.UnsupportedMemberAxis, kvp.Key));
                 }
 
