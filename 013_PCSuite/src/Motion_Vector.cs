@@ -135,7 +135,14 @@ namespace PCSuite
         {
             // The last chosen tab is restored before the support check, so the tab choice is kept
             // even on controllers without vector support.
-            TAB_AllTabs.ClickButton(SettingsHandler.Instance.GetSettingsDataSetDefaultOnFail(VectorLastTab, "Vector Motion"));
+            if (ActualHeight > 1050)
+            {
+                CC_1.Content = VectorView;
+            }
+            else
+            {
+                TAB_AllTabs.ClickButton(SettingsHandler.Instance.GetSettingsDataSetDefaultOnFail(VectorLastTab, "Vector Motion"));
+            }
 
             // Without support the page stays disabled from HideAndDisableControls and the vector
             // object is never connected.
