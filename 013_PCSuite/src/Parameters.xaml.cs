@@ -177,9 +177,8 @@ namespace PCSuite
 
                 UploadHandler.IsEnabled = true;
                 CopyHandler.IsEnabled = true;
-                // This re-enables Reset even when the axis is a master, where Connect left it
-                // disabled.
-                RevertHandler.IsEnabled = true;
+                // Reset is re-enabled only when the axis is not a master, as in Connect.
+                RevertHandler.IsEnabled = CommAPIWrapper.Instance.IdentityContainer.IsCiMaster == false;
             }));
         }
 
@@ -200,7 +199,7 @@ namespace PCSuite
 
                 DownloadHandler.IsEnabled = true;
                 CopyHandler.IsEnabled = true;
-                RevertHandler.IsEnabled = true;
+                RevertHandler.IsEnabled = CommAPIWrapper.Instance.IdentityContainer.IsCiMaster == false;
             }));
         }
 
@@ -221,7 +220,7 @@ namespace PCSuite
 
                 UploadHandler.IsEnabled = true;
                 DownloadHandler.IsEnabled = true;
-                RevertHandler.IsEnabled = true;
+                RevertHandler.IsEnabled = CommAPIWrapper.Instance.IdentityContainer.IsCiMaster == false;
             }));
         }
 
