@@ -238,7 +238,7 @@ namespace PCSuite
                 // Invalid text is not stored, so the last valid value stays in settings.
                 if (((SmartTextBox)SDTB_AutoRecWaitSec).IsValid)
                 {
-                    SettingsHandler.Instance.SetSettingsData(((SmartTextBox)SDTB_AutoRecWaitSec).ParamName, ((SmartDoubleTextBox)SDTB_AutoRecWaitSec).Value.ToString());
+                    SettingsHandler.Instance.SetSettingsData(((SmartTextBox)SDTB_AutoRecWaitSec).ParamName, ((SmartDoubleTextBox)SDTB_AutoRecWaitSec).Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 }
             };
 
