@@ -217,7 +217,7 @@ namespace PCSuite
             {
                 if (SDTB_AutoRecWaitSec.IsValid)
                 {
-                    SettingsHandler.Instance.SetSettingsData(SDTB_AutoRecWaitSec.ParamName, SDTB_AutoRecWaitSec.Value.ToString());
+                    SettingsHandler.Instance.SetSettingsData(SDTB_AutoRecWaitSec.ParamName, SDTB_AutoRecWaitSec.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 }
             };
 
