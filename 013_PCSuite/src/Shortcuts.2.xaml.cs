@@ -312,7 +312,6 @@ namespace PCSuite
         private void ClearScDataChanged()
         {
             TB_ShortcutName.Foreground = TB_ShortcutCmd.Foreground = TB_ShortcutChar.Foreground = Brushes.Black;
-            TBOX_AxesGroup.Foreground = CBOX_CustomAxis.Foreground = Brushes.Black;
             _ScDataChanged = false;
         }
 
