@@ -41,6 +41,7 @@ namespace PCSuite.SnapshotsManager
         private string _Axis;
         private string _AxisTxt;
         private string _NewSnapshotName;
+        private string _ReadingSnapshotName;
         private ToolSnapshots _ToolSnaps;
         private string _ToolNote;
         /// <summary>
@@ -447,6 +448,10 @@ namespace PCSuite.SnapshotsManager
                 ModalDialogHandler.Instance.Show(MgeStr, Local.Format(Local.CannotApplySnapshotError, mnem, condition, action));
                 return;
             }
+            if (ToolSnaps.RequireCalcFilt)
+            {
+                writeParams.Add(Axis + "CalcFilters");
+            }
             _PcSuiteWnd.StartSnapshotOperation();
             _WriteParams.Send(writeParams);
         }
@@ -502,7 +507,7 @@ namespace PCSuite.SnapshotsManager
 
         /// <summary>
         /// Dropped while another exchange runs. A tool that supplies no parameters is treated as
-        /// not supporting snapshots from then on. NewSnapshotName is stored here because
+        /// not supporting snapshots from then on. The name is stored here because
         /// DoneReading names the new snapshot from it when the reply arrives.
         /// </summary>
         private void ReadSnapshot(string newSnapshotName)
@@ -523,6 +528,7 @@ namespace PCSuite.SnapshotsManager
 
             ToolNote = sParams.ToolNote;
             NewSnapshotName = newSnapshotName;
+            _ReadingSnapshotName = newSnapshotName;
             _InProgress = true;
             _PcSuiteWnd.StartSnapshotOperation();
             // GetParameters receives Axis so the request addresses the current axis.
@@ -545,7 +551,7 @@ namespace PCSuite.SnapshotsManager
                 _PcSuiteWnd?.CompleteSnapshotOperation(good ? Local.SnapshotTaken : "");
                 if (good)
                 {
-                    SnapshotInfo si = new SnapshotInfo(NewSnapshotName, _CurrentTool?.Description?.Name, results);
+                    SnapshotInfo si = new SnapshotInfo(_ReadingSnapshotName, _CurrentTool?.Description?.Name, results);
                     ToolSnaps?.AxisSnaps?.Add(si);
                 }
             }));
