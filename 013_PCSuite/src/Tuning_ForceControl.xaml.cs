@@ -408,11 +408,11 @@ namespace PCSuite
             _ForceMeasureCycle.CycleEnded += CompFilt_CycleEnded;
             _ForceMeasureCycle.ErrorEvent += CompFilt_CycleError;
             _CompFiltTableUploader.OnDone += CompFiltTableUploaded;
-            _CompFiltTableDownloader.OnDone += s => EnableControl(true, true);
+            _CompFiltTableDownloader.OnDone += s => ContinueAfterCompFiltDownload();
             _CompFiltRevertParams.OnDoneRead += CompFilt_ContinueStartMeasure;
             _CompFiltRevertParams.OnError += s => CompFilt_CompleteMeasure();
             _CompFiltPrelimSOM.ServiceEndedEvent += CompFiltPrelimSOM_OnServiceEndedEvent;
-            _CompFiltPrelimSOM.ErrorEvent += (s, e) => CompFilt_CompleteMeasure();
+            _CompFiltPrelimSOM.ErrorEvent += (s, e) => { EnableControl(true, false); CompFilt_CompleteMeasure(); };
             // The table column shows only while its tab is selected and the axis supports it; the
             // recorder column is then moved aside.
             _ForceTuning.CompFiltTabSelectedEvent += isSelected =>
@@ -850,7 +850,7 @@ namespace PCSuite
             TAB_Mode.Visibility = Visibility.Collapsed;
             TAB_CmdApprchPtpStep.Visibility = Visibility.Visible;
             DP_0_2.Visibility = Visibility.Visible;
-            TAB_CmdApprchPtpStep.ClickButton(SettingsHandler.Instance.GetSettingsDataSetDefaultOnFail("Force_SubTool_CommandAndStep", CommandSourceStr));
+            TAB_CmdApprchPtpStep.ClickButton(SettingsHandler.Instance.GetSettingsDataSetDefaultOnFail("Force_SubTool_CommandAndStep", CommandSourceLongStr));
         }
         /// <summary>
         /// One area spans both rows and shows whichever of the six panels was last chosen.
@@ -881,7 +881,7 @@ namespace PCSuite
             {
                 _PTP.SetView(true);
                 DP_CommandAndPtp.Visibility = Visibility.Visible;
-                TAB_CommandAndPtp.ClickButton(SettingsHandler.Instance.GetSettingsDataSetDefaultOnFail("Force_SubTool_CommandAndPtp", CommandSourceStr));
+                TAB_CommandAndPtp.ClickButton(SettingsHandler.Instance.GetSettingsDataSetDefaultOnFail("Force_SubTool_CommandAndPtp", CommandSourceLongStr));
                 DP_Approach.Visibility = Visibility.Visible;
                 CC_Approach.Content = _SlowApproach;
                 DP_Step.Visibility = Visibility.Visible;
@@ -960,7 +960,7 @@ namespace PCSuite
         /// <summary>
         /// With the table supported, the table bounds are written first, each as axis, name, '='
         /// and value, so axis "X" with start 1000 sends "XCompTbleInit=1000"; success hands off to
-        /// the table downloader, whose completion unlocks the panels, and a failure goes straight
+        /// the table downloader, whose completion goes on to ContinueAfterCompFiltDownload, and a failure goes straight
         /// on to ContinueAfterCompFiltDownload.
         /// </summary>
         private void DownloadEndedEventHandler(object sender, SimpleEvent_EventArgs args)
