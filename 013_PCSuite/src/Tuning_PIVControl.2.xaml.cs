@@ -641,6 +641,10 @@ namespace PCSuite
                 {
                     TAB_CompactView.ClickButton(BTuningStr);
                 }
+                else if (PTPTabStrY != null && PTPTab(currentTab))
+                {
+                    TAB_CompactView.ClickButton(currentTab == PTPTabStr ? PTPTabStrY : PTPTabStr);
+                }
 
                 _PIV_Handler.Command.SetView(false);
                 _PTP.SetView(false);
