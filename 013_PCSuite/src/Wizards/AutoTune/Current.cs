@@ -116,8 +116,8 @@ namespace PCSuite.Wizards.AutoTune
             _CR.Lm = p.L * 1000d;
             _SendRmLm.Send(new List<string>()
             {
-                string.Format("{0}{1}{2}", _TP.Axis, "Rm", "=" + GetRmLmVal(_CR.Rm).ToString()),
-                string.Format("{0}{1}{2}", _TP.Axis, "Lm", "=" + GetRmLmVal(_CR.Lm).ToString()),
+                string.Format("{0}{1}{2}", _TP.Axis, "Rm", "=" + GetRmLmVal(_CR.Rm).ToString(System.Globalization.CultureInfo.InvariantCulture)),
+                string.Format("{0}{1}{2}", _TP.Axis, "Lm", "=" + GetRmLmVal(_CR.Lm).ToString(System.Globalization.CultureInfo.InvariantCulture)),
                 _TP.Axis + "RLType=1"
             });
             
