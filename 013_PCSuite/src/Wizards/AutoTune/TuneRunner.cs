@@ -8,6 +8,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -114,9 +115,9 @@ namespace PCSuite.Wizards.AutoTune
         /// </summary>
         private void Phasing(bool invertedPhaseRun)
         {
+            _InvertedPhaseRun = invertedPhaseRun;
             if (_TP.NeedPhasing)
             {
-                _InvertedPhaseRun = invertedPhaseRun;
                 if (invertedPhaseRun)
                 {
                     OnEncInvert?.Invoke();
@@ -280,20 +281,20 @@ namespace PCSuite.Wizards.AutoTune
                 }
                 // Text after '=' that Double.Parse cannot read throws an exception out of
                 // StartTune.
-                double val = Double.Parse(split[1].Trim());
+                double val = Double.Parse(split[1].Trim(), CultureInfo.InvariantCulture);
                 if (val < message.MinValue)
                 {
                     _TR.UnresolvedParams.Add(fileParams[i]);
-                    validParams.Add(split[0] + "=" +
+                    validParams.Add(split[0] + "=" + Convert.ToString(
                         (message.IsFloatingPoint ? message.MinValue :
-                        (message.IsInt ? message.MinValueInt : message.MinValueLong)));
+                        (message.IsInt ? message.MinValueInt : message.MinValueLong)), CultureInfo.InvariantCulture));
                 }
                 else if (val > message.MaxValue)
                 {
                     _TR.UnresolvedParams.Add(fileParams[i]);
-                    validParams.Add(split[0] + "=" +
+                    validParams.Add(split[0] + "=" + Convert.ToString(
                         (message.IsFloatingPoint ? message.MaxValue :
-                        (message.IsInt ? message.MaxValueInt : message.MaxValueLong)));
+                        (message.IsInt ? message.MaxValueInt : message.MaxValueLong)), CultureInfo.InvariantCulture));
                 }
                 else
                 {
