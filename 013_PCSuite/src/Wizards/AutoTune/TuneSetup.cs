@@ -19,6 +19,7 @@ using PCSuiteCommons.CustomControls;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -692,7 +693,7 @@ namespace PCSuite.Wizards.AutoTune
                 var prms = new TuneParams
                 {
                     Axis = Axis,
-                    CiType = CiType, CiSubType = CiSubType,
+                    CiType = CommAPIWrapper.IdentityContainer.IsCiMaster ? CiType : 0, CiSubType = CommAPIWrapper.IdentityContainer.IsCiMaster ? CiSubType : 0,
                     WizardParams = changedParams,
                     Prereqs = _Prereqs,
                     NeedFactoryParams = CHECKB_Params.IsChecked == true,
@@ -714,7 +715,7 @@ namespace PCSuite.Wizards.AutoTune
                     IsForce = false, // forces static-tests to occur!
                     PeakCL = SFTB_PeakCL.Value, // amps
                     PeakCL_per = SITB_PeakClPer.Value, // Drive % (3/132/232)
-                    MaxMotion = (int)Math.Round(SDTB_MaxMotFact.Value * EncRes / SITB_PolePrs.Value), // counts
+                    MaxMotion = (int)Math.Round(SDTB_MaxMotFact.Value * EncRes / (Rotary ? SITB_PolePrs.Value : 1)), // counts
                     MaxVelErrOL = MaxVelErrOL,
                     EncDir = EncDir,
                     RequiredBW = SITB_RequiredBW.Value,
@@ -797,8 +798,8 @@ namespace PCSuite.Wizards.AutoTune
             var retArr = new List<string> 
             {
             Axis + "MotorType=" + MotorType, // Linear/Rotary/etc
-            Axis + "ContCL=" + CommonStrings.FloatCurrVal(SFTB_ContCL.Value), // A
-            Axis + "PeakCL=" + CommonStrings.FloatCurrVal(SFTB_PeakCL.Value), // A
+            Axis + "ContCL=" + CommonStrings.FloatCurrVal(SFTB_ContCL.Value).ToString(CultureInfo.InvariantCulture), // A
+            Axis + "PeakCL=" + CommonStrings.FloatCurrVal(SFTB_PeakCL.Value).ToString(CultureInfo.InvariantCulture), // A
             Axis + "PeakTime=1000", // cclv script does some required values checks
             };
 
@@ -817,10 +818,10 @@ namespace PCSuite.Wizards.AutoTune
             {
                 if (!SFTB_Rm.IsValid)
                     throw new Exception(Local.TuneSetup_TerminalResistanceNotValidError);
-                retArr.Add(Axis + "Rm=" + Current.GetRmLmVal(SFTB_Rm.Value));
+                retArr.Add(Axis + "Rm=" + Current.GetRmLmVal(SFTB_Rm.Value).ToString(CultureInfo.InvariantCulture));
                 if (!SFTB_Lm.IsValid)
                     throw new Exception(Local.TuneSetup_TerminalInductanceNotValidError);
-                retArr.Add(Axis + "Lm=" + Current.GetRmLmVal(SFTB_Lm.Value));
+                retArr.Add(Axis + "Lm=" + Current.GetRmLmVal(SFTB_Lm.Value).ToString(CultureInfo.InvariantCulture));
             }
 
             // encoder
@@ -856,7 +857,7 @@ namespace PCSuite.Wizards.AutoTune
             retArr.Add(Axis + "FwdPLim=" + (ml.IsInt ? ml.MaxValueInt : ml.MaxValueLong));
 
             // thermal params
-            retArr.Add(Axis + "StuckCurr=" + CommonStrings.FloatCurrVal(SFTB_ContCL.Value));
+            retArr.Add(Axis + "StuckCurr=" + CommonStrings.FloatCurrVal(SFTB_ContCL.Value).ToString(CultureInfo.InvariantCulture));
             retArr.Add(Axis + "StuckVel=1000");
             retArr.Add(Axis + "StuckTime=1000");
 
@@ -869,7 +870,7 @@ namespace PCSuite.Wizards.AutoTune
             retArr.Add(Axis + "ProtectMask=" + mask);
 
             // I2T (A)
-            var i2t = CommonStrings.FloatCurrVal(SFTB_PeakCL.Value * 1.1); // cushion value
+            var i2t = CommonStrings.FloatCurrVal(SFTB_PeakCL.Value * 1.1).ToString(CultureInfo.InvariantCulture); // cushion value
             retArr.Add(Axis + "MaxPhaseCurr=" + i2t);
             retArr.Add(Axis + "MaxMotorCurr=" + i2t);
 
