@@ -46,15 +46,19 @@ namespace PCSuite.Wizards.Config
 
         /// <summary>
         /// Both the error and the completion handler set the event so the waiting thread in
-        /// CalcCurrGainKi is released either way; on a parse failure TryParse writes 0 into
-        /// _PWMMax.
+        /// CalcCurrGainKi is released either way; on a parse failure _PWMMax keeps the
+        /// identity value.
         /// </summary>
         static CalculateParameters()
         {
             _GetCiPWMMax.ErrorEvent += (sender, args) => _MRE.Set();
             _GetCiPWMMax.ServiceEndedEvent += (sender, args) =>
             {
-                int.TryParse(args.MsgReceived, out _PWMMax);
+                int pwmMax;
+                if (int.TryParse(args.MsgReceived, out pwmMax))
+                {
+                    _PWMMax = pwmMax;
+                }
                 _MRE.Set();
             };
         }
@@ -307,9 +311,7 @@ namespace PCSuite.Wizards.Config
             }
 
             _Parameters.Add(string.Format("PeakCL={0}", minVal));
-            _Parameters.Add(string.Format("PeakCL={0}", minVal));
             _Parameters.Add(string.Format("ContCL={0}", contCL));
-            _Parameters.Add(string.Format("PeakCL={0}", minVal));
         }
 
         private static void CalcPolePrs()
