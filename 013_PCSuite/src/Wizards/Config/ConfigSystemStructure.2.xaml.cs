@@ -397,6 +397,7 @@ namespace PCSuite.Wizards.Config
                 // Passes false so the amplifier combos stay visible and the user can change the
                 // amplifier.
                 CollapseVariableControls(false);
+                SetDefaultMotorParamsValues();
                 return false;
             }
 
