@@ -354,10 +354,10 @@ namespace PCSuite.Wizards.Config
 
 		/// <summary>
 		/// Shared first step of both amplifier handlers. It records the flag, then either hides the
-		/// motor and gear section while keeping the amplifier picker (no controller, no amplifier,
-		/// or the external-PD index) and returns false, or shows the section with all motor combos
-		/// hidden so the caller reveals one. Example: controller 1 with amplifier 3 sets the flag
-		/// and returns false.
+		/// motor and gear section and clears the motor values while keeping the amplifier picker
+		/// (no controller, no amplifier, or the external-PD index) and returns false, or shows the
+		/// section with all motor combos hidden so the caller reveals one. Example: controller 1
+		/// with amplifier 3 sets the flag and returns false.
 		/// </summary>
 		private bool PrepareAmplifierSelection(bool isExternalPD)
 		{
@@ -365,6 +365,7 @@ namespace PCSuite.Wizards.Config
 			if (ControllerType == -1 || AmplifierType == -1 || isExternalPD)
 			{
 				CollapseVariableControls(false);
+				SetDefaultMotorParamsValues();
 				return false;
 			}
 			SP_SysStructMoreData.Visibility = Visibility.Visible;
@@ -380,11 +381,11 @@ namespace PCSuite.Wizards.Config
 		private void CBOX_MotorType_Ci_CiA_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			MotorTypeIdx = CBOX_MotorType_Ci_CiA.SelectedIndex;
-			// With nothing picked, this resets all motor fields and returns without touching the
-			// gear combos.
+			// With nothing picked, this resets all motor fields, hides the gear combos and returns.
 			if (MotorTypeIdx == -1)
 			{
 				SetDefaultMotorParamsValues();
+				RefreshGearCombo();
 				return;
 			}
 			var isVoiceCoil = MotorTypeIdx == CommonStrings.Motor_VoiceCoil;
@@ -410,6 +411,7 @@ namespace PCSuite.Wizards.Config
 			if (MotorTypeIdx == -1)
 			{
 				SetDefaultMotorParamsValues();
+				RefreshGearCombo();
 				return;
 			}
 			MotorTypeStr = ((ComboBoxItem)CBOX_MotorType_Ci_EAoCi.SelectedItem).Content.ToString();
@@ -431,6 +433,7 @@ namespace PCSuite.Wizards.Config
 			if (MotorTypeIdx == -1)
 			{
 				SetDefaultMotorParamsValues();
+				RefreshGearCombo();
 				return;
 			}
 			var isVoiceCoil = MotorTypeIdx == CommonStrings.Motor_VoiceCoil;
@@ -455,6 +458,7 @@ namespace PCSuite.Wizards.Config
 			if (MotorTypeIdx == -1)
 			{
 				SetDefaultMotorParamsValues();
+				RefreshGearCombo();
 				return;
 			}
 			MotorTypeStr = ((ComboBoxItem)CBOX_MotorType_Ag_AgLA.SelectedItem).Content.ToString();
@@ -476,6 +480,7 @@ namespace PCSuite.Wizards.Config
 			if (MotorTypeIdx == -1)
 			{
 				SetDefaultMotorParamsValues();
+				RefreshGearCombo();
 				return;
 			}
 			MotorTypeStr = ((ComboBoxItem)CBOX_MotorType_Ag_EACD.SelectedItem).Content.ToString();
@@ -503,6 +508,8 @@ namespace PCSuite.Wizards.Config
 		{
 			CollapseGearCombos();
 			SP_GearType.Visibility = MotorTypeIdx == -1 || LoadMotion == -1 ? Visibility.Collapsed : Visibility.Visible;
+			if (SP_GearType.Visibility == Visibility.Collapsed)
+				return;
 			if (IsMotorRotary && LoadMotion == 0)
 			{
 				CBOX_GearTypeRR.Visibility = Visibility.Visible;
