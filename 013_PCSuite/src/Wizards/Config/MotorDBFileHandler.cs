@@ -57,9 +57,9 @@ namespace PCSuite.Wizards.Config
             }
             catch (Exception)
             {
-                // If the path cannot be opened for writing, the save ends silently and nothing is
-                // written.
-                return;
+                // If the path cannot be opened for writing, nothing is written and the exception
+                // is passed on to the caller.
+                throw;
             }
             theWriter.WriteStartDocument();
             theWriter.WriteWhitespace("\r\n");
