@@ -490,9 +490,9 @@ namespace PCSuite.Wizards
         private void BTN_Discover_OnClick(object sender, RoutedEventArgs e)
         {
             _Abort = false;
-            // This is set to true for an interactive scan, unlike the quick path, which clears it.
+            // This is cleared for an interactive scan, as on the quick path.
             // Boot-mode hits are shown in the list here rather than flagged.
-            BootModeDetected = true;
+            BootModeDetected = false;
             _IsBreakOnFirst = false;
 
             SP_Control.IsEnabled = false;
@@ -532,7 +532,14 @@ namespace PCSuite.Wizards
 
             if (CHECKB_Ethernet.IsChecked == true)
             {
-                DiscoverEthernet(false);
+                try
+                {
+                    DiscoverEthernet(false);
+                }
+                catch (Exception ex)
+                {
+                    ModalDialogHandler.Instance.Force(_WizardStr, "Failed discovering Ethernet connection: " + ex.Message + "\n" + "Please try again, or contact Cynevex for support");
+                }
             }
 
             if (CHECKB_RS232.IsChecked == true)
