@@ -537,7 +537,7 @@ namespace PCSuite.Wizards
         private void BTN_Discover_OnClick(object sender, RoutedEventArgs e)
         {
             _Abort = false;
-            BootModeDetected = true;
+            BootModeDetected = false;
             _IsBreakOnFirst = false;
             // Only the options panel is disabled. Cancel stays clickable during the search,
             // because the nested frame in WaitForTask keeps input flowing, and it can set _Abort.
@@ -566,7 +566,16 @@ namespace PCSuite.Wizards
                 DiscoverCAN();
 
             if (CHECKB_Ethernet.IsChecked.GetValueOrDefault())
-                DiscoverEthernet(CHECKB_DefaultIP.IsChecked.GetValueOrDefault());
+            {
+                try
+                {
+                    DiscoverEthernet(CHECKB_DefaultIP.IsChecked.GetValueOrDefault());
+                }
+                catch (Exception ex)
+                {
+                    ModalDialogHandler.Instance.Force(_WizardStr, Local.Format(Local.FailedDiscoveringEthernetConnection, ex.Message, VersionProvider.CompanyStr), EDialogTheme.TthemeA);
+                }
+            }
 
             if (CHECKB_RS232.IsChecked.GetValueOrDefault())
                 DiscoverRS232();
