@@ -282,6 +282,7 @@ namespace PCSuite.Wizards
             "?EncSubType",
             "?EncRes",
             "?EncFilt",
+            "?EncDir",
             "?ComtMode[1]",
             "?ComtMode[2]",
             "?ComtMode[3]",
@@ -327,6 +328,7 @@ namespace PCSuite.Wizards
             "?DInLog",
             "?DOutMode[*]",
             "?DOutLog",
+            "?DoutType",
             "?AOutMode[*]",
             "?StepInPosCurr",
             "?StepInMotCurr",
@@ -930,8 +932,8 @@ namespace PCSuite.Wizards
                 Local.InProcess_CancelConfirmation,
                 EDialogTheme.CustomButtons, Local.Yes, Local.No))
             {
-                Cancel();
                 LBOX_Report.Items.Add(Local.ProcessCanceledByUser);
+                Cancel();
 
                 return true;
             }
@@ -1002,8 +1004,8 @@ namespace PCSuite.Wizards
         /// </summary>
         private void BTN_Cancel_OnClick(object sender, RoutedEventArgs e)
         {
-            Cancel();
             LBOX_Report.Items.Add(Local.ProcessCanceledByUser);
+            Cancel();
             SetFinishStatus(Local.ProcessCanceled, Commons.CLR_Orange);
         }
         /// <summary>
@@ -1293,6 +1295,7 @@ namespace PCSuite.Wizards
                                 default: throw new Exception();
                             }
                         }
+                        else throw new Exception();
                     }
                     else if (settings.CBOX_ControllerType.SelectedIndex == 1)
                     {   // AG300
@@ -1305,6 +1308,7 @@ namespace PCSuite.Wizards
                                 default: throw new Exception();
                             }
                         }
+                        else throw new Exception();
                     }
                     else throw new Exception();
 
@@ -1414,20 +1418,20 @@ namespace PCSuite.Wizards
         }
 
         /// <summary>
-        /// Stops everything through Cancel, shows the error in a dialog, adds it to the report list
-        /// and sets the failed status.
+        /// Adds the error to the report list, stops everything through Cancel, shows the error in
+        /// a dialog and sets the failed status.
         /// </summary>
         private void CancelWithError(string err)
         {
-            Cancel();
-            ModalDialogHandler.Instance.Show(CurrentWizard.WizardName, err,
-                EDialogTheme.CustomButtons);
-
             Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(
                 () =>
                 {
                     LBOX_Report.Items.Add(err);
                 }));
+            Cancel();
+            ModalDialogHandler.Instance.Show(CurrentWizard.WizardName, err,
+                EDialogTheme.CustomButtons);
+
             SetFinishStatus(Local.ProcessFailed, Commons.CLR_RedDark);
         }
 
