@@ -45,14 +45,23 @@ namespace PCSuite.Wizards
 			this._HelpFrame = helpFrame;
 			// pageIdx is used directly as a list position, so it must fall within PagesList;
 			// IsDataChanged is set even while PagesList is still null.
-			WizardPageHelper.PageCompletenessChangedEvent += new Action<int, bool>((pageIdx, isComplete) =>
+			var weakThis = new WeakReference<WizardMainVMBase>(this);
+			Action<int, bool> handler = null;
+			handler = (pageIdx, isComplete) =>
 			{
-				this.IsDataChanged = true;
-				if (this.PagesList != null)
+				WizardMainVMBase self;
+				if (!weakThis.TryGetTarget(out self))
 				{
-					this.PagesList[pageIdx].IsComplete = isComplete;
+					WizardPageHelper.PageCompletenessChangedEvent -= handler;
+					return;
 				}
-			});
+				self.IsDataChanged = true;
+				if (self.PagesList != null)
+				{
+					self.PagesList[pageIdx].IsComplete = isComplete;
+				}
+			};
+			WizardPageHelper.PageCompletenessChangedEvent += handler;
 		}
 		public bool IsWizardComplete()
 		{
