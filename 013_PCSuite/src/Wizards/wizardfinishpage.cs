@@ -605,9 +605,7 @@ namespace PCSuite.Wizards
                     // of the combo boxes on ConfigSystemStructure.
                     if (firstPage.CBOX_ControllerType.SelectedIndex == 0) // Ci 
                     {
-                        // When the amplifier index is not 0, nothing is added and the method still
-                        // returns true. The download then carries only predefined parameters,
-                        // CalcFilters and, if ticked, Save.
+                        // When the amplifier index is not 0, the setup is reported as unsupported.
                         if (firstPage.CBOX_AmplifierTypeForCentrali.SelectedIndex == 0)
                         {
                             switch (firstPage.CBOX_MotorType_Ci_CiA.SelectedIndex)
@@ -622,11 +620,11 @@ namespace PCSuite.Wizards
                                     throw new Exception();
                             }
                         }
+                        else throw new Exception();
                     }
                     else if (firstPage.CBOX_ControllerType.SelectedIndex == 1) // Ag
                     {
-                        // Here too, a nonzero amplifier index leaves the calculated list empty
-                        // while still returning true.
+                        // Here too, a nonzero amplifier index is reported as unsupported.
                         if (firstPage.CBOX_AmplifierTypeForAG300.SelectedIndex == 0)
                         {
                             switch (firstPage.CBOX_MotorType_Ag_AgPWM.SelectedIndex)
@@ -641,6 +639,7 @@ namespace PCSuite.Wizards
                                     throw new Exception();
                             }
                         }
+                        else throw new Exception();
                     }
                     else throw new Exception();
                     return true;
