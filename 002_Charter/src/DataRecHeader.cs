@@ -76,12 +76,15 @@ namespace Charter
 
 
         /// <summary>
-        /// Parameters are compared only by ComplexCAN and by this header's count, so other must
-        /// have at least as many parameters and triggers or indexing throws. TriggersMode and the
-        /// index fields are not compared.
+        /// Parameters are compared only by ComplexCAN, and both headers must have the same number
+        /// of them; other must have at least as many triggers or indexing throws. TriggersMode and
+        /// the index fields are not compared.
         /// </summary>
         public bool IsEqual(DataRecHeader other)
         {
+            if (NumOfRecParams != other.NumOfRecParams)
+                return false;
+
             for (var i = 0; i < NumOfRecParams; i++)
             {
                 if (!Params[i].Equals(other.Params[i]))
