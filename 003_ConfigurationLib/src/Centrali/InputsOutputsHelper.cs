@@ -168,6 +168,12 @@ namespace ConfigurationLib.Centrali
             int[] maskedApplications = new BitArray(new int[] { axisVal }).Cast<bool>().Select(bit => bit ? 1 : 0).Take(CommAPIWrapper.IdentityContainer.NumberOfAxes).ToArray();
             // Sum them up
             int isMask = maskedApplications.Sum();
+            // No bit within the axis count selects the first axis, the same as a mask of 0.
+            if (isMask == 0)
+            {
+                axisCB.SelectedIndex = 0;
+                return;
+            }
             // now, since the results can be any combination, check if it's entire unit,
             if (isMask == CommAPIWrapper.IdentityContainer.NumberOfAxes && isMask > 1)
             {
