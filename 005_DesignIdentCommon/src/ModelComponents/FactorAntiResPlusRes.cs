@@ -9,6 +9,7 @@
 using DesignIdentCommon.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Numerics;
 using System.Windows;
@@ -129,7 +130,7 @@ namespace DesignIdentCommon.ModelComponents
             // The field order
             // "IsUsed;AntiResFrequency;AntiResDamping;ResFrequency;ResDamping;IsUsedForEPP" must
             // match the indices that ReadFactorFromXML reads back.
-            textWriter.WriteString($"{IsUsed}{";"}{AntiResFrequency}{";"}{AntiResDamping}{";"}{ResFrequency}{";"}{ResDamping}{";"}{IsUsedForEPP}");
+            textWriter.WriteString(FormattableString.Invariant($"{IsUsed}{";"}{AntiResFrequency}{";"}{AntiResDamping}{";"}{ResFrequency}{";"}{ResDamping}{";"}{IsUsedForEPP}"));
 
             textWriter.WriteEndElement();
         }
@@ -144,13 +145,13 @@ namespace DesignIdentCommon.ModelComponents
             // Setting the field directly skips the IsUsed setter, so no used-changed callback
             // fires during loading.
             _IsUsed = used;
-            _ = double.TryParse(fParams[1], out double antiResFr);
+            _ = double.TryParse(fParams[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double antiResFr) || double.TryParse(fParams[1], out antiResFr);
             AntiResFrequency = antiResFr;
-            _ = double.TryParse(fParams[2], out double antiResDamp);
+            _ = double.TryParse(fParams[2], NumberStyles.Float, CultureInfo.InvariantCulture, out double antiResDamp) || double.TryParse(fParams[2], out antiResDamp);
             AntiResDamping = antiResDamp;
-            _ = double.TryParse(fParams[3], out double resFr);
+            _ = double.TryParse(fParams[3], NumberStyles.Float, CultureInfo.InvariantCulture, out double resFr) || double.TryParse(fParams[3], out resFr);
             ResFrequency = resFr;
-            _ = double.TryParse(fParams[4], out double resDamp);
+            _ = double.TryParse(fParams[4], NumberStyles.Float, CultureInfo.InvariantCulture, out double resDamp) || double.TryParse(fParams[4], out resDamp);
             ResDamping = resDamp;
             // The sixth field, at index 5, is optional. Without it, IsUsedForEPP loads as false.
             UpdateIsUsedForEPP(fParams, 5);
