@@ -6,6 +6,7 @@
 using DesignIdentCommon.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Numerics;
 using System.Windows;
 using System.Xml;
@@ -54,8 +55,8 @@ namespace DesignIdentCommon.ModelComponents
         public override void WriteFactorToXML(XmlWriter textWriter)
         {
             textWriter.WriteStartElement(Type.ToString());
-            // Stored as "IsUsed;Delay;IsUsedForEPP", formatted with the current culture.
-            textWriter.WriteString($"{IsUsed}{";"}{Delay}{";"}{IsUsedForEPP}");
+            // Stored as "IsUsed;Delay;IsUsedForEPP", formatted with the invariant culture.
+            textWriter.WriteString(FormattableString.Invariant($"{IsUsed}{";"}{Delay}{";"}{IsUsedForEPP}"));
             textWriter.WriteEndElement();
         }
 
@@ -67,7 +68,7 @@ namespace DesignIdentCommon.ModelComponents
             if (fParams.Length < 2) return;
             bool.TryParse(fParams[0], out bool used);
             _IsUsed = used;
-            _ = double.TryParse(fParams[1], out double del);
+            _ = double.TryParse(fParams[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double del) || double.TryParse(fParams[1], out del);
             Delay = del;
             // The third field is optional, and IsUsedForEPP is false without it.
             UpdateIsUsedForEPP(fParams, 2);
