@@ -7,6 +7,7 @@
 using DesignIdentCommon.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Numerics;
 using System.Windows;
 using System.Xml;
@@ -54,7 +55,7 @@ namespace DesignIdentCommon.ModelComponents
         public override void WriteFactorToXML(XmlWriter textWriter)
         {
             textWriter.WriteStartElement(Type.ToString());
-            textWriter.WriteString($"{IsUsed}{";"}{Frequency}{";"}{IsUsedForEPP}");
+            textWriter.WriteString(FormattableString.Invariant($"{IsUsed}{";"}{Frequency}{";"}{IsUsedForEPP}"));
             textWriter.WriteEndElement();
         }
 
@@ -66,7 +67,7 @@ namespace DesignIdentCommon.ModelComponents
             if (fParams.Length < 2) return;
             bool.TryParse(fParams[0], out bool used);
             _IsUsed = used;
-            _ = double.TryParse(fParams[1], out double fr);
+            _ = double.TryParse(fParams[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double fr) || double.TryParse(fParams[1], out fr);
             Frequency = fr;
             // Even a stored True becomes false here, because UPM_Supported is false.
             UpdateIsUsedForEPP(fParams, 2);
