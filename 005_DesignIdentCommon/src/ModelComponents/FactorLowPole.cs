@@ -5,6 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 using System.Xml;
 using DesignIdentCommon.ViewModels;
@@ -51,7 +52,7 @@ namespace DesignIdentCommon.ModelComponents
         public override void WriteFactorToXML(XmlWriter textWriter)
         {
             textWriter.WriteStartElement(Type.ToString());
-            textWriter.WriteString($"{IsUsed}{";"}{Frequency}{";"}{IsUsedForEPP}");
+            textWriter.WriteString(FormattableString.Invariant($"{IsUsed}{";"}{Frequency}{";"}{IsUsedForEPP}"));
             textWriter.WriteEndElement();
         }
 
@@ -63,7 +64,7 @@ namespace DesignIdentCommon.ModelComponents
             if (fParams.Length < 2) return;
             bool.TryParse(fParams[0], out bool used);
             _IsUsed = used;
-            _ = double.TryParse(fParams[1], out double fr);
+            _ = double.TryParse(fParams[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double fr) || double.TryParse(fParams[1], out fr);
             Frequency = fr;
             UpdateIsUsedForEPP(fParams, 2);
         }
