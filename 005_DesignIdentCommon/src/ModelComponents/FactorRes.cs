@@ -6,6 +6,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 using System.Xml;
 using DesignIdentCommon.ViewModels;
@@ -76,8 +77,8 @@ namespace DesignIdentCommon.ModelComponents
         public override void WriteFactorToXML(XmlWriter textWriter)
         {
             textWriter.WriteStartElement(Type.ToString());
-            // Stored as "IsUsed;Frequency;Damping;IsUsedForEPP" in the current culture.
-            textWriter.WriteString($"{IsUsed}{";"}{Frequency}{";"}{Damping}{";"}{IsUsedForEPP}");
+            // Stored as "IsUsed;Frequency;Damping;IsUsedForEPP" in the invariant culture.
+            textWriter.WriteString(FormattableString.Invariant($"{IsUsed}{";"}{Frequency}{";"}{Damping}{";"}{IsUsedForEPP}"));
             textWriter.WriteEndElement();
         }
 
@@ -89,9 +90,9 @@ namespace DesignIdentCommon.ModelComponents
             if (fParams.Length < 3) return;
             bool.TryParse(fParams[0], out bool used);
             _IsUsed = used;
-            _ = double.TryParse(fParams[1], out double fr);
+            _ = double.TryParse(fParams[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double fr) || double.TryParse(fParams[1], out fr);
             Frequency = fr;
-            _ = double.TryParse(fParams[2], out double damp);
+            _ = double.TryParse(fParams[2], NumberStyles.Float, CultureInfo.InvariantCulture, out double damp) || double.TryParse(fParams[2], out damp);
             Damping = damp;
             // The fourth field is optional, and IsUsedForEPP is false without it.
             UpdateIsUsedForEPP(fParams, 3);
