@@ -179,7 +179,7 @@ namespace DesignIdentCommon.Models
 					else if (innerNode.Name == "EncRes")
 						EncRes = int.Parse(innerNode.InnerText);
 					else if (innerNode.Name == "Kt")
-						Kt = double.Parse(innerNode.InnerText);
+						Kt = double.TryParse(innerNode.InnerText, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double kt) ? kt : double.Parse(innerNode.InnerText);
 					else if (innerNode.Name == "KtUnitsIdx")
 						KtUnitsIdx = int.Parse(innerNode.InnerText);
 					else if (innerNode.Name == "SelectedPair")
@@ -196,7 +196,7 @@ namespace DesignIdentCommon.Models
 			WriteString(textWriter, "MotorType", MotorType.ToString());
 			WriteString(textWriter, "EncRes", EncRes.ToString());
 			// Kt is stored with 4 decimals, so extra precision is lost on a save and reload.
-			WriteString(textWriter, "Kt", Kt.ToString("F4"));
+			WriteString(textWriter, "Kt", Kt.ToString("F4", System.Globalization.CultureInfo.InvariantCulture));
 			WriteString(textWriter, "KtUnitsIdx", KtUnitsIdx.ToString());
 			WriteString(textWriter, "SelectedPair", SelectedPair.ToString());
 
