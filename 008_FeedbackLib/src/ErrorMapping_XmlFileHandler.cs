@@ -12,7 +12,7 @@ namespace FeedbackLib
     {
         public static void SaveToFile(string filePath, string startIndexInMapTable, string mappingType, List<ErrorMapping_EncoderData> encodersData, string mapTableStr, ErrorMapping_EasyTableFilling easyTableFilling)
         {
-            XmlTextWriter xmlWriter = new XmlTextWriter(filePath, null);
+            using XmlTextWriter xmlWriter = new XmlTextWriter(filePath, null);
 
             xmlWriter.WriteStartDocument();
             xmlWriter.WriteWhitespace("\r\n");
