@@ -36,7 +36,7 @@ namespace IdentificationLib
         {
             // Numbers are written with the invariant culture, so a file written on a machine with
             // a comma decimal separator still uses a dot.
-            XmlTextWriter textWriter = new XmlTextWriter(filePath, null);
+            using XmlTextWriter textWriter = new XmlTextWriter(filePath, null);
             textWriter.WriteStartDocument();
             textWriter.WriteWhitespace("\r\n");
             textWriter.WriteStartElement("IdentificationSetup");
