@@ -156,8 +156,8 @@ namespace PCSuite
                 // Any parse error lands in the catch block. Fields assigned before the failing one
                 // keep their new values.
                 CBOX_TypeOfSpline.SelectedIndex = int.Parse(type);
-                SDTB_LeftSlope.Value = double.Parse(leftSlope);
-                SDTB_RightSlope.Value = double.Parse(rightSlope);
+                SDTB_LeftSlope.Value = double.Parse(leftSlope, System.Globalization.CultureInfo.InvariantCulture);
+                SDTB_RightSlope.Value = double.Parse(rightSlope, System.Globalization.CultureInfo.InvariantCulture);
                 SITB_MasterGap.Value = int.Parse(master_gap);
             }
             catch (Exception ex)
