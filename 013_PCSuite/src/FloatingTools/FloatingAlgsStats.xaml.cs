@@ -449,11 +449,11 @@ namespace PCSuite.FloatingTools
 
 			// Clears the text and hides the buttons, so stale states are not shown while
 			// disconnected.
-			foreach (AlgStat alg in _AlgStats)
+			foreach (AlgStat alg in _AlgStats ?? new List<AlgStat>())
 			{
 				alg.Clear();
 			}
-			_DioStatus.Clear();
+			_DioStatus?.Clear();
 			IsEnabled = false;
 		}
 
