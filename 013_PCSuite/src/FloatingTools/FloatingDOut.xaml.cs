@@ -206,7 +206,7 @@ namespace PCSuite.FloatingTools
 			for (int idx = 0; idx < _LedsList.Count; idx++) {
 				if (_LedsList[idx].Name == "BAD") continue;
 				if (_SITB_DOutPort.IsValid)
-					_LedsList[idx].LedColor = (_SITB_DOutPort.Value & (1 << idx)) > 0
+					_LedsList[idx].LedColor = (_SITB_DOutPort.Value & (1 << idx)) != 0
 						                          ? Commons.CLR_GreenDark
 						                          : GeneralLed.InitialLedColor;
 				else
