@@ -229,7 +229,7 @@ namespace PCSuite.FloatingTools
                 // Example: DOutPort = 5 (binary 101) lights pins 1 and 3 (bits 0 and 2); an
                 // invalid value greys out every supported LED.
                 _LedsList[pinNum].LedColor = _DOutPortSITB.IsValid ?
-                    ((_DOutPortSITB.Value & (1 << pinNum)) > 0 ? Commons.CLR_GreenDark : GeneralLed.InitialLedColor) :
+                    ((_DOutPortSITB.Value & (1 << pinNum)) != 0 ? Commons.CLR_GreenDark : GeneralLed.InitialLedColor) :
                     GeneralLed.DisabledLedColor;
             }
         }
