@@ -134,6 +134,7 @@ namespace PCSuite.FloatingTools
             SettingsHandler.Instance.SetSettingsData(WindowTitle + "_Config", Setup.Serialize());
 
             _RealClose = true;
+            CommAPIWrapper.Instance.OnResetProgress -= OnReset;
             Close();
         }
 
