@@ -52,7 +52,7 @@ namespace PCSuite.FloatingTools
             TERMINAL_Buttons.PerformAutoPhasing += (sender, args) => { Terminal_Box.PerformAutoPhasing(Terminal_Box.Axis); };
             // The window's controls are updated through Dispatcher.Invoke, and IsEnabled is the
             // inverse of the reset flag.
-            CommAPIWrapper.Instance.OnResetProgress += (inReset) => { Dispatcher.Invoke(DispatcherPriority.Normal, new System.Action(() => { IsEnabled = !inReset; })); };
+            CommAPIWrapper.Instance.OnResetProgress += OnResetProgress;
 
             CHECKB_OnTop.IsChecked = SettingsHandler.Instance.GetBoolSettingsDataSetDefaultOnFail("FloatingTerminal_IsOnTop", false);
             // The saved position is restored once the window has loaded; ForceClose saves it.
@@ -84,7 +84,13 @@ namespace PCSuite.FloatingTools
             WindowPositionHelper.SaveWindowPosition(this, WindowStr);
             SettingsHandler.Instance.SetSettingsData("FloatingTerminal_IsOnTop", CHECKB_OnTop.IsChecked.GetValueOrDefault().ToString());
             _RealClose = true;
+            CommAPIWrapper.Instance.OnResetProgress -= OnResetProgress;
             Close();
+        }
+
+        private void OnResetProgress(bool inReset)
+        {
+            Dispatcher.Invoke(DispatcherPriority.Normal, new System.Action(() => { IsEnabled = !inReset; }));
         }
 
         private void FloatingTerminalWindow_OnClosing(object sender, CancelEventArgs e)
