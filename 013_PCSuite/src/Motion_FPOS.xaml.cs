@@ -196,7 +196,6 @@ namespace PCSuite
             _StatusHandler.CommandsCycleEnded += StatusCycleEnded;
 
             _StatusHandler.StatusRefreshEnableChanged += isEnabled => { NoStatuses = !isEnabled; };
-            _StatusHandler.CommandsCycleEnded += StatusCycleEnded;
 
             // Polled on each status cycle; their values land in the hidden controls above.
             _StatusCommands = new List<MsgToControlArgs>
