@@ -155,9 +155,13 @@ namespace PCSuite
         public void Connect(string axis)
         {
             // The last tab is restored before the support check, so an unsupported controller
-            // still gets a tab, and the vector tab then shows the notice.
-            TAB_AllTabs.ClickButton(SettingsHandler.Instance.GetSettingsDataSetDefaultOnFail(
-                VectorLastTab, "Vector Motion"));
+            // still gets a tab, and the vector tab then shows the notice. In the stacked layout
+            // CC_1 shows the vector view, as the other views already fill CC_2 and CC_3.
+            if (ActualHeight > 1050)
+                CC_1.Content = VectorView;
+            else
+                TAB_AllTabs.ClickButton(SettingsHandler.Instance.GetSettingsDataSetDefaultOnFail(
+                    VectorLastTab, "Vector Motion"));
             if (!Supported) return;
 
             CTRL_AxisStatuses.LabelsVisibility =
