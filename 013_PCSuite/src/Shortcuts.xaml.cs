@@ -297,15 +297,10 @@ namespace PCSuite {
             }
         }
 
-        /// <summary>
-        /// Also turns the axis-group fields black, but leaves _AgDataChanged unchanged.
-        /// </summary>
         private void ClearScDataChanged() {
             TB_ShortcutName.Foreground = Brushes.Black;
             TB_ShortcutCmd.Foreground = Brushes.Black;
             TB_ShortcutChar.Foreground = Brushes.Black;
-            TBOX_AxesGroup.Foreground = Brushes.Black;
-            CBOX_CustomAxis.Foreground = Brushes.Black;
             _ScDataChanged = false;
         }
 
