@@ -8,6 +8,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -55,15 +56,16 @@ namespace PCSuite.Wizards.Config
         #region CTOR
         /// <summary>
         /// The handlers are attached once for the life of the process. Both success and error set
-        /// the event so the waiting thread resumes. On success the reply is parsed into _PWMMax,
-        /// and text that is not an integer sets it to 0, because int.TryParse writes 0 on failure.
+        /// the event so the waiting thread resumes. On success the reply is parsed into _PWMMax;
+        /// text that is not an integer leaves the identity value in place.
         /// </summary>
         static CalculateParameters()
         {
             _GetCiPWMMax.ErrorEvent += (sender, args) => _MRE.Set();
             _GetCiPWMMax.ServiceEndedEvent += (sender, args) =>
             {
-                int.TryParse(args.MsgReceived, out _PWMMax);
+                if (int.TryParse(args.MsgReceived, out int pwmMax))
+                    _PWMMax = pwmMax;
                 _MRE.Set();
             };
         }
@@ -295,8 +297,8 @@ namespace PCSuite.Wizards.Config
                 _Report.Add("// Continuous current set to 0.5 of Peak limitation");
             }
 
-            _Parameters.Add(string.Format("{0}={1}", "PeakCL", CommonStrings.FloatCurrVal(peakCurrent)));
-            _Parameters.Add(string.Format("{0}={1}", "ContCL", CommonStrings.FloatCurrVal(contCurrent)));
+            _Parameters.Add(string.Format(CultureInfo.InvariantCulture, "{0}={1}", "PeakCL", CommonStrings.FloatCurrVal(peakCurrent)));
+            _Parameters.Add(string.Format(CultureInfo.InvariantCulture, "{0}={1}", "ContCL", CommonStrings.FloatCurrVal(contCurrent)));
         }
 
         private static void CalcPolePrs()
@@ -368,8 +370,8 @@ namespace PCSuite.Wizards.Config
                 _Parameters.Add("RLType=#default");
                 return;
             }
-            _Parameters.Add(string.Format("{0}={1}", "Rm", AutoTune.Current.GetRmLmVal(((SmartFreeTextBox)_Motor.SFTB_MotorResistance).Value)));
-            _Parameters.Add(string.Format("{0}={1}", "Lm", AutoTune.Current.GetRmLmVal(((SmartFreeTextBox)_Motor.SFTB_MotorInductance).Value)));
+            _Parameters.Add(string.Format(CultureInfo.InvariantCulture, "{0}={1}", "Rm", AutoTune.Current.GetRmLmVal(((SmartFreeTextBox)_Motor.SFTB_MotorResistance).Value)));
+            _Parameters.Add(string.Format(CultureInfo.InvariantCulture, "{0}={1}", "Lm", AutoTune.Current.GetRmLmVal(((SmartFreeTextBox)_Motor.SFTB_MotorInductance).Value)));
             _Parameters.Add("RLType=1");
         }
 
@@ -408,8 +410,8 @@ namespace PCSuite.Wizards.Config
             // before FloatCurrVal formats it.
             var maxPhaseMotorCurr = CommonStrings.FloatCurrVal(peakCL*1.2);
 
-            _Parameters.Add(string.Format("{0}={1}", "MaxPhaseCurr", maxPhaseMotorCurr));
-            _Parameters.Add(string.Format("{0}={1}", "MaxMotorCurr", maxPhaseMotorCurr));
+            _Parameters.Add(string.Format(CultureInfo.InvariantCulture, "{0}={1}", "MaxPhaseCurr", maxPhaseMotorCurr));
+            _Parameters.Add(string.Format(CultureInfo.InvariantCulture, "{0}={1}", "MaxMotorCurr", maxPhaseMotorCurr));
         }
 
         private static void CalcCurrGainKi(string axis)
