@@ -203,7 +203,14 @@ namespace PCSuite.Wizards.Config
                 MotorResistance = SFTB_MotorResistance.Value,
                 MotorInductance = SFTB_MotorInductance.Value
             });
-            db.Save();
+            try
+            {
+                db.Save();
+            }
+            catch (Exception ex)
+            {
+                ModalDialogHandler.Instance.Show(db.DisplayName, ex.Message);
+            }
             CBOX_MotorDB_SelectionChanged(null, null);
         }
 
