@@ -51,5 +51,25 @@ namespace Tests.Charter
                 CommAPIWrapper.Instance.Disconnect();
             }
         }
+
+        [Fact]
+        public void RecordingHeaders_WithMoreOrFewerParameters_AreNotEqual()
+        {
+            var one = new global::Charter.DataRecHeader();
+            var two = new global::Charter.DataRecHeader();
+            one.Params.Add(new global::Charter.RecParamHeader(100, "APosRef", 0));
+            two.Params.Add(new global::Charter.RecParamHeader(100, "APosRef", 0));
+            two.Params.Add(new global::Charter.RecParamHeader(200, "AVelRef", 0));
+            Assert.False(one.IsEqual(two));
+            Assert.False(two.IsEqual(one));
+
+            var oneRec = new global::Charter.DataRec.DataRecHeader();
+            var twoRec = new global::Charter.DataRec.DataRecHeader();
+            oneRec.Params.Add(new global::Charter.DataRec.RecParamHeader(100, "APosRef", 0));
+            twoRec.Params.Add(new global::Charter.DataRec.RecParamHeader(100, "APosRef", 0));
+            twoRec.Params.Add(new global::Charter.DataRec.RecParamHeader(200, "AVelRef", 0));
+            Assert.False(oneRec.IsEqual(twoRec));
+            Assert.False(twoRec.IsEqual(oneRec));
+        }
     }
 }

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using ConfigurationLib;
 using ConfigurationLib.Centrali;
 using ConfigurationLib.Discrete;
+using GeneralComms;
 using SyvaZo;
 using SyvaZo.Services;
 using SyvaZo.Shared;
@@ -51,6 +53,25 @@ namespace Tests.Configuration
             Assert.Throws<Exception>(() => new MotorDB_Entry(Entry("R", "M", ("Encoder_1_Enc", "2.5 [Counts/rev]"))));
             // A non-numeric parameter is a corrupt entry.
             Assert.Throws<Exception>(() => new MotorDB_Entry(Entry("R", "M", ("Peak Current", "high"))));
+        }
+
+        [Fact]
+        public void Parameters_ReadDotDecimalsOnACommaDecimalLocale()
+        {
+            // The DB writes dot decimals; a German machine must not read 2.5 A as 25 A.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var e = new MotorDB_Entry(Entry("L", "Generic Linear 1", ("Peak Current", "8"), ("Continuous Current", "2.5"), ("Magnetic pitch", "32"), ("Encoder_1_Inc 0.5um", "0.5 [um]")));
+                var cmds = e.GetParameters(e.Encoders[0], new List<ParamAboutData>(), out _);
+                Assert.Contains("ContCL=3535", cmds);
+                Assert.Contains("EncRes=64000", cmds);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 

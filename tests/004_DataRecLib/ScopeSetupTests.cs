@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Xml;
 using DataRecLib.Models;
 using DataRecLib.Scope.Models;
+using GeneralServices;
 using QualaTix;
 using SyvaZo;
 using SyvaZo.Services;
@@ -80,6 +82,29 @@ namespace Tests.DataRecLib
             Assert.Equal(Local.AdvancedTriggersM_InvalidTriggerIndex, Assert.Throws<Exception>(triggersM.Validate).Message);
             triggers.TrgrsPosition = 101;
             Assert.Equal(Local.TriggerPositionExceedError, Assert.Throws<Exception>(triggersM.Validate).Message);
+        }
+
+        [Fact]
+        public void TriggerSetup_IsSavedWithItsLogicalConnection()
+        {
+            var (_, _, triggersM) = Scope();
+            triggersM.SetDefaults();
+            triggersM.Triggers.NumOfTriggers = 2;
+            triggersM.Triggers.T1T2LogicalConnection = TriggersM.ConnectionOr;
+            var file = Path.GetTempFileName();
+            try
+            {
+                var writer = new XmlTextWriterExt(file, "ScopeParameters");
+                triggersM.Triggers.SaveToXml(writer, 1);
+                writer.EndDocument();
+                var xml = new XmlDocument();
+                xml.Load(file);
+                Assert.Equal("0", xml.SelectSingleNode("//AdvancedTriggers/Logic_1").InnerText);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }

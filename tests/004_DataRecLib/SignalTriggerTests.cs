@@ -57,5 +57,27 @@ namespace Tests.DataRecLib
             Assert.True(Fires(TriggerTypes.NoTriggerNeeded, 0, 0, -1));
             Assert.False(Fires(TriggerTypes.ErrorCodeWasSent, 0, 0, -1));
         }
+
+        [Fact]
+        public void AnEdgeAboveTheIntRange_LooksAtTheOlderSampleAsLong()
+        {
+            var longParam = MessageData.Parse("Counter\t334\tlong\tA\t0\t-9223372036854775808\t9223372036854775807\t0");
+            var signal = new SignalModel(longParam, "ACounter", new CommonM { DurationSec = 1, GapMsecActual = 1 });
+            signal.AddDataPoint(new Tuple<int, double>(0, 3e9), false);
+            signal.AddDataPoint(new Tuple<int, double>(1, 3.1e9), false);
+            var trigger = new TriggerM(null, 1) { TrgrType = (int)TriggerTypes.RaisingEdge, TrgrValue = 2.5e9, TrgrMask = -1 };
+            Assert.False(signal.IsTriggered(trigger));      // both samples are above 2.5e9
+        }
+
+        [Fact]
+        public void ATriggerOnTheFirstSample_IsKeptAtThatSample()
+        {
+            var signal = new SignalModel(IntParam, "APosRef", new CommonM { DurationSec = 1, GapMsecActual = 1 });
+            signal.AddDataPoint(new Tuple<int, double>(0, 7), false);
+            var pair = new TriggerSignalPair(new TriggerM(null, 1) { TrgrType = (int)TriggerTypes.InsideRange, TrgrValue = 5, TrgrValueMax = 10, TrgrMask = -1 }, signal);
+            pair.CheckAndSetTrigger(1);     // DataCollectM counts the sample, then checks
+            Assert.True(pair.Triggered);
+            Assert.Equal(0, pair.TriggerIdxAbs);
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Numerics;
 using System.Xml;
@@ -66,6 +67,31 @@ namespace Tests.DesignIdentCommon
             doc.LoadXml("<Res>True;10;0.3</Res>");
             resBack.ReadFactorFromXML(doc.DocumentElement);
             Assert.False(resBack.IsUsedForEPP);
+        }
+
+        [Fact]
+        public void FactorSavedUnderACommaCultureLoadsUnderAnother()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                XmlNode node = WriteAndParse(new FactorAntiRes(10.5, 0.3));
+                var older = new XmlDocument();
+                older.LoadXml("<AntiRes>True;12,5;0,2</AntiRes>");
+                var olderBack = new FactorAntiRes(0, 0);
+                olderBack.ReadFactorFromXML(older.DocumentElement);
+                Assert.Equal(new List<double> { 4, 12.5, 0.2, 0, 0, 0, 0, 0 }, olderBack.Serialize());
+
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                var back = new FactorAntiRes(0, 0);
+                back.ReadFactorFromXML(node);
+                Assert.Equal(new List<double> { 4, 10.5, 0.3, 0, 0, 0, 0, 0 }, back.Serialize());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

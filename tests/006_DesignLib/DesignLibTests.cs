@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using DesignLib;
 using DesignLib.CurveMatch;
+using DesignLib.ViewModels;
 using Xunit;
 
 namespace Tests.DesignLib
@@ -69,6 +70,19 @@ namespace Tests.DesignLib
             // a constant offset leaves the straightness of the gain unchanged
             Assert.Equal(same[High].RSquaredCost, above[High].RSquaredCost, 9);
         }
+
+        [Fact]
+        public void ResamplesAPlantWhoseLastGridPointRoundsAboveItsLastFrequency()
+        {
+            // over 1..1150 Hz the last of the 500 grid points, rebuilt from its logarithm, lies a hair above 1150
+            var freq = new List<double> { 1, 10, 100, 1150 };
+            Call("CreateReferenceFreqAndLPF2", 100.0, freq);
+            Assert.True(Field("_InterpolatedFreq").Last() > 1150);
+
+            Call("InterpolateGainAndPhase", freq, new List<double> { 0, -10, -20, -30 }, new List<double> { 0, -90, -180, -270 });
+            Assert.Equal(500, Field("_InterpolatedGain").Count);
+            Assert.Equal(-30, Field("_InterpolatedGain").Last(), 6);
+        }
     }
 
     public class DesignCostCalculatorTests
@@ -84,6 +98,33 @@ namespace Tests.DesignLib
             Assert.Equal((10 + 1 + 1 + 1) / 4.0, calc.CalculateCost(25, 10, -10, 2), 9);
             // an unknown margin leaves the average; a negative peak gain counts as 0 dB
             Assert.Equal((1 + 1 + Math.Pow(10, -0.5)) / 3.0, calc.CalculateCost(double.NaN, 10, -10, -3), 9);
+        }
+    }
+
+    public class ControllerCalculatorTests
+    {
+        static Controller Ctrlr(string unstableDueTo, double pm)
+        {
+            var c = new Controller { UnstableDueToPlant = unstableDueTo };
+            c.Performances.Add(new PerformanceValues { PM = pm, GM_pos = 10, GM_neg = -10, CLPeakGain = 2 });
+            return c;
+        }
+
+        static int Best(ControllerCalculator calc) =>
+            (int)typeof(ControllerCalculator).GetMethod("CalculateAllValidControllersCosts", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(calc, null);
+
+        [Fact]
+        public void BestControllerIsIndexedInTheWholeListAndNoneWhenNoCostIsKnown()
+        {
+            // the first controller is unstable, the third has the better phase margin
+            var calc = new ControllerCalculator();
+            calc.Controllers.AddRange(new[] { Ctrlr("plant 1", 45), Ctrlr("", 25), Ctrlr("", 45) });
+            Assert.Equal(2, Best(calc));
+
+            // a stable controller whose margins are all unknown has no cost: no best controller
+            calc.Controllers.Clear();
+            calc.Controllers.AddRange(new[] { Ctrlr("plant 1", 45), Ctrlr("", double.NaN) });
+            Assert.Equal(-1, Best(calc));
         }
     }
 }

@@ -123,6 +123,25 @@ namespace Tests.Sniffer
         }
 
         [Fact]
+        public void Ring_AfterWrapPast999_ResumesAfterNewestFile()
+        {
+            var current = Path.Combine(_Dir, "_current");
+            Directory.CreateDirectory(current);
+            var written = DateTime.UtcNow.AddMinutes(-10);
+            foreach (var index in new[] { 998, 999, 0, 1 })
+            {
+                var file = Path.Combine(current, $"capture_{index:D3}.pcapng");
+                File.WriteAllText(file, "x");
+                File.SetLastWriteTimeUtc(file, written);
+                written = written.AddSeconds(1);
+            }
+
+            var manager = new SnifferFileManager(new SnifferConfig(), _Dir, new NoLog());
+
+            Assert.Equal(Path.Combine(current, "capture_002.pcapng"), manager.CurrentFilePath);
+        }
+
+        [Fact]
         public void Snapshot_WithEmptyRing_CreatesNoFolder()
         {
             var manager = new SnifferFileManager(new SnifferConfig(), _Dir, new NoLog());

@@ -14,7 +14,7 @@ namespace Tests.MainProgram
     /// <summary>
     /// The connection bar's helpers against the communication server's simulator: the saved
     /// connections list, the axis list of the connected controller and the per-controller axis
-    /// history.
+    /// history; and the downloads' turn-off of running programs before a firmware download.
     /// </summary>
     [Collection("loopback server")]
     public class ConnectionsTests
@@ -95,6 +95,30 @@ namespace Tests.MainProgram
             {
                 CommAPIWrapper.Instance.Disconnect();
                 SettingsHandler.Instance.SetSettingsData("AxesHistoryByMac", saved);
+            }
+        }
+
+        [Fact]
+        public void TurnOff_ReportsAFailedProgramHalt()
+        {
+            // A controller that refuses the halt of the user programs (no AProgHaltAll in its list).
+            string par = File.ReadAllText(MenuFileTests.RepoFile("stubs/controller.par"));
+            LoopbackServer.WithSimulator(string.Join("\n", par.Split('\n').Where(l => l.Trim() != "AProgHaltAll")));
+            ConnectResult res = CommAPIWrapper.Instance.Connect(new ConnectionData { Name = "sim", CommChannelType = ChannelType.Simulator }, false);
+            Assert.Equal(ConnectResult.Success, res);
+            try
+            {
+                var results = new System.Collections.Concurrent.BlockingCollection<string>();
+                var handler = new HandleUserProgAndMotors { MotorsTurnedOff = err => results.Add(err) };
+                handler.StartTurnOff(new List<int> { 1 }, new List<char> { 'A' });
+
+                // The download must not go on: the first result is the error, not success ("").
+                Assert.True(results.TryTake(out string first, 10000));
+                Assert.NotEqual("", first);
+            }
+            finally
+            {
+                CommAPIWrapper.Instance.Disconnect();
             }
         }
     }

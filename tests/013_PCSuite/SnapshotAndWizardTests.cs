@@ -72,5 +72,24 @@ namespace Tests.MainProgram
 
             Assert.False(new MotorDBFileHandler(MenuFileTests.RepoFile("013_PCSuite/PCSuiteData/MenuItemsData.xml"), true).Motors.Any());
         }
+
+        [Fact]
+        public void MotorDB_SaveOnALockedFile_ReportsTheFailure()
+        {
+            string copy = Path.Combine(Path.GetTempPath(), $"motors-{System.Guid.NewGuid():N}.amdb");
+            File.Copy(MenuFileTests.RepoFile("013_PCSuite/PCSuiteData/MotorsDB/Generic.amdb"), copy);
+            var user = new MotorDBFileHandler(copy, false);
+            try
+            {
+                using (new FileStream(copy, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                {
+                    Assert.ThrowsAny<IOException>(() => user.Save());
+                }
+            }
+            finally
+            {
+                File.Delete(copy);
+            }
+        }
     }
 }
