@@ -261,8 +261,15 @@ namespace PCSuite
         /// </summary>
         public void AxisChanged(string axis)
         {
+            if (IsDataChanged() && !ModalDialogHandler.Instance.Show(ToolNameL, CommonStrings.LooseChanges, EDialogTheme.Info, QualaTix.Local.Yes, QualaTix.Local.Cancel))
+            {
+                return;
+            }
+
             _Axis = axis;
-            RefreshAll();
+            _Uploading = true;
+            EnableThis(false);
+            _DataControlsSync.StartUploading(_Axis);
         }
 
         public void ViewChanged(string newView)
@@ -987,7 +994,7 @@ namespace PCSuite
 
                 if (lenOfAll != clipped.Count)
                 {
-                    ModalDialogHandler.Instance.Show(ToolNameL, QualaTix.Local.Feedback_ErrMap_DataLengthMismatch);
+                    ModalDialogHandler.Instance.Show(ToolNameL, QualaTix.Local.Format(QualaTix.Local.Feedback_ErrMap_DataLengthMismatch, who, lenOfAll.ToDisplayIntStr()));
                     return;
                 }
 
