@@ -73,7 +73,7 @@ namespace PCSuite
             InitializeComponent();
 
             _Event.UploadEndedEvent += EventUploadEnded;
-            _Event.ErrorEvent += ((s, e) => { EnableConnectedControl(true); });
+            _Event.ErrorEvent += ((s, e) => { _IsUploadingEvent = false; EnableConnectedControl(true); });
             _Event.OnEventTypeChanged += EventTypeChanged;
             _Event.OnEventPulseResChanged += EventPulseResChanged;
 
@@ -234,11 +234,13 @@ namespace PCSuite
                 if (!_Event.IsTableDataValid)
                 {
                     ModalDialogHandler.Instance.Show("Position Events Table", "Invalid table data");
+                    _CorrectingTable = false;
                     return;
                 }
                 if (!EventTable.IsDataValid)
                 {
                     ModalDialogHandler.Instance.Show("Position Events Table", "Invalid table start/end indexes");
+                    _CorrectingTable = false;
                     return;
                 }
             }
@@ -513,7 +515,7 @@ namespace PCSuite
                 if (_EventTableSrcExists && withEventTableCor)
                     commands.Add(new MsgToControlArgs(string.Format("EventTableCor[{0}]", i), EventTable.TableData[2][i - _TableStartIdx]));
                 if (UseEventTableWid)
-                    commands.Add(new MsgToControlArgs(string.Format("EventTableWid[{0}]", i), EventTable.TableData[3][i - _TableStartIdx]));
+                    commands.Add(new MsgToControlArgs(string.Format("EventTableWid[{0}]", i), EventTable.TableData[_EventTableSrcExists ? 3 : 2][i - _TableStartIdx]));
             }
 
             return commands;
