@@ -49,7 +49,7 @@ namespace PCSuite
             _Event.UploadEndedEvent += EventUploadEnded;
             // An error from the settings control unlocks the page, so a failed read or write never
             // leaves the controls disabled.
-            _Event.ErrorEvent += delegate { EnableConnectedControl(true); };
+            _Event.ErrorEvent += delegate { _IsUploadingEvent = false; EnableConnectedControl(true); };
             _Event.OnEventTypeChanged += EventTypeChanged;
             _Event.OnEventPulseResChanged += EventPulseResChanged;
             // ApplyAllHelper reports its encoder-check decision as a string, and ContinueApplyAll
@@ -228,11 +228,13 @@ namespace PCSuite
                 if (!_Event.IsTableDataValid)
                 {
                     ModalDialogHandler.Instance.Show(EventControl.TableStr, Local.Feedback_Event_InvalidTableData);
+                    _CorrectingTable = false;
                     return;
                 }
                 if (!EventTable.IsDataValid)
                 {
                     ModalDialogHandler.Instance.Show(EventControl.TableStr, Local.Feedback_Event_InvalidTableIndexes);
+                    _CorrectingTable = false;
                     return;
                 }
             }
@@ -671,7 +673,7 @@ namespace PCSuite
                 }
                 if (UseEventTableWid)
                 {
-                    commands.Add(new MsgToControlArgs($"EventTableWid[{i}]", EventTable.TableData[3][i - _TableStartIdx], null));
+                    commands.Add(new MsgToControlArgs($"EventTableWid[{i}]", EventTable.TableData[_EventTableSrcExists ? 3 : 2][i - _TableStartIdx], null));
                 }
             }
             return commands;
