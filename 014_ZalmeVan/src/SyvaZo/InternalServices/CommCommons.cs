@@ -178,7 +178,7 @@ namespace SyvaZo.InternalServices
         {
             canCode = ccc & 0x3FF;
             axisIdx = (ccc & 0x7C00) >> 10;
-            arrayIndex = (int)(ccc & 0xFFFF0000) >> 16;
+            arrayIndex = (int)((ccc & 0xFFFF0000) >> 16);
         }
         /// <summary>
         /// Loopback address, so this socket address can be reached only from the local machine.
