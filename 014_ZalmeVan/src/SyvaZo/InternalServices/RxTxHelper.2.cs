@@ -87,7 +87,7 @@ namespace SyvaZo.InternalServices
                 // without '>' return false so the next frame is appended as well.
                 case 8:
                     // string, terminated by >
-                    foreach (byte b in rx)
+                    foreach (byte b in rx.Take(rxLen))
                     {
                         Char c = Convert.ToChar(b);
                         if (c == '>')
