@@ -16,13 +16,13 @@ namespace SyvaZo.InternalServices
         public static readonly char[] S_Dash = new char[] { '-' };
         /// <summary>
         /// Takes the third comma field as the byte list when there are four fields, otherwise the
-        /// second, and the field after it as the count. Example: "AASBTX,123,2,50-49" has four
+        /// second, and the field after it as the count. Example: "AASBTX,123,50-49,2" has four
         /// fields, so "50-49" with count 2 gives {50, 49}. The count must not exceed the number of
         /// dash values or the loop throws, and each value must fit in a byte.
         /// </summary>
         public byte[] ConvertSyvaZoMsgToTx(String message)
         {
-            //ex: AASBTX,123,2,50-49
+            //ex: AASBTX,123,50-49,2
             String[] split = message.Split(S_Comma, StringSplitOptions.RemoveEmptyEntries);
             int startIndexing = split.Length == 4 ? 2 : 1;
             String[] txBytes = split[startIndexing].Split(S_Dash, StringSplitOptions.RemoveEmptyEntries);
