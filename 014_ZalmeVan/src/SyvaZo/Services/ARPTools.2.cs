@@ -8,6 +8,13 @@ namespace SyvaZo.Services
 {
     public static class ARPTools
     {
+        private static bool IsOnSubnet(IPAddress ip, string subnet)
+        {
+            var text = ip.ToString();
+            var prefix = subnet.Length == 0 || subnet.EndsWith(".") ? subnet : subnet + ".";
+            return text.StartsWith(prefix) || text == subnet;
+        }
+
         public class LookupResult
         {
             public NetworkInterface Ipv4Interface { get; }
@@ -23,7 +30,7 @@ namespace SyvaZo.Services
             {
                 try
                 {
-                    return Ipv4IPs.Any(d => d.ToString().StartsWith(subnet));
+                    return Ipv4IPs.Any(d => IsOnSubnet(d, subnet));
                 }
                 catch
                 {
@@ -41,7 +48,7 @@ namespace SyvaZo.Services
             {
                 try
                 {
-                    return Results.Any(d => d.Ipv4IPs.Any(ip => ip.ToString().StartsWith(subnet)));
+                    return Results.Any(d => d.Ipv4IPs.Any(ip => IsOnSubnet(ip, subnet)));
                 }
                 catch (Exception)
                 {
@@ -173,8 +180,8 @@ namespace SyvaZo.Services
             }
             catch (DllNotFoundException)
             {
-                var pinger = new Ping();
-                return pinger.Send(deviceIP).Status == IPStatus.Success;
+                using (var pinger = new Ping())
+                    return pinger.Send(deviceIP).Status == IPStatus.Success;
             }
         }
     }
