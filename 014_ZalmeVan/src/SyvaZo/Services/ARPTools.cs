@@ -184,11 +184,13 @@ namespace SyvaZo.Services
             catch (DllNotFoundException)
             {
                 // Try using .NET 'Ping'. This will not work on VM hosted environments.
-                var pingSender = new Ping();
-                // Uses Ping's default timeout. Any status other than Success, such as TimedOut,
-                // counts as no reply.
-                var pingReply = pingSender.Send(deviceIP);
-                return pingReply.Status == IPStatus.Success;
+                using (var pingSender = new Ping())
+                {
+                    // Uses Ping's default timeout. Any status other than Success, such as TimedOut,
+                    // counts as no reply.
+                    var pingReply = pingSender.Send(deviceIP);
+                    return pingReply.Status == IPStatus.Success;
+                }
             }
         }
 
@@ -216,7 +218,7 @@ namespace SyvaZo.Services
             {
                 try
                 {
-                    return Ipv4IPs.Any(d => d.ToString().StartsWith(subnet));
+                    return Ipv4IPs.Any(d => d.ToString().StartsWith(subnet.TrimEnd('.') + "."));
                 }
                 catch
                 {
@@ -248,9 +250,9 @@ namespace SyvaZo.Services
             {
                 try
                 {
-                    // Applies the same text-prefix test as DoesIpv4SubnetMatch to every adapter's
-                    // addresses. Returns false when Results is empty.
-                    return Results.Any(d => d.Ipv4IPs.Any(ip => ip.ToString().StartsWith(subnet)));
+                    // Tests every adapter's addresses for the subnet text followed by a dot, so
+                    // only whole octets match. Returns false when Results is empty.
+                    return Results.Any(d => d.Ipv4IPs.Any(ip => ip.ToString().StartsWith(subnet.TrimEnd('.') + ".")));
                 }
                 catch (Exception)
                 {
