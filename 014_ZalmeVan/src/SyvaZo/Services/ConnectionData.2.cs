@@ -119,9 +119,9 @@ namespace SyvaZo.Services
 
         public static ConnectionData Deserialize(string serialized)
         {
-            // Empty entries are dropped, so an empty Name or any field equal to "" shifts the
-            // count and changes the detected type; a Name containing "!@!" does the same.
-            var sp = serialized.Split(_ConnDataSeparatorArr, StringSplitOptions.RemoveEmptyEntries);
+            // Empty entries are kept, so an empty Name or any field equal to "" keeps its place;
+            // a Name containing "!@!" shifts the count and changes the detected type.
+            var sp = serialized.Split(_ConnDataSeparatorArr, StringSplitOptions.None);
 
             var cd = new ConnectionData
             {
@@ -166,8 +166,8 @@ namespace SyvaZo.Services
                         cd.CommChannelType = ChannelType.RS_232;
                         cd.Rs232_PortName = sp[2];
                         cd.Rs232_BaudRate = Int32.Parse(sp[3]);
-                        // The stored parity field is ignored; it always comes back as None.
-                        cd.Rs232_Parity = Parity.None;
+                        // The parity field is read back from its stored name.
+                        cd.Rs232_Parity = (Parity)Enum.Parse(typeof(Parity), sp[4]);
                         cd.Rs232_DataBits = 8;
                         cd.Rs232_StopBit = StopBits.One;
                         return cd;
@@ -178,7 +178,7 @@ namespace SyvaZo.Services
                         cd.CommChannelType = ChannelType.User1RS232;
                         cd.Rs232_PortName = sp[2];
                         cd.Rs232_BaudRate = Int32.Parse(sp[3]);
-                        cd.Rs232_Parity = Parity.None;
+                        cd.Rs232_Parity = (Parity)Enum.Parse(typeof(Parity), sp[4]);
                         cd.Rs232_DataBits = 8;
                         cd.Rs232_StopBit = StopBits.One;
                         return cd;
@@ -276,6 +276,7 @@ namespace SyvaZo.Services
                 ET_Port = ET_Port,
                 Name = Name,
                 Rs232_BaudRate = Rs232_BaudRate,
+                Rs232_CableType = Rs232_CableType,
                 Rs232_DataBits = Rs232_DataBits,
                 Rs232_PortName = Rs232_PortName,
                 Rs232_Parity = Rs232_Parity,
