@@ -209,10 +209,10 @@ namespace SyvaZo.Services
         static readonly string[] _ConnDataSeparatorArr = new string[] { ConnDataSeparator };
         public static ConnectionData Deserialize(string serialized)
         {
-            // Empty entries are dropped, so an empty Name removes the first field and shifts the
-            // rest. Text with fewer than two fields throws IndexOutOfRangeException, and a
-            // non-numeric controller type throws FormatException.
-            var parts = serialized.Split(_ConnDataSeparatorArr, StringSplitOptions.RemoveEmptyEntries);
+            // Empty entries are kept, so an empty Name stays in the first field. Text with fewer
+            // than two fields throws IndexOutOfRangeException, and a non-numeric controller type
+            // throws FormatException.
+            var parts = serialized.Split(_ConnDataSeparatorArr, StringSplitOptions.None);
 
             var res = new ConnectionData()
             {
@@ -241,9 +241,9 @@ namespace SyvaZo.Services
                     res.CommChannelType = ChannelType.RS_232;
                     res.Rs232_PortName = parts[2];
                     res.Rs232_BaudRate = Int32.Parse(parts[3]);
-                    // The parity text in parts[4] is not read. RS-232 settings come back with
-                    // parity None, 8 data bits and one stop bit, whatever was saved.
-                    res.Rs232_Parity = Parity.None;
+                    // Parity is read from parts[4]. Data bits and stop bits are not saved, so
+                    // they come back as 8 data bits and one stop bit.
+                    res.Rs232_Parity = (Parity)Enum.Parse(typeof(Parity), parts[4]);
                     res.Rs232_DataBits = 8;
                     res.Rs232_StopBit = StopBits.One;
                     break;
@@ -252,7 +252,7 @@ namespace SyvaZo.Services
                     res.CommChannelType = ChannelType.User1RS232;
                     res.Rs232_PortName = parts[2];
                     res.Rs232_BaudRate = Int32.Parse(parts[3]);
-                    res.Rs232_Parity = Parity.None;
+                    res.Rs232_Parity = (Parity)Enum.Parse(typeof(Parity), parts[4]);
                     res.Rs232_DataBits = 8;
                     res.Rs232_StopBit = StopBits.One;
                     break;
@@ -323,7 +323,7 @@ namespace SyvaZo.Services
 
         public ConnectionData Clone()
         {
-            // Rs232_CableType is not among the copied properties, so the copy holds 0 there.
+            // Every settings property, Rs232_CableType included, is copied.
             return new ConnectionData()
             {
                 CAN_BaudRate = this.CAN_BaudRate,
@@ -344,6 +344,7 @@ namespace SyvaZo.Services
                 Rs232_PortName = this.Rs232_PortName,
                 Rs232_Parity = this.Rs232_Parity,
                 Rs232_StopBit = this.Rs232_StopBit,
+                Rs232_CableType = this.Rs232_CableType,
             };
         }
     }
