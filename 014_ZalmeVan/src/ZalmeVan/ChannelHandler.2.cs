@@ -144,6 +144,14 @@ namespace ZalmeVan
 		{
 			lock (_QueueSyncObj)
 			{
+				// The one-shot timer disables itself before raising Elapsed, so finding it enabled
+				// here means it was re-armed for a later request after this firing; only log.
+				if (_Timer.Enabled)
+				{
+					LogDebug($"Stale timeout ignored; awaiting reply for: {_CurrentMessage.RequestForLog}");
+					return;
+				}
+
 				// A handled request that times out only logs; the fatal path is for requests with
 				// no reply yet.
 				if (_CurrentMessage.IsHandled)
@@ -248,6 +256,14 @@ namespace ZalmeVan
 					{
 						// Only Ethernet links are rebuilt after the restart; other link types keep
 						// their existing communicator.
+						try
+						{
+							_Communicator.Close();
+						}
+						catch (Exception e)
+						{
+							LogDebug("Error closing Communicator: " + e.Message);
+						}
 						_Communicator = new Communicator_Ethernet(OnMsgFromHW);
 						_Communicator.Open(_OpenMessage);
 					}
