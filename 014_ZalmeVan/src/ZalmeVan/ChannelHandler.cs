@@ -193,6 +193,14 @@ namespace ZalmeVan
         {
             lock (_QueueSyncObj)
             {
+                // The one-shot timer disables itself before raising Elapsed, so finding it enabled
+                // here means it was re-armed for a later request after this firing; only log.
+                if (_Timer.Enabled)
+                {
+                    LogDebug($"Stale timeout ignored; awaiting reply for: {_CurrentMessage.RequestForLog}");
+                    return;
+                }
+
                 // A timer firing after the request was already answered only logs.
                 if (_CurrentMessage.IsHandled)
                 {
