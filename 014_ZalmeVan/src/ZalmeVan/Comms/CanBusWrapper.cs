@@ -4,8 +4,8 @@
  * The background thread blocks on the channel's event handle between reads. InitChannel must run
  * first: it configures the bus, gets the event handle and starts the listener. The listener and
  * Send share _CanHandle and _RxBuff, and Send empties _RxBuff before every command. Close stops
- * the listener and takes the channel off the bus. It closes the channel only when no other
- * instance still counts as a user.
+ * the listener and takes the channel off the bus. It flushes the transmit queue only when no other
+ * instance still counts as a user, and always closes its own channel handle.
  */
 using SyvaZo.InternalServices;
 using canlibCLSNET;
@@ -54,7 +54,7 @@ namespace ZalmeVan.Comms
         }
 
         /// <summary>
-        /// Static, so it counts users across every instance; Close closes the native channel only
+        /// Static, so it counts users across every instance; Close flushes the transmit queue only
         /// once this count drops to zero or below.
         /// </summary>
         private static int _NumOfUsers;
@@ -127,7 +127,7 @@ namespace ZalmeVan.Comms
         /// </summary>
         public void Send(byte[] byteMessage, int messageLength)
         {
-            _RxBuff.Clear();
+            lock (_RxBuff) _RxBuff.Clear();
             Canlib.canStatus status = Canlib.canWrite(_CanHandle, _TxPort, byteMessage, messageLength, 0);
             if (status != Canlib.canStatus.canOK)
             {
@@ -152,12 +152,12 @@ namespace ZalmeVan.Comms
                     Canlib.canBusOff(_CanHandle);
 
                     // Other instances may still share the channel, so only the last user flushes
-                    // the transmit queue and closes it.
+                    // the transmit queue; each instance closes its own handle.
                     if (_NumOfUsers <= 0)
                     {
                         Canlib.canFlushTransmitQueue(_CanHandle);
-                        Canlib.canClose(_CanHandle);
                     }
+                    Canlib.canClose(_CanHandle);
                 }
                 catch (Exception)
                 {
@@ -202,7 +202,7 @@ namespace ZalmeVan.Comms
                         {
                             throw new Exception($"Canlib.canRead(): {GetErrorDescription(status)}");
                         }
-                        if (_TxPort != idValue - 1)
+                        if (bufferLength != 0 && _TxPort != idValue - 1)
                         {
                             continue;
                         }
@@ -225,9 +225,16 @@ namespace ZalmeVan.Comms
                     // The helper collects frames in _RxBuff and returns true once a reply is
                     // complete. The reply is then delivered with ">" and "\r" appended. The buffer
                     // is cleared by the next Send, not here.
-                    if (_RxTxHelper.ConvertRxToSyvaZoMsg(buffMessage, bufferLength, _RxBuff))
+                    string strMessage = null;
+                    lock (_RxBuff)
                     {
-                        string strMessage = _RxBuff.Append('>').Append("\r").ToString();
+                        if (_RxTxHelper.ConvertRxToSyvaZoMsg(buffMessage, bufferLength, _RxBuff))
+                        {
+                            strMessage = _RxBuff.Append('>').Append("\r").ToString();
+                        }
+                    }
+                    if (strMessage != null)
+                    {
                         OnMsgReceived?.Invoke(strMessage);
                     }
                 }
