@@ -387,7 +387,7 @@ namespace ZalmeVan.Comms
             {
                 _ContRxBuff.AddRange(msg);
                 // The binary stream is complete once the last byte received is '>'.
-                return _ContRxBuff.Last() == '>';
+                return _ContRxBuff.Count > 0 && _ContRxBuff.Last() == '>';
             }
 
             if (_ContMsg)
