@@ -88,6 +88,9 @@ namespace ZalmeVan.Comms
                             }
                             else if (!paramData.IsCommand)
                             {
+                                if (val == null)
+                                    continue;
+
                                 paramData.Values.Add(val.Value);
                             }
                         }
@@ -108,7 +111,7 @@ namespace ZalmeVan.Comms
         {
             var tokens = message.TrimEnd(new[] { '\r' }).ToLower().Split(new[] { '=', ',' }, StringSplitOptions.RemoveEmptyEntries);
             
-            SplitParameter(tokens[0], out var mne, out var paramIdx);
+            SplitParameter(tokens.Length > 0 ? tokens[0] : string.Empty, out var mne, out var paramIdx);
 
             // Indexes in commands are 1-based; both [0] and no index address the first value.
             var arrayIdx = Math.Max(0, paramIdx - 1);
