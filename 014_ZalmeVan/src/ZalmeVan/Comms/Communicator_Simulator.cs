@@ -73,8 +73,8 @@ namespace ZalmeVan.Comms
                         string mnemonic = GetMnemonic(paramName);
                         // Repeated mnemonics append their values in file order, and the index
                         // written in the file is ignored. For example, "ac[1]=5" then "ac[5]=7"
-                        // gives [5, 7]. Value lines after a command line are ignored. A bare line
-                        // after value lines fails the load, because val.Value has nothing to read.
+                        // gives [5, 7]. Value lines after a command line are ignored, and so are
+                        // bare lines after value lines.
                         ParamData data = _MnemonicsToData.ContainsKey(mnemonic) ? _MnemonicsToData[mnemonic] : null;
 
                         if (data == null)
@@ -86,7 +86,7 @@ namespace ZalmeVan.Comms
 
                             _MnemonicsToData.Add(mnemonic, data);
                         }
-                        else if (!data.IsCommand)
+                        else if (!data.IsCommand && val != null)
                             data.Values.Add(val.Value);
                     }
             }
@@ -108,7 +108,7 @@ namespace ZalmeVan.Comms
             string[] Parts = message.TrimEnd(CommCommons.CR_Char).ToLower().Split(splitter, StringSplitOptions.RemoveEmptyEntries);
 
             //Split Parameter
-            SplitParameter(Parts[0], out string mnemonic, out int arrayIdx);
+            SplitParameter(Parts.Length > 0 ? Parts[0] : string.Empty, out string mnemonic, out int arrayIdx);
             try
             {
                 if (!_MnemonicsToData.ContainsKey(mnemonic))
