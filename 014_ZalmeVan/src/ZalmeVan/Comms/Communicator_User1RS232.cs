@@ -46,7 +46,10 @@ namespace ZalmeVan.Comms
             _Timer.Stop();
 
             // A new buffer per send keeps bytes from a late earlier reply out of this one.
-            _RxBuffer = new List<byte>();
+            lock (_RxLock)
+            {
+                _RxBuffer = new List<byte>();
+            }
 
             var bytes = Convert.FromBase64String(message);
 
@@ -58,6 +61,8 @@ namespace ZalmeVan.Comms
 
         public void Close()
         {
+            _Timer.Stop();
+
             _Port.Close();
 
             OnMsgReceived = null;
@@ -79,9 +84,12 @@ namespace ZalmeVan.Comms
 
             _Port.Read(rx, 0, recLen);
 
-            foreach (var b in rx)
+            lock (_RxLock)
             {
-                _RxBuffer.Add(b);
+                foreach (var b in rx)
+                {
+                    _RxBuffer.Add(b);
+                }
             }
 
             _Timer.Start();
@@ -91,14 +99,20 @@ namespace ZalmeVan.Comms
         {
             _Timer.Stop();
 
-            // No bytes in the whole window is reported as a timeout.
-            if (_RxBuffer.Count == 0)
+            byte[] received;
+            lock (_RxLock)
             {
-                OnMsgReceived($"ERR: User1Timeout>\r");
+                received = _RxBuffer.ToArray();
+            }
+
+            // No bytes in the whole window is reported as a timeout.
+            if (received.Length == 0)
+            {
+                OnMsgReceived?.Invoke($"ERR: User1Timeout>\r");
                 return;
             }
 
-            var base64 = Convert.ToBase64String(_RxBuffer.ToArray());
+            var base64 = Convert.ToBase64String(received);
 
             OnMsgReceived?.Invoke($"{base64}>\r");
         }
@@ -106,6 +120,8 @@ namespace ZalmeVan.Comms
         private readonly SerialPort _Port = new SerialPort();
         private readonly System.Timers.Timer _Timer = new System.Timers.Timer { AutoReset = false };
 
-        private List<byte> _RxBuffer;
+        private readonly object _RxLock = new object();
+
+        private List<byte> _RxBuffer = new List<byte>();
     }
 }
