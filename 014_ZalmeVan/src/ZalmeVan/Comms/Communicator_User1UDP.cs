@@ -98,7 +98,7 @@ namespace ZalmeVan.Comms
                 // checksum:
                 var checksum = rx[HeaderLen + msgLen];
                 byte calcCheckSum = 0;
-                for (var i = 0; i < rx.Length - 1; i++)
+                for (var i = 0; i < HeaderLen + msgLen; i++)
                     calcCheckSum += rx[i];
 
                 if (calcCheckSum != checksum)
