@@ -23,6 +23,9 @@ namespace ZalmeVan.Comms
 
             var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
+            try
+            {
+
             if (setFastAck)
             {
                 var platformId = Environment.OSVersion;
@@ -38,6 +41,12 @@ namespace ZalmeVan.Comms
             }
 
             socket.Connect(Server, port);
+            }
+            catch
+            {
+                socket.Close();
+                throw;
+            }
             socket.ReceiveTimeout = 0;
             socket.SendTimeout = 200;
             socket.Blocking = true;
