@@ -115,7 +115,7 @@ namespace ZalmeVan.Comms
             // A failure on the command socket propagates to the caller; only push-socket failures
             // are swallowed below.
             _CommSocket = CreateAndConnectSocket(connData, Port);
-            _CommSocket.BeginReceive(_RecvBuffer, 0, _RecvBuffer.Length, 0, DoReceive, this);
+            _CommSocket.BeginReceive(_RecvBuffer, 0, _RecvBuffer.Length, 0, DoReceive, _CommSocket);
 
             if (connData.Data.IsAGM800)
             {
@@ -124,7 +124,7 @@ namespace ZalmeVan.Comms
                     // A failed push connection is not fatal: it is logged, the field is left null,
                     // and the wrapper runs with the command channel only.
                     _PushCommSocket = CreateAndConnectSocket(connData, connData.Data.ET_Push_Port);
-                    _PushCommSocket.BeginReceive(_PushRecvBuffer, 0, _PushRecvBuffer.Length, 0, PushDoReceive, this);
+                    _PushCommSocket.BeginReceive(_PushRecvBuffer, 0, _PushRecvBuffer.Length, 0, PushDoReceive, _PushCommSocket);
                 }
                 catch (Exception ex)
                 {
@@ -157,7 +157,15 @@ namespace ZalmeVan.Comms
             // does not stop the connect.
             SetFastACK(socket, connData);
 
-            socket.Connect(Host, port);
+            try
+            {
+                socket.Connect(Host, port);
+            }
+            catch
+            {
+                socket.Close();
+                throw;
+            }
 
             // Linger enabled with a zero timeout makes Close reset the connection at once and
             // discard unsent data, instead of closing gracefully.
@@ -273,7 +281,8 @@ namespace ZalmeVan.Comms
                 // This overload reports socket errors through the out value instead of throwing. A
                 // non-success value is turned into an exception so that one catch path raises
                 // SocketError.
-                var nBytes = _PushCommSocket.EndReceive(ar, out SocketError ex);
+                var socket = (Socket)ar.AsyncState;
+                var nBytes = socket.EndReceive(ar, out SocketError ex);
                 if (ex != System.Net.Sockets.SocketError.Success)
                 {
                     throw new Exception(ex.ToString());
@@ -305,7 +314,7 @@ namespace ZalmeVan.Comms
 
                 // Re-arming happens only after the copy, so the next read cannot overwrite data
                 // that has not been copied yet.
-                _PushCommSocket.BeginReceive(_PushRecvBuffer, 0, _PushRecvBuffer.Length, 0, PushDoReceive, this);
+                socket.BeginReceive(_PushRecvBuffer, 0, _PushRecvBuffer.Length, 0, PushDoReceive, socket);
             }
             catch (ObjectDisposedException)
             {
@@ -330,7 +339,8 @@ namespace ZalmeVan.Comms
         {
             try
             {
-                var nBytes = _CommSocket.EndReceive(ar, out SocketError ex);
+                var socket = (Socket)ar.AsyncState;
+                var nBytes = socket.EndReceive(ar, out SocketError ex);
                 if (ex != System.Net.Sockets.SocketError.Success)
                 {
                     throw new Exception(ex.ToString());
@@ -355,7 +365,7 @@ namespace ZalmeVan.Comms
 
                 _RecvQueue.Add(tmp);
 
-                _CommSocket.BeginReceive(_RecvBuffer, 0, _RecvBuffer.Length, 0, DoReceive, this);
+                socket.BeginReceive(_RecvBuffer, 0, _RecvBuffer.Length, 0, DoReceive, socket);
             }
             catch (ObjectDisposedException)
             {
