@@ -26,10 +26,12 @@ namespace ZalmeVan.Comms
         public void Send(byte[] bytes)
         {
             // A new client per send means replies come from an ephemeral source port.
-            var client = new UdpClient();
-            var txIpEep = new IPEndPoint(IPAddress.Parse(_IP), _Port);
-            client.Send(bytes, bytes.Length, txIpEep);
-            client.Close();
+            using (var client = new UdpClient())
+            {
+                var txIpEep = new IPEndPoint(IPAddress.Parse(_IP), _Port);
+                client.Send(bytes, bytes.Length, txIpEep);
+                client.Close();
+            }
         }
 
         public void Stop()
