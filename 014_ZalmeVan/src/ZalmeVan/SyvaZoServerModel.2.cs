@@ -32,6 +32,7 @@ namespace ZalmeVan
 			};
 
 			// Define external library (canlibCLSNET) as an "embedded resource" in order to have only one dll (auto merge)
+			Assembly canlibAssembly = null;
 			AppDomain.CurrentDomain.AssemblyResolve += (_, args) => {
 				// Assembly names look like "Name, Version=..., Culture=..."; the part before the
 				// first comma plus ".dll" gives the file name to match.
@@ -43,15 +44,19 @@ namespace ZalmeVan
 
 				// Extract libs from the containing assembly
 				try {
-					// The resource is rewritten on every resolve request; if the temp file is
-					// locked by an earlier load, the write throws and the catch returns null.
+					// The resource is written once; later resolve requests reuse the assembly
+					// already loaded from the temp file.
+					if (canlibAssembly != null) {
+						return canlibAssembly;
+					}
 					string tempFilename = Path.GetTempPath() + "canlibCLSNET.dll";
 					using (BinaryWriter writer = new BinaryWriter(File.Open(tempFilename, FileMode.Create))) {
 						writer.Write(Properties.Resources.canlibCLSNET);
 					}
 
 					// Load the temp DLL
-					return Assembly.LoadFile(tempFilename);
+					canlibAssembly = Assembly.LoadFile(tempFilename);
+					return canlibAssembly;
 				}
 				catch (Exception e) {
 					GlobalLogger.Log(GlobalLogger.LogTypes.Fault, "CANlib init", e.Message);
@@ -115,8 +120,8 @@ namespace ZalmeVan
 				GlobalLogger.Log(GlobalLogger.LogTypes.Debug, "OnSyvaZoConnectRequest()", "Enter");
 
 				Socket syvaZoServerSock = ar.AsyncState as Socket;
-				// EndAccept throws if the listener was closed; the catch logs it and no new accept
-				// is queued, so the server stops accepting.
+				// EndAccept throws if the listener was closed; the catch logs it and queues a new
+				// accept where the listener still allows it.
 				Socket syvaZoClientSock = syvaZoServerSock.EndAccept(ar);
 				ClientSocketWrapper clientData = new ClientSocketWrapper(syvaZoClientSock);
 
@@ -130,6 +135,15 @@ namespace ZalmeVan
 			} catch (Exception e)
 			{
 				LogDebug("OnSyvaZoConnectRequest()", e.Message);
+				// Keep accepting other clients after a failure with this one
+				try
+				{
+					(ar.AsyncState as Socket)?.BeginAccept(OnSyvaZoConnectRequest, ar.AsyncState);
+				}
+				catch (Exception ex)
+				{
+					LogDebug("OnSyvaZoConnectRequest()", ex.Message);
+				}
 			}
 		}
 
@@ -150,12 +164,14 @@ namespace ZalmeVan
 				// Throws on any socket error; the catch below then treats the client as gone.
 				byte[] data = clientData.GetRecievedData(ar);
 				// Zero bytes means the peer closed. A client that never opened a channel gets no
-				// further receive callback and its socket is left as is.
+				// further receive callback and its socket is released.
 				if (data.Length == 0)
 				{
 					// 'Client dead' indication:
 					if (_UserIdToOpenMsgData.ContainsKey(clientData.UserId))
 						throw new Exception("Zero length data: socket received a 'close' command; Indicates a 'dead' client");
+					else
+						clientData.Close();
 				}
 				else
 				{
@@ -164,8 +180,8 @@ namespace ZalmeVan
 					SocketMessageData msgData = new SocketMessageData(CommCommons.GetString(data), clientData);
 
 					var channelHandler = _CommToChannel.GetChannel(msgData.ChannelKey);
-					// Only Open and Close for an existing channel are serialized; the first Open
-					// of a new channel has no handler yet to lock on.
+					// Only Open and Close for an existing channel are serialized here; the first Open
+					// of a new channel has no handler yet to lock on and is serialized when processed.
 					if (channelHandler != null && (msgData.MessageType == CommCommons.SocketMessageType.Open || msgData.MessageType == CommCommons.SocketMessageType.Close))
 					{
 						lock (channelHandler) // prevent reentry of Open/Close requests for the SAME channel, as it might mess up the clients count logic and cause unexpected AACS shutdowns
@@ -193,7 +209,9 @@ namespace ZalmeVan
                         LogDebug("OnSyvaZoRequest()", "Implicit ShutDown: Close SyvaZoServer (LAST client disconnected *unexpectedly*)");
 						if (SaveImplicitLog)
 						{
-							GlobalLogger.SaveDebugLogOnImplicitShutdown(_DebugLog);
+							List<DebugLogEntry> snapshot;
+							lock (_DebugLog) snapshot = new List<DebugLogEntry>(_DebugLog);
+							GlobalLogger.SaveDebugLogOnImplicitShutdown(snapshot);
 						}
                         OnKillRequest?.Invoke();
 					} 
@@ -247,37 +265,40 @@ namespace ZalmeVan
 					}
 
 					// Check whether this is a new open request from an already existing channel or a new open channel request
-					ChannelHandler currHandler = _CommToChannel.GetChannel(msgData.ChannelKey);
-					if (currHandler != null)
+					lock (_CommToChannel)
 					{
-						// If the channel already exists, open and add:
-						currHandler.Open(msgData, SimParamsFile);
-						AddClient(msgData, false);
-						break;
-					}
+						ChannelHandler currHandler = _CommToChannel.GetChannel(msgData.ChannelKey);
+						if (currHandler != null)
+						{
+							// If the channel already exists, open and add:
+							currHandler.Open(msgData, SimParamsFile);
+							AddClient(msgData, false);
+							break;
+						}
 
-					// If this is a new channel, let it be created (ChannelHandler object and HW communication object):
-					ChannelHandler newChannel = new ChannelHandler(msgData.ChannelKey, LogSentMessageHandler, OnMessageFromHardware);
-					try
-					{
-						newChannel.Open(msgData, SimParamsFile);
-						// The channel is registered only after Open succeeds, so a failed Open
-						// leaves no entry in the map; HandleOpenError then finds no handler to
-						// close.
-						_CommToChannel.Add(msgData.ChannelKey, newChannel);
-						AddClient(msgData, true);
-					}
-					catch (Comms.ConnectException e)
-					{
-						HandleOpenError(msgData, e.ConnectResult);
-					}
-					catch (FileNotFoundException)
-					{
-						HandleOpenError(msgData, ConnectResult.CANLibMissing);
-					}
-					catch (Exception e)
-					{
-						HandleInternalError(msgData, ConnectResult.FailOpenCommHandler.ToString(), $"Failed 'Open' request to '{msgData.Data.GetChannelTypeStr()}': {e.Message}");
+						// If this is a new channel, let it be created (ChannelHandler object and HW communication object):
+						ChannelHandler newChannel = new ChannelHandler(msgData.ChannelKey, LogSentMessageHandler, OnMessageFromHardware);
+						try
+						{
+							newChannel.Open(msgData, SimParamsFile);
+							// The channel is registered only after Open succeeds, so a failed Open
+							// leaves no entry in the map; HandleOpenError then finds no handler to
+							// close.
+							_CommToChannel.Add(msgData.ChannelKey, newChannel);
+							AddClient(msgData, true);
+						}
+						catch (Comms.ConnectException e)
+						{
+							HandleOpenError(msgData, e.ConnectResult);
+						}
+						catch (FileNotFoundException)
+						{
+							HandleOpenError(msgData, ConnectResult.CANLibMissing);
+						}
+						catch (Exception e)
+						{
+							HandleInternalError(msgData, ConnectResult.FailOpenCommHandler.ToString(), $"Failed 'Open' request to '{msgData.Data.GetChannelTypeStr()}': {e.Message}");
+						}
 					}
 					break;
 
@@ -513,12 +534,15 @@ namespace ZalmeVan
 		private void LogDebug(string source, string eventDesc)
 		{
 			var entry = new DebugLogEntry(source, eventDesc);
-			// List<T> is not thread-safe while LogDebug is called from socket callbacks.
-			_DebugLog.Add(entry);
-
-			if (_DebugLog.Count > _MaxDebugEntries)
+			// List<T> is not thread-safe and LogDebug is called from socket callbacks, so access is locked.
+			lock (_DebugLog)
 			{
-				_DebugLog.RemoveRange(0, _MaxDebugEntries / 10);
+				_DebugLog.Add(entry);
+
+				if (_DebugLog.Count > _MaxDebugEntries)
+				{
+					_DebugLog.RemoveRange(0, _MaxDebugEntries / 10);
+				}
 			}
 
 			OnLogDebug?.Invoke(entry);
