@@ -60,6 +60,10 @@ namespace ZalmeVan
         /// forwarded, and whether a user id is in it decides how a failed receive is cleaned up.
         /// </summary>
         private readonly ConcurrentDictionary<int, SocketMessageData> _UserIdToOpenMsgData = new ConcurrentDictionary<int, SocketMessageData>();
+        /// <summary>
+        /// Serialises Open requests so that two first opens of the same key cannot both create a handler.
+        /// </summary>
+        private readonly object _OpenSync = new object();
 
         /// <summary>
         /// Debug log buffer. In-memory only, capped at 100,000 entries.
@@ -217,6 +221,7 @@ namespace ZalmeVan
         /// </summary>
         private void OnSyvaZoConnectRequest(IAsyncResult ar)
         {
+            bool acceptRearmed = false;
             try
             {
                 GlobalLogger.Log(GlobalLogger.LogTypes.Debug, "OnSyvaZoConnectRequest()", "Enter");
@@ -228,11 +233,23 @@ namespace ZalmeVan
 
                 // Resume listening to client connections
                 _serverListener.BeginAccept(OnSyvaZoConnectRequest, null);
+                acceptRearmed = true;
                 GlobalLogger.Log(GlobalLogger.LogTypes.Debug, "OnSyvaZoConnectRequest()", string.Format("Done; Client ID {0}", clientHandle.UserId));
             }
             catch (Exception e)
             {
                 LogDebug("OnSyvaZoConnectRequest()", e.Message);
+                if (!acceptRearmed)
+                {
+                    try
+                    {
+                        _serverListener.BeginAccept(OnSyvaZoConnectRequest, null);
+                    }
+                    catch (Exception ex)
+                    {
+                        LogDebug("OnSyvaZoConnectRequest()", ex.Message);
+                    }
+                }
             }
         }
 
@@ -257,11 +274,13 @@ namespace ZalmeVan
                 byte[] data = clientHandle.GetReceivedData(ar);
                 // An empty read from a client that has an open channel is turned into an
                 // exception, so that the catch block performs the dead-client cleanup. An empty
-                // read from a client that never opened falls through with no further action.
+                // read from a client that never opened only closes its socket.
                 if (data.Length == 0)
                 {
                     if (_UserIdToOpenMsgData.ContainsKey(clientHandle.UserId))
                         throw new Exception("Zero length data: socket received a 'close' command; Indicates a 'dead' client");
+                    else
+                        clientHandle.Close();
                 }
                 else
                 {
@@ -274,7 +293,8 @@ namespace ZalmeVan
                     var channel = _CommToChannel.GetChannel(msgData.ChannelKey);
                     // Only Open and Close for a channel that already exists are serialised, on the
                     // ChannelHandler object itself. The first Open of a new key finds no channel,
-                    // so it runs unlocked, and so do Message and shutdown requests.
+                    // so it is serialised by _OpenSync instead; Message and shutdown requests run
+                    // unlocked.
                     if (channel != null && (msgData.MessageType == SocketMessageType.Open || msgData.MessageType == SocketMessageType.Close))
                     {
                         var toLog = channel;
@@ -372,7 +392,7 @@ namespace ZalmeVan
                     // fatal SimNotEnabled reply and its connection is closed.
                     if (msgData.Data.CommChannelType == ChannelType.Simulator && !AllowSim)
                         HandleOpenError(msgData, ConnectResult.SimNotEnabled);
-                    else
+                    else lock (_OpenSync)
                     {
                         ChannelHandler channel = _CommToChannel.GetChannel(msgData.ChannelKey);
                         if (channel != null)
