@@ -44,7 +44,7 @@ namespace DrawControl.BlockDialogWindows
 
             ParamSelectionM = new ParameterSelectionM(sourceTooltip, false)
             {
-                SourceTooltip = "TBD",
+                SourceTooltip = sourceTooltip,
                 IsSetModifiedFG = false
             };
 			ParamSelectionVM = new ParameterSelectionVM(ParamSelectionM);
