@@ -190,9 +190,9 @@ namespace DrawControl.BlockDialogWindows
             string runCode = _SpecialArea.RunStepEditFuncM.Expression;
             string stateUpdateCode = _SpecialArea.StateUpdateEditFuncM.Expression;
 
-            // Joined with no separator: "a" + "b" + "c" gives "abc", so validation and analysis
-            // see the three functions as one text.
-            string combinedCode = idleCode + runCode + stateUpdateCode;
+            // Joined with a newline between each: "a", "b", "c" give "a\nb\nc", so validation and
+            // analysis see the three functions as one text.
+            string combinedCode = idleCode + "\n" + runCode + "\n" + stateUpdateCode;
             return combinedCode;
         }
 
