@@ -59,6 +59,9 @@ namespace DrawControl.BlockDialogWindows
 
         private void UpdateControlsByMode(Enums.DCModes mode, string schemeAxis)
         {
+            if (schemeAxis != SchemeAxis)
+                return;
+
             bool tuneMode = mode == Enums.DCModes.Tune;
             TBOX_Name.IsEnabled = !tuneMode;
             CEDITOR_CodeEditor.IsEditorEnabled = !tuneMode;
