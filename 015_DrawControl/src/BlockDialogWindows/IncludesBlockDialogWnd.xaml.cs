@@ -80,6 +80,9 @@ namespace DrawControl.BlockDialogWindows
 
         private void UpdateControlsByMode(DCModes mode, string schemeAxis)
         {
+            if (schemeAxis != SchemeAxis)
+                return;
+
             bool isTuneMode = mode == DCModes.Tune;
             TBOX_Name.IsEnabled = !isTuneMode;
             LBOX_Headers.IsEnabled = !isTuneMode;
