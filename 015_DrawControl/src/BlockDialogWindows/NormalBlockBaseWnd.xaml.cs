@@ -295,7 +295,7 @@ namespace DrawControl.BlockDialogWindows
             // A change of Show output values while tuning also notifies the parent hierarchical
             // block through ShowOutputValuesChanged; in other modes the flag is only stored.
             if (IsTuneMode && valuesChanged)
-                (DiagramM.ParentH as HierarchicalBlock).ShowOutputValuesChanged?.Invoke();
+                (DiagramM.ParentH as HierarchicalBlock)?.ShowOutputValuesChanged?.Invoke();
 
             if (_SupportsDownSampling)
             {
@@ -362,6 +362,7 @@ namespace DrawControl.BlockDialogWindows
 
             if (e.Key == Key.Enter && CanCloseWnd == true)
             {
+                CloseAfterDL = true;
                 ApplyAndExit();
                 e.Handled = true; // Prevent further propagation
                 return;
