@@ -14,6 +14,7 @@ using DrawControl.Utilities;
 using GeneralComms;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace DrawControl.BlockDialogWindows
 {
@@ -78,7 +79,7 @@ namespace DrawControl.BlockDialogWindows
             var tempData        = _TempAData.ParamsData.Parameters;
             for (int i = 0; i < results.Count; i++)
             {
-                var val                 = Double.Parse(results[i].MsgReceived);
+                var val                 = Double.Parse(results[i].MsgReceived, CultureInfo.InvariantCulture);
                 originalParams[i].Value = val;
                 tempData[i].Value       = val;
             }
