@@ -178,12 +178,12 @@ namespace DrawControl.BlockDialogWindows
             _ParamsCtrl.InitializeParamsGrid();
         }
         /// <summary>
-        /// The expressions are joined in section order with nothing in between; both parameter
+        /// The expressions are joined in section order with a line break in between; both parameter
         /// counting and validation read this string.
         /// </summary>
         private string GetCombinedCode()
         {
-            return _SpecialArea.CodeSection1M.Expression + _SpecialArea.CodeSection2M.Expression + _SpecialArea.CodeSection3M.Expression;
+            return _SpecialArea.CodeSection1M.Expression + "\n" + _SpecialArea.CodeSection2M.Expression + "\n" + _SpecialArea.CodeSection3M.Expression;
         }
         /// <summary>
         /// In tune mode the window closes only through the download-finished handler.
