@@ -434,7 +434,11 @@ namespace DrawControl.BlockDialogWindows
             {
                 return;
             }
-            CloseIfInputsValid();
+            // Apply has already started the download in tune mode
+            if (!IsTuneMode)
+            {
+                Close();
+            }
         }
 
         /// <summary>
@@ -466,6 +470,7 @@ namespace DrawControl.BlockDialogWindows
             if (!CanCloseWnd)
             {
                 e.Cancel = true;
+                return;
             }
             DCModeManager.Instance.DCModeChanged -= UpdateControlsByMode;
         }
@@ -480,6 +485,7 @@ namespace DrawControl.BlockDialogWindows
 
         private void BTN_ApplyClicked(object sender, RoutedEventArgs e)
         {
+            CloseAfterDL = false;
             Apply();
         }
 
