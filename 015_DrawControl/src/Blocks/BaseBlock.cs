@@ -204,6 +204,10 @@ namespace DrawControl.Blocks
         /// </summary>
         public bool AreAllInputPortsConnected()
         {
+            if (AnchorPattern == null)
+            {
+                return true;
+            }
             DiagramLinkCollection links = GetAllIncomingLinks();
             for (int i = 0; i < AnchorPattern.Points.Count; i++)
             {
