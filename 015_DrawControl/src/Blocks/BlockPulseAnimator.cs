@@ -99,7 +99,7 @@ namespace DrawControl.Blocks
 
         /// <summary>
         /// A second Start on a pulsing node is ignored, so the first saved state is kept; an
-        /// existing DropShadowEffect on the node is reused and recoloured rather than replaced.
+        /// existing DropShadowEffect on the node is copied and the copy recoloured and animated.
         /// </summary>
         public static void Start(ShapeNode node)
         {
@@ -121,7 +121,7 @@ namespace DrawControl.Blocks
             node.Stroke = working;
 
             // Attach shadow
-            var drop = node.Effect as DropShadowEffect ?? new DropShadowEffect { Color = Accent, ShadowDepth = 0 };
+            var drop = (node.Effect as DropShadowEffect)?.Clone() ?? new DropShadowEffect { Color = Accent, ShadowDepth = 0 };
             drop.Color = Accent;
             node.Effect = drop;
 
