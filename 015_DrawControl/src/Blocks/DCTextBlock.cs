@@ -72,9 +72,9 @@ namespace DrawControl.Blocks
         /// <returns></returns>
         public override DiagramItem Clone(Boolean clipboard)
         {
-            // Adds nothing to the base clone. The copy constructor also copies only base-class
-            // state.
-            return base.Clone(clipboard);
+            // Builds the copy through the copy constructor so it stays a text block. The copy
+            // constructor also copies only base-class state.
+            return new DCTextBlock(this);
         }
 
         public void OnDoubleClick(BaseDiagramV diagramV)
