@@ -830,7 +830,7 @@ namespace DrawControl.Blocks
             Root.PropertiesBlock.SetTextInside();
             Root.PropertiesBlock.CheckIfIdleRunParamIsValid();
 
-            if (Root.PropertiesBlock.UsageMode == UsageModes.Background && !DCModeManager.Instance.Messages.Contains("DrawRunBack"))
+            if (Root.PropertiesBlock.UsageMode == UsageModes.Background && DCModeManager.Instance.Messages != null && !DCModeManager.Instance.Messages.Contains("DrawRunBack"))
             {
                 string message = Local.Format(Local.DCControl_BackgroundModeNotSupported, SchemeAxis, "DrawRunBack",
                     Environment.NewLine, VersionProvider.CompanyStr);
