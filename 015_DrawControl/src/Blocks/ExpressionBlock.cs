@@ -150,10 +150,10 @@ namespace DrawControl.Blocks
         {
             if (anchorPointIndex < SData.ActualInputPortsNum)
             {
-                return $"In{anchorPointIndex}";
+                return $"In{anchorPointIndex + 1}";
             }
 
-            return $"Out{anchorPointIndex - SData.ActualInputPortsNum}";
+            return $"Out{anchorPointIndex - SData.ActualInputPortsNum + 1}";
         }
 
         #endregion
