@@ -264,8 +264,13 @@ namespace DrawControl.Blocks
                 if (_PutOutputParams[outIdx])
 				{
 					sb.Append($" - {param} * _{ExpressionAnalysisHelper.MemoryStr}{paramIdx - 1 - CoeffStartIdx}");
+					isFirstInputAdded = true;
 				}
 			}
+            if (!isFirstInputAdded)
+            {
+                sb.Append(" 0.0");
+            }
             sb.AppendLine(";");
 
 			// Shifts from the highest slot down, so each slot copies its neighbour before that
