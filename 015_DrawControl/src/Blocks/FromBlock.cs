@@ -94,6 +94,7 @@ namespace DrawControl.Blocks
         public FromBlock(FromBlock other)
             : base(other)
         {
+            LinkName = other.LinkName;
             DrawPorts();
         }
         #endregion
