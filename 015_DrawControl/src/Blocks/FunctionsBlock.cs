@@ -156,10 +156,10 @@ namespace DrawControl.Blocks
         {
             if (anchorPointIndex < SData.ActualInputPortsNum)
             {
-                return $"In{anchorPointIndex}";
+                return $"{ExpressionAnalysisHelper.InputStr}{anchorPointIndex + 1}";
             }
 
-            return $"Out{anchorPointIndex - SData.ActualInputPortsNum}";
+            return $"{ExpressionAnalysisHelper.OutputStr}{anchorPointIndex - SData.ActualInputPortsNum + 1}";
         }
 
         #endregion
