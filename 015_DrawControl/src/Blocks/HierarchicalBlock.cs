@@ -204,8 +204,8 @@ namespace DrawControl.Blocks
 
         /// <summary>
         /// A blank name, or a name PortsData does not know, gives an empty list rather than
-        /// failing. For an output port, the result is this block's own incoming links whose
-        /// destination anchor equals the port index. For an input port, it is the incoming links of
+        /// failing. For an input port, the result is this block's own incoming links whose
+        /// destination anchor equals the port index. For an output port, it is the incoming links of
         /// the matching port block inside.
         /// </summary>
         public List<DiagramLink> GetPortIncomingLinks(string name)
@@ -217,7 +217,7 @@ namespace DrawControl.Blocks
             if (portIndex < 0)
                 return new List<DiagramLink>();
 
-            if (!PortsData.IsInputPort(name))
+            if (PortsData.IsInputPort(name))
                 return IncomingLinks.Where(l => l.DestinationAnchor == portIndex).ToList();
             return GetPortIncomingLinks(portIndex);
         }
