@@ -246,8 +246,11 @@ namespace DrawControl.Blocks
             string start = "void " +Type + "_" + function + "(void)";
             string end = "} // end of " + function;
             int startIdx = actual.IndexOf(start);
+            if (startIdx < 0) return null;
             startIdx = actual.IndexOf('{', startIdx+start.Length)+1;
+            if (startIdx == 0) return null;
             int endIdx = actual.IndexOf(end, startIdx);
+            if (endIdx < 0) return null;
             // Check if there is any real code in the function
 
             var hasLiveCode = actual.Substring(startIdx, endIdx - startIdx).Trim().Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries).All(d => d.StartsWith("//"));
