@@ -126,6 +126,7 @@ namespace DrawControl.Blocks.Properties
             IdleRunParamVal = other.IdleRunParamVal;
             UsageMode = other.UsageMode;
             PageEnableState = other.PageEnableState;
+            SeeDisabledInputAs = other.SeeDisabledInputAs;
             InitVisuals();
         }
 
