@@ -383,7 +383,7 @@ namespace DrawControl.Blocks.StateMachine
 
         public override void Save(XmlElement xmlElement, XmlPersistContext context)
         {
-            base.SaveToXml(xmlElement, context);
+            SaveToXml(xmlElement, context);
         }
 
         protected override void SaveToXml(XmlElement xmlElement, XmlPersistContext context)
