@@ -140,11 +140,11 @@ namespace DrawControl.Blocks
                 // Each call consumes the next line and throws if it does not start with the
                 // expected tag, so the header lines must appear exactly in this order.
                 blockDataRO.IconFileName = ReadStringAttributeValue(reader, BlockIconTag, ref lineNum);
-                blockDataRO.Category = ReadStringAttributeValue(reader, BlockCategoryTag, ref lineNum);
                 blockDataRO.IsPopular = ReadBoolAttributeValue(reader, BlockIsPopularTag, ref lineNum);
                 blockDataRO.ShapeID = ReadShape(reader, ref lineNum);
                 blockDataRO.Width = ReadIntAttributeValue(reader, BlockWidthTag, ref lineNum);
                 blockDataRO.Height = ReadIntAttributeValue(reader, BlockHeightTag, ref lineNum);
+                blockDataRO.Category = ReadStringAttributeValue(reader, BlockCategoryTag, ref lineNum);
                 blockDataRO.IsUserDefined = isUserDefined;
 
                 SData.Name = ReadStringAttributeValue(reader, BlockNameTag, ref lineNum);
@@ -236,7 +236,7 @@ namespace DrawControl.Blocks
                 {
                     throw new InvalidDataException(Local.Format(Local.DesignMain_InvalidVariableNameStart, lineNum));
                 }
-                else if (blockDataRO.VarNewNameToOriginalName.Values.Contains(values[1]) ||
+                else if (blockDataRO.VarNewNameToOriginalName.ContainsKey(values[1]) ||
                          parametersNames.Contains(values[1]) ||
                          inputsNames.Contains(values[1]) ||
                          outputsNames.Contains(values[1]))
