@@ -91,6 +91,7 @@ namespace DrawControl.Blocks
 
         public ToBlock(ToBlock other) : base(other)
         {
+            LinkName = other.LinkName;
             DrawPorts();
         }
 
