@@ -104,9 +104,9 @@ namespace DrawControl.BlocksLibrary
             while ((line = reader.ReadLine()?.Trim()) != BlocksLibraryReader.SectionStartMarker)
             {
                 lineNum++;
-                if (!string.IsNullOrWhiteSpace(line))
+                if (line == null || !string.IsNullOrWhiteSpace(line))
                 {
-                    // Throw an exception if there are any non-whitespace characters before the comment block opening
+                    // Throw an exception if there are any non-whitespace characters before the comment block opening, or if the file ends first
                     throw new InvalidDataException(Local.Format(Local.BlocksLibraryHeader_InvalidLibraryFileFormat, BlocksLibraryReader.SectionStartMarker, lineNum - 1));
                 }
             }
@@ -125,7 +125,7 @@ namespace DrawControl.BlocksLibrary
             FormatVersion = ReadHeaderValue(reader, LibraryFormatVersionMarker, ref lineNum);
             // For example "1.2" passes, while "1", "1.2.3", "a.2" and "-1.2" are rejected before
             // any Version object is built.
-            if (!IsValidVersionFormat(FormatVersion))
+            if (FormatVersion == null || !IsValidVersionFormat(FormatVersion))
             {
                 throw new InvalidDataException(Local.Format(Local.BlocksLibraryHeader_InvalidFormatForLibraryFormatVersion, lineNum - 1));
             }
@@ -149,7 +149,7 @@ namespace DrawControl.BlocksLibrary
         {
             // Read the Version and validate its format
             Version = ReadHeaderValue(reader, LibraryVersionMarker, ref lineNum);
-            if (!IsValidVersionFormat(Version))
+            if (Version == null || !IsValidVersionFormat(Version))
             {
                 throw new InvalidDataException(Local.Format(Local.BlocksLibraryHeader_InvalidFormatForLibraryVersion, lineNum - 1));
             }
@@ -164,9 +164,9 @@ namespace DrawControl.BlocksLibrary
             while ((line = reader.ReadLine()?.Trim()) != marker)
             {
                 lineNum++;
-                if (!string.IsNullOrWhiteSpace(line))
+                if (line == null || !string.IsNullOrWhiteSpace(line))
                 {
-                    throw new InvalidDataException(Local.Format(Local.BlocksLibraryHeader_InvalidLibraryFileFormat, lineNum - 1));
+                    throw new InvalidDataException(Local.Format(Local.BlocksLibraryHeader_InvalidLibraryFileFormat, marker, lineNum - 1));
                 }
             }
             // Counts the marker line and the value line in one step.
@@ -181,9 +181,9 @@ namespace DrawControl.BlocksLibrary
             while ((line = reader.ReadLine()?.Trim()) != LastModifiedDateMarker)
             {
                 lineNum++;
-                if (!string.IsNullOrWhiteSpace(line))
+                if (line == null || !string.IsNullOrWhiteSpace(line))
                 {
-                    throw new InvalidDataException(Local.Format(Local.BlocksLibraryHeader_InvalidLibraryFileFormat, lineNum - 1));
+                    throw new InvalidDataException(Local.Format(Local.BlocksLibraryHeader_InvalidLibraryFileFormat, LastModifiedDateMarker, lineNum - 1));
                 }
             }
             lineNum++;
@@ -232,6 +232,7 @@ namespace DrawControl.BlocksLibrary
             {
                 lineNum++;
             }
+            lineNum++; // Skip the closing comment block marker
         }
         public void ReadIncludes(StreamReader reader, ref int lineNum)
         {
