@@ -70,10 +70,10 @@ namespace DrawControl.BlocksLibrary
             {
                 foreach (var include in lib.LibraryHeader.Includes)
                 {
-                    // Only quotes and '>' are trimmed, so "util.h" becomes util.h but <util.h>
-                    // becomes <util.h. The two are treated as different includes and both are
-                    // kept.
-                    var trimmed = include.Trim(['\"', '>']);
+                    // Quotes and angle brackets are trimmed, so "util.h" and <util.h> both
+                    // become util.h. The two are treated as the same include and only the
+                    // first is kept.
+                    var trimmed = include.Trim(['\"', '<', '>']);
                     if (!inc.Contains(trimmed))
                     {
                         inc.Add(trimmed);
