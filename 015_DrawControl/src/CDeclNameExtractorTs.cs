@@ -160,7 +160,7 @@ public static class CDeclNameExtractorTs
             string parameters;
 
             // An empty list such as "()" becomes "void", so "int f()" yields "int f(void);". Only
-            // parameter_declaration children are copied.
+            // parameter_declaration and variadic_parameter children are copied.
             if (paramList == null || !paramList.NamedChildren.Any(c => c.Type == "parameter_declaration"))
             {
                 parameters = "void";
@@ -171,14 +171,22 @@ public static class CDeclNameExtractorTs
                 // Each parameter is cut down to its type by deleting every identifier text as a
                 // whole word and then normalizing spaces. "const char *name" becomes "const char
                 // *", and "int* p" becomes "int*" and then "int *".
-                foreach (var pd in paramList.NamedChildren.Where(c => c.Type == "parameter_declaration"))
+                foreach (var pd in paramList.NamedChildren.Where(c => c.Type == "parameter_declaration" || c.Type == "variadic_parameter"))
                 {
                     // grab text then clean: remove identifiers, collapse spaces, star-move
                     string pdText = pd.Text;
 
-                    // Remove identifier/field_identifier nodes inside
-                    foreach (var idn in FindAll(pd, "identifier")) 
-                        pdText = Regex.Replace(pdText, $@"\b{Regex.Escape(idn.Text)}\b", string.Empty);
+                    // Remove the declared name inside the declarator, then field_identifier nodes
+                    var declNode = pd.NamedChildren.LastOrDefault();
+                    if (declNode != null && (Prefer.Contains(declNode.Type) || declNode.Type == "identifier"))
+                    {
+                        var idn = IdentifierNodeFromDeclarator(declNode);
+                        int at = idn == null ? -1 : pdText.LastIndexOf(declNode.Text, StringComparison.Ordinal);
+                        if (idn != null && at >= 0)
+                            pdText = pdText.Substring(0, at)
+                                + new Regex($@"\b{Regex.Escape(idn.Text)}\b").Replace(declNode.Text, string.Empty, 1)
+                                + pdText.Substring(at + declNode.Text.Length);
+                    }
                     foreach (var fin in FindAll(pd, "field_identifier")) 
                         pdText = Regex.Replace(pdText, $@"\b{Regex.Escape(fin.Text)}\b", string.Empty);
 
