@@ -674,8 +674,9 @@ namespace DrawControl
         }
 
         /// <summary>
-        /// No changes means no prompt. Save writes to the current path and allows the action;
-        /// Discard allows it without saving; Cancel, or closing the dialog, refuses it.
+        /// No changes means no prompt. Save writes to the current path (or asks for one when the
+        /// set is untitled) and allows the action only when the save succeeds; Discard allows it
+        /// without saving; Cancel, or closing the dialog, refuses it.
         /// </summary>
         private bool IsCanDiscardChanges()
         {
@@ -693,8 +694,7 @@ namespace DrawControl
             switch (res)
             {
                 case EButtons.Button1:
-                    SaveFile();
-                    return true;
+                    return DCSFileLoaded ? Save(DCSFilePath, $"Saved '{DCSFileName}'") : SaveAs();
                 case EButtons.Button2:
                     return true;
                 default:
@@ -729,8 +729,9 @@ namespace DrawControl
             // armed to swallow the event this raises.
             if (!IsCanDiscardChanges())
             {
-                _SuspendSchemeAxisSelectionChanged = true;
-                CBOX_Axis.SelectedIndex = (int)SyvaZoAxisHelper.ToAxisIdx(SchemeAxis);
+                var currentAxisIdx = (int)SyvaZoAxisHelper.ToAxisIdx(SchemeAxis);
+                _SuspendSchemeAxisSelectionChanged = CBOX_Axis.SelectedIndex != currentAxisIdx;
+                CBOX_Axis.SelectedIndex = currentAxisIdx;
                 return;
             }
 
@@ -832,13 +833,13 @@ namespace DrawControl
         }
 
         /// <summary>
-        /// Enables the explorer whenever the new level's page is not hidden, without checking the
-        /// user type, and passes the level on to the explorer.
+        /// Enables the explorer only for an admin whose current axis is in edit mode and whose new
+        /// level's page is not hidden, and passes the level on to the explorer.
         /// </summary>
         private void OnCurrentHItemChanged(IHierarchical hItem)
         {
             UpdateSubsystemController();
-            BlocksExpM.IsToolEnable = !CurrentHItem.IsPageHidden;
+            BlocksExpM.IsToolEnable = IsAdmin && DCModeManager.Instance.IsEditMode(SchemeAxis) && !CurrentHItem.IsPageHidden;
             BlocksExpM.HandleCurrentHItemChanged(hItem);
         }
 
