@@ -246,6 +246,7 @@ namespace DrawControl
             // the box lists are still empty, and the Run Scheme check returns early.
             SetSchemeAxis(axis);
 
+            _StatusHandler.CommandsCycleEnded -= OnCommandsCycleEnded;
             _StatusHandler.CommandsCycleEnded += OnCommandsCycleEnded;
 
             // The three DrawStat values and DebugData[151] are controller-wide, so they get a null
