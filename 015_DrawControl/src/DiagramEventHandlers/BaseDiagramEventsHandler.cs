@@ -423,6 +423,7 @@ namespace DrawControl.DiagramEventHandlers
 		{
 			if (this.InTuneMode)
 			{
+				this._NodeCreatedIsFromPaste = false;
 				this.DiagramM.Nodes.Remove(e.Node);
 
 				return;
