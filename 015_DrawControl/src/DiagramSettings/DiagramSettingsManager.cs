@@ -138,7 +138,7 @@ namespace DrawControl.DiagramSettings
             {
                 ShowGrid = true,
                 ShowExecutionOrder = false,
-                GridType = GridStyle.Points,
+                GridType = GridStyle.Lines,
                 ShowBlocksID = false,
                 UserBlocksDir = UserDefinedBlocksDir,
                 DCCOutputDir = CompilationOutputDir,
