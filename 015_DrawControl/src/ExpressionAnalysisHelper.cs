@@ -104,7 +104,7 @@ public static class ExpressionAnalysisHelper
 
         // The \b before the underscore requires the start of the text or a non-word character
         // before _In.
-        const string pattern = @"\b_In\d+\s*="; // Matches '_In' followed by digits and '='
+        const string pattern = @"\b_In\d+\s*=(?!=)"; // Matches '_In' followed by digits and a single '='
         bool result = Regex.IsMatch(expression, pattern);
     
         return result ? "Assignment to input-designated variable '_In<number>' is not allowed." : string.Empty;
