@@ -255,8 +255,17 @@ namespace DrawControl.Find
             }
         }
 
+        private System.Windows.Threading.DispatcherTimer _BlinkTimer;
+        private MindFusion.Diagramming.Wpf.DiagramNode _BlinkNode;
+        private Brush _BlinkOriginalBrush;
+
         private void BlinkBlock(MindFusion.Diagramming.Wpf.DiagramNode block)
         {
+            if (_BlinkTimer != null && _BlinkTimer.IsEnabled)
+            {
+                _BlinkTimer.Stop();
+                _BlinkNode.Brush = _BlinkOriginalBrush;
+            }
             // Captured once so the last tick can put it back.
             Brush originalBrush = block.Brush;
             var highlightBrush = new SolidColorBrush(Colors.Yellow);
@@ -269,8 +278,11 @@ namespace DrawControl.Find
 
             var timer = new System.Windows.Threading.DispatcherTimer();
             timer.Interval = TimeSpan.FromMilliseconds(300); // скорость мигания
-            // The lambda holds the timer, the counter and both brushes. No field refers to the
-            // timer, so nothing else can stop it.
+            _BlinkTimer = timer;
+            _BlinkNode = block;
+            _BlinkOriginalBrush = originalBrush;
+            // The lambda holds the timer, the counter and both brushes. A new blink stops this
+            // timer and restores the original brush first.
             timer.Tick += (s, args) =>
             {
                 if (blinkCount >= maxBlinks)
