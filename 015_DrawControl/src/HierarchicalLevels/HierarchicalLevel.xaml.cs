@@ -23,6 +23,9 @@ namespace DrawControl.HierarchicalLevels
         /// </summary>
         public DiagramsTree DiagramsTree { get; set; }
 
+        // Diagrams whose zoom changes already update the zoom text.
+        private readonly HashSet<object> _zoomSubscribed = new HashSet<object>();
+
         public HierarchicalLevel()
         {
             InitializeComponent();
@@ -56,6 +59,7 @@ namespace DrawControl.HierarchicalLevels
             //set it to first time
             TBLOCK_ZoomFactor.Text = DiagramsTree.CurrentHItem.DiagramV.ZoomFactor.ToString();
             //now update when zoom is changing every time
+            if (_zoomSubscribed.Add(DiagramsTree.CurrentHItem.DiagramV))
             DiagramsTree.CurrentHItem.DiagramV.ZoomFactorChanged += (s, e) =>
             {
                 // The handler shows the zoom cut down to a whole number, so 125.7 shows as 125.
