@@ -53,7 +53,7 @@ namespace DrawControl.MindfusionCommands
                 // the new input count, then anchor points are refreshed, and only after that is
                 // the definition itself set.
                 _DiagramM.RemoveLinksOfBlock(_Block, true);
-                _Block.UpdateOutgoingLinksOriginAnchor(_NewInputDefinition.Length, _OldInputDefinition.Length);
+                _Block.UpdateOutgoingLinksOriginAnchor(inputDefinition.Length, inputDefinition.Length == _NewInputDefinition.Length ? _OldInputDefinition.Length : _NewInputDefinition.Length);
                 _DiagramM.RefreshLinksAnchorPoints(_Block);
             }
             _Block.SetNewInputDefinition(inputDefinition);
