@@ -123,7 +123,7 @@ namespace DrawControl.Models
                 SettingsHandler.Instance.GetSettingsDataSetDefaultOnFail("DrawControl_UserDefinedBlocks",
                     DiagramSettings.DiagramSettingsManager.UserDefinedBlocksDir);
 
-            if (!string.IsNullOrEmpty(userDefinedLibPathFromSettings))
+            if (!string.IsNullOrEmpty(userDefinedLibPathFromSettings) && Directory.Exists(userDefinedLibPathFromSettings))
             {
                 // Unlike the built-in load, a failure here is not caught and leaves the
                 // constructor directly.
@@ -374,15 +374,25 @@ namespace DrawControl.Models
 
             if (hItem is Blocks.StateMachine.StateMachineBlock)
             {
-                BuiltInBlocksCatalog.AddBlockToCategory(StateMachineCategoryStr, BuiltInBlocksFactory.CreateStateBlock());
-                BuiltInBlocksCatalog.AddBlockToCategory(StateMachineCategoryStr, BuiltInBlocksFactory.CreateSMFunctionBlock());
-                BuiltInBlocksCatalog.AddBlockToCategory(StateMachineCategoryStr, BuiltInBlocksFactory.CreateIncludesBlock());
-                BuiltInBlocksCatalog.AddBlockToCategory(StateMachineCategoryStr, BuiltInBlocksFactory.CreateGlobalsBlockBlock());
+                if (!BuiltInBlocksCatalog.GetBlocksFromCategory(StateMachineCategoryStr).Any(b => b.SData.Type == "State"))
+                {
+                    BuiltInBlocksCatalog.AddBlockToCategory(StateMachineCategoryStr, BuiltInBlocksFactory.CreateStateBlock());
+                    BuiltInBlocksCatalog.AddBlockToCategory(StateMachineCategoryStr, BuiltInBlocksFactory.CreateSMFunctionBlock());
+                    BuiltInBlocksCatalog.AddBlockToCategory(StateMachineCategoryStr, BuiltInBlocksFactory.CreateIncludesBlock());
+                    BuiltInBlocksCatalog.AddBlockToCategory(StateMachineCategoryStr, BuiltInBlocksFactory.CreateGlobalsBlockBlock());
+                }
 
                 // Removing the category drops only its key; the blocks it held stay in the All
                 // lists.
                 BuiltInBlocksCatalog.RemoveCategory(SubsystemsCategoryStr);
-                SelectedCategory = StateMachineCategoryStr;
+                if (CurrentBlocksCatalogDisplayed == BuiltInBlocksCatalog)
+                {
+                    SelectedCategory = StateMachineCategoryStr;
+                }
+                else
+                {
+                    BuiltInBlocksCatalog.LastCategory = StateMachineCategoryStr;
+                }
 
                 if (isRoot)
                 {
@@ -390,7 +400,10 @@ namespace DrawControl.Models
                 }
                 else
                 {
-                    CreateAndAddStateMachineInPortAndOutPort();
+                    if (!BuiltInBlocksCatalog.GetBlocksFromCategory(StateMachineCategoryStr).Any(b => b.SData.Type == "SignalPort"))
+                    {
+                        CreateAndAddStateMachineInPortAndOutPort();
+                    }
                 }
             }
             else
@@ -412,7 +425,10 @@ namespace DrawControl.Models
                 }
                 else
                 {
-                    CreateAndAddSubsystemInPortAndOutPort();
+                    if (!BuiltInBlocksCatalog.GetBlocksFromCategory(SubsystemsCategoryStr).Any(b => b.SData.Type == "SInPort"))
+                    {
+                        CreateAndAddSubsystemInPortAndOutPort();
+                    }
                 }
             }
             // The displayed list is the catalog's own list object, so blocks added above already
