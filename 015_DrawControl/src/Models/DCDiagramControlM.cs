@@ -157,28 +157,37 @@ namespace DrawControl.Models
         }
         private void SubscribeToDiagramTreeEvents(DiagramsTree diagramsTree)
         {
-            diagramsTree.IsPageHiddenChanged += pageHidden => IsPageHiddenChanged?.Invoke(pageHidden);
-            diagramsTree.InRootChanged += isInRoot => InRootChanged?.Invoke(isInRoot);
-            diagramsTree.CurrentHItemChanged += hItem => CurrentHItemChanged?.Invoke(hItem);
-            diagramsTree.HItemNameChanged += () => SubsystemBlockNameChanged?.Invoke();
-            diagramsTree.OnInfo += infoMsg => OnInfo?.Invoke(infoMsg);
-            diagramsTree.BlockDialogClosedOrOpened += (window, isClosing, schemeAxis) => BlockDialogClosedOrOpened?.Invoke(window, isClosing, schemeAxis);
-            diagramsTree.AddToFloatingChart += (chartIdx, ccc) => AddToFloatingChart?.Invoke(chartIdx, ccc);
-            diagramsTree.AddToFloatingGraphicStatus += (wndIdx, ccc) => AddToFloatingGraphicStatus?.Invoke(wndIdx, ccc);
-            diagramsTree.SetTrigger += ccc => SetTrigger?.Invoke(ccc);
+            diagramsTree.IsPageHiddenChanged += Tree_IsPageHiddenChanged;
+            diagramsTree.InRootChanged += Tree_InRootChanged;
+            diagramsTree.CurrentHItemChanged += Tree_CurrentHItemChanged;
+            diagramsTree.HItemNameChanged += Tree_HItemNameChanged;
+            diagramsTree.OnInfo += Tree_OnInfo;
+            diagramsTree.BlockDialogClosedOrOpened += Tree_BlockDialogClosedOrOpened;
+            diagramsTree.AddToFloatingChart += Tree_AddToFloatingChart;
+            diagramsTree.AddToFloatingGraphicStatus += Tree_AddToFloatingGraphicStatus;
+            diagramsTree.SetTrigger += Tree_SetTrigger;
         }
         private void UnsubscribeToDiagramTreeEvents(DiagramsTree diagramsTree)
         {
-            diagramsTree.IsPageHiddenChanged -= pageHidden => IsPageHiddenChanged?.Invoke(pageHidden);
-            diagramsTree.InRootChanged -= isInRoot => InRootChanged?.Invoke(isInRoot);
-            diagramsTree.CurrentHItemChanged -= hItem => CurrentHItemChanged?.Invoke(hItem);
-            diagramsTree.HItemNameChanged -= () => SubsystemBlockNameChanged?.Invoke();
-            diagramsTree.OnInfo -= infoMsg => OnInfo?.Invoke(infoMsg);
-            diagramsTree.BlockDialogClosedOrOpened -= (window, isClosing, schemeAxis) => BlockDialogClosedOrOpened?.Invoke(window, isClosing, schemeAxis);
-            diagramsTree.AddToFloatingChart -= (chartIdx, ccc) => AddToFloatingChart?.Invoke(chartIdx, ccc);
-            diagramsTree.AddToFloatingGraphicStatus -= (wndIdx, ccc) => AddToFloatingGraphicStatus?.Invoke(wndIdx, ccc);
-            diagramsTree.SetTrigger -= ccc => SetTrigger?.Invoke(ccc);
+            diagramsTree.IsPageHiddenChanged -= Tree_IsPageHiddenChanged;
+            diagramsTree.InRootChanged -= Tree_InRootChanged;
+            diagramsTree.CurrentHItemChanged -= Tree_CurrentHItemChanged;
+            diagramsTree.HItemNameChanged -= Tree_HItemNameChanged;
+            diagramsTree.OnInfo -= Tree_OnInfo;
+            diagramsTree.BlockDialogClosedOrOpened -= Tree_BlockDialogClosedOrOpened;
+            diagramsTree.AddToFloatingChart -= Tree_AddToFloatingChart;
+            diagramsTree.AddToFloatingGraphicStatus -= Tree_AddToFloatingGraphicStatus;
+            diagramsTree.SetTrigger -= Tree_SetTrigger;
         }
+        private void Tree_IsPageHiddenChanged(bool pageHidden) => IsPageHiddenChanged?.Invoke(pageHidden);
+        private void Tree_InRootChanged(bool isInRoot) => InRootChanged?.Invoke(isInRoot);
+        private void Tree_CurrentHItemChanged(IHierarchical hItem) => CurrentHItemChanged?.Invoke(hItem);
+        private void Tree_HItemNameChanged() => SubsystemBlockNameChanged?.Invoke();
+        private void Tree_OnInfo(string infoMsg) => OnInfo?.Invoke(infoMsg);
+        private void Tree_BlockDialogClosedOrOpened(Window window, bool isClosing, string schemeAxis) => BlockDialogClosedOrOpened?.Invoke(window, isClosing, schemeAxis);
+        private void Tree_AddToFloatingChart(int chartIdx, int ccc) => AddToFloatingChart?.Invoke(chartIdx, ccc);
+        private void Tree_AddToFloatingGraphicStatus(int wndIdx, int ccc) => AddToFloatingGraphicStatus?.Invoke(wndIdx, ccc);
+        private void Tree_SetTrigger(int ccc) => SetTrigger?.Invoke(ccc);
 
         /// <summary>
         /// Flattens every tree's headers into one list in axis order, unlike the other getters,
@@ -430,6 +439,12 @@ namespace DrawControl.Models
             // The previous current tree is no longer in the list, so it is looked up again for the
             // same axis.
             CurrentDiagramTree = DiagramsTrees[(int)SchemeAxis.ToAxisIdx()];
+
+            _OutputStatsMngrs.Clear();
+            for (int i = 0; i < 12; i++)
+            {
+                _OutputStatsMngrs.Add(new OutputStatusesMngr(DiagramsTrees[i]));
+            }
         }
 
         #region Load - Save
@@ -508,6 +523,8 @@ namespace DrawControl.Models
             {
                 return @Local.DCDiagramControlM_InvalidFilePath;
             }
+            var previousDiagramsTrees = DiagramsTrees;
+            var previousOutputStatsMngrs = new List<OutputStatusesMngr>(_OutputStatsMngrs);
             try
             {
                 //load file
@@ -553,6 +570,15 @@ namespace DrawControl.Models
             {
                 //restore state of the save, since error has been caught
                 RestoreStateManagers();
+                if (DiagramsTrees != previousDiagramsTrees)
+                {
+                    DiagramsTrees.ForEach(tree => UnsubscribeToDiagramTreeEvents(tree));
+                    previousDiagramsTrees.ForEach(tree => SubscribeToDiagramTreeEvents(tree));
+                    DiagramsTrees = previousDiagramsTrees;
+                    CurrentDiagramTree = DiagramsTrees[(int)SchemeAxis.ToAxisIdx()];
+                    _OutputStatsMngrs.Clear();
+                    _OutputStatsMngrs.AddRange(previousOutputStatsMngrs);
+                }
                 // Only the file name, not the full path, goes into the message along with the
                 // exception text.
                 return Local.Format(Local.DCDiagramControlM_FailedLoadingFile, Path.GetFileName(filePath), ex.Message);
