@@ -901,6 +901,7 @@ namespace DrawControl.Models.Diagrams
             base.LoadFromXml(document);
             LoadZoomFactorAndScroll(document);
             SetGeneralProperties();
+            DCModeManager.Instance.DCModeChanged -= OnDCModeChanged;
             DCModeManager.Instance.DCModeChanged += OnDCModeChanged;
         }
 
