@@ -44,6 +44,7 @@ namespace DrawControl
         private readonly List<OutputStatus> _OutputStatuses = new List<OutputStatus>();
         private readonly StatusHandler _StatusHandler = new StatusHandler("UpdateRate_EmbeddedStatuses");
         private readonly DiagramsTree _DiagTree;
+        private bool _OutputValsConnected;
 
         #endregion
 
@@ -97,6 +98,7 @@ namespace DrawControl
             // Polling is stopped before the list is cleared, so a cycle handler cannot walk a
             // half-rebuilt list.
             _StatusHandler.Disconnect(true);
+            _OutputValsConnected = false;
             ClearOutputStatuses();
 
             // When output values are disabled, the method returns only after the old labels are
@@ -106,6 +108,7 @@ namespace DrawControl
                         
             var commandsArgs = CreateCommands(blockToOutputs, portBlockToOutput);
             _StatusHandler.Connect(_SchemeAxis, commandsArgs);
+            _OutputValsConnected = true;
         }
 
         private void ClearOutputStatuses()
@@ -160,11 +163,12 @@ namespace DrawControl
 
         public void OnEditMode()
         {
-            // With output values disabled, Refresh never connected the handler or left labels, so
+            // When the last Refresh did not connect the handler, it left no labels either, so
             // there is nothing to undo.
-            if (_DisableOutputVals)
+            if (!_OutputValsConnected)
                 return;
             _StatusHandler.Disconnect(true);
+            _OutputValsConnected = false;
             RemoveAllOutputLabels();
         }
 
