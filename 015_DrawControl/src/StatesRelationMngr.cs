@@ -156,7 +156,8 @@ namespace DrawControl
 
             var varByName = new Dictionary<string, StateVariablePortBlock>(StringComparer.Ordinal);
             foreach (var v in stateVariableBlocks) 
-                varByName.Add(v?.SData?.Name, v);
+                if (v?.SData?.Name is not null)
+                    varByName.Add(v.SData.Name, v);
 
             var stateByName = new Dictionary<string, StateBlock>(StringComparer.Ordinal);
             foreach (var s in stateBlocks) 
@@ -165,7 +166,8 @@ namespace DrawControl
                 // data end up unlinked.
                 if (s is not null)
                     s.StateData.RelatedStateVariableBlock = null;
-                stateByName.Add(s?.SData?.Name, s);
+                if (s?.SData?.Name is not null)
+                    stateByName.Add(s.SData.Name, s);
             }
 
             foreach (var kv in PendingVarToStatesByName)
