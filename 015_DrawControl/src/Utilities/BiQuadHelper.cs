@@ -537,13 +537,13 @@ namespace DrawControl.Utilities
             for (int i = 1; i < param_count; i++)
             {
                 // Each point is compared with the already corrected previous point and shifted by
-                // one turn at most; for example, −179 followed by 179 differs by 358, so 179
+                // as many turns as needed; for example, −179 followed by 179 differs by 358, so 179
                 // becomes −181.
-                if (Phase[i] - Phase[i - 1] > 180)
+                while (Phase[i] - Phase[i - 1] > 180)
                 {
                     Phase[i] -= 360;
                 }
-                else if (Phase[i] - Phase[i - 1] < -180)
+                while (Phase[i] - Phase[i - 1] < -180)
                 {
                     Phase[i] += 360;
                 }
