@@ -623,9 +623,10 @@ namespace DrawControl.Utilities
             // block that depends on them is checked.
             result.AddRange(dummyBlocks);
             blocksList.RemoveAll(b => b.IsDummy);
+            if (blocksList.Count == 0) return result; // Scheme with only dummy blocks
 
             // Sort by ActualGap, Offset
-            blocksList.Sort((x, y) => x.Data.SData.ImpliedProperties.ActualGap.CompareTo(y.Data.SData.ImpliedProperties.ActualGap));
+            blocksList = blocksList.OrderBy(x => x.Data.SData.ImpliedProperties.ActualGap).ToList();
             PrintBlocksToOutput($"\n\n{blocksList.Count} Input DCS blocks by GAP (no dummies):", blocksList);
             blocksList = blocksList.OrderBy(x => x.Data.SData.ImpliedProperties.ActualOffset).ToList();
             PrintBlocksToOutput($"\n\n{blocksList.Count} Input DCS blocks by Offset (no dummies, stable sort!):", blocksList);
