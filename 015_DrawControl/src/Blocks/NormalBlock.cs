@@ -281,7 +281,7 @@ namespace DrawControl.Blocks
                 HandleStatusBlock();
             SetNormalDataEvents();
             var extStatuses = xmlElement.SelectSingleNode("ExtensiveStatuses") as XmlElement;
-            ExtStatusesVM = new ExtensiveStatusesVM(extStatuses);
+            ExtStatusesVM = new ExtensiveStatusesVM(extStatuses, !IsSignalsBlock);
             LabelsManager.SetIDLabel();
         }
     }

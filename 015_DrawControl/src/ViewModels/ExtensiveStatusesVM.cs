@@ -189,11 +189,13 @@ namespace DrawControl.ViewModels
             LedNonActiveColor = from.LedNonActiveColor;
         }
 
-        public ExtensiveStatusesVM(XmlElement element)
+        public ExtensiveStatusesVM(XmlElement element, bool includeBitCondition = false)
         {
             // A null element gives defaults with colors from the commons, not the EntryData colors
-            // used by the boolean constructor. This constructor never calls UpdateTypes, and
-            // IncludeBitConditionOption stays false.
+            // used by the boolean constructor. As there, IncludeBitConditionOption is set before
+            // UpdateTypes, so Types lists the bit option only when it is included.
+            IncludeBitConditionOption = includeBitCondition;
+            UpdateTypes();
             if(element == null)
             {
                 LoadDefaults();
