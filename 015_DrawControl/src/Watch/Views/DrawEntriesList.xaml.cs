@@ -167,6 +167,10 @@ namespace DrawControl.Watch.Views
         /// </summary>
         private void RepositionTo(int idx, DrawEntryV entry)
         {
+            if (Entries.IndexOf(entry) < 0)
+            {
+                return;
+            }
             DrawEntryM entryM = WatchWindowsDataMngr.Instance.GetWatchWindowData(WndIdx).EntriesData[Entries.IndexOf(entry)];
             _WindowData.RemoveEntry(entryM);
             Entries.Remove(entry);
@@ -178,6 +182,10 @@ namespace DrawControl.Watch.Views
         private void Remove_OnClick(object sender, RoutedEventArgs e)
         {
             DrawEntryV drawEntry = LBOX_Entries.SelectedItem as DrawEntryV;
+            if (Entries.IndexOf(drawEntry) < 0)
+            {
+                return;
+            }
             // The model is taken by the row's position before the row is removed, while both lists
             // still match.
             DrawEntryM entryM = WatchWindowsDataMngr.Instance.GetWatchWindowData(WndIdx).EntriesData[Entries.IndexOf(drawEntry)];
