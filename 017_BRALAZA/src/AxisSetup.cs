@@ -183,12 +183,12 @@ namespace BRALAZA
             double res = this.PosToDisplayPos(pos);
 
             // C# % keeps the sign of the dividend, so DFormat 0 maps into (-360, 360) (725 gives
-            // 5, -370 gives -10), and DFormat 1 maps into (-180, 180) on both sides (200 gives 20,
-            // -200 gives -20); any other DFormat is left unwrapped.
+            // 5, -370 gives -10), and DFormat 1 maps into [-180, 180) (200 gives -160,
+            // -200 gives 160); any other DFormat is left unwrapped.
             if (this.DFormat == 0)
                 res %= 360;
             else if (this.DFormat == 1)
-                res = res < 0 ? res % -180 : res % 180;
+                res -= 360 * Math.Floor((res + 180) / 360);
 
             return res.ToString(DFormatStr);
         }
