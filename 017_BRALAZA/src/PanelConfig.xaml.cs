@@ -143,7 +143,11 @@ namespace BRALAZA
                 IsEnabled = false;
                 _SendSave.SendMessageAsIs("ASave");
             };
-            _SendSave.ErrorEvent += (s, e) => Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => IsEnabled = true));
+            _SendSave.ErrorEvent += (s, e) =>
+            {
+                Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => IsEnabled = true));
+                ModalDialogHandler.Instance.Show(ToolStr, Local.Format(Local.FailedError, e.Message));
+            };
             _SendSave.ServiceEndedEvent += (s, e) =>
             {
                 ModalDialogHandler.Instance.Force(ToolStr, Local.AxisParametersSaved, EDialogTheme.Success);
@@ -530,7 +534,7 @@ namespace BRALAZA
                     MessageData msgDatum = CommAPIWrapper.MessagesContainer.GetDataFromMnemonic(commandArgs.Message);
                     if (wouldBeMnemValVsFactor > msgDatum.MaxValue || wouldBeMnemValVsFactor < msgDatum.MinValue)
                     {
-                        badParams += string.Format("\n'{0}'; range: [{1} --> {2}]", msgDatum.Mnemonic, msgDatum.MinValue * factor, msgDatum.MaxValue * factor);
+                        badParams += string.Format("\n'{0}'; range: [{1} --> {2}]", msgDatum.Mnemonic, msgDatum.MinValue / factor, msgDatum.MaxValue / factor);
                         dTextBox.SetErrorForeground();
                     }
                 }
