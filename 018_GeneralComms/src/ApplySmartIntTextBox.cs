@@ -21,8 +21,8 @@ namespace GeneralComms
             _SmartIntTextBox = smartIntTextBox;
 
             APISendWrapper apiSendWrapper = new APISendWrapper(true);
-            apiSendWrapper.ServiceEndedEvent += ApplyParamOnServiceEndedEvent;
-            apiSendWrapper.ErrorEvent += ApplyParamOnErrorEvent;
+            apiSendWrapper.ServiceEndedEvent += (s, args) => ApplyParamOnServiceEndedEvent(smartIntTextBox, args);
+            apiSendWrapper.ErrorEvent += (s, args) => ApplyParamOnErrorEvent(smartIntTextBox, args);
 
             // Scales the shown value into controller units and rounds it. For example, 2.5 with
             // gain 10 and offset 1 sends 26.
@@ -38,20 +38,22 @@ namespace GeneralComms
         /// </summary>
         private void ApplyParamOnErrorEvent(object sender, SimpleEvent_EventArgs simpleEventEventArgs)
         {
-            _SmartIntTextBox.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
+            SmartIntTextBox box = (SmartIntTextBox)sender;
+            box.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
                 (Action)(() =>
                 {
-                    _SmartIntTextBox.SetErrorForeground();
+                    box.SetErrorForeground();
                 }));
             ApplyEndedEvent?.Invoke(false);
         }
 
         private void ApplyParamOnServiceEndedEvent(object sender, SyvaZoEventArgs e)
         {
-            _SmartIntTextBox.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
+            SmartIntTextBox box = (SmartIntTextBox)sender;
+            box.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
                 (Action)(() =>
                 {
-                    _SmartIntTextBox.SetNormalForeground();
+                    box.SetNormalForeground();
                 }));
             ApplyEndedEvent?.Invoke(true);
         }
