@@ -14,7 +14,7 @@ namespace GeneralComms;
 public class ApplySmartTextBox
 {
     /// <summary>
-    /// Holds the box of the latest call, and both handlers use it.
+    /// Holds the box of the latest call; each reply colours the box of its own call.
     /// </summary>
     private SmartTextBox _STB;
     public Action<bool> ApplyEndedEvent { get; set; }
@@ -23,8 +23,8 @@ public class ApplySmartTextBox
     {
         _STB = stb;
         var apiSend = new APISendWrapper(true);
-        apiSend.ServiceEndedEvent += ApplyParamOnServiceEndedEvent;
-        apiSend.ErrorEvent += ApplyParamOnErrorEvent;
+        apiSend.ServiceEndedEvent += (s, e) => { stb.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => stb.SetNormalForeground())); ApplyEndedEvent?.Invoke(true); };
+        apiSend.ErrorEvent += (s, e) => { stb.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => stb.SetErrorForeground())); ApplyEndedEvent?.Invoke(false); };
       
         double val = _STB.GetDoubleValue();
         // Example: 2.5 with gain 1000 and offset 0 sends 2500; with isFloat false the value is
@@ -32,7 +32,7 @@ public class ApplySmartTextBox
         double sendVal = val * gain + offset;
         // A null or empty axis falls back to "A".
         string sendAxis = string.IsNullOrEmpty(axis) ? "A" : axis;
-        apiSend.SendMessage(sendAxis, $"{_STB.ParamName}={(isFloat ? sendVal : (int) Math.Round(sendVal))}");
+        apiSend.SendMessage(sendAxis, FormattableString.Invariant($"{_STB.ParamName}={(isFloat ? sendVal : (int) Math.Round(sendVal))}"));
     }
 
     private void ApplyParamOnErrorEvent(object sender, SimpleEvent_EventArgs simpleEventEventArgs)
