@@ -32,13 +32,6 @@ namespace GeneralComms
 
         public BulkDownloadExt()
         {
-            // A comms error drops the in-progress flag, so any reply that arrives later is ignored
-            // by VerifyConnected.
-            CommAPIWrapper.Instance.OnCommsError += (string s) => 
-            { 
-                _InProgress = false; 
-            };
-
             _GetPriorToDl.ServiceEndedEvent += GotPriorToDl;
             _SendCommand.ServiceEndedEvent += SentCommand;
 
@@ -63,6 +56,8 @@ namespace GeneralComms
             }
 
             _InProgress = true;
+            CommAPIWrapper.Instance.OnCommsError -= HandleCommsError;
+            CommAPIWrapper.Instance.OnCommsError += HandleCommsError;
             _Commands = commands;
             _CurrentIdx = 0;
 
@@ -72,6 +67,7 @@ namespace GeneralComms
                 SendNextSequential();
             else
             {
+                _BulkDownload = null;
                 _BulkQuery = _Commands.Where(d => d.NeedQuery).ToList();
                 _BulkPriorToDl.Send(_BulkQuery.Select(d => d.Param).ToList());
             }
@@ -80,6 +76,15 @@ namespace GeneralComms
         public void Stop()
         {
             _InProgress = false;
+            CommAPIWrapper.Instance.OnCommsError -= HandleCommsError;
+        }
+
+        // A comms error drops the in-progress flag, so any reply that arrives later is ignored
+        // by VerifyConnected.
+        private void HandleCommsError(string s)
+        {
+            _InProgress = false;
+            CommAPIWrapper.Instance.OnCommsError -= HandleCommsError;
         }
 
         private void SendNextSequential()
@@ -185,18 +190,22 @@ namespace GeneralComms
         private bool VerifyConnected()
         {
             if (!CommAPIWrapper.Instance.IsConnected)
+            {
                 _InProgress = false;
+                CommAPIWrapper.Instance.OnCommsError -= HandleCommsError;
+            }
 
             return _InProgress;
         }
 
         /// <summary>
-        /// faultIdx counts within the list sent to the BulkSender, yet it indexes _Commands. It
-        /// lines up only when that list holds every command in the same order.
+        /// faultIdx counts within the list sent to the BulkSender: _BulkQuery while querying,
+        /// _BulkDownload once the download batch is built.
         /// </summary>
         private bool IsContinueOnBulkError(int faultIdx, SyvaZoEventArgs c)
         {
-            return _Commands[faultIdx].MsgToCtrl?.IgnoreError == true;
+            List<BulkMsgExt> sent = _BulkDownload ?? _BulkQuery;
+            return sent[faultIdx].MsgToCtrl?.IgnoreError == true;
         }
 
         /// <summary>
@@ -215,6 +224,7 @@ namespace GeneralComms
         private void InvokeDone(string err = "")
         {
             _InProgress = false;
+            CommAPIWrapper.Instance.OnCommsError -= HandleCommsError;
             OnDone?.Invoke(err);
         }
     }
