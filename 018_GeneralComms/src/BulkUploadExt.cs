@@ -46,7 +46,7 @@ namespace GeneralComms
             if (!CommAPIWrapper.Instance.IsConnected)
                 return;
 
-            string uploadError = "";
+            string uploadError = string.IsNullOrEmpty(error) ? "" : error + '\n';
             for (int i = 0; i < results.Count; ++i)
             {
                 var rep = results[i];
