@@ -13,46 +13,47 @@ namespace GeneralComms
     {
         private readonly EC_CommsWrapper _Wrapper = new EC_CommsWrapper();
         private int _Idx;
+        private bool _Busy;
         private List<EC_ObjectDef> _ToHandle;
         private List<EC_ObjectDef> _Results;
 
         public Action<List<EC_ObjectDef>> OnDoneRead { get; set; }
         public Action OnDoneWrite { get; set; }
         /// <summary>
-        /// Errors do not reset _Idx, so after a failure part-way through, later calls report "In
-        /// progress!!".
+        /// Errors reset _Idx, so a new batch can be started after a failure part-way through.
         /// </summary>
         public Action<string> OnError { get; set; }
         public EC_CommsWrapperMany()
         {
-            _Wrapper.OnError += (string err) => { OnError?.Invoke(err); };
+            _Wrapper.OnError += (string err) => { _Idx = 0; _Busy = false; OnError?.Invoke(err); };
             _Wrapper.OnDoneRead += DoneSingleRead;
             _Wrapper.OnDoneWrite += DoneSingleWrite;
         }
 
         public void ReadMany(List<EC_ObjectDef> toRead)
         {
-            // Being busy is detected only by _Idx > 0, so a second call made before the first
-            // entry finishes is not caught.
-            if (_Idx > 0)
+            // Being busy is tracked by _Busy, which covers the whole batch including the first entry.
+            if (_Busy)
             {
                 OnError?.Invoke("In progress!!");
                 return;
             }
             _ToHandle = toRead;
             _Results = new List<EC_ObjectDef>();
+            _Busy = true;
             ReadNext();
         }
 
         public void WriteMany(List<EC_ObjectDef> toWrite)
         {
-            if (_Idx > 0)
+            if (_Busy)
             {
                 OnError?.Invoke("In progress!!");
                 return;
             }
             _ToHandle = toWrite;
             _Results = new List<EC_ObjectDef>();
+            _Busy = true;
             WriteNext();
         }
 
@@ -61,8 +62,9 @@ namespace GeneralComms
             // An empty list completes immediately.
             if (_Idx == _ToHandle.Count)
             {
-                OnDoneRead?.Invoke(_Results);
                 _Idx = 0;
+                _Busy = false;
+                OnDoneRead?.Invoke(_Results);
                 return;
             }
             _Wrapper.ReadObject(_ToHandle[_Idx]);
@@ -81,8 +83,9 @@ namespace GeneralComms
         {
             if (_Idx == _ToHandle.Count)
             {
-                OnDoneWrite?.Invoke();
                 _Idx = 0;
+                _Busy = false;
+                OnDoneWrite?.Invoke();
                 return;
             }
             _Wrapper.WriteObject(_ToHandle[_Idx]);
