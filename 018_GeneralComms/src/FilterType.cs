@@ -160,13 +160,13 @@ public class FilterType
         var data = CommAPIWrapper.MessagesContainer.GetDataFromMnemonic(_FiltOn);
         // Indexes run from 1 through MaxArrayIndex inclusive and follow the firmware's count, not
         // MaxNumOfFilters. All On entries come before all Def entries.
-        for (int i = 1; i <= data.MaxArrayIndex; i++)
+        for (int i = 1; i <= (data?.MaxArrayIndex ?? 0); i++)
         {
             list.Add($"{_FiltOn}[{i}]");
         }
 
         var data2 = CommAPIWrapper.MessagesContainer.GetDataFromMnemonic(_FiltDef);
-        for (int i = 1; i <= data2.MaxArrayIndex; i++)
+        for (int i = 1; i <= (data2?.MaxArrayIndex ?? 0); i++)
         {
             list.Add($"{_FiltDef}[{i}]");
         }
