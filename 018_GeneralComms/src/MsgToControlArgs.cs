@@ -133,7 +133,7 @@ namespace GeneralComms
                     switch (Type)
                     {
                         case ControlType.TBOX:
-                            ((TextBox)UiControl).Text = Factor == null ? val.ToString() : ((int)ApplyUploadFactor(val)).ToString(Factor.Format);
+                            ((TextBox)UiControl).Text = Factor == null ? val.ToString() : Factor.Factor == 1 ? val.ToString(Factor.Format) : ApplyUploadFactor(val).ToString(Factor.Format);
                             break;
 
                         case ControlType.STB:
