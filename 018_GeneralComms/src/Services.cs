@@ -65,8 +65,8 @@ namespace GeneralComms
                 return isGoodMessage;
             }
 
-            // Skips the space that follows the ';', so "X;  old" keeps "old" rather than " old".
-            if (tooltip.Length > index2 + 1)
+            // Skips the spaces that follow the ';', so "X;  old" keeps "old" rather than " old".
+            while (tooltip.Length > index2 + 1 && tooltip[index2 + 1] == ' ')
                 index2++;
 
             // With dontTouchTooltip set, only the validity check runs and the tooltip stays as it
