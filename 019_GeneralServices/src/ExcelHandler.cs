@@ -71,13 +71,14 @@ namespace GeneralServices
 		}
 
 		/// <summary>
-		/// This reuses the instance fields, so any file already opened on this handler is replaced
-		/// and then closed by the finally block.
+		/// This reuses the instance fields, so any file already opened on this handler is closed
+		/// first, and the converted book is closed by the finally block.
 		/// </summary>
 		public void ConvertCsvToXls(string csvFile, string xlsFile)
 		{
 			try
 			{
+				CloseFile();
 				m_ExcelApp = new Application();
 
 				// open the workbook
@@ -160,7 +161,7 @@ namespace GeneralServices
 		}
 
 		/// <summary>
-		/// Any SaveAs error is swallowed, so the caller gets no sign that the file was not written.
+		/// Any SaveAs error is passed on to the caller, so a file that was not written is reported.
 		/// </summary>
 		public void Save()
 		{
@@ -183,6 +184,7 @@ namespace GeneralServices
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 		}
 
