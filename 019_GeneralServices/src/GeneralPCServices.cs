@@ -539,9 +539,10 @@ namespace GeneralServices
 		public int IndexOfMnemonicEnd(string message)
 		{
 			var bracketIdx = message.IndexOf('[');
-			if (bracketIdx < 0)
+			var eqIdx = IndexOfAssignment(message);
+			if (bracketIdx < 0 || (eqIdx >= 0 && eqIdx < bracketIdx))
 			{
-				bracketIdx = IndexOfAssignment(message);
+				bracketIdx = eqIdx;
 			}
 
 			return bracketIdx; 
