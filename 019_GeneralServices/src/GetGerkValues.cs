@@ -23,7 +23,7 @@ namespace GeneralServices
             var jerkList = new List<string>();
             if (IdentityContainer.CurrentLoopSampleRate == 0)
             {
-                for (int i = 0; i < maxVal; ++i)
+                for (int i = 0; i <= maxVal; ++i)
                 {
                     jerkList.Add(i.ToString());
                 }
