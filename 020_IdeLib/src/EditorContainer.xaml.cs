@@ -304,8 +304,9 @@ namespace IdeLib
             if (fileToClose == OpenFile)
             {
                 // Moves the selection one tab to the left before removing, e.g. closing the tab at
-                // index 2 selects index 1.
-                int index = Math.Max(0, OpenFiles.IndexOf(OpenFile) - 1); //-1 to show the previously open file
+                // index 2 selects index 1; closing the first tab selects the next one, if any.
+                int closingIndex = OpenFiles.IndexOf(OpenFile);
+                int index = (closingIndex > 0) ? closingIndex - 1 : closingIndex + 1; //-1 to show the previously open file
                 OpenFile = (index < OpenFiles.Count) ? OpenFiles[index] : null;
             }
 
