@@ -467,12 +467,12 @@ namespace IdeLib
             for (int nLine = 0; nLine <= currLine; nLine++)
             {
                 string trimmedLine = Scintilla.Lines[nLine].Text.Trim(Trim);
-                if (Consts.FlowStartKeywords.Any(d => trimmedLine.StartsWith(d)) ||
-                    trimmedLine.StartsWith("case") ||
+                if (Consts.FlowStartKeywords.Any(d => StartsWithWord(trimmedLine, d)) ||
+                    StartsWithWord(trimmedLine, "case") ||
                     trimmedLine == "default" ||
-                    trimmedLine.StartsWith("main") ||
-                    trimmedLine.StartsWith("task") ||
-                    trimmedLine.StartsWith("function"))
+                    StartsWithWord(trimmedLine, "main") ||
+                    StartsWithWord(trimmedLine, "task") ||
+                    StartsWithWord(trimmedLine, "function"))
                     n++;
                 else if (trimmedLine.Equals("end") || trimmedLine.Equals("endofmain") ||
                     trimmedLine.Equals("endoftask") || trimmedLine.Equals("endoffunc") || trimmedLine.Equals("break"))
@@ -480,6 +480,16 @@ namespace IdeLib
             }
 
             return n;
+        }
+
+        private static bool StartsWithWord(string line, string word)
+        {
+            if (!line.StartsWith(word))
+                return false;
+            if (line.Length == word.Length)
+                return true;
+            char next = line[word.Length];
+            return !(char.IsLetterOrDigit(next) || next == '_');
         }
 
         /// <summary>
@@ -725,6 +735,8 @@ namespace IdeLib
                 var text = Scintilla.Text;
                 int startIndex = text.IndexOf('[', _TooltipPos);
                 int endIndex = text.IndexOf(']', _TooltipPos);
+                if (startIndex < 0 || endIndex < startIndex)
+                    return;
                 var index = Scintilla.Text.Substring(startIndex + 1, endIndex - startIndex - 1);
                 CheckDefines(index, out newTarget, out funcParam);
                 if (!int.TryParse(newTarget, out int indexAsInt))
@@ -1328,12 +1340,15 @@ namespace IdeLib
             }
 
             // Each snippet line gets n tabs and "\n", and the block goes at the end of the caret
-            // line, past its line break. Example: depth 2 turns "if()", "else", "end" into
+            // line, past its line break (a last line without one gets a break first). Example:
+            // depth 2 turns "if()", "else", "end" into
             // "\t\tif()\n\t\telse\n\t\tend\n".
             string builtText = "";
             foreach (var line in text)
                 builtText += new string('\t', n) + line + "\n";
             var currLine = Scintilla.Lines[Scintilla.CurrentLine];
+            if (!currLine.Text.EndsWith("\n"))
+                builtText = "\n" + builtText;
             Scintilla.InsertText(currLine.EndPosition, builtText);
         }
 
