@@ -61,13 +61,16 @@ namespace IdeLib
 
         /// <summary>
         /// Matches by substring, not equality: if the last item is "Build failed: 2 errors", the
-        /// text "Build failed" adds nothing. The check reads the list without going through the
+        /// text "Build failed" adds nothing. The check and the add both run through the
         /// dispatcher.
         /// </summary>
         public void AddItemIfTextNotLast(string text)
         {
-            if (ListItems.Count == 0 || !ListItems[ListItems.Count - 1].Content.Contains(text))
-                AddItem(text);
+            this.Dispatcher.Invoke(() =>
+            {
+                if (ListItems.Count == 0 || !ListItems[ListItems.Count - 1].Content.Contains(text))
+                    AddItem(text);
+            }, DispatcherPriority.Normal);
         }
 
         public void Clear()
