@@ -47,6 +47,13 @@ namespace IdeLib
             // Each target is the project directory plus the source's file name alone, and its
             // index matches its source's index.
             var tartgetFiles = sourceFiles.Select(f => projectData.Directory + "\\" + Path.GetFileName(f)).ToList();
+            var clashingFiles = tartgetFiles.GroupBy(f => f, StringComparer.OrdinalIgnoreCase)
+                .Where(g => g.Count() > 1).Select(g => g.Key).ToList();
+            if (clashingFiles.Count > 0)
+            {
+                throw new Exception("Selected files share a target name:\n" +
+                                  string.Join(",\n", clashingFiles));
+            }
             // Without overwrite, every target is checked first and one exception lists all
             // existing files, so nothing is copied when any target already exists.
             if (!overwrite)
@@ -85,9 +92,9 @@ namespace IdeLib
                     }
                     else if (GeneralServices.MnemonicHelper.StartsWithOIC(fileName, LibPrefix))
                     {
-                        // The script partner is the same path with '.puh2' replaced by '.pup2'. A
+                        // The script partner is the same path with its extension changed to '.pup2'. A
                         // header without one is not listed, and an error line is recorded instead.
-                        var pupFile = allFiles.FirstOrDefault(f => GeneralServices.MnemonicHelper.EqualsOIC(f, puhFile.Replace(".puh2", ".pup2")));
+                        var pupFile = allFiles.FirstOrDefault(f => GeneralServices.MnemonicHelper.EqualsOIC(f, Path.ChangeExtension(puhFile, ".pup2")));
                         if (pupFile != null)
                         {
                             LibItems.Add(new LibraryItem(puhFile, pupFile, isUser));
