@@ -12,8 +12,8 @@ namespace IdeLib
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            // Both values are cast directly, so a non-bool input throws.
-            return (bool)values[0] && !(bool)values[1];
+            // A non-bool input, such as an unset value during binding, yields false.
+            return values[0] is bool && (bool)values[0] && values[1] is bool && !(bool)values[1];
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
