@@ -224,6 +224,13 @@ namespace IdeLib
                 }
             }
 
+            FileData listedFile = this.LoadedProject.FilesList.FirstOrDefault(d => string.Equals(d.FullPath, copyToPath, StringComparison.InvariantCultureIgnoreCase));
+            if (listedFile != null)
+            {
+                this.RequestFileOpen(listedFile);
+                return;
+            }
+
             FileData newFile = AddNewFileAndSave(copyToPath);
             this.RequestFileOpen(newFile);
         }
@@ -324,9 +331,9 @@ namespace IdeLib
                 if (File.Exists(filePath))
                     File.Delete(filePath);
 
-                // The path match is exact and case-sensitive; with no match fd is null, and
-                // nothing is removed or written.
-                FileData fd = this.LoadedProject.FilesList.FirstOrDefault(d => d.FullPath == filePath);
+                // The path match ignores case, since FullPath is lowercased; with no match fd is
+                // null, and nothing is removed or written.
+                FileData fd = this.LoadedProject.FilesList.FirstOrDefault(d => d.FullPath.Equals(filePath, StringComparison.InvariantCultureIgnoreCase));
 
                 this.RemoveFileFromProject(fd);
                 return true;
