@@ -66,9 +66,9 @@ namespace IdeLib.UPSnapshot
                 Config.TargetThreadNum = value;
                 Data.TargetThreadNum = value;
                 _TargetThreadNum = value;
-                // Axis stays null until the first Connect. After that, a thread change re-reads
+                // Axis stays null until the first Connect. While connected, a thread change re-reads
                 // that thread's configuration and moves the status poll to its block.
-                if (Axis != null)
+                if (Axis != null && IsConnected)
                 {
                     Config.RefreshAll();
                     RefreshStatusHandlerToNewThread();
@@ -160,6 +160,7 @@ namespace IdeLib.UPSnapshot
                                                           null) { IgnoreDiscCi = true }
             };
             _StatusHandler.Connect(axis, _StatusCommands);
+            Visibility = Visibility.Visible;
             IsEnabled = true;
             Config.IsEnabled = true;
 
@@ -169,6 +170,7 @@ namespace IdeLib.UPSnapshot
             Data.Connect(axis);
             // Routes the data view's refresh button to the same read that the cycle handler and
             // Refresh All use.
+            Data.OnRefreshSnapshot -= GetSnapshotData;
             Data.OnRefreshSnapshot += GetSnapshotData;
         }
 
