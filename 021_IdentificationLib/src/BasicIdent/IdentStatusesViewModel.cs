@@ -49,10 +49,18 @@ namespace IdentificationLib.BasicIdent
             Interval = 1000,
             AutoReset = true
         };
+        private readonly object _TickLock = new object();
         public IdentStatusesViewModel()
         {
-            // Each tick adds one second; only SetStartData and Clear reset the count.
-            _ProcessTimer.Elapsed += (s, e) => ElapsedTime++;
+            // Each tick adds one second while running; only SetStartData and Clear reset the count.
+            _ProcessTimer.Elapsed += (s, e) =>
+            {
+                lock (_TickLock)
+                {
+                    if (_IdentRunning)
+                        ElapsedTime++;
+                }
+            };
         }
         public int NumOfFreqInCycle { get; set; }
 
@@ -277,8 +285,11 @@ namespace IdentificationLib.BasicIdent
         private void Clear()
         {
             // The timer stops first so that counting ends before ElapsedTime is zeroed.
-            _ProcessTimer.Stop();
-            ElapsedTime = 0;
+            lock (_TickLock)
+            {
+                _ProcessTimer.Stop();
+                ElapsedTime = 0;
+            }
             // Clearing Paused leaves WaitForFreqToEnd untouched, so it is reset separately at the
             // end. That reset also re-queries commands if the flag was set.
             Paused = false;
