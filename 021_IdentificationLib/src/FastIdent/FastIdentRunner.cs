@@ -83,6 +83,8 @@ namespace IdentificationLib.FastIdent {
         }
         public void Abort() {
             _Aborted = true;
+            _RecTimeout.Stop();
+            _WaitForRecToEnd.Stop();
             // Reverting at once restores parameters even if no later callback runs because every
             // step checks _Aborted.
             _RevertParams.Revert();
@@ -182,10 +184,10 @@ namespace IdentificationLib.FastIdent {
             var pos = e.Lines[2].Data;
             if (recTime.Count < 3) { StopOnError("Invalid 'Recording Time' data"); return; }
             OnStatus("Processing results...");
+            // Start refuses a new run while this flag is set, so an aborted run still
+            // finishing its calculation cannot overlap the next one.
+            _ProcessingRunning = true;
             new Task(() => {
-                // Start refuses a new run while this flag is set, so an aborted run still
-                // finishing its calculation cannot overlap the next one.
-                _ProcessingRunning = true;
                 var p = new FastIdInOutParams {
                     nOrder = 350,
                     CutoffFreq_logFreq = -0.4545454545454545 * _Setup.PostProcessAmount + 45.45454545454545 + 5,
