@@ -54,9 +54,9 @@ namespace IdentificationLib
                 NoiseQ.Add(io.NoiseQuality);
             }
 
-            // Tested on the first output phase before the open-loop shift is applied. An empty
+            // Tested on the first output phase after the open-loop shift is applied. An empty
             // identOutput throws here.
-            InversedPhase = IsInversePhase(identOutput[0].Phase);
+            InversedPhase = IsInversePhase(isOpenLoop ? identOutput[0].Phase - 180 : identOutput[0].Phase);
         }
 
         public IdentResult(List<double> gain, List<double> phase, bool isOpenLoop)
