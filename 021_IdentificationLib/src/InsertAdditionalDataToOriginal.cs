@@ -26,17 +26,16 @@ namespace IdentificationLib
                     ExcitationTableData cycleExcitationTableData = cycleExcitationTableDataList[i];
                     int excitationTableDataIndex = masterExcitationTableDataList.BinarySearch(cycleExcitationTableData, comperer);
                     IdentOutputData cycleIdentificationOutputData = null;
-                    // The cycle output list may be shorter than the excitation list; missing
-                    // entries are treated as null.
+                    // The cycle output list may be shorter than the excitation list; entries
+                    // without output are not inserted, so both master lists stay aligned.
                     if (i < cycleIdentificationOutputDataList.Count)
                         cycleIdentificationOutputData = cycleIdentificationOutputDataList[i];
-                    if (excitationTableDataIndex < 0)//If new table data inserted into table, insert also the output data to same location
+                    if (excitationTableDataIndex < 0 && cycleIdentificationOutputData != null)//If new table data inserted into table, insert also the output data to same location
                     {
                         // The bitwise complement of a negative BinarySearch result is the
                         // insertion point. For example, a result of -3 gives index 2.
                         masterExcitationTableDataList.Insert(~excitationTableDataIndex, cycleExcitationTableData);
-                        if (cycleIdentificationOutputData != null)
-                            masterIdentificationOutputDataList.Insert(~excitationTableDataIndex, cycleIdentificationOutputData);
+                        masterIdentificationOutputDataList.Insert(~excitationTableDataIndex, cycleIdentificationOutputData);
                     }
                 }
             }
