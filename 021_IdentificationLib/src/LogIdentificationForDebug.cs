@@ -124,7 +124,7 @@ namespace IdentificationLib
         /// Index of the last frequency whose header was written. A header is repeated only when the
         /// index changes.
         /// </summary>
-        int _PrevFreq = 0;
+        int _PrevFreq = -1;
 
         public void Log(int cycleNumber, List<ExcitationTableData> masterExcitationTableDataList, List<ExcitationTableData> cycleExcitationTableDataList, List<IdentOutputData> masterIdentificationOutputDataList, List<IdentOutputData> cycleIdentificationOutputDataList)
         {
@@ -159,9 +159,8 @@ namespace IdentificationLib
         {
             if (_FileWriter == null || _FileWriter.BaseStream == null || !_FileWriter.BaseStream.CanWrite)
                 return;
-            // Because 0 is also the initial value, every call with index 0 writes the header
-            // again.
-            if (_PrevFreq == 0 || _PrevFreq != frequencyIndex)
+            // The initial value is -1, so the first call always writes the header.
+            if (_PrevFreq != frequencyIndex)
             {
                 _PrevFreq = frequencyIndex;
                 _FileWriter.WriteLine("Frequency {0}: {1:F3}Hz ", (frequencyIndex + 1), excitationTableData.Frequency);
@@ -222,8 +221,9 @@ namespace IdentificationLib
                         if (od == null)
                         {
                             _FileWriter.Write("\t=>\tNone\tNone\tNone\tNone\tNone");
-                            // The continue skips the line break, so the next entry is written on
-                            // the same line.
+                            // The continue skips the line break at the end of the loop, so it is
+                            // written here.
+                            _FileWriter.WriteLine("");
                             continue;
                         }
                         else
