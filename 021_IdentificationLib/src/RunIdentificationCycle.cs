@@ -50,6 +50,7 @@ namespace IdentificationLib
         private int _TotalFrequenciesCompleted;
         private bool _IsStopped;
         private bool _IsPaused;
+        private bool _IsFrequencyRunning;
         private RunSinusIdentParams _Params;
 
         public void RunCycle(RunSinusIdentParams p, List<ExcitationTableData> excitationTableDataList, int cycleIndex)
@@ -60,6 +61,7 @@ namespace IdentificationLib
             _CycleIndex = cycleIndex;
             _IsStopped = false;
             _IsPaused = false;
+            _IsFrequencyRunning = false;
             _FrequencyIndex = 0;
             NumOfDiscardedFreqs = 0;
 
@@ -93,14 +95,17 @@ namespace IdentificationLib
 
         /// <summary>
         /// Pausing lets the running frequency finish and only blocks the next start; resuming
-        /// starts again at the current index.
+        /// starts again at the current index, unless that frequency is still running.
         /// </summary>
         public void PauseContinue()
         {
             if (_IsPaused)
             {
                 _IsPaused = false;
-                RunNextFrequency();
+                if (!_IsFrequencyRunning)
+                {
+                    RunNextFrequency();
+                }
             }
 
             else
@@ -145,6 +150,7 @@ namespace IdentificationLib
             // cycle 2 row 0 gives false, and cycle 1 row 3 gives true.
             _Params.DontCalculateAmplitude = _FrequencyIndex != 0 && _CycleIndex != 0;
 
+            _IsFrequencyRunning = true;
             _RunFrequencyWithQualityAutomation.Start(_Params, _FrequencyIndex);
         }
 
@@ -155,6 +161,7 @@ namespace IdentificationLib
 
         private void OnDoneOneFreq(object sender, SingleFrequencyRunEndEvent_Args e)
         {
+            _IsFrequencyRunning = false;
             // Once stopped, the result is neither stored nor reported through OnDoneFreq; the
             // cycle just ends.
             if (_IsStopped)
