@@ -55,6 +55,8 @@ namespace IdentificationLib
     private int m_InjectType;
     private bool m_IsStopped;
     private bool m_IsPaused;
+    private bool m_IsHaltedByPause;
+    private bool m_PreviousFrequencyDiscarded;
     #endregion
     public void Stop()
     {
@@ -63,15 +65,19 @@ namespace IdentificationLib
     }
 
     /// <summary>
-    /// Resuming restarts the chain directly, since a paused chain has no pending end event to
-    /// continue it.
+    /// Resuming restarts the chain directly only if it halted at the pause, since then there is
+    /// no pending end event to continue it.
     /// </summary>
     public void PauseContinue()
     {
       if (m_IsPaused)
       {
         m_IsPaused = false;
-        RunNextFrequency();
+        if (m_IsHaltedByPause)
+        {
+          m_IsHaltedByPause = false;
+          RunNextFrequency();
+        }
       }
       else
       {
@@ -93,6 +99,8 @@ namespace IdentificationLib
 
       m_IsStopped = false;
       m_IsPaused = false;
+      m_IsHaltedByPause = false;
+      m_PreviousFrequencyDiscarded = false;
       NumOfDiscardedFreqs = 0;
       m_IdentificationOutputDataList = new List<IdentOutputData>();
 
@@ -114,6 +122,7 @@ namespace IdentificationLib
       ReadyForNextFreq?.Invoke();
       if (m_IsStopped || m_IsPaused)
       {
+        m_IsHaltedByPause = m_IsPaused;
         return;
       }
 
@@ -131,9 +140,9 @@ namespace IdentificationLib
         previouseExcitationTableItem = m_ExcitationTableDataList[m_FrequencyIndex-1];
         // The output list skips discarded frequencies, so after a discard the entry at index - 1
         // may not belong to the previous frequency.
-        if (m_IdentificationOutputDataList.Count > 0 && m_IdentificationOutputDataList.Count > m_FrequencyIndex - 1)
+        if (m_IdentificationOutputDataList.Count > 0 && !m_PreviousFrequencyDiscarded)
         {
-          previouseOutputData = m_IdentificationOutputDataList[m_FrequencyIndex - 1];
+          previouseOutputData = m_IdentificationOutputDataList[m_IdentificationOutputDataList.Count - 1];
         }
       }
 
@@ -158,6 +167,7 @@ namespace IdentificationLib
       }
       OneFrequencyHandledEvent?.Invoke(this, new SimpleEvent_EventArgs());
 
+      m_PreviousFrequencyDiscarded = e.FrequencyDiscarded;
       if (!e.FrequencyDiscarded)
       {
         m_IdentificationOutputDataList.Add(e.CurrentOutputData);
