@@ -79,6 +79,7 @@ namespace IdentificationLib
 
             m_PrevFreqRunIdentificationOutputData = null;
             m_PrevFreqRunExcitationTableItem      = null;
+            m_ReceivedIdentificationOutputData    = null;
             m_QualityAutomationRerunCounter       = 0;
             m_IsStopped                           = false;
             m_isLastRunAndConFlt                  = false;
