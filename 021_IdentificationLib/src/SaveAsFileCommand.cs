@@ -4,7 +4,7 @@ using System.Windows.Input;
 namespace IdentificationLib
 {
   /// <summary>
-  /// Save As has the same path requirement as Save.
+  /// Save As is always available, since it chooses the path itself.
   /// </summary>
   internal class SaveAsFileCommand : ICommand
   {
@@ -23,7 +23,7 @@ namespace IdentificationLib
 
     public bool CanExecute(object parameter)
     {
-      return !String.IsNullOrEmpty(_ManageModel.FilePath);
+      return true;
     }
 
     public void Execute(object parameter)
