@@ -132,9 +132,9 @@ namespace MotionLib.CNC.Axes
          {
             return Local.Format(Local.AreInvolvedAxesValid_WrongNumber, minAxes, maxAxes);
          }
-         // Tests only the slot right after the count. With X, None, Y and then three None, two
+         // Tests every slot from the count on. With X, None, Y and then three None, two
          // axes are involved, slot 2 holds Y, and the gap is reported.
-         if (InvolvedAxesList.Count > involvedAxes.Count && InvolvedAxesList[involvedAxes.Count].SelectedAxis != AxisModel.NoneAxis)
+         if (InvolvedAxesList.Skip(involvedAxes.Count).Any(a => a.SelectedAxis != AxisModel.NoneAxis))
          {
             return Local.AreInvolvedAxesValid_NoneInMiddle;
          }
