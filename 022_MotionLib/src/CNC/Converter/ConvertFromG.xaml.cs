@@ -254,7 +254,9 @@ namespace MotionLib.CNC.Converter
                 // Verify all gendata indexes are unique
                 HashSet<int> indexes = new HashSet<int>();
                 List<int> genDataIdxs = _E_Params.Select(d => d.Value).ToList();
+                genDataIdxs.Add(SITB_StopResumeGenDataIdx.Value);
                 // Collects every GenData index the converter may write: the two extruder indexes,
+                // the Stop/Resume index,
                 // four consecutive slots from the M101-M108 and G92 starts, and the three slots
                 // after the extruder PTP start (i starts at 1 because the PTP start itself is
                 // already in the list). Example: with M101-M108 at 300 and G92 at 100, slots
