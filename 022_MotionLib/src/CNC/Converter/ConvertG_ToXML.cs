@@ -4,6 +4,7 @@ using System.Xml;
 using System.Linq;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 using SyvaZo;
 using PCSuiteCommons;
 
@@ -23,6 +24,7 @@ namespace MotionLib.CNC.Converter
                 new G_Handler("G02", p => ParseG2G3(p, true)),
                 new G_Handler("G03", p => ParseG2G3(p, false)),
                 new G_Handler("G04", G4_Dwell),
+                new G_Handler("G00", G0_RapidLinear),
                 new G_Handler("G0", G0_RapidLinear),
                 new G_Handler("G1", G1_Linear),
                 new G_Handler("G2", p => ParseG2G3(p, true)),
@@ -168,7 +170,7 @@ namespace MotionLib.CNC.Converter
                 if (!string.IsNullOrEmpty(LastErrorMessage)) {
                     Error?.Invoke();
                 } else {
-                    Finished?.Invoke(_CurrLineIdx + 1 - UnhandledLines.Count, UnhandledLines);
+                    Finished?.Invoke(_CurrLineIdx - UnhandledLines.Count, UnhandledLines);
                 }
             }
         }
@@ -409,14 +411,14 @@ namespace MotionLib.CNC.Converter
         }
 
         /// <summary>
-        /// Scans from the end for a line holding "G0" or "G1" and a mapped axis letter. This is a
+        /// Scans from the end for a line holding "G0", "G1", "G2" or "G3" and a mapped axis letter. This is a
         /// substring test, so codes such as "G10" also match, and the letter test is
         /// case-sensitive. If nothing matches the index ends at -1, which no line index equals.
         /// </summary>
         private void GetIndexOfLastMotionLine(string[] allLines) {
             for (_LastMotionLineIdx = allLines.Length - 1; _LastMotionLineIdx >= 0; _LastMotionLineIdx--) {
                 string line = allLines[_LastMotionLineIdx];
-                if ((line.Contains("G0") || line.Contains("G1")) && GAxesMap.Any(pair => line.IndexOf(pair.Key) >= 0)) {
+                if ((line.Contains("G0") || line.Contains("G1") || line.Contains("G2") || line.Contains("G3")) && GAxesMap.Any(pair => line.IndexOf(pair.Key) >= 0)) {
                     return;
                 }
             }
@@ -1009,7 +1011,7 @@ namespace MotionLib.CNC.Converter
                     idx++;
                 }
 
-                if (!double.TryParse(str.ToString(), out double val)) {
+                if (!double.TryParse(str.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out double val)) {
                     throw new ArgumentException($"Incompatible G code line:\n'{line}'");
                 }
 
