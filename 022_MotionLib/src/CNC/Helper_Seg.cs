@@ -595,6 +595,12 @@ namespace MotionLib.CNC
                             break;
                         }
 
+                    case 21:
+                        {
+                            Seg_WaitInput.GetUserProgFromParams(sb, axis, group, axes, values, others);
+                            break;
+                        }
+
                     default:
                         {
                             stat.Append($"Unknown segment encountered ({segType})! Skipping; ");
