@@ -72,8 +72,9 @@ namespace MotionLib.CNC.Segments
 			// Any nonzero raw resolution maps to index 1. A raw width of -250 gives polarity index
 			// 1 and a shown width of 250.
 			EventPulseResIdx = _SFTB_EventPulseRes.LongValue != 0 ? 1 : 0;
-			PulsePolarityIdx = _SFTB_EventPulseWid.LongValue < 0 ? 1 : 0;
-			SFTB_PulseWidth.SetDoubleValue(Math.Abs(_SFTB_EventPulseWid.LongValue));
+			long rawPulseWid = _SFTB_EventPulseWid.LongValue;
+			SFTB_PulseWidth.SetDoubleValue(Math.Abs(rawPulseWid));
+			PulsePolarityIdx = rawPulseWid < 0 ? 1 : 0;
 			EventSelectIdx = Helper_Seg.ToInt(_SFTB_EventSelect.LongValue);
 		}
 
