@@ -119,7 +119,7 @@ namespace MotionLib.CNC.Segments
             // the current controller.
             AddCirclesSup = CommAPIWrapper.Features_01.CNC_Feature_1_Supported;
             // The dialog only informs; loading continues after it is shown.
-            if (!AddCirclesSup && otherParams != null && otherParams.Count > 4)
+            if (!AddCirclesSup && otherParams != null && otherParams.Count > 5)
                 ModalDialogHandler.Instance.Show("CNC Trajectory",
                     Local.Seg_3dArc_AdditionalCyclesNotSupported);
 
