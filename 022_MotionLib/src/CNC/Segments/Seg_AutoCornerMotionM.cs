@@ -65,7 +65,7 @@ namespace MotionLib.CNC.Segments
         public override string GetUserProgramStr(char axis, char group)
         {
             string m_Code = "//\r\n" +
-                "// Push " + SegmentName + AxesM.GetUserProgramStr("") +
+                "// Push " + SegmentName + AxesM.GetUserProgramStr("Positions") +
                 "//\r\n";
             m_Code += $"// Dummy x {Helper_Seg.NDummies(Type)}: 0\r\n//\r\n";
 
