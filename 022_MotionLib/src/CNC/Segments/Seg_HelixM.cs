@@ -196,7 +196,7 @@ namespace MotionLib.CNC.Segments
                 axes[1], _Params[1].LongValue)
                 + string.Format("// Pitch: {0}\r\n", _Params[3].LongValue)
                 + string.Format("// Velocity: {0}\r\n", _Params[4].LongValue)
-                + string.Format("// End Velocity: {0}\r\n", _Params[5].LongValue);
+                + string.Format("// End Velocity: {0}\r\n//\r\n", _Params[5].LongValue);
 
             foreach (var param in GetParams(axis, group))
             {
