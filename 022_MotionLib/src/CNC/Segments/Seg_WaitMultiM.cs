@@ -185,9 +185,9 @@ namespace MotionLib.CNC.Segments
 				return Local.Seg_Wait_InvalidTriggerType;
 			}
 
-			// A trigger index of 0 is rejected, in line with the array selection rejecting a start
+			// A trigger index below 1 is rejected, in line with the array selection rejecting a start
 			// index below 1.
-			if (!SFTB_TriggerIndex.IsValid || SFTB_TriggerIndex.LongValue == 0)
+			if (!SFTB_TriggerIndex.IsValid || SFTB_TriggerIndex.LongValue < 1)
 			{
 				return Local.Seg_Wait_InvalidTriggerIndex;
 			}
