@@ -255,9 +255,8 @@ namespace MotionLib.CNC
 
             double xx = ex - cx;
             double yy = ey - cy;
-            // The radius is cut to an integer. For example, 2.9 becomes 2, which lowers the
-            // estimated length.
-            var r = (int)Math.Sqrt((xx * xx) + (yy * yy));
+            // The radius is the distance from the centre to the end point.
+            var r = Math.Sqrt((xx * xx) + (yy * yy));
 
             var tAngle = Math.Atan2(sy - cy, sx - cx);
             if (tAngle < 0)
