@@ -335,7 +335,6 @@ namespace MotionLib.CNC.Trajectory
                 }
             }
             ISegment segment = CreateAndInitSegment(segmentType, _MemberAxesList, new List<double>());
-            SetAxesAndSubscribeEvents(segment);
             InsertOrAddAtAndSelect(addAtIdx, segment);
         }
         private void MoveSelectedUp()
