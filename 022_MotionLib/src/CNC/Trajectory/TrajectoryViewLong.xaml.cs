@@ -93,7 +93,7 @@ namespace MotionLib.CNC.Trajectory
                 }
                 else if (line.Contains("PushParam") == true)
                 {
-                    currentSegment.Add(line);
+                    currentSegment?.Add(line);
                 }
             }
 
