@@ -25,9 +25,9 @@ namespace MotionLib
             set
             {
                 _HideSpeed = value;
-                // The label control always gets true here, whatever value is, so its speed label
-                // cannot be shown again through this setter.
-                CTRL_Labels.HideSpeed = true;
+                // The label control gets the same value, so its speed label follows the speed box
+                // and units.
+                CTRL_Labels.HideSpeed = value;
                 SITB_Speed.Visibility = value ? Visibility.Collapsed : Visibility.Visible;
                 LBL_SpeedUnits.Visibility = value ? Visibility.Collapsed : Visibility.Visible;
             }
