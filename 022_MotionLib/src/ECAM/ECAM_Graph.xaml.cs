@@ -93,7 +93,7 @@ namespace MotionLib.ECAM
             ChartLine xLine = new ChartLine { Title = "Recording Time", Color = Colors.Black, Data = xData };
             // One y point per reply, so the reply order must follow the request order; a
             // non-numeric reply makes double.Parse throw.
-            List<double> yData = results.Select(d => double.Parse(d.MsgReceived)).ToList();
+            List<double> yData = results.Select(d => double.Parse(d.MsgReceived, System.Globalization.CultureInfo.InvariantCulture)).ToList();
             ChartLine yLine = new ChartLine { Title = "ECAM table", Color = Colors.Blue, Data = yData };
             ChartData chartData = new ChartData("ECAM table", 1, new List<ChartLine> { yLine }, xLine)
             {
