@@ -153,11 +153,11 @@ internal class ProductDB
             return obj.Name;
         }
 
-        // SubObjects is read at position subindex, while its entries carry Index values from 1;
-        // subindex values at or beyond Count return "NA".
-        return subindex >= obj.SubObjects.Count 
+        // SubObjects is read at position subindex - 1, since its entries carry Index values from 1;
+        // subindex values beyond Count return "NA".
+        return subindex > obj.SubObjects.Count 
             ? "NA" 
-            : obj.SubObjects[subindex].Name;
+            : obj.SubObjects[subindex - 1].Name;
     }
 
     #endregion
