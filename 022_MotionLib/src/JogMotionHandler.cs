@@ -39,9 +39,9 @@ namespace MotionLib
         }
         private void GotMotionMode(object sender, SyvaZoEventArgs e)
         {
-            // Reaching here means the axis is moving; a mode of 0 lets the jog go ahead with
+            // Reaching here means the axis is moving; jog mode lets the jog go ahead with
             // false, any other mode is reported as a jogging error.
-            if (e.MsgReceived == 0.ToString()) OnPrelimFinished.Invoke(false);
+            if (e.MsgReceived == ((int)EMotionMode.Jog).ToString()) OnPrelimFinished.Invoke(false);
             else OnError.Invoke(MoveHandling.GetErrStr("Jogging"));
         }
         private void OnErrorEvent(object sender, SimpleEvent_EventArgs e) { OnError?.Invoke(e.Message); }
