@@ -56,10 +56,10 @@ namespace MotionLib
             speed = Math.Abs(speed);
 
             double accelTime = AccelTimeSec(speed, accel, accelFactor, smoothValue);
-            double accelDist = 0.5 * accel * accelTime * accelTime;
+            double accelDist = 0.5 * accel * accelFactor * accelTime * accelTime;
 
             double decelTime = AccelTimeSec(speed, decel, accelFactor, smoothValue);
-            double decelDist = 0.5 * decel * decelTime * decelTime;
+            double decelDist = 0.5 * decel * accelFactor * decelTime * decelTime;
 
             double constSpeedTime = (Math.Abs(distance) - (accelDist + decelDist)) / speed;
 
@@ -76,10 +76,10 @@ namespace MotionLib
             speed = Math.Abs(speed);
 
             double accelTime = AccelTimeSec(speed, accel, accelFactor, smoothValue);
-            double accelDist = 0.5 * accel * accelTime * accelTime;
+            double accelDist = 0.5 * accel * accelFactor * accelTime * accelTime;
 
             double decelTime = AccelTimeSec(speed, decel, accelFactor, smoothValue);
-            double decelDist = 0.5 * decel * decelTime * decelTime;
+            double decelDist = 0.5 * decel * accelFactor * decelTime * decelTime;
 
             double constSpeedTime = (Math.Abs(distance) - (accelDist + decelDist)) / speed;
 
