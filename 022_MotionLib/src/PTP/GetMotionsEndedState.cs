@@ -38,6 +38,7 @@ namespace MotionLib.PTP
         {
             // Duplicate axes in the list make Add throw. An empty list reports an empty map at
             // once.
+            _IsStoped = false;
             _State = new Dictionary<char, string>();
             foreach (char ax in axes)
                 _State.Add(ax, null);
@@ -54,8 +55,8 @@ namespace MotionLib.PTP
         #region Helpers
         private void HandleNextAxis()
         {
-            // Once stopped, no further queries are sent and OnGotStates is never raised; nothing
-            // here clears the flag.
+            // Once stopped, no further queries are sent and OnGotStates is never raised until
+            // Start clears the flag.
             if (_IsStoped) return;
             var axesLeft = _State.Where(d => d.Value == null).ToList();
             
