@@ -83,6 +83,7 @@ namespace MotionLib.PTP
                 {
                     if (_BeginDelayMs > 0)
                         Thread.Sleep(_BeginDelayMs);
+                    if (_Aborted) return;
                     _SendBegin.SendMessage(_Axis, "Begin");
                 }).Start();
             };
@@ -134,6 +135,7 @@ namespace MotionLib.PTP
                     new Task(() =>
                     {
                         Thread.Sleep(_SettlingTimeMs);
+                        if (_Aborted) return;
                         OnDone?.Invoke(result);
                     }).Start();
                 }
