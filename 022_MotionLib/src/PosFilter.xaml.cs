@@ -44,8 +44,8 @@ namespace MotionLib
         private readonly List<TextBlock> _ParamLabels;
 
         /// <summary>
-        /// Placeholder entry whose box holds 0. It is sent for array slots past the current
-        /// filter's parameters.
+        /// Placeholder entry whose box holds 0. Each array slot past the current filter's
+        /// parameters is sent on its own entry over this box.
         /// </summary>
         private readonly MsgToControlArgs _DummyArgs;
         private readonly bool _IsForVector;
@@ -175,7 +175,7 @@ namespace MotionLib
             // the boxes and slots 4 and 5 take the zero placeholder, overwriting old values.
             for (var i = 0; i < msg.MaxArrayIndex - 1; i++)
             {
-                var cur = (i < _Parameters.Count) ? _ParamsArgs[i] : _DummyArgs;
+                var cur = (i < _Parameters.Count) ? _ParamsArgs[i] : new MsgToControlArgs("", _DummyArgs.UiControl);
                 // Messages are assigned here because the mnemonic depends on the CNC group at
                 // download time, not when the box was created.
                 cur.SetMessage(string.Format("{0}[{1}]", PosFDef, 2 + i));
