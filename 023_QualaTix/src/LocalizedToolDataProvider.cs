@@ -97,8 +97,10 @@ namespace QualaTix
         {
             try
             {
-                RegistryKey key_cu = Registry.CurrentUser.CreateSubKey(_LangSubKey);
-                key_cu.SetValue(_LangKey, _LangToLocale[language]);
+                using (RegistryKey key_cu = Registry.CurrentUser.CreateSubKey(_LangSubKey))
+                {
+                    key_cu.SetValue(_LangKey, _LangToLocale[language]);
+                }
             }
             catch { }
         }
@@ -220,10 +222,12 @@ namespace QualaTix
             string locale = "";
             try
             {
-                RegistryKey key_cu = Registry.CurrentUser.OpenSubKey(_LangSubKey);
-                if (key_cu != null)
+                using (RegistryKey key_cu = Registry.CurrentUser.OpenSubKey(_LangSubKey))
                 {
-                    locale = (string)key_cu.GetValue(_LangKey);
+                    if (key_cu != null)
+                    {
+                        locale = (string)key_cu.GetValue(_LangKey);
+                    }
                 }
             }
             catch { }
