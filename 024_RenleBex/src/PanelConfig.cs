@@ -149,10 +149,14 @@ namespace RenleBex
                 IsEnabled = false;
                 _SendSave.SendMessageAsIs("ASave");
             };
-            _SendSave.ErrorEvent += (s, e) => Dispatcher.Invoke(DispatcherPriority.Normal, new Action(()=> 
+            _SendSave.ErrorEvent += (s, e) =>
             {
-                IsEnabled = true;
-            }));
+                Dispatcher.Invoke(DispatcherPriority.Normal, new Action(()=> 
+                {
+                    IsEnabled = true;
+                }));
+                ModalDialogHandler.Instance.Show(ToolStr, e.Message, EDialogTheme.Red);
+            };
             _SendSave.ServiceEndedEvent += (s, e) =>
             {
                 ModalDialogHandler.Instance.Force(ToolStr, "Axis parameters saved to Flash successfully", EDialogTheme.Green);
@@ -712,7 +716,7 @@ namespace RenleBex
                     var msgData = CommAPIWrapper.MessagesContainer.GetDataFromMnemonic(d.Message);
                     if (calc > msgData.MaxValue || calc < msgData.MinValue)
                     {
-                        err += $"\n'{msgData.Mnemonic}'; range: [{msgData.MinValue * displayFactor} --> {msgData.MaxValue * displayFactor}]";
+                        err += $"\n'{msgData.Mnemonic}'; range: [{msgData.MinValue / displayFactor} --> {msgData.MaxValue / displayFactor}]";
                         sdtb.SetErrorForeground();
                     }
                 }
