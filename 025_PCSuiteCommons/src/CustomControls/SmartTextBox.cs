@@ -278,7 +278,7 @@ namespace PCSuiteCommons.CustomControls
                 // Digits typed after the point are refused once the fraction holds DecPlaces
                 // digits: with 2 places and "3.14", digits after the point are blocked, while
                 // digits before it still go in.
-                if (CaretIndex > decimalPoint && Text.Length - decimalPoint - 1 >= _DecPlaces)
+                if (SelectionLength == 0 && CaretIndex > decimalPoint && Text.Length - decimalPoint - 1 >= _DecPlaces)
                 {
                     // Is Number Key
                     if ((key >= 34 && key <= 43) || (key >= 74 && key <= 83))
