@@ -68,9 +68,9 @@ namespace PCSuiteControls
             // header and the lookup key always match.
             if (parent != null)
                 parent.Items.Add(treeViewItem);
-            // A repeated name gets one leading space to make its key unique; a third copy of that
-            // name collides again, and Dictionary.Add throws.
-            if (m_ItemNameToTreeViewItem.ContainsKey((string)treeViewItem.Header))
+            // A repeated name gets leading spaces, one per existing copy, until its key is
+            // unique.
+            while (m_ItemNameToTreeViewItem.ContainsKey((string)treeViewItem.Header))
             {
                 treeViewItem.Header = " " + treeViewItem.Header?.ToString();
 
