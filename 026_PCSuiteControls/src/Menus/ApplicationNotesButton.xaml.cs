@@ -103,7 +103,7 @@ public partial class ApplicationNotesButton : StyledUserControl {
     /// available" text.
     /// </summary>
     private void LoadNotesForCurrentWindow() {
-        this._currentNotes.Clear();
+        this._currentNotes?.Clear();
 
         if (string.IsNullOrEmpty(this._currentWindowName)) {
             return;
