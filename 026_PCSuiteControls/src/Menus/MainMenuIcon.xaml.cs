@@ -35,6 +35,7 @@ namespace PCSuiteControls.Menus
             _Timer.Interval = TimeSpan.FromMilliseconds(300);
             _Timer.Tick += (sender, args) =>
             {
+                _Timer.Stop();
                 MainMenuIconMouseEnterEvent?.Invoke(this, new SimpleEvent_EventArgs());
             };
 
