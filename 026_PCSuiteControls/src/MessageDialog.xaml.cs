@@ -78,7 +78,8 @@ namespace PCSuiteControls
           break;
       }
 
-      // Blocks until a button closes the window. ClickedButton holds the result afterwards.
+      // Blocks until the window closes. ClickedButton holds the result afterwards.
+      ClickedButton = EButtons.Cancel;
       ShowDialog();
     }
 
