@@ -2,7 +2,7 @@
  * Shows modal message dialogs over the main window and copies shown text messages into the
  * notification history. Every public entry point goes through HandleModalMessage, which runs the
  * dialog on the application dispatcher, disables the main window while it is open and returns the
- * clicked button. The shared _ShowAgain field carries the checkbox state out of that call. Show
+ * clicked button. A per-thread copy of the checkbox state carries it out of that call. Show
  * and ShowWithCheckboxIfNeed can skip the dialog entirely, based on stored settings.
  */
 #pragma warning disable CA1416
@@ -25,10 +25,16 @@ public class ModalDialogHandler
     public static ModalDialogHandler Instance => _Instance ?? (_Instance = new ModalDialogHandler());
 
     /// <summary>
-    /// Reset to true before each dialog and read by ShowWithCheckboxIfNeed right after
-    /// HandleModalMessage returns.
+    /// Reset to true before each dialog and set from the checkbox when it closes.
     /// </summary>
     private bool _ShowAgain;
+
+    /// <summary>
+    /// Checkbox state of the last dialog shown for the calling thread; read by
+    /// ShowWithCheckboxIfNeed right after HandleModalMessage returns.
+    /// </summary>
+    [ThreadStatic]
+    private static bool _CallerShowAgain;
 
     private ModalDialogHandler()
     {
@@ -76,7 +82,7 @@ public class ModalDialogHandler
         bool result = HandleModalMessage(header, body, eTheme, btnYes, btnNo, "", true) == EButtons.Yes;
         // Saves whether to ask next time and the answer given, so a later call with the same key
         // can skip the dialog.
-        SettingsHandler.Instance.SetSettingsData(settingsKey, _ShowAgain.ToString());
+        SettingsHandler.Instance.SetSettingsData(settingsKey, _CallerShowAgain.ToString());
         SettingsHandler.Instance.SetSettingsData(key, result.ToString());
         return result;
     }
@@ -112,34 +118,42 @@ public class ModalDialogHandler
         bool isShowCheckBox = false)
     {
         _ShowAgain = true; 
+        bool showAgain = true;
 
         EButtons btn = EButtons.Yes;
         try
         {
-            // Invoke blocks until the dialog closes, so btn and _ShowAgain are set before the code
+            // Invoke blocks until the dialog closes, so btn and showAgain are set before the code
             // below reads them.
             System.Windows.Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
             {
                 //send this on the main window dispatcher
                 Application.Current.MainWindow.IsEnabled = false;
-                MessageDialog dlg = new()
+                try
                 {
-                    Owner = Application.Current.MainWindow,
-                    Topmost = true,
-                    Opacity = 0
-                };
-                // Brings the dialog back in front whenever it loses focus.
-                dlg.Deactivated += (sender, args) =>
+                    MessageDialog dlg = new()
+                    {
+                        Owner = Application.Current.MainWindow,
+                        Topmost = true,
+                        Opacity = 0
+                    };
+                    // Brings the dialog back in front whenever it loses focus.
+                    dlg.Deactivated += (sender, args) =>
+                    {
+                        dlg.Topmost = true;
+                        dlg.Activate();
+                    };
+                    dlg.ShowModalDialog(header, body, eTheme, btnYes, btnNo, btnCancel, isShowCheckBox);
+                    // Only an explicit unchecked state means show again; a null state counts as don't
+                    // show again.
+                    showAgain = dlg.CHECKB_DontShowAgain.IsChecked == false;
+                    _ShowAgain = showAgain;
+                    btn = dlg.ClickedButton;
+                }
+                finally
                 {
-                    dlg.Topmost = true;
-                    dlg.Activate();
-                };
-                dlg.ShowModalDialog(header, body, eTheme, btnYes, btnNo, btnCancel, isShowCheckBox);
-                // Only an explicit unchecked state means show again; a null state counts as don't
-                // show again.
-                _ShowAgain = dlg.CHECKB_DontShowAgain.IsChecked == false;
-                btn = dlg.ClickedButton;
-                Application.Current.MainWindow.IsEnabled = true;
+                    Application.Current.MainWindow.IsEnabled = true;
+                }
             }));
         }
         catch (Exception e)
@@ -147,6 +161,7 @@ public class ModalDialogHandler
             // On failure btn stays Yes, so callers see the message as accepted.
             MessageBox.Show("Failed to show error message: " + e.Message);
         }
+        _CallerShowAgain = showAgain;
 
         // Only string bodies are logged; these entries are marked read and do not blink.
         var message = body as string;
