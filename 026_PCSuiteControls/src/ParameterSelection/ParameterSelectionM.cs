@@ -268,7 +268,7 @@ namespace PCSuiteControls.ParameterSelection
             }
             else if (string.IsNullOrEmpty(axis))
             {
-                selIdx = _IsWithActive ? 1 : 0;
+                selIdx = 0;
             }
             else
             {
