@@ -161,7 +161,7 @@ namespace PCSuiteControls
                 return;
             }
 
-            for (int i = 0; i < IsParamsSelectionsEnable.Count; i++)
+            for (int i = 0; i < IsParamsSelectionsEnable.Count && i < tempStrs.Length; i++)
             {
                 // Trim removes the space after each comma, and only the exact text "True" counts
                 // as enabled. Entries are matched to slots by position.
