@@ -84,7 +84,10 @@ namespace PCSuiteControlsForms
             tsmi.Click += DeleteEventHandler;
             cms.Items.Add(tsmi);
 
+            var oldCms = DGV_Table.ContextMenuStrip;
             DGV_Table.ContextMenuStrip = cms;
+            if (oldCms != null)
+                oldCms.Dispose();
         }
 
         /// <summary>
