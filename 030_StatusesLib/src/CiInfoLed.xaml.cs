@@ -162,8 +162,11 @@ namespace StatusesLib
                     (Action)(() => IMAGE_Icon.Visibility = System.Windows.Visibility.Visible));
 
                 m_Timer.Interval = 250;
-                _MessagesListIndex = 0;
-                m_Sender.SendMessage(Port, _MessagesList[_MessagesListIndex]);
+                lock (m_SyncSender)
+                {
+                    _MessagesListIndex = 0;
+                    m_Sender.SendMessage(Port, _MessagesList[_MessagesListIndex]);
+                }
             }
 
             m_Timer.Start();
