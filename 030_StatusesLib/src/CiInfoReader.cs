@@ -167,7 +167,7 @@ namespace StatusesLib
                 }
 
                 Dictionary<int, string> subTypes = CiCommons.TypeToSubTypes.ContainsKey(CiIdentity_1) ? CiCommons.TypeToSubTypes[CiIdentity_1] : null;
-                string ciType = (subTypes?.ContainsKey(CiIdentity_2) == true) ? subTypes[CiIdentity_2] : CiCommons.CiTypes[0];
+                string ciType = (subTypes?.ContainsKey(CiIdentity_2) == true) ? subTypes[CiIdentity_2] : CiCommons.CiTypes[CiIdentity_1];
                 return $"{ciType}, Engine: {CiIdentity_3 / 1000d:F3}, FPGA: {GetFPGAVersion()}";
             }
         }
