@@ -531,6 +531,7 @@ namespace StatusesLib
         private void HideStatuses()
         {
             TBLOCK_InjectionOn.Visibility = Visibility.Hidden;
+            _BurnInModeSITB.Text = "";
             TBLOCK_BurnInMode.Visibility = Visibility.Collapsed;
             TBLOCK_SaturationWarnBlink.Visibility = Visibility.Hidden;
             TBLOCK_SaturationWarnConst.Visibility = Visibility.Hidden;
