@@ -157,7 +157,6 @@ namespace StatusesLib
                     break;
                 default:
                     TheLed.LedColor = Commons.CLR_RedDark;
-                    TheLed.LedColor = Brushes.Transparent;
                     Status1 += $"Now: Unknown ({value})";
                     break;
             }
