@@ -382,6 +382,7 @@ namespace StatusesLib
             if (!CommAPIWrapper.Instance.IsConnected)
             {
                 _CtrlrFwData.Inlines.Add(NotConnectedRun);
+                _Info.Blocks.Add(_CtrlrFwData);
                 return;
             }
 
