@@ -84,8 +84,14 @@ namespace StatusesLib
 
         private void GotBulk(List<SyvaZoEventArgs> results, string error)
         {
-            if (!CommAPIWrapper.Instance.IsConnected || !_Connected || _InResetProcess || !string.IsNullOrEmpty(error))
+            if (!CommAPIWrapper.Instance.IsConnected || !_Connected || _InResetProcess)
             {
+                return;
+            }
+
+            if (!string.IsNullOrEmpty(error))
+            {
+                _Timer.Start();
                 return;
             }
 
@@ -170,7 +176,7 @@ namespace StatusesLib
 
         private void SendQuery()
         {
-            if (CommAPIWrapper.Instance.IsConnected && !_InResetProcess && GetIsUpdateInfoLeds())
+            if (CommAPIWrapper.Instance.IsConnected && _Connected && !_InResetProcess && GetIsUpdateInfoLeds())
             {
                 _SendBulk.Send(_MessagesList);
             }
