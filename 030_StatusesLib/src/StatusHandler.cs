@@ -260,7 +260,7 @@ namespace StatusesLib
 					{ 
 						HandleNotSupportedControl(msgToCtrl);
 					}));
-					_Commands.Remove(msgToCtrl);
+					if (_Commands.Remove(msgToCtrl) && !_IsBulk) {_CommandIdx--;}
 				}
 				else {ModalDialogHandler.Instance.Show(StatusesStr, CommAPIWrapper.GetFormattedErrorText(e));}
 				return;
