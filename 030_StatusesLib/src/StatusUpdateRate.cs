@@ -40,6 +40,7 @@ namespace StatusesLib
 		{
 			switch (key)
 			{
+				case LedsStatuses: return LedsStatusesUR;
 				case StatusTools: return StatusToolsUR;
 				case EmbeddedStatuses: return EmbeddedStatusesUR;
 				case UserPanelsStatuses: return UserPanelsStatusesUR;
