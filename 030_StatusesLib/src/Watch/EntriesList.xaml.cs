@@ -29,7 +29,7 @@ namespace StatusesLib.Watch
             set
             {
                 _DisableSourceEdit = value;
-                Entries[0].TB_Source.DisableEdit = value;
+                foreach (var entry in Entries) entry.TB_Source.DisableEdit = value;
                 MENU_ITEM_Up.IsEnabled = !value;
                 MENU_ITEM_Down.IsEnabled = !value;
                 MENU_ITEM_Remove.IsEnabled = !value;
