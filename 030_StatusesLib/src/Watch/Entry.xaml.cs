@@ -81,7 +81,7 @@ namespace StatusesLib.Watch
             WatchM   = wm;
             TB_Source.Text = wm.WatchName;
 
-            TargetName = wm.Scope.TargetParam;
+            TargetName = wm.WatchName;
             TargetParam = wm.Scope.TargetParam;
 
             SetWatchModelData();
@@ -360,6 +360,8 @@ namespace StatusesLib.Watch
         private readonly GeneralComms.APISendWrapper _Apply = new GeneralComms.APISendWrapper(false);
         private void OnLostFocus( object sender, System.Windows.RoutedEventArgs args )
         {
+            if (IsReadOnly) { return; }
+
             IsReadOnly = true;
 
             if (_IsCanceled)
