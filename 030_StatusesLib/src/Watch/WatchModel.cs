@@ -59,7 +59,7 @@ namespace StatusesLib.Watch
 
         public bool Equals(WatchModel other)
         {
-            return other != null && Scope.Equals(other.Scope);
+            return other != null && (Scope == null ? other.Scope == null : Scope.Equals(other.Scope));
         }
     }
 }
