@@ -129,7 +129,7 @@ namespace TerminalControls
             if (targetType == NumericTargetType.Int64)
             {
                 // Infinities compare beyond both long bounds, so they saturate in this branch too.
-                if (Value > long.MaxValue)
+                if (Value >= long.MaxValue)
                     return $"{long.MaxValue} (saturated)";
                 if (Value < long.MinValue)
                     return $"{long.MinValue} (saturated)";
