@@ -17,7 +17,7 @@ namespace TerminalControls
         private readonly List<string> _Lines = new List<string>();
 
         private int _Last100CommandsIdx;
-        private string _PartText = "";
+        private string _PartText = null;
 
         public int CharCount { get; private set; }
 
@@ -72,7 +72,7 @@ namespace TerminalControls
             // Count is one past the last entry, so the first GetPrevCommand step lands on the
             // newest command.
             _Last100CommandsIdx = _Last100Commands.Count;
-            _PartText = "";
+            _PartText = null;
         }
 
         public string GetPrevCommand(string partText)
@@ -85,7 +85,7 @@ namespace TerminalControls
 
             // The prefix is captured on the first browse step and kept until ClearPartText. Later
             // calls ignore what the text box holds, which by then is a recalled command.
-            if (string.IsNullOrEmpty(_PartText))
+            if (_PartText == null)
                 _PartText = partText;
 
             while (_Last100CommandsIdx >= 0 && !_Last100Commands[_Last100CommandsIdx].StartsWith(_PartText, StringComparison.InvariantCultureIgnoreCase))
@@ -107,7 +107,7 @@ namespace TerminalControls
             if (_Last100CommandsIdx < _Last100Commands.Count - 1)
                 _Last100CommandsIdx++;
 
-            if (string.IsNullOrEmpty(_PartText))
+            if (_PartText == null)
                 _PartText = partText;
 
             while (_Last100CommandsIdx < _Last100Commands.Count && !_Last100Commands[_Last100CommandsIdx].StartsWith(_PartText, StringComparison.InvariantCultureIgnoreCase))
