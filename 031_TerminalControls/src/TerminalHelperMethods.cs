@@ -259,7 +259,7 @@ namespace TerminalControls
             // and "[]" gives an empty string.
             var firstIndex = message.IndexOf('[');
             var secondIndex = message.IndexOf(']');
-            if (firstIndex == -1 || secondIndex == -1)
+            if (firstIndex == -1 || secondIndex < firstIndex)
                 return null;
             firstIndex++;
             var indexStr = message.Substring(firstIndex, secondIndex - firstIndex);
