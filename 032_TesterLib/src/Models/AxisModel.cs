@@ -155,7 +155,7 @@ namespace TesterLib.Models
             writer.WriteNode("AccelFactor",         AccelFactor.ToString(),     nTabs + 1, false);
             writer.WriteNode("Speed",               Speed.ToString(),           nTabs + 1, false);
             writer.WriteNode("SmoothValue",         SmoothValue.ToString(),     nTabs + 1, false);
-            writer.EndSection(3);
+            writer.EndSection(nTabs);
         }
 
         public void ReadFromXML(XmlNode node)
