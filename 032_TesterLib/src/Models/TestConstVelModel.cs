@@ -146,10 +146,10 @@ namespace TesterLib.Models
         private double GetConstMotionTimeMs()
         {
             var accelTimeSec = AccelTimeSec(TestAxisM.Accel);
-            var accelDistance = 0.5 * TestAxisM.Accel * accelTimeSec * accelTimeSec;
+            var accelDistance = 0.5 * TestAxisM.Speed * accelTimeSec;
 
             var decelTimeSec = AccelTimeSec(TestAxisM.Decel);
-            var decelDistance = 0.5 * TestAxisM.Decel * decelTimeSec * decelTimeSec;
+            var decelDistance = 0.5 * TestAxisM.Speed * decelTimeSec;
 
             var constDistance = RelativeDistance - (accelDistance + decelDistance);
             return 1000.0 * constDistance / TestAxisM.Speed;
