@@ -27,7 +27,7 @@ namespace TesterLib.Tests
             _BulkSender.OnDone +=
                 (List<SyvaZoEventArgs> r, string e) =>
                     {
-                        if (!string.IsNullOrEmpty(e))
+                        if (!string.IsNullOrEmpty(e) && !IsAborted)
                         {
                             OnError?.Invoke(e);
                             return;
