@@ -70,8 +70,6 @@ namespace TesterLib.Tests
         public override void Abort() //user abort
         {
             base.Abort();
-            if (IsPaused) //was already stopped
-                return;
             Stop();
         }
 
