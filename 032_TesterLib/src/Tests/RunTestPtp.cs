@@ -58,8 +58,6 @@ namespace TesterLib.Tests
         public override void Abort()
         {
             base.Abort();
-            if (IsPaused) //was already stopped
-                return;
             _WaitAfterPTPTimer.Stop();
             _RunSinglePtp.Abort();
         }
@@ -76,6 +74,7 @@ namespace TesterLib.Tests
 
             if (IsPaused)
             {
+                _InvertDir = invertDir;
                 OnPaused?.Invoke($"Paused (repetition {_RepetitionCounter} of {_Test.NumberOfRep})");
                 return;
             }
