@@ -187,8 +187,17 @@ namespace PCSuite
 
         public void AxisChanged(string axis)
         {
+            if (IsDataChanged() &&
+                !ModalDialogHandler.Instance.Show(ToolNameL, "Are you sure you wish to lose your changes?",
+                    EDialogTheme.Regular, "Yes", "Cancel"))
+            {
+                return;
+            }
+
             _Axis = axis;
-            RefreshAll();
+            _Uploading = true;
+            EnableThis(false);
+            _DataControlsSync.StartUploading(_Axis);
         }
 
         public void ViewChanged(string newView)
