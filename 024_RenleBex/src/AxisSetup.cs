@@ -110,7 +110,7 @@ namespace RenleBex
 
         /// <summary>
         /// Divides raw counts by DUUFactor, then wraps per DFormat: 0 keeps the result in (-360,
-        /// 360) with the sign of the input, and 1 keeps it in (-180, 180). Other formats are
+        /// 360) with the sign of the input, and 1 keeps it in [-180, 180). Other formats are
         /// returned unwrapped. With DUUFactor 100, pos 40000 gives 400, which shows as 40 under
         /// format 0.
         /// </summary>
@@ -123,9 +123,8 @@ namespace RenleBex
                     dPos %= 360.0;
                     break;
                 case 1:
-                    // C# % keeps the sign of the dividend, so both branches give the same result;
-                    // -190 becomes -10, not 170.
-                    dPos = (dPos < 0.0) ? dPos % -180.0 : dPos % 180.0;
+                    // -190 becomes 170.
+                    dPos -= 360.0 * Math.Floor((dPos + 180.0) / 360.0);
                     break;
             }
             return dPos;
