@@ -52,8 +52,6 @@ namespace TesterLib.Tests
         public override void Abort()
         {
             base.Abort();
-            if (IsPaused) 
-                return;
             _Settle.Stop();
             _Return.Abort();
             _MoveAndRec.Stop();
