@@ -16,6 +16,7 @@ namespace Tests.MainProgram
     /// The menu file that ships with the main program, read the way MainMenu reads it: every group
     /// and tool has a name in the tool table, names are unique, and each page class exists.
     /// </summary>
+    [Collection("menu file")]
     public class MenuFileTests
     {
         internal static string RepoFile(string relative, [CallerFilePath] string here = "") =>

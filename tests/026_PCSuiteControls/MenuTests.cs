@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Tests.PCSuiteControlsTests
 {
+    [Collection("menu file")]
     public class MenuFileTests
     {
         private const string MenuXml =
