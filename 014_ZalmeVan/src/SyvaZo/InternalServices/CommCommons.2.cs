@@ -121,14 +121,14 @@ namespace SyvaZo.InternalServices
         }
 
         /// <summary>
-        /// Inverse of BuildCCC. The cast to int before the shift keeps the sign, so an array index
-        /// of 32768 or more comes back negative.
+        /// Inverse of BuildCCC. The shift comes before the cast to int, so an array index of 32768
+        /// or more comes back unsigned.
         /// </summary>
         internal static void ParseCCC(int ccc, out int canCode, out int axisIdx, out int arrayIndex)
         {
             canCode = ccc & 0b11_1111_1111;
             axisIdx = (ccc & 0b111_1100_0000_0000) >> 10;
-            arrayIndex = (int)(ccc & 0b1111_1111_1111_1111_0000_0000_0000_0000) >> 16;
+            arrayIndex = (int)((ccc & 0b1111_1111_1111_1111_0000_0000_0000_0000) >> 16);
         }
     }
 }
