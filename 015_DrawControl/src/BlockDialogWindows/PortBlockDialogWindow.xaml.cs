@@ -60,6 +60,9 @@ namespace DrawControl.BlockDialogWindows
 
         private void UpdateControlsByMode(Enums.DCModes mode, string schemeAxis)
         {
+            if (schemeAxis != SchemeAxis)
+                return;
+
             // Only Edit mode allows renaming; every other mode disables the name box.
             TBOX_Name.IsEnabled             = mode == Enums.DCModes.Edit;
         }
@@ -113,7 +116,7 @@ namespace DrawControl.BlockDialogWindows
             if (DCModeManager.Instance.IsTuneMode(DiagramM.SchemeAxis) &&
                 oldShowOutput != newShowOutput)
             {
-                (DiagramM.ParentH as HierarchicalBlock).ShowOutputValuesChanged?.Invoke();
+                (DiagramM.ParentH as HierarchicalBlock)?.ShowOutputValuesChanged?.Invoke();
             }
 
             // A state-variable port's diagram parent is taken as a state machine, and each state
