@@ -65,6 +65,9 @@ namespace DrawControl.BlockDialogWindows
 
         private void UpdateControlsByMode(Enums.DCModes mode, string schemeAxis)
         {
+            if (schemeAxis != SchemeAxis)
+                return;
+
             // Name and variable can be changed in any mode except Tune.
             var isTune              = mode == Enums.DCModes.Tune;
             TBOX_Name.IsEnabled             = !isTune;
@@ -119,7 +122,7 @@ namespace DrawControl.BlockDialogWindows
             if (DCModeManager.Instance.IsTuneMode(DiagramM.SchemeAxis) &&
                 oldShowOutput != newShowOutput)
             {
-                (DiagramM.ParentH as HierarchicalBlock).ShowOutputValuesChanged?.Invoke();
+                (DiagramM.ParentH as HierarchicalBlock)?.ShowOutputValuesChanged?.Invoke();
             }
 
             // Hands the selected variable to the block after the structure data has been updated.
