@@ -16,6 +16,7 @@ using QualaTix;
 using PCSuiteCommons;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -132,7 +133,7 @@ namespace DrawControl.BlockDialogWindows.SpecialAreas.Filters
             {
                 // Type
                 for (int i = 0; i < results.Count; i++)
-                    _Block.AData.ParamsData.Parameters[i].Value = Double.Parse(results[i].MsgReceived);
+                    _Block.AData.ParamsData.Parameters[i].Value = Double.Parse(results[i].MsgReceived, CultureInfo.InvariantCulture);
 
                 int filterType = (int)_Block.AData.ParamsData.Parameters[0].Value;
                 if (FilterType != filterType)
@@ -145,7 +146,7 @@ namespace DrawControl.BlockDialogWindows.SpecialAreas.Filters
             else
             {
                 for (int i = 1; i < results.Count; i++)
-                    _Block.AData.ParamsData.Parameters[i].Value = Double.Parse(results[i].MsgReceived);
+                    _Block.AData.ParamsData.Parameters[i].Value = Double.Parse(results[i].MsgReceived, CultureInfo.InvariantCulture);
 
                 RefreshFilterParameters();
             }
