@@ -78,8 +78,12 @@ namespace DrawControl.BlocksLibrary
             lineNum++; // Skip the start marker line
 
             // Skip lines within the section until reaching the end marker
-            while (reader.ReadLine()?.Trim() != endMarker)
+            while ((line = reader.ReadLine()?.Trim()) != endMarker)
             {
+                if (line == null)
+                {
+                    throw new InvalidDataException(Local.Format(Local.BlocksLibraryHeader_InvalidLibraryFileFormatTerminated, startMarker, endMarker));
+                }
                 lineNum++;
             }
             lineNum++; // Skip the end marker line
