@@ -48,8 +48,6 @@ namespace GeneralComms
             SuppressErrorMessage = !isNotifyOnFault;
             _GetBulk.ServiceEndedEvent += GotBulkReply;
             _GetSingle.ServiceEndedEvent += GotSingleReply;
-            CommAPIWrapper.Instance.OnCommsError += (string s) => { InProgress = false; };
-            Services.OnClearConnectionState += () => { InProgress = false; };
         }
 
         public void Send(List<string> parameters) 
@@ -62,6 +60,11 @@ namespace GeneralComms
             _Starting = true;
             _Parameters = parameters;
             InProgress = true;
+            // Subscribed only while a run is in progress, so the singletons do not keep this sender alive.
+            CommAPIWrapper.Instance.OnCommsError -= OnCommsError;
+            CommAPIWrapper.Instance.OnCommsError += OnCommsError;
+            Services.OnClearConnectionState -= Stop;
+            Services.OnClearConnectionState += Stop;
             
             // The bulk size is captured once, so a change made mid-run does not shift the
             // grouping.
@@ -74,7 +77,11 @@ namespace GeneralComms
         public void Stop()
         {
             InProgress = false;
+            CommAPIWrapper.Instance.OnCommsError -= OnCommsError;
+            Services.OnClearConnectionState -= Stop;
         }
+
+        private void OnCommsError(string s) => Stop();
 
         private void SendNext()
         {
@@ -150,7 +157,7 @@ namespace GeneralComms
             // The guard makes OnDone fire at most once per run, and never after Stop.
             if (!InProgress)
                 return;
-            InProgress = false;
+            Stop();
             // A copy of the results is passed out, so the next Send does not change what the
             // handler received.
             OnDone?.Invoke(new List<SyvaZoEventArgs>(_Results), err);
