@@ -78,13 +78,6 @@ namespace GeneralComms
 
 		public DataControlsSync(string Name, Action DataChangedAction = null)
 		{
-			// Resetting the connection clears the busy flag, so a transfer cut off by a disconnect
-			// does not block later ones.
-			Services.OnClearConnectionState += () =>
-			{
-				_InProgress = false;
-			};
-
 			_Owner = Name;
 			_DataChangedEvent = DataChangedAction;
 
@@ -207,6 +200,8 @@ namespace GeneralComms
 			if (_InProgress)
 				return;
 			_InProgress = true;
+			Services.OnClearConnectionState -= ClearConnectionState;
+			Services.OnClearConnectionState += ClearConnectionState;
 
 			_BulkUpload.StartUpload(axis, _Commands);
 		}
@@ -216,6 +211,8 @@ namespace GeneralComms
 			if (_InProgress)
 				return;
 			_InProgress = true;
+			Services.OnClearConnectionState -= ClearConnectionState;
+			Services.OnClearConnectionState += ClearConnectionState;
 
 			// Every control's invalid-data text is joined together; any non-empty result stops the
 			// download before anything is sent.
@@ -252,9 +249,19 @@ namespace GeneralComms
 			_InProgress = false;
 		}
 
+		// Resetting the connection clears the busy flag, so a transfer cut off by a disconnect
+		// does not block later ones. Subscribed only during a transfer, so the static event does
+		// not keep this instance alive.
+		private void ClearConnectionState()
+		{
+			_InProgress = false;
+			Services.OnClearConnectionState -= ClearConnectionState;
+		}
+
 		private void HandleDone(string err, bool uploading)
 		{
 			_InProgress = false;
+			Services.OnClearConnectionState -= ClearConnectionState;
 			// After a disconnect the busy flag is still cleared, but no events are raised.
 			if (!CommAPIWrapper.Instance.IsConnected)
 				return;
