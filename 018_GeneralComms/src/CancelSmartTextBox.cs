@@ -13,37 +13,33 @@ namespace GeneralComms;
 public class CancelSmartTextBox
 {
     private SmartTextBox _STB;
-    private double _Gain;
-    private double _Offset;
     public void CancelParam(string axis, SmartTextBox stb, double gain, double offset)
     {
         _STB = stb;
-        _Gain = gain;
-        _Offset = offset;
       
         var apiSend = new APISendWrapper(true);
-        apiSend.ServiceEndedEvent += CancelParamOnServiceEndedEvent;
+        apiSend.ServiceEndedEvent += (s, e) => CancelParamOnServiceEndedEvent(stb, gain, offset, e);
 
         string sendAxis = string.IsNullOrEmpty(axis) ? "A" : axis;
         apiSend.SendMessage(sendAxis, _STB.ParamName);
     }
 
-    private void CancelParamOnServiceEndedEvent(object sender, SyvaZoEventArgs e)
+    private void CancelParamOnServiceEndedEvent(SmartTextBox stb, double gain, double offset, SyvaZoEventArgs e)
     {
-        _STB.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(()=>
+        stb.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(()=>
         {
             if (double.TryParse(e.MsgReceived, out double val))
             {
                 // Inverse of val * gain + offset: a reply of 2500 with gain 1000 and offset 0
                 // shows 2.5.
-                _STB.SetDoubleValue((val - _Offset) / _Gain);
+                stb.SetDoubleValue((val - offset) / gain);
             }
             else
             {
                 // A reply that is not a number is shown as error text.
-                _STB.SetErrorText(e.MsgReceived);
+                stb.SetErrorText(e.MsgReceived);
             }
-            _STB.SetNormalForeground();
+            stb.SetNormalForeground();
         }));
     }
 }
