@@ -12,35 +12,31 @@ namespace GeneralComms
     public class CancelSmartIntTextBox
     {
         private SmartIntTextBox _SmartIntTextBox;
-        private double _Gain;
-        private double _Offset;
         public void CancelParam(string axis, SmartIntTextBox smartIntTextBox, double gain = 1, double offset = 0)
         {
             _SmartIntTextBox = smartIntTextBox;
-            _Gain = gain;
-            _Offset = offset;
             APISendWrapper apiSendWrapper = new APISendWrapper(true);
-            apiSendWrapper.ServiceEndedEvent += CancelParamOnServiceEndedEvent;
+            apiSendWrapper.ServiceEndedEvent += (s, args) => CancelParamOnServiceEndedEvent(smartIntTextBox, gain, offset, args);
             apiSendWrapper.SendMessage(
                 string.IsNullOrEmpty(axis) ? "A" : axis, 
                 _SmartIntTextBox.ParamName);
         }
 
-        private void CancelParamOnServiceEndedEvent(object sender, SyvaZoEventArgs e)
+        private void CancelParamOnServiceEndedEvent(SmartIntTextBox box, double gain, double offset, SyvaZoEventArgs e)
         {
-            _SmartIntTextBox.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
+            box.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
                 (Action)(() =>
                 {
                     if (int.TryParse(e.MsgReceived, out int val))
                     {
                         // This reverses the scaling used when applying. For example, 26 with
                         // offset 1 and gain 10 shows 3 (2.5 rounds to even).
-                        val = (int)Math.Round((val - _Offset) / _Gain);
-                        _SmartIntTextBox.Text = val.ToString();
+                        val = (int)Math.Round((val - offset) / gain);
+                        box.Text = val.ToString();
                     }
                     else
-                        _SmartIntTextBox.Text = e.MsgReceived;
-                    _SmartIntTextBox.SetNormalForeground();
+                        box.Text = e.MsgReceived;
+                    box.SetNormalForeground();
                 }));
         }
     }
