@@ -23,10 +23,10 @@ namespace IdentificationLib
         /// </summary>
         private readonly StreamWriter _FileWriter;
         /// <summary>
-        /// Index of the frequency whose header was last written. It starts at 0, which
-        /// LogSingleFrequency also treats as "no header yet".
+        /// Index of the frequency whose header was last written. It starts at -1, so the first
+        /// call always writes the header.
         /// </summary>
-        private int _PrevFreq;
+        private int _PrevFreq = -1;
 
         /// <summary>
         /// Log constructor
@@ -207,9 +207,9 @@ namespace IdentificationLib
             if (_FileWriter == null || _FileWriter.BaseStream == null || !_FileWriter.BaseStream.CanWrite)
                 return;
 
-            // Because 0 also means "no header yet", index 0 gets its header on every attempt.
-            // Calls with indices 0, 0, 1, 1 print headers for 0, 0 and 1.
-            if (_PrevFreq == 0 || _PrevFreq != frequencyIndex)
+            // A header is written only when the index changes: calls with indices 0, 0, 1, 1
+            // print headers for 0 and 1.
+            if (_PrevFreq != frequencyIndex)
             {
                 _PrevFreq = frequencyIndex;
                 _FileWriter.WriteLine($"Frequency {frequencyIndex + 1}: {excitationTableData.Frequency:F3}Hz ");
