@@ -2,7 +2,7 @@
  * Lets the user pick a file under a root folder. When the root has subfolders, the whole folder
  * tree below it is read up front into Folders for the tree view; otherwise the root's own files go
  * straight into the list box. The caller reads SelectedFile after the window closes: Select and
- * double-click keep the current selection, and Cancel clears it to null.
+ * double-click keep the current selection, and Cancel or closing the window clears it to null.
  */
 using System;
 using System.Collections.ObjectModel;
@@ -21,6 +21,11 @@ namespace PCSuiteControls
         public FileExplorerItem SelectedFile { get; set; }
 
         public ObservableCollection<FileExplorerItem> Folders { get; } = new ObservableCollection<FileExplorerItem>();
+
+        /// <summary>
+        /// Set by Select and double-click; a window closed any other way clears SelectedFile.
+        /// </summary>
+        private bool _IsChosen;
 
         public SelectFileDialog()
         {
@@ -92,6 +97,7 @@ namespace PCSuiteControls
         
         private void BTN_Select_OnClick(object sender, RoutedEventArgs e)
         {
+            _IsChosen = true;
             Close();
         }
 
@@ -104,7 +110,15 @@ namespace PCSuiteControls
 
         private void LBOX_Files_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
+            _IsChosen = true;
             Close();
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            if (!_IsChosen)
+                SelectedFile = null;
+            base.OnClosed(e);
         }
     }
 }
