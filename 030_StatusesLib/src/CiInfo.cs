@@ -55,8 +55,8 @@ namespace StatusesLib
 
             var subTypes = CiCommons.TypeToSubTypes.ContainsKey(CiIdentity_1) ? CiCommons.TypeToSubTypes[CiIdentity_1] : null;
             // When the type has no subtype map, or the map lacks CiIdentity_2, the name falls back
-            // to CiTypes[0].
-            var subType = subTypes?.ContainsKey(CiIdentity_2) == true ? subTypes[CiIdentity_2] : CiCommons.CiTypes[0];
+            // to the type name, CiTypes[CiIdentity_1].
+            var subType = subTypes?.ContainsKey(CiIdentity_2) == true ? subTypes[CiIdentity_2] : CiCommons.CiTypes[CiIdentity_1];
 
             return QualaTix.Local.Format(QualaTix.Local.CiInfoLineMessage, subType, (CiIdentity_3 / 1000.0).ToString("F3"), GetFPGAVersion());
         }
