@@ -56,5 +56,12 @@ namespace Tests.DrawControlTests
             // Pass-through type: H(z) = 1.
             Assert.Equal(1, BiQuadHelper.CalculateZ_Params(new List<double> { 0, 0, 0, 0, 0 }, gap)[5]);
         }
+
+        [Fact]
+        public void ComparingAnInputIsNoAssignment()
+        {
+            Assert.Equal(string.Empty, ExpressionAnalysisHelper.ContainsInAssignment("if (_In1 == 0) _Out1 = 1;"));
+            Assert.NotEqual(string.Empty, ExpressionAnalysisHelper.ContainsInAssignment("_In1 = 2;"));
+        }
     }
 }

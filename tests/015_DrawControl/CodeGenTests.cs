@@ -111,5 +111,14 @@ namespace Tests.DrawControlTests
                 File.Delete(dcs + "db");
             }
         }
+
+        [Fact]
+        public void PrototypesKeepEllipsisAndArraySize()
+        {
+            string code = CDeclNameExtractorTs.GetFunctionsWithGeneratedDeclarations(
+                "int sum(int n, ...) { return n; }\nvoid g(double a[N], const char *name) { }");
+            Assert.Contains("int sum(int, ...);", code);
+            Assert.Contains("void g(double [N], const char *);", code);
+        }
     }
 }

@@ -9,6 +9,14 @@ namespace Tests.Bralaza
     public class AxisSetupTests
     {
         [Fact]
+        public void PlusMinus180FormatWrapsIntoHalfTurns()
+        {
+            var setup = new AxisSetup { DUUFactor = 1, DFormat = 1, DDPoint = 0 };
+            Assert.Equal((-160.0).ToString("F1"), setup.PosToDisplayPosStr(200));
+            Assert.Equal(160.0.ToString("F1"), setup.PosToDisplayPosStr(-200));
+        }
+
+        [Fact]
         public void ApplyCommands_EncodeFactorsFloatsAndName_AndPopulateReadsThemBack()
         {
             var queries = AxisSetup.GetQueryCommands('B');

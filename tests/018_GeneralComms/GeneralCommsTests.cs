@@ -290,5 +290,34 @@ namespace Tests.GeneralComms
                 SimController.Disconnect();
             }
         }
+
+        [Fact]
+        public void EC_CommsWrapperMany_StartsAFollowUpBatchFromItsDoneHandler()
+        {
+            SimController.Connect("AECATData[1] = 0\nAECATData[2] = 0\nAECATData[3] = 0\nAECATData[4] = 0\nAECATData[5] = 7");
+            try
+            {
+                var many = new EC_CommsWrapperMany();
+                var reads = new List<EC_ObjectDef> { new EC_ObjectDef(0x6040, 0) };
+                int batches = 0, lastVal = 0;
+                string error = null;
+                using var done = new ManualResetEventSlim();
+                many.OnError = e => { error = e; done.Set(); };
+                many.OnDoneRead = r =>
+                {
+                    lastVal = r[0].Val;
+                    if (++batches == 1) many.ReadMany(reads);
+                    else done.Set();
+                };
+                many.ReadMany(reads);
+                Assert.True(done.Wait(10000));
+                Assert.Null(error);
+                Assert.Equal((2, 7), (batches, lastVal));
+            }
+            finally
+            {
+                SimController.Disconnect();
+            }
+        }
     }
 }

@@ -16,6 +16,7 @@ namespace Tests.GeneralServicesTests
             Assert.True(MnemonicHelper.SplitMessage("BMotorOn[2]=5", out var axis, out var mnemonic, out var index));
             Assert.Equal(("B", "MotorOn", 2), (axis, mnemonic, index));
             Assert.Equal("MotorOn", new MnemonicHelper().GetMnemonic("AMotorOn[1]=5"));
+            Assert.Equal("MotorOn", new MnemonicHelper().GetMnemonic("AMotorOn=BUserParam[2]"));
             Assert.Equal("AMotorOn", "AMotorOn[3]".RemoveArrayIndex());
         }
 

@@ -73,5 +73,19 @@ namespace Tests.IdentificationLib
             Assert.Equal(100, v.GetValidAmplitude(10, new ExcitationTableData { Amplitude = 150 }, general, automation));
             Assert.Equal(1000, v.CheckMaximalExcitationAmplitude(5000, general, automation));
         }
+
+        [Fact]
+        public void MergedCycleKeepsTableAndOutputAligned()
+        {
+            var a = new IdentOutputData { Gain = 1 }; var b = new IdentOutputData { Gain = 3 }; var c = new IdentOutputData { Gain = 2 };
+            var table = new List<ExcitationTableData> { new ExcitationTableData { Frequency = 10 }, new ExcitationTableData { Frequency = 30 } };
+            var output = new List<IdentOutputData> { a, b };
+            // The cycle measured 20 Hz; 40 Hz has no output and is not merged.
+            new InsertAdditionalDataToOriginal().InsertExcitationTableData(
+                new List<ExcitationTableData> { new ExcitationTableData { Frequency = 20 }, new ExcitationTableData { Frequency = 40 } },
+                new List<IdentOutputData> { c }, ref table, ref output);
+            Assert.Equal(new double[] { 10, 20, 30 }, table.ConvertAll(t => (double)t.Frequency));
+            Assert.Equal(new[] { a, c, b }, output);
+        }
     }
 }

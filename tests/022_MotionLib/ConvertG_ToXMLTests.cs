@@ -87,5 +87,15 @@ namespace Tests.MotionLib
             Assert.False(r.finished);
             Assert.Contains("G92", r.conv.LastErrorMessage);
         }
+
+        [Fact]
+        public void TwoDigitRapidMoveIsALinearMotion()
+        {
+            var r = Run("G00 X10 Y0", "G1 X20 Y10");
+
+            Assert.True(r.finished, r.conv.LastErrorMessage);
+            Assert.Empty(r.conv.UnhandledLines);
+            Assert.Equal(new[] { 1, 1 }, SegmentTypes(r.xml).Skip(2));
+        }
     }
 }

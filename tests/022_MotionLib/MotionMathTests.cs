@@ -27,5 +27,13 @@ namespace Tests.MotionLib
             Assert.Equal(MotionGeneralServices.CalcMotionTimeMs(10000, 1000, 1, 0, 1000, 2000),
                          MotionGeneralServices.CalcMotionTimeMs(-10000, 1000, 1, 0, -1000, 2000), 9);
         }
+
+        [Fact]
+        public void RampDistancesUseTheAccelFactor()
+        {
+            // accel 100 x 10 and decel 200 x 10 are the same move as accel 1000 and decel 2000 with factor 1.
+            Assert.Equal(MotionGeneralServices.CalcMotionTimeMs(10000, 1000, 1, 0, 1000, 2000),
+                         MotionGeneralServices.CalcMotionTimeMs(10000, 100, 10, 0, 1000, 200), 6);
+        }
     }
 }

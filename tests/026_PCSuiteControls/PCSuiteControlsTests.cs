@@ -109,5 +109,18 @@ namespace Tests.PCSuiteControlsTests
             otherAxis.LoadIsParamSelectionEnable(key);
             Assert.Equal(new[] { false, false, false }, otherAxis.IsParamsSelectionsEnable);
         }
+
+        [Fact]
+        public void FlagsSavedForFewerSlotsFillTheFirstSlots()
+        {
+            string key = "Tests_Snapshot_" + Guid.NewGuid().ToString("N");
+            var writer = new SnapshotConfigHandler(2) { Axis = "A" };
+            writer.IsParamsSelectionsEnable[1] = true;
+            writer.SaveIsParamSelectionEnable(key);
+
+            var reader = new SnapshotConfigHandler(3) { Axis = "A" };
+            reader.LoadIsParamSelectionEnable(key);
+            Assert.Equal(new[] { false, true, false }, reader.IsParamsSelectionsEnable);
+        }
     }
 }

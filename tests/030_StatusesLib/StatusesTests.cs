@@ -26,5 +26,11 @@ namespace Tests.Statuses
                 SimController.Disconnect();
             }
         }
+
+        [Fact]
+        public void WatchModel_AnAmbiguousModelComparesWithoutThrowing()
+        {
+            Assert.False(new StatusesLib.Watch.WatchModel().Equals(new StatusesLib.Watch.WatchModel("a", "Aa", false)));
+        }
     }
 }

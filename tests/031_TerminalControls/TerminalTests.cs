@@ -117,6 +117,11 @@ namespace Tests.Terminal
             Assert.Equal("AVel=5", tdh.GetNextCommand(""));
             tdh.ClearPartText();
             Assert.Null(tdh.GetPrevCommand("X"));
+            // From an empty box every older command is reached.
+            tdh.ClearPartText();
+            Assert.Equal("AVel=5", tdh.GetPrevCommand(""));
+            Assert.Equal("AVel", tdh.GetPrevCommand("AVel=5"));
+            Assert.Equal("APos", tdh.GetPrevCommand("AVel"));
 
             var line = new string('x', 999) + "\n";
             for (int i = 0; i < 100; i++)
