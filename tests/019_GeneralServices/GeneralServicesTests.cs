@@ -28,6 +28,11 @@ namespace Tests.GeneralServicesTests
         }
     }
 
+    [CollectionDefinition("settings file", DisableParallelization = true)]
+    public class SettingsFileCollection { }
+
+    /// <summary>Run alone: every SetSettingsData elsewhere rewrites the file these tests read.</summary>
+    [Collection("settings file")]
     public class SettingsHandlerTests
     {
         [Fact]
