@@ -23,8 +23,8 @@ public class ApplySmartTextBox
     {
         _STB = stb;
         var apiSend = new APISendWrapper(true);
-        apiSend.ServiceEndedEvent += (s, e) => { stb.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => stb.SetNormalForeground())); ApplyEndedEvent?.Invoke(true); };
-        apiSend.ErrorEvent += (s, e) => { stb.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => stb.SetErrorForeground())); ApplyEndedEvent?.Invoke(false); };
+        apiSend.ServiceEndedEvent += (s, e) => ApplyParamOnServiceEndedEvent(stb, e);
+        apiSend.ErrorEvent += (s, e) => ApplyParamOnErrorEvent(stb, e);
       
         double val = _STB.GetDoubleValue();
         // Example: 2.5 with gain 1000 and offset 0 sends 2500; with isFloat false the value is
@@ -37,13 +37,15 @@ public class ApplySmartTextBox
 
     private void ApplyParamOnErrorEvent(object sender, SimpleEvent_EventArgs simpleEventEventArgs)
     {
-        _STB.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(()=> _STB.SetErrorForeground()));
+        SmartTextBox box = (SmartTextBox)sender;
+        box.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(()=> box.SetErrorForeground()));
         ApplyEndedEvent?.Invoke(false);
     }
 
     private void ApplyParamOnServiceEndedEvent(object sender, SyvaZoEventArgs e)
     {
-        _STB.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(()=> _STB.SetNormalForeground()));
+        SmartTextBox box = (SmartTextBox)sender;
+        box.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(()=> box.SetNormalForeground()));
         ApplyEndedEvent?.Invoke(true);
     }
 }
