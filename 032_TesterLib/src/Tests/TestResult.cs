@@ -198,8 +198,8 @@ namespace TesterLib.Tests
 				double dif = d - avg;
 				s += dif * dif;
 			}
-			AcRMS = Math.Sqrt( s / crl.Data.Count ) / avg * 100;
-			Tolerance = ( max - min ) / avg * 100;
+			AcRMS = Math.Sqrt( s / crl.Data.Count ) / Math.Abs( avg ) * 100;
+			Tolerance = ( max - min ) / Math.Abs( avg ) * 100;
 		}
 	}
 }
