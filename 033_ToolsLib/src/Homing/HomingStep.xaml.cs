@@ -88,11 +88,14 @@ namespace ToolsLib.Homing
             SITB_Step8_Timeout.DataChangedEvent += _ => { IsDataChanged = true; };
 
             CHECKB_Step13_RevPosLim.Checked += (s, e) => { OnChecked(s as Control); };
+            CHECKB_Step13_RevPosLim.Unchecked += (s, e) => { OnChecked(s as Control); };
             CHECKB_Step13_FwdPosLim.Checked += (s, e) => { OnChecked(s as Control); };
+            CHECKB_Step13_FwdPosLim.Unchecked += (s, e) => { OnChecked(s as Control); };
             SITB_Step13_RevPosLim.DataChangedEvent += _ => { IsDataChanged = true; };
             SITB_Step13_FwdPosLim.DataChangedEvent += _ => { IsDataChanged = true; };
 
             CHECK_Step14_Lock.Checked               += (s, e) => { OnChecked(s as Control); };
+            CHECK_Step14_Lock.Unchecked             += (s, e) => { OnChecked(s as Control); };
             RB_Step14_Rising.Checked                += (s, e) => { OnChecked(s as Control); };
             RB_Step14_Falling.Checked               += (s, e) => { OnChecked(s as Control); };
             SITB_Step14_Source.DataChangedEvent     += _ => { IsDataChanged = true; };
