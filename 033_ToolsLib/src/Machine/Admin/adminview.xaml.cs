@@ -34,6 +34,8 @@ namespace ToolsLib.Machine.Admin
 
     private const string _TitleStr = "MachineTitle";
 
+    private bool _ReadFailed;
+
     public AdminView()
     {
       InitializeComponent();
@@ -109,6 +111,7 @@ namespace ToolsLib.Machine.Admin
 
     private void ReadFromFile(string fileName)
     {
+      _ReadFailed = false;
       try
       {
         XmlHandler reader = new XmlHandler(fileName);
@@ -140,6 +143,7 @@ namespace ToolsLib.Machine.Admin
       }
       catch (Exception e)
       {
+        _ReadFailed = true;
         ModalDialogHandler.Instance.Show(User.ToolNameL, "Failed reading from file: " + e.Message);
       }
     }
@@ -195,6 +199,11 @@ namespace ToolsLib.Machine.Admin
       }
 
       ReadFromFile(fileName);
+      if (_ReadFailed)
+      {
+        ReadFromFile(MUI_UnitsHandler.DefaultFile);
+        return;
+      }
       WriteToFile(MUI_UnitsHandler.DefaultFile);
     }
 
