@@ -211,7 +211,6 @@ namespace ToolsLib.Machine
             {
                 string msg = MoveHandling.GetErrStr("PTP");
 
-                ModalDialogHandler.Instance.Show(User.ToolNameL, msg);
                 ErrorEventHandler(this, new SimpleEvent_EventArgs(msg));
                 return;
             }
