@@ -159,6 +159,7 @@ namespace ToolsLib.Machine
 
         private void SetSpeedColor(SmartDoubleTextBox sdtb)
         {
+            if (_MaxVel <= 0) { SDTB_Vel_3.Foreground = Commons.CLR_Blue; return; }
             double percentUsed = (SDTB_Vel_3.Value / _SetupData.Speed.Factor * 100) / (_MaxVel / 100.0 * _SetupData.Speed.MaxPercent);
 
             if (percentUsed >= 95) { SDTB_Vel_3.Foreground = Commons.CLR_RedDark; return; }
