@@ -628,13 +628,14 @@ namespace ToolsLib.UserPanels
 		{
 			if (_CurrApplyAllIdx >= _ApplyAllGroup.Count)
 			{
+				Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)(() => IsEnabled = true));
+
 				if (_ActionEntryData != null)
 				{
 					ApplyActionCommand(_ActionEntryData);
 					_ActionEntryData = null;
 				}
 
-				Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)(() => IsEnabled = true));
 				return;
 			}
 
@@ -649,6 +650,7 @@ namespace ToolsLib.UserPanels
 		{
 			if (!isSuccess)
 			{
+				_ActionEntryData = null;
 				ModalDialogHandler.Instance.Show(Tools_User.ToolNameL, "Failed Apply All");
 				Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)(() => IsEnabled = true));
 				return;
