@@ -252,6 +252,8 @@ namespace ToolsLib.UserPanels
             _ParamSelectM.Disconnect();
             // With the field null, MessageChangedEvent ignores selector changes until
             // MatrixClicked sets an entry again.
+            if (_CurrentEntryData != null)
+                _CurrentEntryData.IsSelected = false;
             _CurrentEntryData = null;
         }
 
