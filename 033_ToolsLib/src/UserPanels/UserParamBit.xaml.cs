@@ -58,7 +58,10 @@ namespace ToolsLib.UserPanels
 	    private void InitOneMessageOnServiceEndedEvent(object s, SyvaZoEventArgs e)
 	    {
 	      int val;
-	      int.TryParse(e.MsgReceived, out val);
+	      if (!int.TryParse(e.MsgReceived, out val))
+	      {
+	        return;
+	      }
 	      bool isReqBitOn = ((val >> ParamBitData.SelectedBit) & 1) == 1;
 	      Dispatcher.BeginInvoke(DispatcherPriority.Normal,
 	                             new Action(() => CHECKB_SetBit.IsChecked = isReqBitOn));
