@@ -57,7 +57,10 @@ namespace ToolsLib.UserPanels
       }
       else
       {
-        NumbersHelper.TryParseDisplayDouble(valToDisplay, out val);
+        if (!NumbersHelper.TryParseDisplayDouble(valToDisplay, out val))
+        {
+          return;
+        }
       }
       
       _TotalReadings++;
