@@ -180,6 +180,7 @@ namespace TuningLib
             }
             else
             {
+                _StatRegTB.TextChanged -= StatRegTbOnTextChanged;
                 _StatRegTB.TextChanged += StatRegTbOnTextChanged;
                 _StatusCommands.Add(new MsgToControlArgs("StatReg", _StatRegTB));
                 LBL_Mode.Visibility = Visibility.Hidden;
