@@ -359,9 +359,9 @@ namespace TuningLib.Current
                 return;
             }
 
-            // Index 0 counts as no injection; only the closed-loop command is given the default,
-            // while auto-tune keeps the selected index.
-            if (operation == Operations.CurrentCmd && CurrentCommand.CBOX_InjectType.SelectedIndex == 0)
+            // Index 0 counts as no injection; the closed-loop command and auto-tune are given the
+            // default.
+            if ((operation == Operations.CurrentCmd || operation == Operations.AutoPI) && CurrentCommand.CBOX_InjectType.SelectedIndex == 0)
             {
                 CurrentCommand.CBOX_InjectType.SelectedIndex = 3;
                 ModalDialogHandler.Instance.AddToHistory(CurrentTuning.ToolNameL, "No injection selected.\nDefault injection ('Square wave direct') will be used.", EDialogTheme.Information);
