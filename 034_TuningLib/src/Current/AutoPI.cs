@@ -225,8 +225,9 @@ namespace TuningLib.Current
 
         private void AddRegionPI(int rm, int lm, ParamsPI piParams)
         {
-            piParams.Rm = rm;
-            piParams.Lm = lm;
+            // rm and lm are in controller units (mohm, uH); CalculatePI takes ohm and mH.
+            piParams.Rm = rm / (double)CurrentTuning.RmLmFact;
+            piParams.Lm = lm / (double)CurrentTuning.RmLmFact;
 
             try
             {

@@ -52,7 +52,7 @@ namespace TuningLib.Current
         private readonly SmartIntTextBox _RLTypeSITB = new SmartIntTextBox();
         private bool _RM_Supported = false;
         private bool _AutoPiSup = false;
-        private const int RmLmFact = 1000;
+        internal const int RmLmFact = 1000;
 
         private ParamsPI _ParamsPI;
 
@@ -193,10 +193,10 @@ namespace TuningLib.Current
                 new Action(
                     () =>
                     {
-                        // The casts truncate Rm and Lm, so 2.7 becomes 2.
+                        // Rm and Lm are scaled to controller units, so 2.7 ohm becomes 2700.
                         ctrlSet = new CtrlSet(
-                            rm: (int)SDTB_Rm.Value,
-                            lm: (int)SDTB_Lm.Value,
+                            rm: (int)Math.Round(SDTB_Rm.Value * RmLmFact),
+                            lm: (int)Math.Round(SDTB_Lm.Value * RmLmFact),
                             currKi: SITB_CurrKi.Value,
                             currGain: SITB_CurrGain.Value
                         );
