@@ -25,7 +25,7 @@ namespace TuningLib.Current
         public void Start(string axis)
         {
             // Cleared so values from an earlier run do not survive a failed read.
-            ContCl = PWMMax = MotorType = 0;
+            ContCl = PWMMax = MotorType = InjectType = 0;
 
             List<string> prerequisites = new List<string>
             {
