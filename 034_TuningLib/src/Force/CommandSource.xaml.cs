@@ -358,12 +358,11 @@ namespace TuningLib.Force
             {
                 double curSlope = CTRL_Table.TableData[0][i].GetDoubleValue();
                 // Slope is checked as non-zero by the loop above for every row before
-                // lastValidIdx, so these divisions never divide by zero.
-                double timeForSlope = Math.Abs(holdTimes[i].GetDoubleValue() - holdTimes[i - 1].GetDoubleValue()) / curSlope * 1000.0;
+                // lastValidIdx, so this division never divides by zero.
                 double diff = CTRL_Table.TableData[2][i].GetDoubleValue() - CTRL_Table.TableData[2][i - 1].GetDoubleValue();
                 // Ramp time in msec is |value change| / (slope / 1000). For example, going from 10
                 // to 50 at slope 20 adds 2000 msec before the hold time is added.
-                totalTime += Math.Abs(diff) / (curSlope / 1000) + holdTimes[i].GetDoubleValue() + timeForSlope;
+                totalTime += Math.Abs(diff) / (curSlope / 1000) + holdTimes[i].GetDoubleValue();
             }
 
             // Build text
