@@ -202,7 +202,7 @@ namespace TuningLib.Force
             {
                 // The lookup uses the lowercased mnemonic set, so the name is lowercased to match
                 // regardless of the controller's casing.
-                bool supOpenLoopErr = CommAPIWrapper.MessagesContainer.AllMnemonicsHashLow.Contains("MaxPosErrOL".ToLower());
+                bool supOpenLoopErr = CommAPIWrapper.MessagesContainer.AllMnemonicsHashLow.Contains("MaxForceErrOL".ToLower());
                 SP_MaxErrOL.Visibility = supOpenLoopErr ? Visibility.Visible : Visibility.Collapsed;
 
                 Parameters = new List<MsgToControlArgs>
