@@ -442,11 +442,11 @@ namespace TuningLib.PIV.AutoPIV
             // on _NM_MRE.
             if (StateM.Canceled) return;
             _CurrentGridPoint = gridPoint;
+            _In_NM_Search = true;
             Task.Run(() =>
             {
-                _In_NM_Search = true;
                 PerformNelderMeadSearch(gridPoint);
-                _In_NM_Search = false;
+                if (_CurrentGridPoint == gridPoint) _In_NM_Search = false;
             });
         }
 
@@ -775,14 +775,14 @@ namespace TuningLib.PIV.AutoPIV
 
         private void OnClosing(object sender, CancelEventArgs e)
         {
-            // During an optimization the close is always canceled. Confirming only ends the run in
-            // error, so a second close is needed. Otherwise settings are saved and the motion view
+            // During an optimization the close is always canceled. Confirming cancels the run, so
+            // a second close is needed. Otherwise settings are saved and the motion view
             // is disconnected.
             if (StateM.InOptimization)
             {
-                if (ModalDialogHandler.Instance.Show(ToolNameL, Local.AutoTuneWindow_OptimizationInProgressCancel))
+                if (ModalDialogHandler.Instance.Show(ToolNameL, Local.AutoTuneWindow_OptimizationInProgressCancel) && CancelOptimizationCommand.CanExecute(null))
                 {
-                    DoneWithError(Local.Error_OptimizationCanceled);
+                    CancelOptimizationCommand.Execute(null);
                 }
                 e.Cancel = true;
                 return;
