@@ -44,9 +44,9 @@ namespace TuningLib.PIV
             {
                 _Handler.SetGantryDataRecSetup();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                PCSuiteControls.ModalDialogHandler.Instance.Show("Gantry data recording setup failed", ex.Message);
             }
         }
 
