@@ -156,18 +156,22 @@ namespace TuningLib.PIV
             }
 
             // Filter definitions come in groups of five values. Group i/5 takes its enable flag
-            // from PosFiltOn.
+            // from PosFiltOn. Only the first group maps to PosFilt1; any further group is read
+            // but not used.
             for (int i = 0; i < PosFiltDef.Count; i += 5)
             {
                 List<double> def = new List<double>();
                 var          on  = PosFiltOn[i / 5] != 0;
 
-                for (int j = i; j < 5; j++)
+                for (int j = i; j < i + 5; j++)
                 {
                     def.Add(PosFiltDef[j]);
                 }
                 
-                SetFilter(on, def, ref cafr.Filters.PosFilt1);
+                if (i == 0)
+                {
+                    SetFilter(on, def, ref cafr.Filters.PosFilt1);
+                }
             }
 
             // Velocity filter groups start at offsets 0, 5, 10 and 15 and map to VelFilt1 through
