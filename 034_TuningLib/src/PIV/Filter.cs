@@ -125,9 +125,9 @@ namespace TuningLib.PIV
             list.Add(new MsgToControlArgs($"{filtDef}[{FilterIndex * 5 + 1}]", CBOX_Type));
             for (var i = 0; i < 4; ++i)
             {
-                // The dummy args are shared and re-pointed on each call. The list always holds 6
-                // entries: on flag, type and four parameters.
-                var args = i < _Parameters.Count ? _ParamsArgs[i] : _DummyArgs;
+                // Each unused slot gets its own args on the placeholder box. The list always
+                // holds 6 entries: on flag, type and four parameters.
+                var args = i < _Parameters.Count ? _ParamsArgs[i] : new MsgToControlArgs("", _DummyArgs.UiControl);
                 args.SetMessage($"{filtDef}[{FilterIndex * 5 + 2 + i}]");
                 list.Add(args);
             }
