@@ -193,7 +193,7 @@ namespace TuningLib.PIV
 
         /// <summary>
         /// Indexed by scheduling mode, parallel to _Modes. NumOfSets equals the length of
-        /// HeaderLabels; the corner entry serves both modes 11 and 12.
+        /// HeaderLabels; modes 11 and 12 each have their own corner entry.
         /// </summary>
         internal static List<SchedulingDisplayData> SchedDataDisp { get; } = new List<SchedulingDisplayData>()
         {
@@ -208,6 +208,7 @@ namespace TuningLib.PIV
             new SchedulingDisplayData { Name = "Scheduling by temperature range", NumOfSets = 5, HeaderLabels = new []{ "Tmp < Th 1", "Tmp < Th 2", "Tmp < Th 3", "Tmp < Th 4", "Tmp > Th 4" }},
             new SchedulingDisplayData { Name = "Scheduling by velocity range - interpolated", NumOfSets = 5, HeaderLabels = new []{ "Vel = 0", "Vel = Th 1", "Vel = Th 2", "Vel = Th 3", "Vel >= Th 4" }},
             new SchedulingDisplayData { Name = "Scheduling by position range - interpolated", NumOfSets = 5, HeaderLabels = new []{ "Pos = 0", "Pos = Th 1", "Pos = Th 2", "Pos = Th 3", "Pos >= Th 4" }},
+            new SchedulingDisplayData { Name = "Scheduling for CNC corners gain", NumOfSets = 4, HeaderLabels = new []{ "non-motion", "linear seg.", "in corners", "past corners" }},
             new SchedulingDisplayData { Name = "Scheduling for CNC corners gain", NumOfSets = 4, HeaderLabels = new []{ "non-motion", "linear seg.", "in corners", "past corners" }},
             new SchedulingDisplayData { Name = "Scheduling: Unknown", NumOfSets = 5, HeaderLabels = new []{ "1", "2", "3", "4", "5" }}
         };
