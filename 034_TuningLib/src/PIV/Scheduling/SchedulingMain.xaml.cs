@@ -114,7 +114,7 @@ namespace TuningLib.PIV.Scheduling
             // The interpolated velocity and position modes reuse the editor types of their plain
             // counterparts but get separate instances, whose texts are then set through their
             // fixed indices 9 and 10.
-            _Modes.Add(new ModeContainer(typeof(VelocityRange), Local.Mode_ByVelocityRangeInterpolated, Local.Format(Local.Description_ByVelocityRangeInterpolated, "ScheduleVel", "MotorTemp", "MotorTemp")));
+            _Modes.Add(new ModeContainer(typeof(VelocityRange), Local.Mode_ByVelocityRangeInterpolated, Local.Format(Local.Description_ByVelocityRangeInterpolated, "ScheduleVel", "ScheduleVel", "ScheduleVel")));
             _Modes.Add(new ModeContainer(typeof(PositionRange), Local.Mode_ByPositionRangeInterpolated, Local.Description_ByPositionRangeInterpolated));
             _Modes.Add(new ModeContainer(typeof(PulseDirectionPulses), Local.Mode_CNCA_CornersGain, Local.Description_CNCA_CornersGain));
             _Modes.Add(new ModeContainer(typeof(PulseDirectionPulses), Local.Mode_CNCB_CornersGain, Local.Description_CNCB_CornersGain));
