@@ -436,9 +436,9 @@ namespace TuningLib.Phasing
             {
                 // ComtMode[3] is uploaded with a 0.1 factor, so dividing by 10 again gives the
                 // step time in units of 10 ms, matching comtTime / 10.0 in CheckAndSetStepVoltage.
-                // This is integer division, so times under 10 give 0 and the shown voltage becomes
-                // 0.
-                var comtTime = SITB_AutoPhasingTime.Value / 10;
+                // This is floating-point division, so times that are not multiples of 10 keep
+                // their fraction.
+                var comtTime = SITB_AutoPhasingTime.Value / 10.0;
                 // Step Voltage % is recovered from ComtMode[2] as raw units per 0.1 ms times the
                 // step time, divided by the PWM max. Example: ComtMode[2]=5, step time 100 ms
                 // (ComtMode[3]=1000 shown as 100 after the 0.1 factor, so comtTime=10), PWM max
@@ -450,7 +450,7 @@ namespace TuningLib.Phasing
 
                 if (_MinJumpsSupported)
                 {
-                    var comtTime2 = SITB_MinJumpComtTime.Value / 10;
+                    var comtTime2 = SITB_MinJumpComtTime.Value / 10.0;
                     SDTB_MinJumpStepVoltage.Value = _ComtMode20TB.Value * comtTime2 / (double)neededIdentity * 100;
                     SDTB_MinJumpStepVoltage.SetNormalForeground();
                     SetMinJumpUI_Values();
