@@ -118,6 +118,10 @@ namespace TuningLib.Phasing
 
         private void BTN_Learn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
+            if (_ComtMode_3 == 0)
+            {
+                return;
+            }
             // Inverse of the OnRefresh formula: 50% with PWMMax=1000 and ComtMode[3]=50 gives
             // round(0.5*1000/50) = 10.
             int num = (int)System.Math.Round(((PCSuiteCommons.CustomControls.SmartDoubleTextBox)SDTB_StepVoltPercent).Value / 100.0 * (double)_PWMMax / (double)_ComtMode_3);
