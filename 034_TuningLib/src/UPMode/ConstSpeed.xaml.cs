@@ -561,7 +561,7 @@ namespace TuningLib.UPMode
         private void Compare()
         {
             _InCompareRun = true;
-            _UPMVelOnState = UPMVelOnIdx;
+            if (!_InCompareRunP) _UPMVelOnState = UPMVelOnIdx;
             InMotion = true;
             SetUseTable(false);
             ProfileProgress = 0;
@@ -731,7 +731,7 @@ namespace TuningLib.UPMode
             // converted back. The stored angle stays in counts in both branches.
             if (MessageHandler.NewComtAng)
             {
-                var newComtAng = (ComtAngNewToOld(comtAng, _PolePrs, _EncRes) + Direction * removed) % ElecCycleCounts;
+                var newComtAng = ((ComtAngNewToOld(comtAng, _PolePrs, _EncRes) + Direction * removed) % ElecCycleCounts + ElecCycleCounts) % ElecCycleCounts;
                 trigComtAng = ComtAngOldToNew(newComtAng, _PolePrs, _EncRes);
                 trigType = (Direction > 0) ? 5 : 6; // ComtAng === or <<= trigComtAng
 	            // Only the first profile of a cycle sets the angle, because ??= keeps it until
@@ -740,7 +740,7 @@ namespace TuningLib.UPMode
             }
             else
             {
-	            trigComtAng = (comtAng + Direction * removed) % ElecCycleCounts;
+	            trigComtAng = ((comtAng + Direction * removed) % ElecCycleCounts + ElecCycleCounts) % ElecCycleCounts;
 
                 if (Direction > 0)
                 {
