@@ -546,6 +546,7 @@ namespace TuningLib.UPMode
                 return;
 
             _RunCompare = runCompare;
+            UIEnabled = false;
 
             ProfileProgress = 0;
             // The first pass always runs with the feature Off; the combo is set before the
