@@ -33,7 +33,8 @@ namespace TuningLib.UPMode
     public void Disconnect()
     {
       // Saved before Plants is cleared so the next Connect can restore the same file and plant.
-      SettingsHandler.Instance.SetSettingsData(SetupParamsStr, $"{RefPlant.AFRFile},{RefPlant.PlantIdx}");
+      if (!string.IsNullOrEmpty(RefPlant.AFRFile))
+        SettingsHandler.Instance.SetSettingsData(SetupParamsStr, $"{RefPlant.AFRFile},{RefPlant.PlantIdx}");
       RefPlant.Plants = null;
     }
   }
