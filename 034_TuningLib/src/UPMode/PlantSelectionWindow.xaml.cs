@@ -8,6 +8,7 @@ using Charter;
 using GeneralServices;
 using QualaTix;
 using PCSuiteCommons;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using TesterLib.Models;
@@ -44,13 +45,15 @@ namespace TuningLib.UPMode
                 SaveSettings();
             };
 
-            refPlant.PropertyChanged += (s, e) =>
+            PropertyChangedEventHandler onPlantChanged = (s, e) =>
             {
                 if (e.PropertyName == "PlantIdx" || e.PropertyName == "AFRFile")
                 {
                     RefreshChart();
                 }
             };
+            refPlant.PropertyChanged += onPlantChanged;
+            Closed += (s, e) => refPlant.PropertyChanged -= onPlantChanged;
         }
 
         /// <summary>
