@@ -462,7 +462,7 @@ namespace TuningLib.UPMode
             double recTimeMs = RecordingTimeMsec(PosFrom, PosTo);
             double moveTimeMs = recTimeMs * 10;
             Status = String.Format("Cycle {0}/{1}; Profile motion from: '{2}' to: '{3}'; Max motion time: {4:F1} s",
-                                    CurrentIter + 1, NumOfIter, PosFrom, PosTo, moveTimeMs / 1000);
+                                    CurrentIter + 1, NumOfIter + 1, PosFrom, PosTo, moveTimeMs / 1000);
             List<string> setupCmds = GetRecParams(recTimeMs / 1000, 5);
             int recOffsetSamples = (int)Math.Ceiling(0.06 * recTimeMs);
             _RunProfile.PerformMoveRecAndUpload(Axis, setupCmds, moveTimeMs, 0, recOffsetSamples, 0);
@@ -479,9 +479,12 @@ namespace TuningLib.UPMode
             _ProfileResults.Add(res);
             if (CurrentIter < NumOfIter)
             {
+                int run = _RunCount;
                 new Task(() =>
                 {
                     Thread.Sleep(SettlingTimeMs);
+                    if (run != _RunCount)
+                        return;
                     _SetUpmRptCalc.SendMessage(Axis, UpmRptCalc + "[" + UpmRptStep + "]");
                     CurrentIter++;
                 }).Start();
@@ -495,6 +498,8 @@ namespace TuningLib.UPMode
 
         private void UpmRptCalcSet(object sender, SyvaZoEventArgs e)
         {
+            if (!InMotion)
+                return;
             MoveToPosFrom();
         }
 
@@ -634,6 +639,7 @@ namespace TuningLib.UPMode
         private void FinalizeRun()
         {
             _MotorOnOff.SendMessage(Axis, "MotorOn=0");
+            _RunCount++;
             InMotion = false;
             UIEnabled = true;
             Status = string.Empty;
@@ -787,6 +793,7 @@ namespace TuningLib.UPMode
         /// </summary>
         private int UpmRptStep => (CurrentIter == 0) ? (int)EUpmRptOnState.ON_NOLRN : (int)EUpmRptOnState.ON_NOLRN_LRN;
         private bool _DownloadingProfile;
+        private volatile int _RunCount;
         private bool _SetDefaults = false;
         private bool _Supported = false;
         private int _DefaultLrnVal;
