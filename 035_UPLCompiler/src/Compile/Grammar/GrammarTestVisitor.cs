@@ -584,6 +584,9 @@ namespace UPLCompiler.Compile.Grammar
             if (line != null && line.LineContent.StartsWith(PushConstStr))
             {
                 string val = line.LineContent.Replace(PushConstStr, "").Trim();
+                var constRes = GetCanCode(mnemonic, context, true, true, int.Parse(val));
+                ThrowIfFuncWithoutParameter(constRes.Mnemonic, context.start.Line);
+                ThrowIfFuncParamOpMismatch(constRes.Mnemonic, context.op.Type, context.start.Line);
                 return new AssignNode(new List<ASTnode> {new RegularLine(mnemonic + context.op.Text + val, context.start.Line)});
             }
 
