@@ -35,7 +35,10 @@ namespace UPLCompiler
         {
             try
             {
-                return LowLevelCaretToLineData[BinaryToAsciiCaret[progPtr]];
+                int llCaret = BinaryToAsciiCaret.Count <= 0
+                              ? progPtr
+                              : BinaryToAsciiCaret[progPtr];
+                return LowLevelCaretToLineData[llCaret];
             }
             catch
             {
@@ -62,6 +65,8 @@ namespace UPLCompiler
         {
             try
             {
+                if (BinaryToAsciiCaret.Count <= 0)
+                    return LastLowLevelCodeCaret;
                 var item = BinaryToAsciiCaret.First(d => d.Value == LastLowLevelCodeCaret);
                 return item.Key;
             }
