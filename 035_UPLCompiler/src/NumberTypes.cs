@@ -119,7 +119,7 @@ namespace UPLCompiler
                 case NumberType.Double:
                     return "PushConstantD";
                 case NumberType.LongLong:
-                    return "PushConstLL";
+                    return "PushConstantLL";
                 case NumberType.Float:
                     return "PushConstantF";
                 case NumberType.Long:
