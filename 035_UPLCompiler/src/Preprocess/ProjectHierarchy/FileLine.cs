@@ -495,7 +495,7 @@ Expecting: 'function: [opt.]Out1,.. = Name([opt.]In1,..) [opt]'[Event#..]' [opt.
         {
           var indexers = new List<string>();
           foreach (Capture capture in match.Groups[2].Captures)
-          { indexers.Add(capture.Value.Substring(1, capture.Value.Length - 2)); }
+          { var capValue = capture.Value.TrimStart(); indexers.Add(capValue.Substring(1, capValue.Length - 2)); }
           var indCount = indexers.Count;
           if (indCount != alloc.ArrDims.Count)
           { throw new UPLException(SourceFileName, LineNumber, string.Format(@"{0} is declared as a {1}-D array but used as {2}-D array",
