@@ -461,6 +461,7 @@ namespace UPLCompiler.Preprocess.ProjectHierarchy
                         var dfline = new FileLine(FileName, line.LineNumber, cmd, _ProjectPath, line.ScopePupFile);
                         Lines.Insert(i++, dfline);
                     }
+                    i--;
                 }
             }
         }
