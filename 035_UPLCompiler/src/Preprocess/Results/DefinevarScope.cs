@@ -71,7 +71,7 @@ namespace UPLCompiler.Preprocess.Results
             PupFile == other.PupFile &&
             PuhFile == other.PuhFile &&
             IsWatch == other.IsWatch &&
-            Allocs?.Equals(other.Allocs) == true;
+            (Allocs == null ? other.Allocs == null : Allocs.Equals(other.Allocs));
 
     }
 }
