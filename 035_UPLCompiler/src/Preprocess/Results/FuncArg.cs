@@ -207,7 +207,7 @@ namespace UPLCompiler.Preprocess.Results
             }
             else if (allArgs.All(d => !d.LegacyArg)) // New format
             {
-                if (!SyvaZoHelper.Float32_Supported && allArgs.Any(d => d.Type != NumberType.Long))
+                if (!SyvaZoHelper.Float32_Supported && allArgs.Any(d => d.Type != NumberType.Long && d.Type != NumberType.LongLong))
                     throw new UPLException(sourceFileName, lineNumber, Local.Format(Local.FloatFunctionArgumentsNotSupportedError, "float"));
                 if (!SyvaZoHelper.Any64_bitSupported)
                 {
