@@ -244,8 +244,8 @@ namespace TuningLib.Phasing
 
             if (_ComtStatusSupported)
             {
-                // The handler is removed before being added in the other branch, so repeated
-                // Connect calls never subscribe twice.
+                // The handler is removed here and before it is added in the other branch, so
+                // repeated Connect calls never subscribe twice.
                 _StatRegTB.TextChanged -= StatRegTbOnTextChanged;
                 _StatusCommands.Add(new MsgToControlArgs("ComtStatus[1]", TBOX_AutoPhasingStatusNew));
                 TBOX_AutoPhasingStatus.Visibility = Visibility.Collapsed;
@@ -255,6 +255,7 @@ namespace TuningLib.Phasing
             }
             else
             {
+                _StatRegTB.TextChanged -= StatRegTbOnTextChanged;
                 _StatRegTB.TextChanged += StatRegTbOnTextChanged;
                 _StatusCommands.Add(new MsgToControlArgs("StatReg", _StatRegTB));
                 LBL_Mode.Visibility = Visibility.Hidden;
