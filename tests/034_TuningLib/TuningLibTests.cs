@@ -98,6 +98,27 @@ namespace Tests.TuningLib
                 CommAPIWrapper.Instance.Disconnect();
             }
         }
+
+        [Fact]
+        public void AutoTuneRegionsKeepTheFractionsOfTheEnteredMotor()
+        {
+            LoopbackServer.WithSimulator(File.ReadAllText(RepoFile("stubs/controller.par")));
+            Assert.Equal(ConnectResult.Success, CommAPIWrapper.Instance.Connect(new ConnectionData { Name = "sim", CommChannelType = ChannelType.Simulator }, false));
+            try
+            {
+                // 0.6 ohm / 1.25 mH as the controller holds them (mohm, uH); the first region is
+                // the entered motor, with the gains CalculateSafe gives it at 500 Hz
+                var p = new ParamsPI { Axis = "A", VBus = 48, PWMMax = 1000, MotorType = 3, DesiredBWhz = 500 };
+                var proc = new AutoPiProcess(new CtrlSet(0, 0, 0, 0), new CtrlSet(600, 1250, 0, 0), p);
+                CtrlSet first = proc.InitialRegions[0].InitialParams;
+                Assert.Equal(131, first.CurrGain);
+                Assert.Equal(150, first.CurrKi);
+            }
+            finally
+            {
+                CommAPIWrapper.Instance.Disconnect();
+            }
+        }
     }
 
     [Collection("loopback server")]

@@ -238,6 +238,41 @@ namespace Tests.UplCompiler
             Assert.Equal(("mat[2][3]", "AGenData[806]", 4), (warning.DefName, warning.DefTarget, warning.LineNumber));
         }
 
+        [Fact]
+        public void ArrayUseWithASpaceBeforeTheBracketIndexesTheElement()
+        {
+            var files = WriteProject(("a.pup2", new[] { "main([10,30],[5,20],[800,1000])", "#definevar mat[2][3]", "mat [2][1] = 5", "endofmain" }));
+            var res = UplRunner.PreprocessAndCompile(_Dir, files, "a.cup2", "a.cupb2");
+            // AGenData[800 + (2 - 1) * 3 + 1 - 1], addressed through AGenData[0]
+            Assert.Equal(new[]
+            {
+                "APushConstant, 800", "APushConstant, 2", "APushConstant, 1", "AMath[2]", "APushConstant, 3", "AMath[3]", "AMath[1]",
+                "APushConstant, 1", "AMath[1]", "APushConstant, 1", "AMath[2]", "AGenData[0]=5", "AProgHaltThis"
+            }, res.Body);
+        }
+
+        [Fact]
+        public void ConsecutiveUsesOfAMultiLineDefineAreBothExpanded()
+        {
+            var files = WriteProject(("a.pup2", new[] { "main([10,30],[5,20],[800,1000])", "#define INIT APos = 1; AVel = 2", "INIT", "INIT", "endofmain" }));
+            var res = UplRunner.PreprocessAndCompile(_Dir, files, "a.cup2", "a.cupb2");
+            Assert.Equal(new[] { "APos=1", "AVel=2", "APos=1", "AVel=2", "AProgHaltThis" }, res.Body);
+        }
+
+        [Fact]
+        public void HexConstantToAReadOnlyParameterIsRefused()
+        {
+            var files = WriteProject(("a.pup2", new[] { "main([10,30],[5,20],[800,1000])", "AIdentity[1] = 0x10", "endofmain" }));
+            var ex = Assert.Throws<UPLException>(() => UplRunner.PreprocessAndCompile(_Dir, files, "a.cup2", "a.cupb2"));
+            Assert.Equal(("a.pup2", 1, "The parameter 'Identity' is read-only"), (ex.FileName, ex.FileLine, ex.Description));
+        }
+
+        [Fact]
+        public void EqualPreloadScopesCompareEqual()
+        {
+            Assert.True(new UPLCompiler.Preprocess.Results.DefinevarScope("APos", false).Equals(new UPLCompiler.Preprocess.Results.DefinevarScope("APos", false)));
+        }
+
         [Theory]
         [InlineData("endofmain|task: Tone{12}|AOut[1] = 1|endoftask", 2, "Static task allocation (12) is within dynamic allocation range [10,30]")]
         [InlineData("endofmain|task: Twin|endoftask|function: Twin()|endoffunc", 4, "'Twin' already defined in a.pup2")]
