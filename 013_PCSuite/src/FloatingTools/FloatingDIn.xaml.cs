@@ -99,8 +99,8 @@ namespace PCSuite.FloatingTools
             // The remote unit's reply leads to RefreshNumOfInputs through GotCiData.
             _RemoteUnitID.OnDone += GotCiData;
             // A change to one port value repaints only the LED row that belongs to that port.
-            _DInPortTB.DataChangedEvent += (stb) => { UpdateLeds(_LowLeds, stb as SmartIntTextBox); };
-            _DInPortHighTB.DataChangedEvent += (stb) => { UpdateLeds(_HighLeds, stb as SmartIntTextBox); };
+            _DInPortTB.DataChangedEvent += (stb) => { UpdateLeds(_LowLeds, stb); };
+            _DInPortHighTB.DataChangedEvent += (stb) => { UpdateLeds(_HighLeds, stb); };
 
             TBLOCK_RemoteDis.Visibility = Visibility.Collapsed;
 

@@ -233,14 +233,14 @@ namespace PCSuite.Wizards.Config
         private static void CalcPeakContCL()
         {
             // If nothing entered then don't change the param value
-            if (((UIElement)_Motor.SFTB_PeakCL).Visibility != Visibility.Visible)
+            if (_Motor.SFTB_PeakCL.Visibility != Visibility.Visible)
             {
                 _Parameters.Add("PeakCL=#default");
                 _Parameters.Add("ContCL=#default");
                 return;
             }
 
-            double nominalPeak = ((SmartFreeTextBox)_Motor.SFTB_PeakCL).Value; // It is guarantied that PeakCurrent>ContCurrent (in Wizard)
+            double nominalPeak = _Motor.SFTB_PeakCL.Value; // It is guarantied that PeakCurrent>ContCurrent (in Wizard)
 
             int limit;
             // For integrated amplifiers and the CiAmp choice, the limit is the integer in the
@@ -255,13 +255,13 @@ namespace PCSuite.Wizards.Config
                     limit = int.Parse((string)((ComboBoxItem)_Amplifier.CBOX_AMP_AG300IntLinear_FullScale.SelectedItem).Tag);
                     break;
                 case "External Analog Command Drive":
-                    limit = ((SmartIntTextBox) _Amplifier.SITB_AMP_ExtAnalog_FullScale).Value;
+                    limit = _Amplifier.SITB_AMP_ExtAnalog_FullScale.Value;
                     break;
                 case "Central-i Amplifier":
                     limit = int.Parse((string) ((ComboBoxItem) _Amplifier.CBOX_AMP_CiAmp.SelectedItem).Tag);
                     break;
                 case "External Analog Command Drive Over Central-i Adapter":
-                    limit = ((SmartIntTextBox) _Amplifier.SITB_AMP_CiExtAnalog_FullScale).Value;
+                    limit = _Amplifier.SITB_AMP_CiExtAnalog_FullScale.Value;
                     break;
                 default:
                     throw new ArgumentException(Local.Format(Local.UnsupportedAmplifierType, _System.AmplifierTypeStr));
@@ -277,10 +277,10 @@ namespace PCSuite.Wizards.Config
             // Continuous currenct is also limited by the power and nominal voltage: I = P/V. 
             double contCurrent = 0.5 * peakCurrent; // fallback
             bool wasCalculated = false;
-            if (((UIElement)_Motor.SDTB_Power).Visibility == Visibility.Visible && ((UIElement)_Motor.SITB_NominalVoltage).Visibility == Visibility.Visible)
+            if (_Motor.SDTB_Power.Visibility == Visibility.Visible && _Motor.SITB_NominalVoltage.Visibility == Visibility.Visible)
             {
                 // (the value can be empty - in that case use the fallback value)
-                double pwrCurrent = ((SmartDoubleTextBox)_Motor.SDTB_Power).Value / ((SmartIntTextBox)_Motor.SITB_NominalVoltage).Value * 1000; // *1000 since V is in kV
+                double pwrCurrent = _Motor.SDTB_Power.Value / _Motor.SITB_NominalVoltage.Value * 1000; // *1000 since V is in kV
                 // Power 2 and voltage 48 give 2/48·1000 ≈ 41.67; with a peak of 100 the cap is 50,
                 // so ContCL becomes 42 after rounding. Above the cap, or with either field hidden,
                 // the 0.5 fallback stays.
@@ -314,11 +314,11 @@ namespace PCSuite.Wizards.Config
             {
                 if (_Motor.SP_RotaryBrushless.Visibility == Visibility.Visible)
                 {
-                    _Parameters.Add(string.Format("{0}={1}", "PolePrs", ((SmartIntTextBox)_Motor.SITB_RotaryBrushlessNumOfPolePair).Value));
+                    _Parameters.Add(string.Format("{0}={1}", "PolePrs", _Motor.SITB_RotaryBrushlessNumOfPolePair.Value));
                 }
                 else if (_Motor.SP_RotaryStepper.Visibility == Visibility.Visible)
                 {
-                    _Parameters.Add(string.Format("{0}={1}", "PolePrs", ((SmartIntTextBox)_Motor.SITB_RotaryStepperNumOfPolePair).Value));
+                    _Parameters.Add(string.Format("{0}={1}", "PolePrs", _Motor.SITB_RotaryStepperNumOfPolePair.Value));
                 }
                 else
                 {
@@ -370,14 +370,14 @@ namespace PCSuite.Wizards.Config
                 _Parameters.Add("RLType=#default");
                 return;
             }
-            _Parameters.Add(string.Format(CultureInfo.InvariantCulture, "{0}={1}", "Rm", AutoTune.Current.GetRmLmVal(((SmartFreeTextBox)_Motor.SFTB_MotorResistance).Value)));
-            _Parameters.Add(string.Format(CultureInfo.InvariantCulture, "{0}={1}", "Lm", AutoTune.Current.GetRmLmVal(((SmartFreeTextBox)_Motor.SFTB_MotorInductance).Value)));
+            _Parameters.Add(string.Format(CultureInfo.InvariantCulture, "{0}={1}", "Rm", AutoTune.Current.GetRmLmVal(_Motor.SFTB_MotorResistance.Value)));
+            _Parameters.Add(string.Format(CultureInfo.InvariantCulture, "{0}={1}", "Lm", AutoTune.Current.GetRmLmVal(_Motor.SFTB_MotorInductance.Value)));
             _Parameters.Add("RLType=1");
         }
 
         private static void CalcRegenOnOff()
         {
-            if (((UIElement)_Amplifier.SITB_AG300IntPWM_BusVoltage).Visibility != Visibility.Visible)
+            if (_Amplifier.SITB_AG300IntPWM_BusVoltage.Visibility != Visibility.Visible)
             {
                 _Parameters.Add("RegenOn=#default");
                 _Parameters.Add("RegenOff=#default");
@@ -385,8 +385,8 @@ namespace PCSuite.Wizards.Config
             }
             // Both thresholds come from the bus voltage times 1000, with RegenOn at 120% and
             // RegenOff at 90%; a bus voltage of 48 gives RegenOn=57600 and RegenOff=43200.
-            _Parameters.Add(string.Format("RegenOn={0}", Math.Round(((SmartIntTextBox)_Amplifier.SITB_AG300IntPWM_BusVoltage).Value * 1000 * 1.2)));
-            _Parameters.Add(string.Format("RegenOff={0}", Math.Round(((SmartIntTextBox)_Amplifier.SITB_AG300IntPWM_BusVoltage).Value * 1000 * 0.9)));
+            _Parameters.Add(string.Format("RegenOn={0}", Math.Round(_Amplifier.SITB_AG300IntPWM_BusVoltage.Value * 1000 * 1.2)));
+            _Parameters.Add(string.Format("RegenOff={0}", Math.Round(_Amplifier.SITB_AG300IntPWM_BusVoltage.Value * 1000 * 0.9)));
         }
 
         private static void CalcMaxPhaseMotorCurr()
@@ -394,7 +394,7 @@ namespace PCSuite.Wizards.Config
             double peakCL;
             // With the peak field hidden, the PeakCL default from the controller's message table
             // is used instead, and a missing PeakCL entry throws.
-            if (((UIElement)_Motor.SFTB_PeakCL).Visibility != Visibility.Visible)
+            if (_Motor.SFTB_PeakCL.Visibility != Visibility.Visible)
             {
                 // Not specified PeakCL (use default val)
                 var peakClData = CommAPIWrapper.Instance.MessagesContainer.GetDataFromMnemonic("PeakCL");
@@ -404,7 +404,7 @@ namespace PCSuite.Wizards.Config
             }
             else
             {
-                peakCL = ((SmartFreeTextBox)_Motor.SFTB_PeakCL).Value;
+                peakCL = _Motor.SFTB_PeakCL.Value;
             }
             // MaxPhaseCurr and MaxMotorCurr both get 1.2 times the peak, so a peak of 10 gives 12
             // before FloatCurrVal formats it.
@@ -418,7 +418,7 @@ namespace PCSuite.Wizards.Config
         {
             // The gains are computed only when both the bus voltage and the resistance panels are
             // visible; otherwise both lines stay at their defaults.
-            if (((UIElement)_Amplifier.SITB_AG300IntPWM_BusVoltage).Visibility != Visibility.Visible || _Motor.SP_Resistance.Visibility != Visibility.Visible)
+            if (_Amplifier.SITB_AG300IntPWM_BusVoltage.Visibility != Visibility.Visible || _Motor.SP_Resistance.Visibility != Visibility.Visible)
             {
                 _Parameters.Add("CurrGain=#default");
                 _Parameters.Add("CurrKi=#default");
@@ -436,9 +436,9 @@ namespace PCSuite.Wizards.Config
                 _GetCiPWMMax.SendMessage(axis, "CiIdentity[14]");
                 _MRE.WaitOne(5000);
             }
-            double motorResistance = ((SmartFreeTextBox)_Motor.SFTB_MotorResistance).Value;
-            double motorInductance = ((SmartFreeTextBox)_Motor.SFTB_MotorInductance).Value / 1000;
-            double dcBusVoltage =((SmartIntTextBox)_Amplifier.SITB_AG300IntPWM_BusVoltage).Value; 
+            double motorResistance = _Motor.SFTB_MotorResistance.Value;
+            double motorInductance = _Motor.SFTB_MotorInductance.Value / 1000;
+            double dcBusVoltage =_Amplifier.SITB_AG300IntPWM_BusVoltage.Value; 
             double pwmMax = _PWMMax;
             // The sample time is the reciprocal of the current-loop rate, so a rate of 16000 gives
             // 62.5e-6, and the total delay is taken as one sample.

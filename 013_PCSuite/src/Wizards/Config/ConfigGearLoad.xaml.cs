@@ -32,13 +32,13 @@ namespace PCSuite.Wizards.Config
             get
             {
                 if (this.DP_Gear_LL.Visibility == Visibility.Visible)
-                    return ((SmartDoubleTextBox)(this.SDTB_Gear_LL)).Value;
+                    return this.SDTB_Gear_LL.Value;
                 if (this.DP_Gear_LR.Visibility == Visibility.Visible)
-                    return ((SmartDoubleTextBox)(this.SDTB_Gear_LR)).Value;
+                    return this.SDTB_Gear_LR.Value;
                 if (this.DP_Gear_RL.Visibility == Visibility.Visible)
-                    return ((SmartDoubleTextBox)(this.SDTB_Gear_RL)).Value;
+                    return this.SDTB_Gear_RL.Value;
                 if (this.DP_Gear_RR.Visibility == Visibility.Visible)
-                    return ((SmartDoubleTextBox)(this.SDTB_Gear_RR)).Value;
+                    return this.SDTB_Gear_RR.Value;
                 return 0.0;
             }
         }
