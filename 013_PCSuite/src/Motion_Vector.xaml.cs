@@ -28,7 +28,6 @@ using MotionLib.Vector;
 using QualaTix;
 using PCSuiteCommons;
 using PCSuiteControls;
-using VisibilityCollapsed = System.Windows.Visibility;
 
 
 namespace PCSuite
@@ -115,7 +114,7 @@ namespace PCSuite
 
             // Until member axes are known, the "no statuses" label is shown and every row is
             // inactive.
-            CTRL_AxisStatuses.NoStatusesLabelVisibility = VisibilityCollapsed.Visible;
+            CTRL_AxisStatuses.NoStatusesLabelVisibility = Visibility.Visible;
             for (int i = 0; i < CTRL_AxisStatuses.StatusesList.Count; i++)
             {
                 CTRL_AxisStatuses.LabelsList[i].SetIsActive(false, false);
@@ -165,7 +164,7 @@ namespace PCSuite
             if (!Supported) return;
 
             CTRL_AxisStatuses.LabelsVisibility =
-                CTRL_AxisStatuses.StatusesVisibility = VisibilityCollapsed.Visible;
+                CTRL_AxisStatuses.StatusesVisibility = Visibility.Visible;
 
             foreach (var l in CTRL_AxisStatuses.LabelsList)
                 l.AxisStr = AxisHelper.AxisPostfix;
@@ -398,11 +397,11 @@ namespace PCSuite
         private void HideAndDisableControls()
         {
             IsEnabled = false;
-            CTRL_AxisStatuses.LabelsVisibility = CTRL_AxisStatuses.StatusesVisibility = VisibilityCollapsed.Hidden;
+            CTRL_AxisStatuses.LabelsVisibility = CTRL_AxisStatuses.StatusesVisibility = Visibility.Hidden;
             for (int i = 0; i < CTRL_AxisStatuses.StatusesList.Count; i++) // two lists are same count.
             {
                 CTRL_AxisStatuses.LabelsList[i].Visibility = CTRL_AxisStatuses.StatusesList[i].Visibility =
-                    VisibilityCollapsed.Collapsed;
+                    Visibility.Collapsed;
             }
         }
 
