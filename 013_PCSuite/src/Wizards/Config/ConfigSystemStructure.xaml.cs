@@ -67,7 +67,7 @@ namespace PCSuite.Wizards.Config
 		{
 			get
 			{
-				if (ControllerType == -1)
+				if (ControllerType == ControllerTypeEnum.Unknown)
 					return "";
 				return ((ComboBoxItem)CBOX_ControllerType.SelectedItem).Content.ToString();
 			}
@@ -94,12 +94,12 @@ namespace PCSuite.Wizards.Config
 			{
 				switch (ControllerType)
 				{
-					case 0:
+					case ControllerTypeEnum.Centrali:
 						return CBOX_AmplifierTypeForCentrali.SelectedIndex;
-					case 1:
+					case ControllerTypeEnum.AG300:
 						return CBOX_AmplifierTypeForAG300.SelectedIndex;
 					default:
-						return -1;
+						return AmplifierTypeEnum.Unknown;
 				}
 			} 
 		}
@@ -109,12 +109,12 @@ namespace PCSuite.Wizards.Config
 			{
 				switch (ControllerType)
 				{
-					case 0:
-						if (AmplifierType == -1)
+					case ControllerTypeEnum.Centrali:
+						if (AmplifierType == AmplifierTypeEnum.Unknown)
 							return "";
 						return ((ComboBoxItem)CBOX_AmplifierTypeForCentrali.SelectedItem).Content.ToString();
-					case 1:
-						if (AmplifierType == -1)
+					case ControllerTypeEnum.AG300:
+						if (AmplifierType == AmplifierTypeEnum.Unknown)
 							return "";
 						return ((ComboBoxItem)CBOX_AmplifierTypeForAG300.SelectedItem).Content.ToString();
 					default:
@@ -285,7 +285,7 @@ namespace PCSuite.Wizards.Config
 		/// </summary>
 		private void CBOX_ControllerType_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			if (ControllerType == -1)
+			if (ControllerType == ControllerTypeEnum.Unknown)
 			{
 				CollapseVariableControls(true);
 				return;
@@ -293,13 +293,13 @@ namespace PCSuite.Wizards.Config
 			CBOX_AmplifierTypeForCentrali.Visibility = Visibility.Collapsed;
 			CBOX_AmplifierTypeForAG300.Visibility = Visibility.Collapsed;
 			SP_AmplifierType.Visibility = Visibility.Visible;
-			if (ControllerType == 0)
+			if (ControllerType == ControllerTypeEnum.Centrali)
 			{
 				CBOX_AmplifierTypeForCentrali.Visibility = Visibility.Visible;
 				CBOX_AmplifierTypeForCentrali_OnSelectionChanged(null, null);
 				return;
 			}
-			if (ControllerType == 1)
+			if (ControllerType == ControllerTypeEnum.AG300)
 			{
 				CBOX_AmplifierTypeForAG300.Visibility = Visibility.Visible;
 				CBOX_AmplifierTypeForAG300_OnSelectionChanged(null, null);
@@ -311,15 +311,15 @@ namespace PCSuite.Wizards.Config
 		/// </summary>
 		private void CBOX_AmplifierTypeForCentrali_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			if (!PrepareAmplifierSelection(CBOX_AmplifierTypeForCentrali.SelectedIndex == 2))
+			if (!PrepareAmplifierSelection(CBOX_AmplifierTypeForCentrali.SelectedIndex == AmplifierTypeEnum.CiExternalAndMPd))
 				return;
-			if (CBOX_AmplifierTypeForCentrali.SelectedIndex == 0)
+			if (CBOX_AmplifierTypeForCentrali.SelectedIndex == AmplifierTypeEnum.CiAmp)
 			{
 				CBOX_MotorType_Ci_CiA.Visibility = Visibility.Visible;
 				CBOX_MotorType_Ci_CiA_OnSelectionChanged(null, null);
 				return;
 			}
-			if (CBOX_AmplifierTypeForCentrali.SelectedIndex == 1)
+			if (CBOX_AmplifierTypeForCentrali.SelectedIndex == AmplifierTypeEnum.CiExternalAndCiPd)
 			{
 				CBOX_MotorType_Ci_EAoCi.Visibility = Visibility.Visible;
 				CBOX_MotorType_Ci_EAoCi_OnSelectionChanged(null, null);
@@ -331,21 +331,21 @@ namespace PCSuite.Wizards.Config
 		/// </summary>
 		private void CBOX_AmplifierTypeForAG300_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			if (!PrepareAmplifierSelection(CBOX_AmplifierTypeForAG300.SelectedIndex == 3))
+			if (!PrepareAmplifierSelection(CBOX_AmplifierTypeForAG300.SelectedIndex == AmplifierTypeEnum.ExternalPulse))
 				return;
-			if (CBOX_AmplifierTypeForAG300.SelectedIndex == 0)
+			if (CBOX_AmplifierTypeForAG300.SelectedIndex == AmplifierTypeEnum.AG300IntPWM)
 			{
 				CBOX_MotorType_Ag_AgPWM.Visibility = Visibility.Visible;
 				CBOX_MotorType_Ag_AgPWM_OnSelectionChanged(null, null);
 				return;
 			}
-			if (CBOX_AmplifierTypeForAG300.SelectedIndex == 1)
+			if (CBOX_AmplifierTypeForAG300.SelectedIndex == AmplifierTypeEnum.AG300IntLinear)
 			{
 				CBOX_MotorType_Ag_AgLA.Visibility = Visibility.Visible;
 				CBOX_MotorType_Ag_AgLA_OnSelectionChanged(null, null);
 				return;
 			}
-			if (CBOX_AmplifierTypeForAG300.SelectedIndex == 2)
+			if (CBOX_AmplifierTypeForAG300.SelectedIndex == AmplifierTypeEnum.ExternalAnalog)
 			{
 				CBOX_MotorType_Ag_EACD.Visibility = Visibility.Visible;
 				CBOX_MotorType_Ag_EACD_OnSelectionChanged(null, null);
@@ -362,7 +362,7 @@ namespace PCSuite.Wizards.Config
 		private bool PrepareAmplifierSelection(bool isExternalPD)
 		{
 			IsExternalPDAmplifier = isExternalPD;
-			if (ControllerType == -1 || AmplifierType == -1 || isExternalPD)
+			if (ControllerType == ControllerTypeEnum.Unknown || AmplifierType == AmplifierTypeEnum.Unknown || isExternalPD)
 			{
 				CollapseVariableControls(false);
 				SetDefaultMotorParamsValues();
