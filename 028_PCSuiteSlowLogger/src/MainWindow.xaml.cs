@@ -39,7 +39,7 @@ namespace PCSuiteSlowLogger
             SetBtnVisibility(false);
             
             // placed here so trigger static c'tor on UI thread
-            var modalDialog = PCSuiteControls.ModalDialogHandler.Instance;
+            _ = PCSuiteControls.ModalDialogHandler.Instance;
 
             CommAPI.StartSyvaZoServer(string.Empty);
         }
