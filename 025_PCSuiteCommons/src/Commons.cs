@@ -44,32 +44,32 @@ namespace PCSuiteCommons
         {
             Init = true;
 
-            ResourceDictionary CLRerSD = new ResourceDictionary() { Source = new Uri($"/PCSuiteCommons;component/Styles/DefaultStyles.xaml", UriKind.RelativeOrAbsolute) };
+            ResourceDictionary defaultStyles = new ResourceDictionary() { Source = new Uri($"/PCSuiteCommons;component/Styles/DefaultStyles.xaml", UriKind.RelativeOrAbsolute) };
 
-            CLR_TextBoxBG = (SolidColorBrush)CLRerSD["CLR_TextBoxBG"];
-            CLR_TextBlack = (SolidColorBrush)CLRerSD["CLR_TextBlack"];
-            CLR_TextBlue = (SolidColorBrush)CLRerSD["CLR_TextBlue"];
-            CLR_TextYellow = (SolidColorBrush)CLRerSD["CLR_TextYellow"];
-            CLR_RedDark = (SolidColorBrush)CLRerSD["CLR_RedDark"];
-            CLR_Tomato = (SolidColorBrush)CLRerSD["CLR_Tomato"];
-            CLR_ActionBtn = (SolidColorBrush)CLRerSD["CLR_ActionButton"];
+            CLR_TextBoxBG = (SolidColorBrush)defaultStyles["CLR_TextBoxBG"];
+            CLR_TextBlack = (SolidColorBrush)defaultStyles["CLR_TextBlack"];
+            CLR_TextBlue = (SolidColorBrush)defaultStyles["CLR_TextBlue"];
+            CLR_TextYellow = (SolidColorBrush)defaultStyles["CLR_TextYellow"];
+            CLR_RedDark = (SolidColorBrush)defaultStyles["CLR_RedDark"];
+            CLR_Tomato = (SolidColorBrush)defaultStyles["CLR_Tomato"];
+            CLR_ActionBtn = (SolidColorBrush)defaultStyles["CLR_ActionButton"];
             // Built from a literal colour string, so editing the style dictionary does not change
             // this brush.
             CLR_Blue = (SolidColorBrush)new BrushConverter().ConvertFrom("#FF4169E1");
-            CLR_GreenDark = (SolidColorBrush)CLRerSD["CLR_GreenDark"];
-            CLR_Orange = (SolidColorBrush)CLRerSD["CLR_Orange"];
-            CLR_Yellow = (SolidColorBrush)CLRerSD["CLR_Yellow"];
-            CLR_DarkGray = (SolidColorBrush)CLRerSD["CLR_DarkGray"];
+            CLR_GreenDark = (SolidColorBrush)defaultStyles["CLR_GreenDark"];
+            CLR_Orange = (SolidColorBrush)defaultStyles["CLR_Orange"];
+            CLR_Yellow = (SolidColorBrush)defaultStyles["CLR_Yellow"];
+            CLR_DarkGray = (SolidColorBrush)defaultStyles["CLR_DarkGray"];
             // The brush casts above yield null for a missing key, but unboxing to the Color value
             // type throws instead. Any exception in this constructor makes every later use of the
             // class fail with TypeInitializationException.
-            CLR_MainTop = (Color)CLRerSD["CLR_MainTop"];
-            CLR_GridLine = (Color)CLRerSD["CLR_GridLine"];
-            CLR_MainBG = new SolidColorBrush((Color)CLRerSD["CLR_MainBG"]);
+            CLR_MainTop = (Color)defaultStyles["CLR_MainTop"];
+            CLR_GridLine = (Color)defaultStyles["CLR_GridLine"];
+            CLR_MainBG = new SolidColorBrush((Color)defaultStyles["CLR_MainBG"]);
             CLR_MainTopStr = CLR_MainTop.ToString();
 
-            ResourceDictionary SFsd = new ResourceDictionary() { Source = new Uri($"/PCSuiteCommons;component/Styles/SizesAndFormats.xaml", UriKind.RelativeOrAbsolute) };
-            FixedToolWidth = (double)SFsd["FixedToolWidth"];
+            ResourceDictionary sizesAndFormats = new ResourceDictionary() { Source = new Uri($"/PCSuiteCommons;component/Styles/SizesAndFormats.xaml", UriKind.RelativeOrAbsolute) };
+            FixedToolWidth = (double)sizesAndFormats["FixedToolWidth"];
         }
 
     }

@@ -120,11 +120,11 @@ namespace PCSuiteCommons.CustomControls
         /// </summary>
         private static void ValuePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            SmartDoubleTextBox thiss = (SmartDoubleTextBox)d;
-            if (!thiss.SettingValueFromValue)
-                thiss.Value = (double)e.NewValue;
-            if (!thiss.IsSuppressDataChangedEvent)
-                thiss.DataChangedEvent?.Invoke(thiss);
+            SmartDoubleTextBox textBox = (SmartDoubleTextBox)d;
+            if (!textBox.SettingValueFromValue)
+                textBox.Value = (double)e.NewValue;
+            if (!textBox.IsSuppressDataChangedEvent)
+                textBox.DataChangedEvent?.Invoke(textBox);
         }
         public event Action<SmartDoubleTextBox> ApplyFieldEvent;
         public event Action<SmartDoubleTextBox> CancelFieldEvent;
@@ -359,11 +359,11 @@ namespace PCSuiteCommons.CustomControls
 
         private static void ValuePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            SmartIntTextBox thiss = (SmartIntTextBox)d;
-            if (!thiss.SettingValueFromValue)
-                thiss.Value = (int)e.NewValue;
-            if (!thiss.IsSuppressDataChangedEvent)
-                thiss.DataChangedEvent?.Invoke(thiss);
+            SmartIntTextBox textBox = (SmartIntTextBox)d;
+            if (!textBox.SettingValueFromValue)
+                textBox.Value = (int)e.NewValue;
+            if (!textBox.IsSuppressDataChangedEvent)
+                textBox.DataChangedEvent?.Invoke(textBox);
         }
         public event Action<SmartIntTextBox> ApplyFieldEvent;
         public event Action<SmartIntTextBox> CancelFieldEvent;
