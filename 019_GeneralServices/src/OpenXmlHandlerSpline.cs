@@ -270,7 +270,7 @@ namespace GeneralServices
         {
             for (int i = 0; i < vals.Count; i++)
             {
-                sl.SetCellValue(row + i, startCell, (int)(vals[i]));
+                sl.SetCellValue(row + i, startCell, vals[i]);
             }
         }
     }
