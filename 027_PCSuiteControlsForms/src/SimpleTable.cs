@@ -127,13 +127,13 @@ namespace PCSuiteControlsForms
         /// <summary>
         /// Selecting the row on mouse-down shows the user which row the menu will act on.
         /// </summary>
-        private void dataGridView1_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
+        private void DGV_Table_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
         {
             if (e.Button == MouseButtons.Right && e.RowIndex >= 0 && e.RowIndex < DGV_Table.Rows.Count) // RowIndex == -1 when right-clicked on header row 
                 DGV_Table.Rows[e.RowIndex].Selected = true; // Can't use the event when the grid is in Edit mode
         }
 
-        private void dataGridView1_CellMouseUp(object sender, DataGridViewCellMouseEventArgs e)
+        private void DGV_Table_CellMouseUp(object sender, DataGridViewCellMouseEventArgs e)
         {
             // Only the lower bound is checked here; the menu handlers check the upper bound when
             // they use the index.
@@ -739,8 +739,8 @@ namespace PCSuiteControlsForms
             this.DGV_Table.Name = "DGV_Table";
             this.DGV_Table.Size = new System.Drawing.Size(150, 150);
             this.DGV_Table.TabIndex = 0;
-            this.DGV_Table.CellMouseDown += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dataGridView1_CellMouseDown);
-            this.DGV_Table.CellMouseUp += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dataGridView1_CellMouseUp);
+            this.DGV_Table.CellMouseDown += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.DGV_Table_CellMouseDown);
+            this.DGV_Table.CellMouseUp += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.DGV_Table_CellMouseUp);
             // 
             // Table
             // 
