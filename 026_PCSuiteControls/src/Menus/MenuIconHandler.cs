@@ -10,8 +10,7 @@ namespace PCSuiteControls.Menus
         {
             // OnLoad reads the whole image during this call, so the source can be released once it
             // returns.
-            BitmapFrame image = BitmapFrame.Create(uri,BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad);
-            return image;
+            return BitmapFrame.Create(uri,BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad);
         }
     }
 }
