@@ -284,8 +284,7 @@ namespace TreeSitter
 
         private Node Retype(Node tok, string type, bool named = true)
         {
-            var n = new Node(type, named, _Src, tok.StartByte, tok.EndByte);
-            return n;
+            return new Node(type, named, _Src, tok.StartByte, tok.EndByte);
         }
 
         private Node ParseDeclarationOrDefinition()
