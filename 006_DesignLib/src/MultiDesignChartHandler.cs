@@ -223,7 +223,7 @@ namespace DesignLib
                         ChartLine freq = new ChartLine
                         {
                             Color = chartLine.Color, Data = chartFreq.Data,
-                            LineStyle = (System.Drawing.Drawing2D.DashStyle) (activeDesign == j ? chartLine.LineStyle : System.Drawing.Drawing2D.DashStyle.Dash), Title = set.Name + "_" + chartFreq.Title
+                            LineStyle = activeDesign == j ? chartLine.LineStyle : System.Drawing.Drawing2D.DashStyle.Dash, Title = set.Name + "_" + chartFreq.Title
                         };
 
                         freq.XAxis = freq;
@@ -231,14 +231,14 @@ namespace DesignLib
                         ChartLine gain = new ChartLine
                         {
                             Color = chartLine.Color, Data = outParams.GainList,
-                            LineStyle = (System.Drawing.Drawing2D.DashStyle) (activeDesign == j ? chartLine.LineStyle : System.Drawing.Drawing2D.DashStyle.Dash), Title = set.Name + "_" + chartGain.Title,
+                            LineStyle = activeDesign == j ? chartLine.LineStyle : System.Drawing.Drawing2D.DashStyle.Dash, Title = set.Name + "_" + chartGain.Title,
                             XAxis     = freq
                         };
 
                         ChartLine phase = new ChartLine
                         {
                             Color = chartLine.Color, Data = outParams.PhaseList,
-                            LineStyle = (System.Drawing.Drawing2D.DashStyle) (activeDesign == j ? chartLine.LineStyle : System.Drawing.Drawing2D.DashStyle.Dash),
+                            LineStyle = activeDesign == j ? chartLine.LineStyle : System.Drawing.Drawing2D.DashStyle.Dash,
                             Title     = set.Name + "_" + chartPhase.Title,
                             XAxis     = freq
                         };
