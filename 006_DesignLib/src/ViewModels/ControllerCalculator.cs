@@ -183,8 +183,7 @@ namespace DesignLib.ViewModels
         return -1;
 
       double minCost = costs.Min();
-      int bestCtrlrIdx = Controllers.IndexOf(validControllers.First(d => d.Cost == minCost));
-      return bestCtrlrIdx;
+      return Controllers.IndexOf(validControllers.First(d => d.Cost == minCost));
     }
 
     private List<DesignMethodData> InitDesignMethodDataFromXML()
