@@ -459,13 +459,13 @@ namespace ConfigurationLib.Discrete
 		/// </summary>
 		private void AssertNumOfIOs()
 		{
-			if(InLow > 32)
+			if(InLow > DiscreteIOs.MaxIOs)
 			{
-				throw new Exception($"Table #Inputs exceeds max. limit = {32}");
+				throw new Exception($"Table #Inputs exceeds max. limit = {DiscreteIOs.MaxIOs}");
 			}
-			if(Outputs > 32)
+			if(Outputs > DiscreteIOs.MaxIOs)
 			{
-				throw new Exception($"Table #Outputs exceeds max. limit = {32}");
+				throw new Exception($"Table #Outputs exceeds max. limit = {DiscreteIOs.MaxIOs}");
 			}
 
 			// Only the low share of bidirectional pins counts toward the low-input total.

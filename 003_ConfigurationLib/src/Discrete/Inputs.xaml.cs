@@ -185,7 +185,7 @@ namespace ConfigurationLib.Discrete
             // Always walks 32 slots, so both lists are capped at 32 items. A slot at or past
             // nInputs that already has an item is marked unsupported and kept, never removed, so
             // list indexes stay equal to input numbers.
-            for (int i = 0; i < 32; i++)
+            for (int i = 0; i < DiscreteIOs.MaxIOs; i++)
             {
                 //Check Already Supported
                 if ((i >= nInputs) && (i < itemsCount))
@@ -247,7 +247,7 @@ namespace ConfigurationLib.Discrete
                 {
                     // Every 8th visible item starts a row and shows the column labels. The index
                     // counts within the passed range, not the input number.
-                    if ((i % 8) == 0)
+                    if ((i % DiscreteIOs.MaxIOsInRow) == 0)
                     {
                         item.LabelsVisible = true;
                         item.TBLOCK_Mode.Visibility = isLow ? Visibility.Visible : Visibility.Collapsed;

@@ -202,7 +202,7 @@ namespace ConfigurationLib.Discrete
         private void RefreshOutputs(NumOfIOs nIOs)
         {
             int dOutsLeft = _Outputs.Count;
-            for (int n = 0; n < 32; n++)
+            for (int n = 0; n < DiscreteIOs.MaxIOs; n++)
             {
                 // Items already built beyond the new output count are kept but marked unsupported,
                 // so later layouts can reuse them instead of creating new controls.
@@ -266,7 +266,7 @@ namespace ConfigurationLib.Discrete
                 // Only the first item of each row of 8 shows the column labels; sink/source labels
                 // apply only to full isolated outputs and direction labels only to bi-directional
                 // ones.
-                if (n % 8 == 0)
+                if (n % DiscreteIOs.MaxIOsInRow == 0)
                 {
                     item.LabelsVisible = true;
                     item.TBLOCK_SinkSrc.Visibility = (type == OutputTypes.FullIsolated) ? Visibility.Visible : Visibility.Collapsed;
