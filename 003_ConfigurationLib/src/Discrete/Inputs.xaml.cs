@@ -397,7 +397,7 @@ namespace ConfigurationLib.Discrete
             for (int i = 0; i < items.Count; i++)
             {
                 //Hall Sensor Analog ABCM
-                if (items[i].CBOX_Mode.SelectedIndex == 23)
+                if (items[i].CBOX_Mode.SelectedIndex == InputItem.HallsIdx)
                 {
                     if (i >= items.Count - 2)
                     {
