@@ -487,18 +487,18 @@ namespace ConfigurationLib.Digital
 
         private void InitLabelsGroup(int count, ref double top)
         {
-            double left = 130.0;
+            double left = BitNumLeftStart;
             for (int i = 0; i < count; i++)
             {
                 if (IsNextRow(i))
                 {
                     top += _DistanceBetweenRows;
-                    left = 130;
+                    left = BitNumLeftStart;
                 }
                 int num = i + 1;
                 var lbl = new Label { Content = num };
                 AddExistingLabelToCanvas(CANVAS_Labels, lbl, top, AccountForLongLabel(num, left, 0));
-                left += 105;
+                left += LeftStep;
             }
         }
 
@@ -507,7 +507,7 @@ namespace ConfigurationLib.Digital
             CANVAS_Mode.Children.Clear();
             _ModeCBoxes.Clear();
             double top = 0.0;
-            double left = 95.0;
+            double left = LeftStart;
             bool isWithHomeStat = CommAPIWrapper.MessagesContainer.MnemonicToData.ContainsKey("HomeStat".ToUpper());
             bool isWithForce = CommAPIWrapper.MessagesContainer.MnemonicToData.ContainsKey("ForceCmdSrc".ToUpper());
             bool isWithFault = CommAPIWrapper.IdentityContainer.DInFault_Supported;
@@ -516,9 +516,9 @@ namespace ConfigurationLib.Digital
                 if (IsNextRow(i))
                 {
                     top += _DistanceBetweenRows;
-                    left = 95;
+                    left = LeftStart;
                 }
-                if (i % 8 == 0) AddLabelToCanvas(CANVAS_Mode, "Mode:", top, 0);
+                if (i % ItemsInRow == 0) AddLabelToCanvas(CANVAS_Mode, "Mode:", top, 0);
 
                 ComboBox cb = AddComboBoxToCanvas(CANVAS_Mode, 100, top, left, $"Defines an optional special software functionality for this input");
                 cb.ItemsSource = GetFunctionsStrings(isWithHomeStat, isWithForce, isWithFault);
@@ -531,7 +531,7 @@ namespace ConfigurationLib.Digital
                 else
                     _Commands.Add(new MsgToControlArgs($"{DInMode}[{i + 1}]", cb));
                 _ModeCBoxes.Add(cb);
-                left += 105;
+                left += LeftStep;
             }
         }
 
@@ -546,16 +546,16 @@ namespace ConfigurationLib.Digital
             if (!_DInModePerAxis) return;
 
             double top = 0.0;
-            double left = 95.0;
+            double left = LeftStart;
             for (int i = 0; i < _NumOfLowInputs; i++)
             {
                 if (IsNextRow(i))
                 {
                     top += _DistanceBetweenRows;
-                    left = 95;
+                    left = LeftStart;
                 }
 
-				if (i % 8 == 0) AddLabelToCanvas(CANVAS_Axis, $"Applied on {GeneralServices.AxisHelper.AxisPostfixUpper}:", top, 0);
+				if (i % ItemsInRow == 0) AddLabelToCanvas(CANVAS_Axis, $"Applied on {GeneralServices.AxisHelper.AxisPostfixUpper}:", top, 0);
 
                 ComboBox cb = AddComboBoxToCanvas(CANVAS_Axis, 100, top, left, $"{DInMode}[{i + 1}], bits 16-32; Defines the axis/axes to which the optional special software functionality relates to");
                 InitAxisCombo(cb);
@@ -563,7 +563,7 @@ namespace ConfigurationLib.Digital
                 _AxisCBoxes.Add(cb);
                 AddBorder(CANVAS_DupBorders, _DupBorders, Commons.CLR_RedDark, top, left);
                 AddBorder(CANVAS_HallsBorders, _HallsBorders, Commons.CLR_Orange, top, left);
-                left += 105;
+                left += LeftStep;
             }
         }
 
@@ -605,13 +605,13 @@ namespace ConfigurationLib.Digital
 
         private void InitBiDirGroup(Canvas canvas, int bitOffset, int halfOffset, int groupSize, double top)
         {
-            double left = 95;
+            double left = LeftStart;
             for (int i = 0; i < groupSize; i++)
             {
                 if (IsNextRow(i))
                 {
                     top += _DistanceBetweenRows;
-                    left = 95;
+                    left = LeftStart;
                 }
                 // Only inputs from bitOffset on get a direction combo, and the "Direction:" label
                 // is added once, beside the first of them.
@@ -634,7 +634,7 @@ namespace ConfigurationLib.Digital
                     cb.SelectionChanged += BiDir_SelectionChanged;
                     _BiDirCBoxes.Add(cb);
                 }
-                left += 105;
+                left += LeftStep;
             }
         }
 
