@@ -509,10 +509,10 @@ namespace BRALAZA
             // Validate data
             try
             {
-                if (TBOX_AxisName.Text.Length == 0 || TBOX_AxisName.Text.Length > 20)
+                if (TBOX_AxisName.Text.Length == 0 || TBOX_AxisName.Text.Length > AxisSetup.MaxNameLen)
                 {
                     TBOX_AxisName.Foreground = Brushes.Red;
-                    throw new Exception(Local.Format(Local.AxisNameLengthError, 20));
+                    throw new Exception(Local.Format(Local.AxisNameLengthError, AxisSetup.MaxNameLen));
                 }
                 if (!CommonStrings.IsStringAlphaNumeric(TBOX_AxisName.Text))
                 {
