@@ -412,7 +412,7 @@ namespace RenleBex
         public void Connect(string axis)
         {
             var param = CommAPIWrapper.MessagesContainer.GetDataFromMnemonic("DualLoopOn");
-            if (param == null || param.MaxValue < 2)
+            if (param == null || param.MaxValue < TachoIdx)
             {
                 PCSuiteControls.ModalDialogHandler.Instance.Force(ToolStr, "Tacho mode (DualLoopOn=2) not supported by connected controller.\nTool isn't operational.", EDialogTheme.Red);
                 return;
