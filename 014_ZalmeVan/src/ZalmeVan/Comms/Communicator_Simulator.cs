@@ -30,7 +30,7 @@ namespace ZalmeVan.Comms
             try
             {
                 if (!File.Exists(paramsFile))
-                    throw new Exception($"{(short)4012}: Parameters file {paramsFile} doesn't exist!");
+                    throw new Exception($"{CommCommons.SIM_NO_PARAMS_FILE}: Parameters file {paramsFile} doesn't exist!");
 
                 // Tabs and spaces are removed everywhere in the line, so "ac [2] = 5" is read as
                 // "ac[2]=5".
@@ -58,13 +58,13 @@ namespace ZalmeVan.Comms
                         if (validatedParam.Length == 2)
                         {
                             if (!double.TryParse(validatedParam[1], out double parsedValue))
-                                throw new Exception($"{(short)4013}: Invalid parameter value: {strParam}");
+                                throw new Exception($"{CommCommons.SIM_INVALID_PARAM_VAL}: Invalid parameter value: {strParam}");
 
                             // Parsed as a double and truncated toward zero, so 2.9 is stored as 2.
                             val = (int)parsedValue;
                         }
                         else if (validatedParam.Length != 1)
-                            throw new Exception($"{(short)4014}: Invalid parameter line: {strParam}");
+                            throw new Exception($"{CommCommons.SIM_INVALID_PARAM_LINE}: Invalid parameter line: {strParam}");
 
                         string paramName = validatedParam[0].ToLower();
                         if (paramName == "afwinfo")
@@ -112,7 +112,7 @@ namespace ZalmeVan.Comms
             try
             {
                 if (!_MnemonicsToData.ContainsKey(mnemonic))
-                    throw new Exception($"{(short)4015}");
+                    throw new Exception($"{CommCommons.SIM_UNRESOLVED_PARAM}");
 
                 ParamData parameter = _MnemonicsToData[mnemonic];
 
@@ -120,7 +120,7 @@ namespace ZalmeVan.Comms
                 // element 0.
                 arrayIdx = Math.Max(0, arrayIdx - 1);
                 if (!parameter.IsCommand && parameter.Values.Count <= arrayIdx)
-                    throw new Exception($"{(short)4016}");
+                    throw new Exception($"{CommCommons.SIM_INVALID_INDEX}");
 
                 //Get message
                 if (Parts.Length == 1)
@@ -137,17 +137,17 @@ namespace ZalmeVan.Comms
                     // A write needs an integer: "ac[2]=100" stores 100 in element 1 and answers
                     // "OK>\r". More than one value, as in "ac=1,2", is rejected further down.
                     if (parameter.IsCommand)
-                        throw new Exception($"{(short)4017}");
+                        throw new Exception($"{CommCommons.SIM_PARAM_IS_COMMAND}");
 
                     if (!int.TryParse(Parts[1], out int val))
-                        throw new Exception($"{(short)4018}");
+                        throw new Exception($"{CommCommons.SIM_INVALID_ASSIGN_VAL}");
 
 
                     parameter.Values[arrayIdx] = val;
                     OnMsgReceived("OK>\r");
                 }
                 else
-                    throw new Exception($"{(short)4019}");
+                    throw new Exception($"{CommCommons.SIM_UNRESOLVED_INPUT}");
             }
             catch (Exception ex)
             {

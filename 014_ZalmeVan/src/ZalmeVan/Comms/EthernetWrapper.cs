@@ -327,7 +327,7 @@ namespace ZalmeVan.Comms
                 GlobalLogger.LogDebug("EthernetWrapper", $"PushDoReceive() Socket operation EXCEPTION: {ex.Message}");
                 // Any other failure is reported once through SocketError, and this receive loop
                 // ends.
-                SocketError?.Invoke(CommCommons.FatalErrorStr($"4011 Socket error: {ex.Message}"));
+                SocketError?.Invoke(CommCommons.FatalErrorStr($"{CommCommons.ETHERNET_SOCKET_ERROR} Socket error: {ex.Message}"));
             }
         }
 
@@ -374,7 +374,7 @@ namespace ZalmeVan.Comms
             catch (Exception ex)
             {
                 GlobalLogger.LogDebug("EthernetWrapper", "DoReceive() Socket operation EXCEPTION: " + ex.Message);
-                SocketError?.Invoke(CommCommons.FatalErrorStr($"4011 Socket error: {ex.Message}"));
+                SocketError?.Invoke(CommCommons.FatalErrorStr($"{CommCommons.ETHERNET_SOCKET_ERROR} Socket error: {ex.Message}"));
             }
         }
 
