@@ -283,8 +283,8 @@ namespace ZalmeVan
             // gets reset handling, pausing 3000 or 10000 ms. For example, a 10002 ms request
             // answered "OK>\r" pauses 10000 ms, while any other timeout gives -1 and normal
             // handling.
-            int resetPauseMs = _CurrentMessage.TimeoutMs == 10001 ? 3000 :
-                               _CurrentMessage.TimeoutMs == 10002 ? 10000 : -1;
+            int resetPauseMs = _CurrentMessage.TimeoutMs == TimeoutMs.Reset ? TimeoutMs.AfterResetWait :
+                               _CurrentMessage.TimeoutMs == TimeoutMs.ResetMAS02 ? TimeoutMs.AfterResetWaitMAS02 : -1;
             if (resetPauseMs > 0 && message.StartsWith(CommCommons.ReplyOK))
             {
                 _InReset = true;
