@@ -23,7 +23,7 @@ namespace SyvaZo.Services
         /// -1 is the value NameToId returns for an unknown name, so a new object names no product
         /// until this is set.
         /// </summary>
-        public int ControllerType { get; set; } = -1;
+        public int ControllerType { get; set; } = ConnectionDataDefaults.DCD_ControllerType;
 
         /// <summary>
         /// Channel type
@@ -40,7 +40,7 @@ namespace SyvaZo.Services
         /// <summary>
         /// RS-232 baud rate
         /// </summary>
-        public int Rs232_BaudRate { get; set; } = 115200;
+        public int Rs232_BaudRate { get; set; } = ConnectionDataDefaults.DCD_Rs232_BaudRate;
 
         /// <summary>
         /// RS-232 stop bits
@@ -50,7 +50,7 @@ namespace SyvaZo.Services
         /// <summary>
         /// Serialize does not write this value, and Deserialize sets it to 8 for RS-232.
         /// </summary>
-        public int Rs232_DataBits { get; set; } = 8;
+        public int Rs232_DataBits { get; set; } = ConnectionDataDefaults.DCD_Rs232_DataBits;
 
         /// <summary>
         /// RS-232 parity
@@ -65,22 +65,22 @@ namespace SyvaZo.Services
         /// <summary>
         /// CAN baud rate
         /// </summary>
-        public int CAN_BaudRate { get; set; } = 1000000;
+        public int CAN_BaudRate { get; set; } = ConnectionDataDefaults.DCD_CAN_BaudRate;
 
         /// <summary>
         /// CAN send address
         /// </summary>
-        public int CAN_SendAddress { get; set; } = 64;
+        public int CAN_SendAddress { get; set; } = ConnectionDataDefaults.DCD_CAN_SendAddress;
 
         /// <summary>
         /// CAN receive address
         /// </summary>
-        public int CAN_ReceiveAddress { get; set; } = 65;
+        public int CAN_ReceiveAddress { get; set; } = ConnectionDataDefaults.DCD_CAN_ReceiveAddress;
 
         /// <summary>
         /// Anti-stall delay on a CAN-bus with >2 controllers
         /// </summary>
-        public int CAN_Delay { get; set; } = 6;
+        public int CAN_Delay { get; set; } = ConnectionDataDefaults.DCD_CAN_Delay;
 
         /// <summary>
         /// CAN channel number
@@ -90,7 +90,7 @@ namespace SyvaZo.Services
         /// <summary>
         /// Ethernet port
         /// </summary>
-        public int ET_Port { get; set; } = 50000;
+        public int ET_Port { get; set; } = ConnectionDataDefaults.DCD_ET_Port;
 
         /// <summary>
         /// Computed on each read rather than stored: the default port 50000 gives 50010, and
@@ -101,22 +101,22 @@ namespace SyvaZo.Services
         /// <summary>
         /// Ethernet first byte
         /// </summary>
-        public int ET_IP_1 { get; set; } = 172;
+        public int ET_IP_1 { get; set; } = ConnectionDataDefaults.DCD_IP_1;
 
         /// <summary>
         /// Ethernet second byte
         /// </summary>
-        public int ET_IP_2 { get; set; } = 1;
+        public int ET_IP_2 { get; set; } = ConnectionDataDefaults.DCD_IP_2;
 
         /// <summary>
         /// Ethernet third byte
         /// </summary>
-        public int ET_IP_3 { get; set; } = 1;
+        public int ET_IP_3 { get; set; } = ConnectionDataDefaults.DCD_IP_3;
 
         /// <summary>
         /// Ethernet fourth byte
         /// </summary>
-        public int ET_IP_4 { get; set; } = 101;
+        public int ET_IP_4 { get; set; } = ConnectionDataDefaults.DCD_IP_4;
 
         /// <summary>
         /// Returns the IP xxx.xxx.xxx.xxx as string
@@ -139,9 +139,9 @@ namespace SyvaZo.Services
         /// Matches the ET_IP_1..4 defaults. The subnet form "172.1.1" is the three-octet prefix
         /// that GetSubnetActiveIPs and the subnet checks in ARPTools take.
         /// </summary>
-        public static string ET_IP_Default => String.Format("{0}.{1}.{2}.{3}", 172, 1, 1, 101);
+        public static string ET_IP_Default => String.Format("{0}.{1}.{2}.{3}", ConnectionDataDefaults.DCD_IP_1, ConnectionDataDefaults.DCD_IP_2, ConnectionDataDefaults.DCD_IP_3, ConnectionDataDefaults.DCD_IP_4);
 
-        public static string ET_IP_DefaultSubnet => String.Format("{0}.{1}.{2}", 172, 1, 1);
+        public static string ET_IP_DefaultSubnet => String.Format("{0}.{1}.{2}", ConnectionDataDefaults.DCD_IP_1, ConnectionDataDefaults.DCD_IP_2, ConnectionDataDefaults.DCD_IP_3);
 
         /// <summary>
         /// True for AGM800 drives
