@@ -106,7 +106,7 @@ namespace TerminalControls
                     instruction = GetIndexRelatedInstruction(messageSent, "]");
                     return DYM;
                 case 13: 
-                    // special case #2727 - copied from TerminalSuggestionsHandler, solution - start
+                    // special case - copied from TerminalSuggestionsHandler, solution - start
 
                     int indexOfMsgEnd = _MH.IndexOfMnemonicEnd(messageSent);
                     string paramNum;
@@ -132,10 +132,10 @@ namespace TerminalControls
                     var firstAxisOrStar = isAllAxes ? '*'.ToString() : messageSent[0].ToString().ToUpper();
                     instruction = firstAxisOrStar + sug[0] + paramNum;
 
-                    // special case #2727 - copied from TerminalSuggestionsHandler, solution - end
+                    // special case - copied from TerminalSuggestionsHandler, solution - end
                     return DYM;
                 case 24: //Array index out of range
-                    // special case #2727 - replace the index with [] but only if the command is of the type get array index, and not change value
+                    // special case - replace the index with [] but only if the command is of the type get array index, and not change value
                     instruction = GetIndexRelatedInstruction(messageSent, "[]");
                     return LineDelim + "PC Suite: please add index value:" + LineDelim;
             }
