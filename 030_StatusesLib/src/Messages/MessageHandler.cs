@@ -208,7 +208,7 @@ namespace StatusesLib.Messages
 
         private string HandleAutoGMode(int value, ServiceData serviceData, ref Brush fg, ref string tooltip)
         {
-            if ((int)serviceData.AutoGModeType == (int)AutoGModeType.NormalModeAfterYear2023)
+            if (serviceData.AutoGModeType == (int)AutoGModeType.NormalModeAfterYear2023)
             {
                 switch (value)
                 {
@@ -220,7 +220,7 @@ namespace StatusesLib.Messages
                     case 5: return "5 – Calculate JRAT gain";
                 }
             }
-            else if ((int)serviceData.AutoGModeType == (int)AutoGModeType.PSTSModeBeforeYear2023)
+            else if (serviceData.AutoGModeType == (int)AutoGModeType.PSTSModeBeforeYear2023)
             {
                 switch (value)
                 {
