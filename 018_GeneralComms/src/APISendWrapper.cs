@@ -65,7 +65,7 @@ namespace GeneralComms
             if (CommAPIWrapper.Instance.IsConnected)
             {
                 // Bulk send that does not wait for status, with 2000 passed as its timeout.
-                CommAPIWrapper.Instance.Send(new SyvaZoMessage(SyvaZoEvent, message, MessageType.BulkNoWait, 2000));
+                CommAPIWrapper.Instance.Send(new SyvaZoMessage(SyvaZoEvent, message, MessageType.BulkNoWait, TimeoutMs.Default));
             }
         }
         /// ##############################################################################
