@@ -22,17 +22,17 @@ namespace StatusesLib
 		private const double POneS = 0.1, PTwoFiveS = 0.25, PFiveS = 0.5; //refresh time in seconds (0 is updating disabled)
 		private const double OneS = 1;
 
-		private static List<double> _R = new List<double>() {POneS, PTwoFiveS, PFiveS, OneS, 2, 5};
+		private static List<double> _RefreshRates = new List<double>() {POneS, PTwoFiveS, PFiveS, OneS, 2, 5};
 		public static List<string> UpdateRateStrings { get; } = new List<string>() {"Disabled"};
 		public static Dictionary<double, string> UpdateRateToStr { get; } = new Dictionary<double, string>() {{0, "Disabled"}};
 
 		static StatusUpdateRate()
 		{
-			for (int i = 0; i < _R.Count; i++)
+			for (int i = 0; i < _RefreshRates.Count; i++)
 			{
-				var s = $"{_R[i]:0.###} sec";
+				var s = $"{_RefreshRates[i]:0.###} sec";
 				UpdateRateStrings.Add(s);
-				UpdateRateToStr.Add(_R[i], s);
+				UpdateRateToStr.Add(_RefreshRates[i], s);
 			}
 		}
 
