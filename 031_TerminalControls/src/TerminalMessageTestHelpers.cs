@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Threading;
 using PCSuiteCommons;
 using GeneralServices;
-using NumericStyles = System.Globalization.NumberStyles;
 namespace TerminalControls
 {
 /// <summary>Публичен SDK клас за парсване на terminal съобщения без RALNONO библиотеки.</summary>
