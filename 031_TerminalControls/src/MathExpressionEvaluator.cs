@@ -1018,9 +1018,7 @@ namespace TerminalControls
 
             // Use regex to replace the parameter (plus its index if present) with the value
             string pattern = Regex.Escape(parameter);
-            string result = Regex.Replace(expression, pattern, value, RegexOptions.IgnoreCase);
-            
-            return result;
+            return Regex.Replace(expression, pattern, value, RegexOptions.IgnoreCase);
         }
 
         /// <summary>
