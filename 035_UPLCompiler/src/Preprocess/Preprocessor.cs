@@ -38,7 +38,6 @@ namespace UPLCompiler.Preprocess
 
         /// <summary>
         /// Anything pre-checked the Compiler frontend can run.
-        /// Used for preliminary checks described in UGL-92.
         /// </summary>
         public void Preprocess()
         {
