@@ -89,10 +89,9 @@ namespace UPLCompiler
 
         public TaskInfo GetFuncByFileAndLine(string file, int line)
         {
-            var function = Functions.FirstOrDefault(d => d.FromFile.Equals(file, StringComparison.InvariantCultureIgnoreCase)
+            return Functions.FirstOrDefault(d => d.FromFile.Equals(file, StringComparison.InvariantCultureIgnoreCase)
                                                     && d.FuncLines.Contains(line)
                                                     && d.FuncLines.Last() != line);
-            return function;
         }
 
         public void WriteLowLevelFiles(string cupFile, string cupBinFile, string fwVersion)

@@ -460,12 +460,10 @@ namespace UPLCompiler.Compile.Grammar
 
         public override ASTnode VisitFaArrInd(GrammarTestParser.FaArrIndContext context)
         {
-            var arrInd = context;
-
-            var res = GetCanCode(GetArrWithZeroIndex(arrInd.arrayIndirect()), context, true, false, 0, true);
+            var res = GetCanCode(GetArrWithZeroIndex(context.arrayIndirect()), context, true, false, 0, true);
             return new StatementSequenceNode(new List<ASTnode>
                                              {
-                                                 Visit(arrInd.arrayIndirect().idxExpr),
+                                                 Visit(context.arrayIndirect().idxExpr),
                                                  new RegularLine($"{PopParamStr}{res.CanCode}", context.start.Line)
                                              });
         }

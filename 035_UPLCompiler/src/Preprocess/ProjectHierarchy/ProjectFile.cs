@@ -43,8 +43,7 @@ namespace UPLCompiler.Preprocess.ProjectHierarchy
             _TableManager = tableManager;
             try
             {
-                string fileNameWithExt = Path.GetFileName(filepath.ToLower());
-                FileName = fileNameWithExt;
+                FileName = Path.GetFileName(filepath.ToLower());
                 string[] lines = File.ReadAllLines(filepath);
                 for (int i = 0; i < lines.Length; i++)
                 {
