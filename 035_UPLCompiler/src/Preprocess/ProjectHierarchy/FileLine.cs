@@ -582,12 +582,12 @@ Expecting: 'runtask(<Name>, <Thread>, <Thread priority>)'";
 
     private void ValidateDefineName(string name, PreprocEntity defType, string type = "name")
     {
-      var maxLen = (defType == PreprocEntity.Label) || (defType == PreprocEntity.Function) ? 30 : 64;
-      if (name.Length < 2 || name.Length > maxLen)
+      var maxLen = (defType == PreprocEntity.Label) || (defType == PreprocEntity.Function) ? Consts.MaxTaskFuncLen : Consts.MaxDefNameLen;
+      if (name.Length < Consts.MinDefNameLen || name.Length > maxLen)
       {
         throw new UPLException(SourceFileName, LineNumber,
           string.Format("Illegal {0} {1}: must be {2} to {3} characters long",
-          defType, type, 2, maxLen));
+          defType, type, Consts.MinDefNameLen, maxLen));
       }
       if (!_NameRx.Match(name).Success)
       {

@@ -60,8 +60,8 @@ namespace UPLCompiler.Preprocess.Results
             if (scope.Allocs.IsArray)
                 foreach (var d in scope.Allocs.ArrDims)
                     name += $"[{d}]";
-            sb.Append('V').Append(name.PadRight(64, '$'))
-            .Append('@').Append($"{scope.Allocs.BaseTarget}[{scope.Allocs.AllocStart}]".PadRight(24, '$')).Append("\r");
+            sb.Append('V').Append(name.PadRight(Consts.MaxDefNameLen, '$'))
+            .Append('@').Append($"{scope.Allocs.BaseTarget}[{scope.Allocs.AllocStart}]".PadRight(Consts.MaxDefTrgtLen, '$')).Append("\r");
         }
         internal void AppendC_Header(StringBuilder sb)
         {
