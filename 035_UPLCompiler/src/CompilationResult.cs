@@ -220,8 +220,8 @@ namespace UPLCompiler
 
             sb.Append(CHKSUM);
 
-            string chksumPlaceholderZero = $"% {DateTime.Now:dd-MM-yy}\r";
-            sb.Append(chksumPlaceholderZero);
+            string dateLine = $"% {DateTime.Now:dd-MM-yy}\r";
+            sb.Append(dateLine);
 
             sb.Append("% " + cupFileName + "\r");
 
@@ -251,10 +251,10 @@ namespace UPLCompiler
 
 
             // print tasks & funcs
-            var tasksCount = (Debug.FinalTasksTable.EntryList.Count > 0 || Debug.FinalFuncsTable.EntryList.Count > 0)
+            var tasksPos = (Debug.FinalTasksTable.EntryList.Count > 0 || Debug.FinalFuncsTable.EntryList.Count > 0)
                              ? sb.Length
                              : 0;
-            sb.Replace(TSKFUN, tasksCount.ToString(Consts.F));
+            sb.Replace(TSKFUN, tasksPos.ToString(Consts.F));
             foreach (var task in Debug.FinalTasksTable.EntryList)
             {
                 int llCaret = Debug.GetLowLevelCaretByHighLevelLine(task.FileName, task.OriginalLineNum);
@@ -270,15 +270,15 @@ namespace UPLCompiler
 
 
             // print globals
-            int globVarsCount = 0;
+            int globVarsPos = 0;
             if (UplRunner.GlobalVarsSupported)
             {
                 var globalVars = Definevars.Where(d => d.IsGlobal).ToList();
-                globVarsCount = globalVars.Count > 0 ? sb.Length : 0;
+                globVarsPos = globalVars.Count > 0 ? sb.Length : 0;
                 foreach (var defv in globalVars)
                     defv.AppendUP_Header(sb);
             }
-            sb.Replace(GLVARS, globVarsCount.ToString(Consts.F));
+            sb.Replace(GLVARS, globVarsPos.ToString(Consts.F));
 
 
             // print codbgn
@@ -310,7 +310,7 @@ namespace UPLCompiler
                 BinChecksum = chksum;
 
                 BinChecksumNoD = chksum;
-                foreach (char ch in chksumPlaceholderZero)
+                foreach (char ch in dateLine)
                     BinChecksumNoD -= (byte)ch;
             }
 

@@ -5,7 +5,7 @@ namespace UPLCompiler.Header
 
     public class HeaderParser
     {
-        private static readonly char[] _R = { '\r' };
+        private static readonly char[] _CarriageReturn = { '\r' };
 
         internal const char AddressChar = '@';
 
@@ -33,7 +33,7 @@ namespace UPLCompiler.Header
                 {
                     throw new Exception($"Empty ProgInfo message!");
                 }
-                var args = header.Split(_R, StringSplitOptions.RemoveEmptyEntries);
+                var args = header.Split(_CarriageReturn, StringSplitOptions.RemoveEmptyEntries);
                 if (args.Length < 7)
                 {
                     throw new Exception($"Wrong ProgInfo message format: {header}");
@@ -51,14 +51,14 @@ namespace UPLCompiler.Header
                 {
                     var endAt = (tasPos == 0 && gloPos == 0) ? finishPos : tasPos == 0 ? gloPos - 1 : tasPos - 1;
                     var data = header.Substring(infPos, endAt - infPos + 1);
-                    InfoLines.AddRange(data.Split(_R, StringSplitOptions.RemoveEmptyEntries));
+                    InfoLines.AddRange(data.Split(_CarriageReturn, StringSplitOptions.RemoveEmptyEntries));
                 }
 
                 if (tasPos != 0)
                 {
                     var endAt = gloPos == 0 ? finishPos : gloPos - 1;
                     var data = header.Substring(tasPos, endAt - tasPos + 1);
-                    var tasks = data.Split(_R, StringSplitOptions.RemoveEmptyEntries);
+                    var tasks = data.Split(_CarriageReturn, StringSplitOptions.RemoveEmptyEntries);
                     foreach (var t in tasks)
                     {
                         var tf = new TaskFunc(t);
@@ -76,7 +76,7 @@ namespace UPLCompiler.Header
                 if (gloPos != 0)
                 {
                     var data = header.Substring(gloPos, finishPos - gloPos + 1);
-                    var glb = data.Split(_R, StringSplitOptions.RemoveEmptyEntries);
+                    var glb = data.Split(_CarriageReturn, StringSplitOptions.RemoveEmptyEntries);
                     foreach (var g in glb)
                     {
                         GlobalVars.Add(new GlobalVar(g));

@@ -25,7 +25,7 @@ namespace UPLCompiler.Preprocess.ProjectHierarchy
     private static readonly string MacroErr = @"Invalid #define directive.
 Expecting: #define 'NAME' 'exp; ...; exp'";
     public static readonly char[] ArgsSep = new[] { ',' };
-    private static readonly HashSet<char> _Set = new HashSet<char>(new[]
+    private static readonly HashSet<char> _NameDelimiters = new HashSet<char>(new[]
     { ' ', ',', ';', '+', '-', '*', '/', '!', '=', '%', '&', '|', '^', '~', '<', '>', '{', '}',
       '[', ']', '(', ')', '\r', '\n' });
     #endregion
@@ -442,10 +442,10 @@ Expecting: 'function: [opt.]Out1,.. = Name([opt.]In1,..) [opt]'[Event#..]' [opt.
     {
       var start = LineText.IndexOf(define, StringComparison.InvariantCultureIgnoreCase);
       if (start == -1) { return false; }                        // Not contained
-      if (start != 0 && !_Set.Contains(LineText[start - 1])) { return false; }
+      if (start != 0 && !_NameDelimiters.Contains(LineText[start - 1])) { return false; }
 
       var finish = start + define.Length - 1;
-      return finish == LineText.Length - 1 || _Set.Contains(LineText[finish + 1]);
+      return finish == LineText.Length - 1 || _NameDelimiters.Contains(LineText[finish + 1]);
     }
 
     public void ReplaceAllInLine(string define, string replaceTo)
@@ -453,11 +453,11 @@ Expecting: 'function: [opt.]Out1,.. = Name([opt.]In1,..) [opt]'[Event#..]' [opt.
       var start = 0;
       while ((start = LineText.IndexOf(define, start, StringComparison.InvariantCulture)) != -1)
       {
-        if (start != 0 && !_Set.Contains(LineText[start - 1]))
+        if (start != 0 && !_NameDelimiters.Contains(LineText[start - 1]))
         { start += define.Length; continue; }
 
         var finish = start + define.Length - 1;
-        if (!(finish == LineText.Length - 1 || _Set.Contains(LineText[finish + 1])))
+        if (!(finish == LineText.Length - 1 || _NameDelimiters.Contains(LineText[finish + 1])))
         { start += define.Length; continue; }
 
         ReplaceAtIndex(start, define, replaceTo);

@@ -8,7 +8,7 @@ namespace UPLCompiler.Preprocess.Results
 {
     public class FunctionParameters
     {
-        private static readonly char[] _T = { ',', ' ' };
+        private static readonly char[] _ArgSeparators = { ',', ' ' };
         private static readonly Regex _ReturnRegex = new Regex("^([a-h]?)Return$", RegexOptions.Compiled | RegexOptions.IgnoreCase);
         public string Name { get; }
         public string FileName { get; }
@@ -35,13 +35,13 @@ namespace UPLCompiler.Preprocess.Results
         }
         public string GetDeclarationString()
         {
-            var inStr = InArgs.Aggregate("", (current, inArg) => current + inArg + ", ").TrimEnd(_T);
-            var outStr = OutArgs.Aggregate("", (current, outArg) => current + outArg + ", ").TrimEnd(_T);
+            var inStr = InArgs.Aggregate("", (current, inArg) => current + inArg + ", ").TrimEnd(_ArgSeparators);
+            var outStr = OutArgs.Aggregate("", (current, outArg) => current + outArg + ", ").TrimEnd(_ArgSeparators);
             if (OutArgs.Length > 0)
                 outStr += " = ";
             var retStr = $"function: {outStr}{Name}({inStr})";
             if (LocalArgs.Length > 0)
-                retStr += "\nLocal arguments: " + LocalArgs.Aggregate("", (current, outArg) => current + outArg + ", ").TrimEnd(_T);
+                retStr += "\nLocal arguments: " + LocalArgs.Aggregate("", (current, outArg) => current + outArg + ", ").TrimEnd(_ArgSeparators);
             return retStr;
         }
 
