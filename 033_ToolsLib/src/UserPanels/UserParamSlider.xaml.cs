@@ -49,7 +49,7 @@ namespace ToolsLib.UserPanels
         return;
       }
       _ValueChangedFromSlider = true;
-      ((TextBox) SITB_Param).Text = ((int) Math.Round(SLIDER_Param.Value)).ToString();
+      SITB_Param.Text = ((int) Math.Round(SLIDER_Param.Value)).ToString();
       _ValueChangedFromSlider = false;
     }
 

@@ -49,21 +49,21 @@ namespace ToolsLib.Machine.Admin
             {
                 Pos = new MUI_ParamData(TBOX_PosUnits.Text, "counts")
                 {
-                    Factor = (double)SDTB_PosFactor.Value,
+                    Factor = SDTB_PosFactor.Value,
                     DecPlaces = CBOX_PosDecDig.SelectedIndex,
                     MaxPercent = 100
                 },
                 Speed = new MUI_ParamData(TBOX_SpeedUnits.Text, "counts/s")
                 {
-                    Factor = (double)SDTB_SpeedFactor.Value,
+                    Factor = SDTB_SpeedFactor.Value,
                     DecPlaces = CBOX_SpeedDecDig.SelectedIndex,
-                    MaxPercent = (int)SITB_MaxVelPercent.Value
+                    MaxPercent = SITB_MaxVelPercent.Value
                 },
                 Accel = new MUI_ParamData(TBOX_AccelUnits.Text, MUI_ParamData.AccelUnitsDef)
                 {
-                    Factor = (double)SDTB_AccelFactor.Value,
+                    Factor = SDTB_AccelFactor.Value,
                     DecPlaces = CBOX_AccelDecDig.SelectedIndex,
-                    MaxPercent = (int)SITB_MaxAccPercent.Value
+                    MaxPercent = SITB_MaxAccPercent.Value
                 }
             };
         }
