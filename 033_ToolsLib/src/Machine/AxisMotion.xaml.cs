@@ -280,9 +280,7 @@ namespace ToolsLib.Machine
             {
                 scaledParam = sdtb.Value;
             }));
-            int param = (int)Math.Round(scaledParam / factor);
-
-            return param;
+            return (int)Math.Round(scaledParam / factor);
         }
         //---------------------------------------------------------------------
         #endregion

@@ -369,9 +369,7 @@ namespace ToolsLib.UserPanels
 
 		internal static string FormatAxis(EntryData entryData)
 		{
-			var ret = (entryData.IsUserAxis ? "*(" : "(") + entryData.CustomAxis + ")";
-
-			return ret;
+			return (entryData.IsUserAxis ? "*(" : "(") + entryData.CustomAxis + ")";
 		}
 
 		internal static string FormatAxisForTooltip(EntryData entryData)
