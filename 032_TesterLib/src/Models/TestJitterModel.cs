@@ -45,7 +45,7 @@ namespace TesterLib.Models
 
         public TestJitterModel()
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < MaxAxes; i++)
                 JitterAxes.Add(new JitterAxisModel(i.ToAxis()));
         }
 

@@ -129,7 +129,7 @@ namespace TesterLib.Tests
                 return;
             }
 
-            if(_Test.WaitBetweenRepMsec>500)
+            if(_Test.WaitBetweenRepMsec>RunSequence.MinWaitForStatus)
                 OnStatus?.Invoke($"Waiting {_Test.WaitBetweenRepMsec} msec between repetitions");
 
             _Settle.Interval = Math.Max(1, _Test.WaitBetweenRepMsec); // a timer refuses 0

@@ -125,7 +125,7 @@ namespace TesterLib.Tests
                     return;
                 }
 
-                if (_Test.WaitBetweenRepMsec > 500)
+                if (_Test.WaitBetweenRepMsec > RunSequence.MinWaitForStatus)
                     OnStatus?.Invoke($"Waiting {_Test.WaitBetweenRepMsec} msec between repetitions");
 
                 _RepetitionCounter++;
