@@ -1225,7 +1225,7 @@ namespace IdeLib
             menu.MenuItems.Add("-");
 
             // The watch items start disabled; the InDebugSession setter enables them.
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < IdeControl.NumOfWatchWnds; i++)
             {
                 mnu = new MenuItem { Text = $"Add to Watch {i + 1}", Enabled = false };
                 // i will be incremented before called, so copy index
