@@ -69,22 +69,22 @@ namespace ToolsLib.Machine.Admin
 
 		private void SelectedItemChanged(object item)
 		{
-			var cast = (ActionSetupData)item;
-			if (cast == null) return;
+			var data = (ActionSetupData)item;
+			if (data == null) return;
 
-			TBOX_Label.Text = cast.Label;
-			TBOX_Command.Text = cast.Command;
-			if (cast.Condition == null)
+			TBOX_Label.Text = data.Label;
+			TBOX_Command.Text = data.Command;
+			if (data.Condition == null)
 			{
 				CHECKB_Condition.IsChecked = false;
 				return;
 			}
 
 			CHECKB_Condition.IsChecked = true;
-			TBOX_Parameter.Text = cast.Condition.Parameter;
-			HexTB_Mask.Value = cast.Condition.Mask;
-			CBOX_Logic.SelectedIndex = cast.Condition.LogicCboxIndex;
-			SITB_Target.Value = cast.Condition.TargetValue;
+			TBOX_Parameter.Text = data.Condition.Parameter;
+			HexTB_Mask.Value = data.Condition.Mask;
+			CBOX_Logic.SelectedIndex = data.Condition.LogicCboxIndex;
+			SITB_Target.Value = data.Condition.TargetValue;
 		}
 	}
 }
