@@ -26,9 +26,9 @@ namespace AlgorithmsWrapper
 
         public CLI_Plant()
         {
-            Freq_Hz = new List<double>(1000);
-            Gain_dB = new List<double>(1000);
-            Phase_deg = new List<double>(1000);
+            Freq_Hz = new List<double>(CAFR_MAX_DATA_POINTS);
+            Gain_dB = new List<double>(CAFR_MAX_DATA_POINTS);
+            Phase_deg = new List<double>(CAFR_MAX_DATA_POINTS);
         }
 
         public bool IsValid()

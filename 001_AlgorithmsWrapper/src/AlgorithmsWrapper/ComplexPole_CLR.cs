@@ -19,8 +19,8 @@ namespace AlgorithmsWrapper
 
         public ComplexPole_CLR()
         {
-            freq = new List<double>(10);
-            damping = new List<double>(10);
+            freq = new List<double>(MAX_RES_ANTIRES);
+            damping = new List<double>(MAX_RES_ANTIRES);
         }
 
         public static unsafe ComplexPole_CLR FromUnmanaged(ComplexPole* unmanaged)

@@ -29,9 +29,9 @@ namespace AlgorithmsWrapper
             Gain = 0;
             NumOfIntegrals = 0;
             Delay_sec = 0;
-            vPoles = new List<double>(10);
-            vHighPoles = new List<double>(10);
-            vZeros = new List<double>(10);
+            vPoles = new List<double>(MAX_POINTS);
+            vHighPoles = new List<double>(MAX_POINTS);
+            vZeros = new List<double>(MAX_POINTS);
             vSecOrderPole = new ComplexPole_CLR();
             vRes = new ComplexPole_CLR();
             vAntiRes = new ComplexPole_CLR();
