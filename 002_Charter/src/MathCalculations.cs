@@ -21,16 +21,16 @@ namespace Charter
             try
             {
                 double mean;
-                double sumDummy;
+                double sum;
                 double rms;
                 switch (calcType)
                 {
                     case 1: 
-                        mean = CalculateMean(xData, yData, xMin, xMax, yMin, yMax, out sumDummy);
+                        mean = CalculateMean(xData, yData, xMin, xMax, yMin, yMax, out sum);
                         return double.IsNaN(mean) ? "No data" : "Mean: " + mean.F();
                     case 2:
-                        mean = CalculateMean(xData, yData, xMin, xMax, yMin, yMax, out sumDummy);
-                        return double.IsNaN(mean) ? "No data" : "Sum: " + sumDummy.F();
+                        mean = CalculateMean(xData, yData, xMin, xMax, yMin, yMax, out sum);
+                        return double.IsNaN(mean) ? "No data" : "Sum: " + sum.F();
                     case 3:
                         double sumAC = CalculateSumAC(xData, yData, xMin, xMax, yMin, yMax);
                         return double.IsNaN(sumAC) ? "No data" : "AC Sum: " + sumAC.F();
@@ -45,7 +45,7 @@ namespace Charter
                         double max1 = CalculateMax(xData, yData, xMin, xMax, yMin, yMax);
                         return double.IsNaN(min1) || double.IsNaN(max1) ? "No data" : "Peak To Peak: " + (max1 - min1).F();
                     case 7:
-                        mean = CalculateMean(xData, yData, xMin, xMax, yMin, yMax, out sumDummy);
+                        mean = CalculateMean(xData, yData, xMin, xMax, yMin, yMax, out sum);
                         // Tolerance divides by the mean, so a zero mean yields "NA" before min and
                         // max are computed.
                         if (mean == 0)
