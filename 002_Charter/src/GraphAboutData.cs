@@ -88,12 +88,12 @@ namespace Charter
 			{
 				ProjectName = "";
 			}
-			if (string.IsNullOrEmpty(ControllerType) && (object)CommAPIWrapper.IdentityContainer != null)
+			if (string.IsNullOrEmpty(ControllerType) && CommAPIWrapper.IdentityContainer != null)
 			{
 				// Like the firmware line below, this one has a null check on IdentityContainer.
 				ControllerType = ProductsContainer.Instance.GetNameByID(CommAPIWrapper.IdentityContainer.ProductType);
 			}
-			if (string.IsNullOrEmpty(ControllerFwVersion) && (object)CommAPIWrapper.IdentityContainer != null)
+			if (string.IsNullOrEmpty(ControllerFwVersion) && CommAPIWrapper.IdentityContainer != null)
 			{
 				ControllerFwVersion = CommAPIWrapper.IdentityContainer.FirmwareVersionStr;
 			}
