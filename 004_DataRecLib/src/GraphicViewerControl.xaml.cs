@@ -69,19 +69,19 @@ namespace DataRecLib
             if (!new GraphFileHandler().WriteFile(newFile, newGD, true)) return;
 
             string prevFile = "";
-            Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() =>
+            Dispatcher.Invoke(DispatcherPriority.Normal, () =>
             {
                 // Read before loading the new chart, so prevFile is the previously shown file;
                 // with UseLastAsReference it becomes the reference for the new one.
                 prevFile = LoadedFileName;
                 
                 _ChartHandler.LoadChartFromGraphData(newFile, newGD);
-            }));
+            });
             if (_DataRecording.GeneralDataM.IsUseReference)
             {
                 if (_DataRecording.GeneralDataM.UseLastAsReference)
                 {
-                    Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() => { _DataRecording.GeneralDataM.ReferenceFilePath = prevFile; }));
+                    Dispatcher.Invoke(DispatcherPriority.Normal, () => { _DataRecording.GeneralDataM.ReferenceFilePath = prevFile; });
                 }
                 try
                 {
@@ -384,13 +384,13 @@ namespace DataRecLib
             set
             {
                 _IsInProgress = value;
-                Dispatcher.Invoke(DispatcherPriority.Normal, (System.Action) (() =>
+                Dispatcher.Invoke(DispatcherPriority.Normal, () =>
                 {
                     _DataRecControlVM.IsInProgress = value;
                     CTRL_Preview.CHECKB_PreviewMode.IsEnabled = !value;
                     IsInProgressChanged?.Invoke(value);
                     if (!value) _DataRecControlVM.StatusText = "";
-                }));
+                });
             }
         }
         public bool IsConnected
@@ -399,10 +399,10 @@ namespace DataRecLib
             private set
             {
                 _IsConnected = value;
-                Dispatcher.Invoke(DispatcherPriority.Normal, (System.Action)(() =>
+                Dispatcher.Invoke(DispatcherPriority.Normal, () =>
                 {
                     _DataRecording.IsEnabled = value;
-                }));
+                });
             }
         }
         #endregion //private fields
@@ -523,11 +523,11 @@ namespace DataRecLib
 
         public void ReloadChart(bool isReset = false)
         {
-            Dispatcher.Invoke((DispatcherPriority.Normal), (Action) (() =>
+            Dispatcher.Invoke((DispatcherPriority.Normal), () =>
             {
                 _ChartHandler.ReloadChart();
                 if(isReset) _ChartHandler.ResetAllCharts();
-            }));
+            });
         }
 
         public void RefreshMUI()
@@ -722,12 +722,12 @@ namespace DataRecLib
             _TurnMotorOffAfterRecordingAxis = turnMotorOffAfterRecordingAxis;
             IsInProgress = true;
             _DataRecControlVM.StatusText = "Downloading...";
-            Dispatcher.Invoke(DispatcherPriority.Normal, (System.Action)(() =>
+            Dispatcher.Invoke(DispatcherPriority.Normal, () =>
             {
                 CTRL_Preview.CHECKB_PreviewMode.IsChecked = false;
                 _DataRecording.IsEnabled = false;
                 if (_DataRecording.GeneralDataM.IsUseMinGap) _DataRecording.GeneralDataM.SetMinimalGapValue();
-            }));
+            });
             _DataRecording.GeneralDataM.DownloadDataToController(recLen, recGap);
         }
 
@@ -765,10 +765,10 @@ namespace DataRecLib
             }
             else if (ModalDialogHandler.Instance.Show(GVStr,"Recorded data in the controller does not match the data recording setup. Overwrite PCSuite data recording setup?", EDialogTheme.Info, "Yes", "Cancel"))
             {
-                Dispatcher.Invoke(DispatcherPriority.Normal, (System.Action)(() =>
+                Dispatcher.Invoke(DispatcherPriority.Normal, () =>
                 {
                     _DataRecording.GeneralDataM.ReadFromController(true);
-                }));
+                });
             }
         }
 
@@ -789,10 +789,10 @@ namespace DataRecLib
             // If the link is gone, the page is marked disconnected instead of re-enabled.
             if (CommAPIWrapper.Instance.IsConnected)
             {
-                Dispatcher.Invoke(DispatcherPriority.Normal, (System.Action)(() =>
+                Dispatcher.Invoke(DispatcherPriority.Normal, () =>
                 {
                     _DataRecording.IsEnabled = true;
-                }));
+                });
             }
             else
             {
@@ -863,12 +863,12 @@ namespace DataRecLib
             }
             
 
-            Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() =>
+            Dispatcher.Invoke(DispatcherPriority.Normal, () =>
             {
                 // Clears the charts for very large uploads before new data arrives.
                 if (numOfDataPoints > 1000000)//line is about to pop out ...
                     _ChartHandler.ClearAllCharts(_DataRecording.GeneralDataM.EnabledCharts.Count);
-            }));
+            });
             _DataRecControlVM.StatusText = "Uploading...";
             _DataUploading.Start();
         }
@@ -905,10 +905,10 @@ namespace DataRecLib
             // EndProcess runs before PostHandling so the timers are stopped and auto-rec files are
             // kept; PostHandling then restarts _AutoRecordingTimer when auto-rec is on.
             EndProcess(false, false);
-            Dispatcher.Invoke(DispatcherPriority.Normal, (System.Action)(() =>
+            Dispatcher.Invoke(DispatcherPriority.Normal, () =>
             {
                 _DataRecControlVM.StatusText = "Processing...";
-            }));
+            });
             new System.Threading.Tasks.Task((() =>
             {
                 // Short pause so the "Processing..." status set just above can render before the
@@ -1161,10 +1161,10 @@ namespace DataRecLib
 
         public void SetRecordingData(RecDataSetup data)
         {
-            Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() =>
+            Dispatcher.Invoke(DispatcherPriority.Normal, () =>
             {
                 _DataRecording.GeneralDataM.SetRecordingData(data);
-            }));
+            });
         }
         public void StartExtAutoRecording()
         {

@@ -40,7 +40,7 @@ namespace DataRecLib.Views
 		{
 			// The dispatcher call lets callers from any thread swap the content, which must happen
 			// on the UI thread.
-			this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (Action) (() =>
+			this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, () =>
 			{
 				// Any count other than 1, including 0, shows the summary view with the given text.
 				if (numOfTrigs == 1)
@@ -53,7 +53,7 @@ namespace DataRecLib.Views
 					_MultiTrigSummary.TB_Summary.Text = summary;
 				}
 
-			}));
+			});
 		}
 
 

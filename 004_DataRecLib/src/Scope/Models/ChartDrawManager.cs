@@ -185,7 +185,7 @@ namespace DataRecLib.Scope.Models {
             Graphics.Pen.Style = DashStyle.Dash;
             Graphics.Pen.DashCap = DashCap.Triangle;
             Graphics.Pen.Color = GeneralTextColor;
-            int x1Position = (int)_TChart.Axes.Bottom.CalcXPosValue(xValue);
+            int x1Position = _TChart.Axes.Bottom.CalcXPosValue(xValue);
 
             Graphics.VerticalLine(x1Position, ChartRect.Top, ChartRect.Bottom);
 
@@ -195,7 +195,7 @@ namespace DataRecLib.Scope.Models {
         private void DrawLabel(double xValue, string label) {
             if (!InRange(xValue)) return;
 
-            int x1Position = (int)_TChart.Axes.Bottom.CalcXPosValue(xValue);
+            int x1Position = _TChart.Axes.Bottom.CalcXPosValue(xValue);
             if (!string.IsNullOrEmpty(label)) {
                 Graphics.Font.Size = DPIManager.Instance.ScaledFontSize;
                 Graphics.Font.Color = GeneralTextColor;
