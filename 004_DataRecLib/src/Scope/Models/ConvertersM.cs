@@ -42,8 +42,7 @@ namespace DataRecLib.Scope.Models
         {
             if (value is bool isChecked && isChecked && parameter is ScopeModes)
             {
-                var param = (ScopeModes)parameter;
-                return param;
+                return (ScopeModes)parameter;
             }
             else return Binding.DoNothing;
         }
