@@ -517,7 +517,7 @@ namespace DataRecLib.Scope.Models
             _ScopeContainer.Status.ShowCellLengthDisplay = true;
             // The span is split into ten cells, the same count as OscilNumOfGridLines; for
             // example, 0.5 s gives 0.05, shown as 50 ms, and 5 s gives 0.5, shown in sec.
-            double cellLength = xAxisLength / 10;
+            double cellLength = xAxisLength / OscilNumOfGridLines;
             _ScopeContainer.Status.CellLength = (cellLength < 0.1 ? cellLength * 1000 : cellLength).ToHumanDisplay_4();
             _ScopeContainer.Status.CellLengthUnits = cellLength < 0.1 ? "ms" : "sec";
         }
