@@ -24,7 +24,7 @@ namespace DataRecLib.DataLogger
         internal const int LoggerVerByTime = 1;
         internal const int HeaderStart = 4;
 
-        private static readonly char[] _S = { ',' };
+        private static readonly char[] _CommaSeparator = { ',' };
 
         public ObservableCollection<LogEntry> LogEntries { get; } = new ObservableCollection<LogEntry>();
 
@@ -297,7 +297,7 @@ namespace DataRecLib.DataLogger
         {
             Clear();
             // RemoveEmptyEntries drops the empty field left by each line's trailing comma.
-            var columns = data[dataStartIdx].Split(_S, StringSplitOptions.RemoveEmptyEntries).ToList();
+            var columns = data[dataStartIdx].Split(_CommaSeparator, StringSplitOptions.RemoveEmptyEntries).ToList();
             var groups = new List<int>();
             var names = new List<string>();
             for (var i = 2; i < columns.Count; i++)
@@ -334,7 +334,7 @@ namespace DataRecLib.DataLogger
             for (var i = dataStartIdx + 1; i < data.Length; i++)
             {
                 sb.Clear();
-                var line = data[i].Split(_S, StringSplitOptions.RemoveEmptyEntries).ToList();
+                var line = data[i].Split(_CommaSeparator, StringSplitOptions.RemoveEmptyEntries).ToList();
                 // Each row is rebuilt as a one-packet raw message: the count 1, the ID, and the
                 // values with the time column dropped. A trailing 0 keeps (length-2)/1 equal to
                 // the ID plus the values.
