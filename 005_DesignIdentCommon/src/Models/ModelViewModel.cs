@@ -105,14 +105,14 @@ namespace DesignIdentCommon.Models
 		{
 			_GainChart = CreateChartData("Gain [dB]", 1);
 			_PhaseChart = CreateChartData("Phase [deg]", 2);
-			var chartstuff = new Charter.GraphData
+			var graphData = new Charter.GraphData
 			{
 				Charts = new List<Charter.ChartData> { _GainChart, _PhaseChart },
 				Lines = null,
 				RecHeader = new Charter.DataRecHeader(1),
 				About = new Charter.GraphAboutData()
 			};
-			Charter.GraphsHandler.Instance.AddOrUpdate(GraphParent, chartstuff);
+			Charter.GraphsHandler.Instance.AddOrUpdate(GraphParent, graphData);
 		}
 
 		/// <summary>
