@@ -33,7 +33,7 @@ namespace TuningLib.Phasing
             InitializeComponent();
             TBLOCK_Auto.Visibility = System.Windows.Visibility.Collapsed;
             TBLOCK_Manual.Visibility = System.Windows.Visibility.Collapsed;
-            ((System.Windows.UIElement)CTRL_Disabled).Visibility = System.Windows.Visibility.Collapsed;
+            CTRL_Disabled.Visibility = System.Windows.Visibility.Collapsed;
             CBOX_MotorLearnMod.SelectionChanged += CBOX_MotorLearnMod_SelectionChanged;
             CBOX_MotorLearnMod.SelectedIndex = GeneralServices.SettingsHandler.Instance.GetIntSettingsDataSetDefaultOnFail("AutoPhase_LastMotorLearnMod", 0);
             BTN_MotorOff.Click += delegate
@@ -58,7 +58,7 @@ namespace TuningLib.Phasing
             // unit is not a Central-i master; otherwise the disabled notice is shown instead.
             bool flag = (SyvaZo.CommAPIWrapper.Instance.MessagesContainer.GetDataFromMnemonic("MotorLearnOn") != null) && !SyvaZo.CommAPIWrapper.IdentityContainer.IsCiMaster;
             SP_Main.Visibility = (flag ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
-            ((System.Windows.UIElement)CTRL_Disabled).Visibility = (flag ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
+            CTRL_Disabled.Visibility = (flag ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
             if (flag)
             {
                 _StatusHandler.Connect(Axis, _StatusCmd);
@@ -112,7 +112,7 @@ namespace TuningLib.Phasing
             // dispatcher.
             Dispatcher.Invoke(delegate
             {
-                ((PCSuiteCommons.CustomControls.SmartDoubleTextBox)SDTB_StepVoltPercent).Value = stepVolt;
+                SDTB_StepVoltPercent.Value = stepVolt;
             });
         }
 
@@ -124,7 +124,7 @@ namespace TuningLib.Phasing
             }
             // Inverse of the OnRefresh formula: 50% with PWMMax=1000 and ComtMode[3]=50 gives
             // round(0.5*1000/50) = 10.
-            int num = (int)System.Math.Round(((PCSuiteCommons.CustomControls.SmartDoubleTextBox)SDTB_StepVoltPercent).Value / 100.0 * (double)_PWMMax / (double)_ComtMode_3);
+            int num = (int)System.Math.Round(SDTB_StepVoltPercent.Value / 100.0 * (double)_PWMMax / (double)_ComtMode_3);
             // The step level and mode are sent before MotorLearnOn=1 so the routine starts with
             // them.
             _SendCmd.SendMessage(Axis, string.Format("ComtMode[2]={0}", num));
