@@ -56,10 +56,10 @@ namespace TuningLib.Phasing
             Axis = axis;
             // The panel is usable only when the controller knows the MotorLearnOn mnemonic and the
             // unit is not a Central-i master; otherwise the disabled notice is shown instead.
-            bool flag = (SyvaZo.CommAPIWrapper.Instance.MessagesContainer.GetDataFromMnemonic("MotorLearnOn") != null) && !SyvaZo.CommAPIWrapper.IdentityContainer.IsCiMaster;
-            SP_Main.Visibility = (flag ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
-            CTRL_Disabled.Visibility = (flag ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
-            if (flag)
+            bool isUsable = (SyvaZo.CommAPIWrapper.Instance.MessagesContainer.GetDataFromMnemonic("MotorLearnOn") != null) && !SyvaZo.CommAPIWrapper.IdentityContainer.IsCiMaster;
+            SP_Main.Visibility = (isUsable ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
+            CTRL_Disabled.Visibility = (isUsable ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
+            if (isUsable)
             {
                 _StatusHandler.Connect(Axis, _StatusCmd);
                 RefreshAll();
@@ -124,10 +124,10 @@ namespace TuningLib.Phasing
             }
             // Inverse of the OnRefresh formula: 50% with PWMMax=1000 and ComtMode[3]=50 gives
             // round(0.5*1000/50) = 10.
-            int num = (int)System.Math.Round(SDTB_StepVoltPercent.Value / 100.0 * (double)_PWMMax / (double)_ComtMode_3);
+            int comtMode2 = (int)System.Math.Round(SDTB_StepVoltPercent.Value / 100.0 * (double)_PWMMax / (double)_ComtMode_3);
             // The step level and mode are sent before MotorLearnOn=1 so the routine starts with
             // them.
-            _SendCmd.SendMessage(Axis, string.Format("ComtMode[2]={0}", num));
+            _SendCmd.SendMessage(Axis, string.Format("ComtMode[2]={0}", comtMode2));
             _SendCmd.SendMessage(Axis, $"MotorLearnMod={CBOX_MotorLearnMod.SelectedIndex}");
             _SendCmd.SendMessage(Axis, "MotorLearnOn=1");
         }
@@ -141,9 +141,9 @@ namespace TuningLib.Phasing
 
         private void CBOX_MotorLearnMod_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            bool flag = CBOX_MotorLearnMod.SelectedIndex == 0;
-            TBLOCK_Auto.Visibility = (flag ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
-            TBLOCK_Manual.Visibility = (flag ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
+            bool isAuto = CBOX_MotorLearnMod.SelectedIndex == 0;
+            TBLOCK_Auto.Visibility = (isAuto ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
+            TBLOCK_Manual.Visibility = (isAuto ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
         }
     }
 }
