@@ -121,8 +121,7 @@ namespace TuningLib.Current
             num = SettingsHandler.Instance.GetDoubleSettingsDataSetDefaultOnFail("Tune_CurrentControl_DesiredBW", 1000.0);
             // Disconnect saves "0" for an invalid bandwidth, so zero or negative values are
             // replaced by the 1000 Hz default here.
-            bool flag = num <= 0.0;
-            if (flag)
+            if (num <= 0.0)
             {
                 num = 1000.0;
             }
