@@ -83,7 +83,7 @@ namespace TuningLib.Current
             Parameters.Add(new MsgToControlArgs("CurrGain", SITB_CurrGain));
             Parameters.Add(new MsgToControlArgs("CurrKi", SITB_CurrKi));
 
-            double num;
+            double desiredBW;
             if (_RM_Supported)
             {
                 // The controller stores Rm in milliohms and Lm in microhenries, so the factor 1000
@@ -118,18 +118,18 @@ namespace TuningLib.Current
                     RADIO_LineToLineData.IsChecked = true;
                 }
             }
-            num = SettingsHandler.Instance.GetDoubleSettingsDataSetDefaultOnFail("Tune_CurrentControl_DesiredBW", 1000.0);
+            desiredBW = SettingsHandler.Instance.GetDoubleSettingsDataSetDefaultOnFail("Tune_CurrentControl_DesiredBW", 1000.0);
             // Disconnect saves "0" for an invalid bandwidth, so zero or negative values are
             // replaced by the 1000 Hz default here.
-            if (num <= 0.0)
+            if (desiredBW <= 0.0)
             {
-                num = 1000.0;
+                desiredBW = 1000.0;
             }
 
             // The cast truncates, for example 1250.7 becomes 1250. The slider snaps to 100 Hz
             // steps within 100 to 4000, so out-of-range values are clamped there.
-            SITB_DesiredBW.Value = (int)num;
-            SLIDER_BW.Value = num;
+            SITB_DesiredBW.Value = (int)desiredBW;
+            SLIDER_BW.Value = desiredBW;
         }
 
         internal void Disconnect()
