@@ -65,11 +65,11 @@ namespace TuningLib.PIV
     {
       Axis = axis;
 
-      var num = _FilterType.VerifyNumOfFiltersOnConnect();
-      _FiltersManager.NumOfFilters = num;
+      var numOfFilters = _FilterType.VerifyNumOfFiltersOnConnect();
+      _FiltersManager.NumOfFilters = numOfFilters;
 
       // Updates the Bode buttons to match the filter count verified on connect.
-      FilterCommon.UpdateBodeButtons(_BodeButtons, num);
+      FilterCommon.UpdateBodeButtons(_BodeButtons, numOfFilters);
     }
 
     public void Disconnect()
