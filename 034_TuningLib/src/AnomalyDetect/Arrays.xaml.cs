@@ -20,9 +20,9 @@ namespace TuningLib.AnomalyDetect
             InitializeComponent();
 
             CC_AnomDtctCnfg_11.Content = anomDtctCnfg11;
-            ((SmartDoubleTextBox)SDTB_StdFactor).Value = SettingsHandler.Instance.GetDoubleSettingsDataSetDefaultOnFail("AnomDtct_StdFactor", 3);
-            ((SmartDoubleTextBox)SDTB_Margin).Value = SettingsHandler.Instance.GetDoubleSettingsDataSetDefaultOnFail("AnomDtct_Margin", 0);
-            ((SmartIntTextBox)SITB_TimeTolerance).Value = SettingsHandler.Instance.GetIntSettingsDataSetDefaultOnFail("AnomDtct_TimeTolerance", 0);
+            SDTB_StdFactor.Value = SettingsHandler.Instance.GetDoubleSettingsDataSetDefaultOnFail("AnomDtct_StdFactor", 3);
+            SDTB_Margin.Value = SettingsHandler.Instance.GetDoubleSettingsDataSetDefaultOnFail("AnomDtct_Margin", 0);
+            SITB_TimeTolerance.Value = SettingsHandler.Instance.GetIntSettingsDataSetDefaultOnFail("AnomDtct_TimeTolerance", 0);
 
             BTN_Preview.Click += (_, _) => OnPreview?.Invoke();
             BTN_Download.Click += (_, _) => OnDownload?.Invoke();
@@ -32,9 +32,9 @@ namespace TuningLib.AnomalyDetect
         {
             var setup = new BoundsSetup
             {
-                StdFactor = ((SmartDoubleTextBox)SDTB_StdFactor).Value,
-                Margin = ((SmartDoubleTextBox)SDTB_Margin).Value,
-                TimeTolerance = ((SmartIntTextBox)SITB_TimeTolerance).Value
+                StdFactor = SDTB_StdFactor.Value,
+                Margin = SDTB_Margin.Value,
+                TimeTolerance = SITB_TimeTolerance.Value
             };
             if (setup.StdFactor < 0) { setup.Error = "Std. deviations must not be negative"; }
             else if (setup.Margin < 0) { setup.Error = "Margin must not be negative"; }
@@ -44,9 +44,9 @@ namespace TuningLib.AnomalyDetect
 
         public void Disconnect()
         {
-            SettingsHandler.Instance.SetSettingsData("AnomDtct_StdFactor", ((SmartDoubleTextBox)SDTB_StdFactor).Value.ToString(CultureInfo.InvariantCulture));
-            SettingsHandler.Instance.SetSettingsData("AnomDtct_Margin", ((SmartDoubleTextBox)SDTB_Margin).Value.ToString(CultureInfo.InvariantCulture));
-            SettingsHandler.Instance.SetSettingsData("AnomDtct_TimeTolerance", ((SmartIntTextBox)SITB_TimeTolerance).Value.ToString());
+            SettingsHandler.Instance.SetSettingsData("AnomDtct_StdFactor", SDTB_StdFactor.Value.ToString(CultureInfo.InvariantCulture));
+            SettingsHandler.Instance.SetSettingsData("AnomDtct_Margin", SDTB_Margin.Value.ToString(CultureInfo.InvariantCulture));
+            SettingsHandler.Instance.SetSettingsData("AnomDtct_TimeTolerance", SITB_TimeTolerance.Value.ToString());
         }
     }
 }

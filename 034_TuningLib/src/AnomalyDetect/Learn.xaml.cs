@@ -49,8 +49,8 @@ namespace TuningLib.AnomalyDetect
 		/// In CSP mode one extra cycle is recorded, matching the "+1" label shown only in that
 		/// mode; e.g. 10 entered gives 11.
 		/// </summary>
-		public int NCycles { get { return IsCSP() ? (((SmartIntTextBox)SITB_NumOfCycles).Value + 1) : ((SmartIntTextBox)SITB_NumOfCycles).Value; } }
-		public int CycleTimeMs { get { return ((SmartIntTextBox)SITB_CycleTimeMs).Value; } }
+		public int NCycles { get { return IsCSP() ? (SITB_NumOfCycles.Value + 1) : SITB_NumOfCycles.Value; } }
+		public int CycleTimeMs { get { return SITB_CycleTimeMs.Value; } }
 		public double MotionTimeMs { get { return MotionGeneralServices.CalcMotionTimeMs(SITB_RelTarget.Value, SITB_Accel.Value, SITB_AccelFact.Value, CBOX_Smooth.SelectedIndex, SITB_Speed.Value, SITB_Decel.Value); } }
 		private const String CSP = "CSP";
 
@@ -110,7 +110,7 @@ namespace TuningLib.AnomalyDetect
 			_Send.ServiceEndedEvent += (_, _) => Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => { IsEnabled = true; }));
 			_Send.ErrorEvent += (_, _) => Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => { IsEnabled = true; }));
 			_AnomDtctSt_1.TextChanged += (_, _) => { SetState(); };
-			((TextBoxBase)_MotionMode).TextChanged += (_, _) => { SetMotionMode(); };
+			_MotionMode.TextChanged += (_, _) => { SetMotionMode(); };
 
 			// Order matters: SetMotionMode marks entries from _FirstMotionParam on (Speed onward) as
 			// not downloaded in CSP, so motion settings must stay at the end.
@@ -128,8 +128,8 @@ namespace TuningLib.AnomalyDetect
 				new("RelTrgt", SITB_RelTarget),
 			};
 
-			((SmartIntTextBox)SITB_NumOfCycles).Value = SettingsHandler.Instance.GetIntSettingsDataSetDefaultOnFail("AnomDtct_NumOfCycles", 10);
-			((SmartIntTextBox)SITB_CycleTimeMs).Value = SettingsHandler.Instance.GetIntSettingsDataSetDefaultOnFail("AnomDtct_CycleTime", 200);
+			SITB_NumOfCycles.Value = SettingsHandler.Instance.GetIntSettingsDataSetDefaultOnFail("AnomDtct_NumOfCycles", 10);
+			SITB_CycleTimeMs.Value = SettingsHandler.Instance.GetIntSettingsDataSetDefaultOnFail("AnomDtct_CycleTime", 200);
 		}
 
 		public void Connect(string axis)
@@ -151,8 +151,8 @@ namespace TuningLib.AnomalyDetect
 		public void Disconnect()
 		{
 			ParamSelectM.Disconnect();
-			SettingsHandler.Instance.SetSettingsData("AnomDtct_NumOfCycles", ((SmartIntTextBox)SITB_NumOfCycles).Value.ToString());
-			SettingsHandler.Instance.SetSettingsData("AnomDtct_CycleTime", ((SmartIntTextBox)SITB_CycleTimeMs).Value.ToString());
+			SettingsHandler.Instance.SetSettingsData("AnomDtct_NumOfCycles", SITB_NumOfCycles.Value.ToString());
+			SettingsHandler.Instance.SetSettingsData("AnomDtct_CycleTime", SITB_CycleTimeMs.Value.ToString());
 		}
 
 		public bool IsCSP()
@@ -177,13 +177,13 @@ namespace TuningLib.AnomalyDetect
 					if (SITB_Speed.Value == 0) { throw new Exception("Speed must not be zero"); }
 					if (SITB_Accel.Value == 0) { throw new Exception("Acceleration must not be zero"); }
 					if (SITB_Decel.Value == 0) { throw new Exception("Deceleration must not be zero"); }
-					if (MotionTimeMs > ((SmartIntTextBox)SITB_CycleTimeMs).Value) { throw new Exception("Motion time must not exceed cycle time"); }
+					if (MotionTimeMs > SITB_CycleTimeMs.Value) { throw new Exception("Motion time must not exceed cycle time"); }
 				}
-				if (((SmartIntTextBox)SITB_CycleTimeMs).Value == 0) { throw new Exception("Cycle time must not be zero"); }
+				if (SITB_CycleTimeMs.Value == 0) { throw new Exception("Cycle time must not be zero"); }
 				// Accepts 1 to 30 inclusive, despite the message wording.
-				if (((SmartIntTextBox)SITB_NumOfCycles).Value == 0 || ((SmartIntTextBox)SITB_NumOfCycles).Value > 30) { throw new Exception("Number of cycles must be non zero, less than 30"); }
+				if (SITB_NumOfCycles.Value == 0 || SITB_NumOfCycles.Value > 30) { throw new Exception("Number of cycles must be non zero, less than 30"); }
 				// e.g. 30 cycles at 2000 ms is exactly 60000 and passes; 30 at 2001 fails.
-				if (((SmartIntTextBox)SITB_NumOfCycles).Value * ((SmartIntTextBox)SITB_CycleTimeMs).Value > 60000) { throw new Exception("Total recording time must not exceed 60 seconds"); }
+				if (SITB_NumOfCycles.Value * SITB_CycleTimeMs.Value > 60000) { throw new Exception("Total recording time must not exceed 60 seconds"); }
 				if (SITB_CutoffFreq.Value < 1 || SITB_CutoffFreq.Value > 2000) { throw new Exception("Noise rejection value must be between 1 and 2000"); }
 				if (SITB_AccelFact.Value == 0) { throw new Exception("Acceleration factor must not be zero"); }
 				if (SITB_EmrgDec.Value == 0) { throw new Exception("Emergency deceleration must not be zero"); }
@@ -199,7 +199,7 @@ namespace TuningLib.AnomalyDetect
 		public void CalcGapAndRecLen(int nParams, out int gap, out int recLen)
 		{
 			// Records 20% longer than the cycles need; e.g. 10 cycles of 200 ms gives 2.4 s.
-			double recTimeSeconds = NCycles * ((SmartIntTextBox)SITB_CycleTimeMs).Value / 1000.0 * 1.2;
+			double recTimeSeconds = NCycles * SITB_CycleTimeMs.Value / 1000.0 * 1.2;
 			ChartData.CalcGapAndRecLen(recTimeSeconds, nParams, out gap, out recLen);
 		}
 
@@ -345,7 +345,7 @@ namespace TuningLib.AnomalyDetect
 		private void SetMotionMode()
 		{
 			string mode;
-			if (Int32.TryParse(((TextBox)_MotionMode).Text,out int modeNum) == false){ mode = "";	}
+			if (Int32.TryParse(_MotionMode.Text,out int modeNum) == false){ mode = "";	}
 			else if (modeNum == (int)EMotionMode.CSP){ mode = CSP;	}
 			else{ mode = ((EMotionMode)modeNum).ToString();	}
 

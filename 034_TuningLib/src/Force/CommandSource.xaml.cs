@@ -203,7 +203,7 @@ namespace TuningLib.Force
             List<SmartTextBox> values = CTRL_Table.TableData[2];
             
             // Keep the unlimited time checkbox in sync with the first hold time
-            ((SmartIntTextBox)(object)holdTimes[0]).DataChangedEvent += box =>
+            ((SmartIntTextBox)holdTimes[0]).DataChangedEvent += box =>
             {
                 _UpdatingCheckbox = true;
                 CHECKB_UnlimitedTime.IsChecked = box.Value < 0;
