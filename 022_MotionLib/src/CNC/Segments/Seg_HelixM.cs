@@ -189,7 +189,7 @@ namespace MotionLib.CNC.Segments
 
             // Entries whose SelectedAxis is 15 are dropped, and the first two remaining letters
             // label the centre coordinates.
-            List<char> axes = AxesM.InvolvedAxesList.Where(d => d.SelectedAxis != 15).Select(d => d.SelectedAxis).ToList();
+            List<char> axes = AxesM.InvolvedAxesList.Where(d => d.SelectedAxis != AxisModel.NoneAxis).Select(d => d.SelectedAxis).ToList();
 
             str += string.Format("// Center: {0}={1}, {2}={3}\r\n",
                 axes[0], _Params[0].LongValue,

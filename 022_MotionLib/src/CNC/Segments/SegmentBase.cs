@@ -81,7 +81,7 @@ namespace MotionLib.CNC.Segments
             
             // Rows whose SelectedAxis equals '\x000F' are left out, so selected axes and targets
             // stay paired index by index.
-            foreach(AxisModel axi in AxesM.InvolvedAxesList.Where(d => d.SelectedAxis != '\x000F'))
+            foreach(AxisModel axi in AxesM.InvolvedAxesList.Where(d => d.SelectedAxis != AxisModel.NoneAxis))
             {
                 selectedAxes.Add(axi.SelectedAxis);
                 targetPositions.Add(axi.Target);
