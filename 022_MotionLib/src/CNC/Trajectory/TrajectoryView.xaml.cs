@@ -82,7 +82,7 @@ namespace MotionLib.CNC.Trajectory
                 SegmentTypeIdx = Segments[SelectedSegmentIdx].SegmentType - 1;
                 _IgnoreSegmentCombo = false;
                 // The type-7 entry is enabled only while the first row is selected.
-                CommonsM.SegmentsList.Find(d => d.SegmentType == 7).IsEnabled = value == 0;
+                CommonsM.SegmentsList.Find(d => d.SegmentType == Seg_SetPositionsM.Type).IsEnabled = value == 0;
             }
         }
         public string SegmentIndexText => Local.Format(Local.SegmentDefinitions, $"# {SelectedSegmentIdx + 1}");
@@ -291,11 +291,11 @@ namespace MotionLib.CNC.Trajectory
             Segments.Clear();
             ISegment setVectorParams = CreateAndInitDefaultVectorParamsSegment();
             InsertOrAddAtAndSelect(0, setVectorParams);
-            ISegment setPredefinedProfile = CreateAndInitSegment(6, null, null);
+            ISegment setPredefinedProfile = CreateAndInitSegment(Seg_CornerParamsM.Type, null, null);
             InsertOrAddAtAndSelect(1, setPredefinedProfile);
-            ISegment segment = CreateAndInitSegment(15, _MemberAxesList, new List<double>());
+            ISegment segment = CreateAndInitSegment(Seg_SetMaxVelJumpM.Type, _MemberAxesList, new List<double>());
             InsertOrAddAtAndSelect(2, segment);
-            ISegment segment2 = CreateAndInitSegment(16, _MemberAxesList, new List<double>());
+            ISegment segment2 = CreateAndInitSegment(Seg_MaxAxesAccelM.Type, _MemberAxesList, new List<double>());
             InsertOrAddAtAndSelect(3, segment2);
         }
         /// <summary>
@@ -324,12 +324,12 @@ namespace MotionLib.CNC.Trajectory
             int segmentType = (int)s;
             // Type 7 may only go to position 0, and only once. With the first row selected, it is
             // refused for add-after and when row 0 is already type 7.
-            if (SelectedSegmentIdx == 0 && segmentType == 7)
+            if (SelectedSegmentIdx == 0 && segmentType == Seg_SetPositionsM.Type)
             {
-                if (addAtIdx != 0 || Segments[0].SegmentType == 7)
+                if (addAtIdx != 0 || Segments[0].SegmentType == Seg_SetPositionsM.Type)
                 {
                     ModalDialogHandler.Instance.Show(TrajectoryStr, 
-                            Local.Format(Local.TrajectoryView_SetPositionsError, Helper_Seg.SegmentName(7)), 
+                            Local.Format(Local.TrajectoryView_SetPositionsError, Helper_Seg.SegmentName(Seg_SetPositionsM.Type)), 
                             EDialogTheme.YellowDialog);
                     return;
                 }
@@ -341,10 +341,10 @@ namespace MotionLib.CNC.Trajectory
         {
             // Nothing may move above a type-7 first row, so row 1 cannot move up in that case. Row
             // 0 itself has nowhere to go.
-            if (SelectedSegmentIdx == 1 && Segments[0].SegmentType == 7)
+            if (SelectedSegmentIdx == 1 && Segments[0].SegmentType == Seg_SetPositionsM.Type)
             {
                 ModalDialogHandler.Instance.Show(TrajectoryStr,
-                    Local.Format(Local.TrajectoryView_SetPositionsFirstError, Helper_Seg.SegmentName(7)),
+                    Local.Format(Local.TrajectoryView_SetPositionsFirstError, Helper_Seg.SegmentName(Seg_SetPositionsM.Type)),
                     EDialogTheme.YellowDialog);
                 return;
             }
@@ -355,10 +355,10 @@ namespace MotionLib.CNC.Trajectory
         {
             // A type-7 first row may not move down. For the last row, the target one past the end
             // is clamped after removal, so the row is reinserted where it was.
-            if (SelectedSegmentIdx == 0 && Segments[0].SegmentType == 7)
+            if (SelectedSegmentIdx == 0 && Segments[0].SegmentType == Seg_SetPositionsM.Type)
             {
                 ModalDialogHandler.Instance.Show(TrajectoryStr,
-                    Local.Format(Local.TrajectoryView_SetPositionsFirstError, Helper_Seg.SegmentName(7)),
+                    Local.Format(Local.TrajectoryView_SetPositionsFirstError, Helper_Seg.SegmentName(Seg_SetPositionsM.Type)),
                     EDialogTheme.YellowDialog);
                 return;
             }
@@ -474,7 +474,7 @@ namespace MotionLib.CNC.Trajectory
         }
         private ISegment CreateAndInitDefaultVectorParamsSegment()
         {
-            return CreateAndInitSegment(5, null, null);
+            return CreateAndInitSegment(Seg_VectorParamsM.Type, null, null);
         }
 
         /// <summary>
