@@ -293,10 +293,10 @@ namespace MotionLib.CNC.Trajectory
             InsertOrAddAtAndSelect(0, setVectorParams);
             ISegment setPredefinedProfile = CreateAndInitSegment(Seg_CornerParamsM.Type, null, null);
             InsertOrAddAtAndSelect(1, setPredefinedProfile);
-            ISegment segment = CreateAndInitSegment(Seg_SetMaxVelJumpM.Type, _MemberAxesList, new List<double>());
-            InsertOrAddAtAndSelect(2, segment);
-            ISegment segment2 = CreateAndInitSegment(Seg_MaxAxesAccelM.Type, _MemberAxesList, new List<double>());
-            InsertOrAddAtAndSelect(3, segment2);
+            ISegment setMaxVelJump = CreateAndInitSegment(Seg_SetMaxVelJumpM.Type, _MemberAxesList, new List<double>());
+            InsertOrAddAtAndSelect(2, setMaxVelJump);
+            ISegment setMaxAxesAccel = CreateAndInitSegment(Seg_MaxAxesAccelM.Type, _MemberAxesList, new List<double>());
+            InsertOrAddAtAndSelect(3, setMaxAxesAccel);
         }
         /// <summary>
         /// Creates the segment from its type's factory and initialises it with that type's default
