@@ -30,7 +30,7 @@ namespace MotionLib.CNC.Converter
 
         private const string _WindowStr = "CncGCodeConverterWindow";
 
-        private static readonly char[] _T = { ' ', '\t' };
+        private static readonly char[] _LeadingBlanks = { ' ', '\t' };
 
         #endregion
 
@@ -124,7 +124,7 @@ namespace MotionLib.CNC.Converter
             string[] lines = File.ReadAllLines(TBLOCK_SrcFile.Text);
             foreach (string l in lines)
             {
-                string line = l.TrimStart(_T);
+                string line = l.TrimStart(_LeadingBlanks);
                 // A ';' ends the scan of a line, so letters inside a trailing comment never enable
                 // an axis. Every other uppercase letter counts, including command letters such as
                 // G or M when they match an axis name.
