@@ -906,25 +906,22 @@ namespace TuningLib.Phasing
 
         private void SetAutoPhasingButtonTexts(bool isLearn)
         {
-            object obj;
             if (isLearn)
             {
                 // The Direction page's button and this page's button are kept with the same
                 // caption and tooltip.
                 _Direction.BTN_PerformAutoPhasing.Content = BTN_PerformAutoPhasing.Content =
-                    obj = "Perform Learn and " + ToolStr;
+                    "Perform Learn and " + ToolStr;
 
                 _Direction.BTN_PerformAutoPhasing.ToolTip = BTN_PerformAutoPhasing.ToolTip =
-                    obj =
                     "Request for repeated learn process. Learning motor's phases, encoder and Hall Effect sensors connections and adapt accordingly";
             }
             else
             {
                 _Direction.BTN_PerformAutoPhasing.Content = BTN_PerformAutoPhasing.Content =
-                    obj = "Perform " + ToolStr;
+                    "Perform " + ToolStr;
 
                 _Direction.BTN_PerformAutoPhasing.ToolTip = BTN_PerformAutoPhasing.ToolTip =
-                    obj =
                     "Request for repeated " + ToolStr+" process";
             }
         }
