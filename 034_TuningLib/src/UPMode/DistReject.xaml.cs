@@ -725,22 +725,22 @@ namespace TuningLib.UPMode
                 String.Format("{0}{1}={2}", Axis, recPrms.RecLength, recLength),
             };
 
-            int chan;
-            int nido;
-            // Triggers on PosRef with chan 5 and nido = PosFrom + 10 when PosTo is above PosFrom,
-            // otherwise chan 6 and PosFrom - 10. For example, a move from 0 to 1000 gives chan 5
-            // and nido 10.
+            int trigType;
+            int trigValue;
+            // Triggers on PosRef with trigType 5 and trigValue = PosFrom + 10 when PosTo is above PosFrom,
+            // otherwise trigType 6 and PosFrom - 10. For example, a move from 0 to 1000 gives trigType 5
+            // and trigValue 10.
             if (PosFrom < PosTo)
             {
-                chan = 5;
-                nido = PosFrom + 10;
+                trigType = 5;
+                trigValue = PosFrom + 10;
             }
             else
             {
-                chan = 6;
-                nido = PosFrom - 10;
+                trigType = 6;
+                trigValue = PosFrom - 10;
             };
-            var triggerParamsValue = new TriggerParamsValues(chan, Axis + "PosRef", nido, -1, 0);
+            var triggerParamsValue = new TriggerParamsValues(trigType, Axis + "PosRef", trigValue, -1, 0);
             profileCommandPrms.AddRange(TriggerParams.GetSingleTrigDownloadCommands("A", triggerParamsValue, 5, 1));
 
             // All stuff
