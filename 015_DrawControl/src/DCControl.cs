@@ -423,7 +423,7 @@ namespace DrawControl
                 CBOX_Axis.Items.Add(SyvaZoAxisHelper.ToAxisStr(i));
             }
             
-            CBOX_Axis.SelectedIndex = (int)SyvaZoAxisHelper.ToAxisIdx(SchemeAxis);
+            CBOX_Axis.SelectedIndex = SyvaZoAxisHelper.ToAxisIdx(SchemeAxis);
             CBOX_Axis.SelectionChanged += (s, e) => { SetSchemeAxis(CBOX_Axis.SelectedItem.ToString()); };
 
             // Every download or erase that ends through EndOperation also rereads the db file
@@ -495,7 +495,7 @@ namespace DrawControl
         /// </summary>
         public void UpdateSubsystemController()
         {
-            SL_SystemLevel.DiagramsTree = DiagramM.DiagramsTrees[(int)SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)];
+            SL_SystemLevel.DiagramsTree = DiagramM.DiagramsTrees[SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)];
             SL_SystemLevel.Refresh();
         }
 
@@ -721,7 +721,7 @@ namespace DrawControl
             // passes this check. So every offline switch goes through the combo box.
             if (!_IsInit && !CommAPIWrapper.Instance.IsConnected && CBOX_Axis.SelectedIndex != SyvaZoAxisHelper.ToAxisIdx(schemeAxis))
             {
-                CBOX_Axis.SelectedIndex = (int)SyvaZoAxisHelper.ToAxisIdx(schemeAxis);
+                CBOX_Axis.SelectedIndex = SyvaZoAxisHelper.ToAxisIdx(schemeAxis);
                 return;
             }
 
@@ -729,7 +729,7 @@ namespace DrawControl
             // armed to swallow the event this raises.
             if (!IsCanDiscardChanges())
             {
-                var currentAxisIdx = (int)SyvaZoAxisHelper.ToAxisIdx(SchemeAxis);
+                var currentAxisIdx = SyvaZoAxisHelper.ToAxisIdx(SchemeAxis);
                 _SuspendSchemeAxisSelectionChanged = CBOX_Axis.SelectedIndex != currentAxisIdx;
                 CBOX_Axis.SelectedIndex = currentAxisIdx;
                 return;

@@ -518,20 +518,20 @@ namespace DrawControl
             }
 
             // Reads the state that UpdateStatusLeds set earlier in the same cycle.
-            var schemeCurrentState = StatusLeds[(int)SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].SchemeCurrentState;
+            var schemeCurrentState = StatusLeds[SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].SchemeCurrentState;
             if (schemeCurrentState != SchemeState.UsingDCC)
             {
                 TPerformance.TimingPerM.SchemeExecTime = "N/A";
                 TPerformance.TimingPerM.SchemeExecTimeTooltip = Local.Format(Local.DCControl_SchemeExecTimeNotExecuted, SchemeAxis, "DrawExecTime");
             }
-            else if (NumbersHelper.TryParseDisplayDouble(_DrawExecTimeTB[(int)SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].Text, out var schemeExecTime))
+            else if (NumbersHelper.TryParseDisplayDouble(_DrawExecTimeTB[SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].Text, out var schemeExecTime))
             {
                 TPerformance.TimingPerM.SchemeExecTime = schemeExecTime.ToString("0.000");
                 TPerformance.TimingPerM.SchemeExecTimeTooltip = Local.Format(Local.DCControl_SchemeExecTimeTooltip, SchemeAxis, "DrawExecTime");
             }
             else
             {
-                var schemeExecTimeText = _DrawExecTimeTB[(int)SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].Text;
+                var schemeExecTimeText = _DrawExecTimeTB[SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].Text;
                 TPerformance.TimingPerM.SchemeExecTime =
                     Local.Format(Local.DCControl_SchemeExecTimeError, schemeExecTimeText);
                 TPerformance.TimingPerM.SchemeExecTimeTooltip =
@@ -546,7 +546,7 @@ namespace DrawControl
         private void UpdateDrawModeStatus()
         {
             // DrawMode
-            string drawModeTBText = _DrawModeTB[(int)SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].Text;
+            string drawModeTBText = _DrawModeTB[SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].Text;
             if (NumbersHelper.TryParseDisplayInt(drawModeTBText, out var drawMode))
             {
                 // The parsed number is used directly as the position in the value list of
@@ -677,7 +677,7 @@ namespace DrawControl
                     return;
 
                 var axis = SyvaZoAxisHelper.ToAxisIdx(SchemeAxis);
-                if (!NumbersHelper.TryParseDisplayInt(_DrawModeTB[(int)axis].Text, out var drawMode))
+                if (!NumbersHelper.TryParseDisplayInt(_DrawModeTB[axis].Text, out var drawMode))
                 {
                     BTN_RunScheme.Visibility = System.Windows.Visibility.Collapsed;
                     return;

@@ -78,7 +78,7 @@ public class IDManager
     {
         // Converts the axis name to its index. An index outside 0..11 throws from the list
         // indexer.
-        return GetSchemeIDManager((int)SyvaZoAxisHelper.ToAxisIdx(schemeAxis));
+        return GetSchemeIDManager(SyvaZoAxisHelper.ToAxisIdx(schemeAxis));
     }
 
     #endregion

@@ -67,7 +67,7 @@ namespace DrawControl
             // the UI thread; Invoke blocks until the update loop has finished.
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
             {
-                var schemeState = DCStatuses.StatusLeds[(int)SyvaZoAxisHelper.ToAxisIdx(_DiagTree.SchemeAxis)].SchemeCurrentState;
+                var schemeState = DCStatuses.StatusLeds[SyvaZoAxisHelper.ToAxisIdx(_DiagTree.SchemeAxis)].SchemeCurrentState;
                 foreach (var status in _OutputStatuses)
                 {
                     // When the controller reports the wrong configuration for this scheme, every

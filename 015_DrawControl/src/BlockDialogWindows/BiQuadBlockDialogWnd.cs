@@ -156,7 +156,7 @@ namespace DrawControl.BlockDialogWindows
 			// Text box j goes to parameter index start + j + 1. For the Biquad type with five
 			// boxes this fills indexes 5 to 9; for other types the boxes fill indexes from 1
 			// onward, right after the filter type.
-			int start = SpecialArea.FilterType == (int)BiQuadHelper.UserTypeFilter? 4 : 0;
+			int start = SpecialArea.FilterType == BiQuadHelper.UserTypeFilter? 4 : 0;
 			for (int i = start; i < start + SpecialArea.FilterParamsNoType.Count; i++)
 			{
 				if (NumbersHelper.TryParseDisplayDouble(SpecialArea.FilterParamsNoType[i-start].Text, out double result))

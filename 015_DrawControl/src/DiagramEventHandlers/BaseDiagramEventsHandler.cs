@@ -477,7 +477,7 @@ namespace DrawControl.DiagramEventHandlers
 				portBlock.ParentH = this.ParentH;
 				// InPortBlock gets input port data and every other port block gets output port
 				// data. Both are named after the unique name assigned just above.
-				var portData = portBlock is Blocks.Ports.Blocks.InPortBlock ? this.ParentH.CreateInputPortData(portBlock.SData.Name) : (Blocks.Ports.Data.BasePortData)this.ParentH.CreateOutputPortData(portBlock.SData.Name);
+				var portData = portBlock is Blocks.Ports.Blocks.InPortBlock ? this.ParentH.CreateInputPortData(portBlock.SData.Name) : this.ParentH.CreateOutputPortData(portBlock.SData.Name);
 				this.ParentH.AddPortData(portData);
 			}
 

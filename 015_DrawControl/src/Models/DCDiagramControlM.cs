@@ -220,7 +220,7 @@ namespace DrawControl.Models
     public void SetSchemeAxis(string schemeAxis)
     {
 
-        CurrentDiagramTree = DiagramsTrees[(int)schemeAxis.ToAxisIdx()];
+        CurrentDiagramTree = DiagramsTrees[schemeAxis.ToAxisIdx()];
         // Assigning CurrentDiagramTree only raises PropertyChanged, so the tree's current item is
         // reported here as well.
         CurrentHItemChanged?.Invoke(CurrentDiagramTree.CurrentHItem);
@@ -373,7 +373,7 @@ namespace DrawControl.Models
         /// </summary>
         public void GoToTuneMode()
         {
-            _OutputStatsMngrs[(int)SchemeAxis.ToAxisIdx()].Refresh();
+            _OutputStatsMngrs[SchemeAxis.ToAxisIdx()].Refresh();
             ClearDiagramsSelection();
             ChangeDiagramsBackground(Brushes.Azure, false);
             ChangeDiagramsBehavior(Behavior.DoNothing);
@@ -384,7 +384,7 @@ namespace DrawControl.Models
         /// </summary>
         public void ShowOutputChangedOnTune()
         {
-            _OutputStatsMngrs[(int)SchemeAxis.ToAxisIdx()].Refresh();
+            _OutputStatsMngrs[SchemeAxis.ToAxisIdx()].Refresh();
         }
         private void ChangeDiagramsBehavior(Behavior behavior)
         {
@@ -438,7 +438,7 @@ namespace DrawControl.Models
             DiagramsTrees = formerDiagramsTrees;
             // The previous current tree is no longer in the list, so it is looked up again for the
             // same axis.
-            CurrentDiagramTree = DiagramsTrees[(int)SchemeAxis.ToAxisIdx()];
+            CurrentDiagramTree = DiagramsTrees[SchemeAxis.ToAxisIdx()];
 
             _OutputStatsMngrs.Clear();
             for (int i = 0; i < 12; i++)
@@ -575,7 +575,7 @@ namespace DrawControl.Models
                     DiagramsTrees.ForEach(tree => UnsubscribeToDiagramTreeEvents(tree));
                     previousDiagramsTrees.ForEach(tree => SubscribeToDiagramTreeEvents(tree));
                     DiagramsTrees = previousDiagramsTrees;
-                    CurrentDiagramTree = DiagramsTrees[(int)SchemeAxis.ToAxisIdx()];
+                    CurrentDiagramTree = DiagramsTrees[SchemeAxis.ToAxisIdx()];
                     _OutputStatsMngrs.Clear();
                     _OutputStatsMngrs.AddRange(previousOutputStatsMngrs);
                 }
@@ -625,7 +625,7 @@ namespace DrawControl.Models
             // The swap happens only after every tree has loaded, so an exception in a tree's
             // LoadFromXml leaves the old trees in place.
             DiagramsTrees = formerDiagramsTrees;
-            CurrentDiagramTree = DiagramsTrees[(int)SchemeAxis.ToAxisIdx()];
+            CurrentDiagramTree = DiagramsTrees[SchemeAxis.ToAxisIdx()];
 
             // The ID manager of each scheme is rebuilt from the IDs of every action-data holder in
             // that tree. Then the tree's To and From blocks are registered with that scheme's

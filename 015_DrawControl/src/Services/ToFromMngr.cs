@@ -36,7 +36,7 @@ namespace DrawControl.Services
 
         public ToFromSchemeData GetSchemeData(string schemeAxis)
         {
-            return _ToFromSchemeData[(int)SyvaZoAxisHelper.ToAxisIdx(schemeAxis)];
+            return _ToFromSchemeData[SyvaZoAxisHelper.ToAxisIdx(schemeAxis)];
         }
 
 
@@ -67,7 +67,7 @@ namespace DrawControl.Services
         {
             string optionalLinkName = "Link";
             int suffix = 1;
-            ToFromSchemeData schemeData = _ToFromSchemeData[(int)SyvaZoAxisHelper.ToAxisIdx(schemeAxis)];
+            ToFromSchemeData schemeData = _ToFromSchemeData[SyvaZoAxisHelper.ToAxisIdx(schemeAxis)];
 
             string currOptionalName = $"{optionalLinkName}_{suffix}";
             while (schemeData.DoesLinkNameExist(currOptionalName))

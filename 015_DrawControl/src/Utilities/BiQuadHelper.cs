@@ -360,7 +360,7 @@ namespace DrawControl.Utilities
             // By default the sweep spans 0.1 Hz up to a quarter of the down-sampled rate, stored
             // as base-10 exponents of rad/s; for example, 16000 samples per second and gap 1 give
             // about −0.20 to 4.40.
-            double maxLE = Math.Log10(2 * Math.PI * (double)fs / 4.0 / gap);
+            double maxLE = Math.Log10(2 * Math.PI * fs / 4.0 / gap);
 
             // With base_f = 100, the range each filter type sets runs two decades below its lowest
             // and two decades above its highest characteristic frequency.

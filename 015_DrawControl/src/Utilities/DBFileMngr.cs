@@ -28,7 +28,7 @@ namespace DrawControl.Utilities
         /// </summary>
         public string GetAddress(string schemeAxis, string varName)
         {
-            var names = SchemesDBFileData[(int)SyvaZoAxisHelper.ToAxisIdx(schemeAxis)].NameToAddress;
+            var names = SchemesDBFileData[SyvaZoAxisHelper.ToAxisIdx(schemeAxis)].NameToAddress;
             return varName != null && names.TryGetValue(varName, out string address) ? address : null;
         }
     }
@@ -110,7 +110,7 @@ namespace DrawControl.Utilities
             if (DCControl.DBFileData == null)
                 return res;
 
-            int schemeIdx = (int)SyvaZoAxisHelper.ToAxisIdx(schemeAxis);
+            int schemeIdx = SyvaZoAxisHelper.ToAxisIdx(schemeAxis);
             foreach (var pair in blockToVarNames)
             {
                 for (int i = 0; i < pair.Value.Count; i++)
@@ -136,7 +136,7 @@ namespace DrawControl.Utilities
             if (DCControl.DBFileData == null)
                 return res;
 
-            int schemeIdx = (int)SyvaZoAxisHelper.ToAxisIdx(schemeAxis);
+            int schemeIdx = SyvaZoAxisHelper.ToAxisIdx(schemeAxis);
             foreach (var pair in portBlockToVarNames)
             {
                 string address = DCControl.DBFileData.GetAddress(schemeAxis, pair.Value.Item1);

@@ -621,9 +621,9 @@ namespace DrawControl.Models.Diagrams
                 // The address stays empty unless DB file data is loaded and the scheme's name
                 // table holds this output variable.
                 string address = "";
-                if (DCControl.DBFileData != null && DCControl.DBFileData.SchemesDBFileData[(int)SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].NameToAddress.ContainsKey(outVarName))
+                if (DCControl.DBFileData != null && DCControl.DBFileData.SchemesDBFileData[SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].NameToAddress.ContainsKey(outVarName))
                 {
-                    address = DCControl.DBFileData.SchemesDBFileData[(int)SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].NameToAddress[outVarName];
+                    address = DCControl.DBFileData.SchemesDBFileData[SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].NameToAddress[outVarName];
                 }
 
                 DrawEntryM deM = new DrawEntryM(scheme, blockID, blockName, outVarName, portRealOutIdx, portName, address);

@@ -120,7 +120,7 @@ namespace DrawControl.Modes.General
         /// </summary>
         public DCModes GetMode(string schemeAxis)
         {
-            return _Modes[(int)SyvaZoAxisHelper.ToAxisIdx(schemeAxis)];
+            return _Modes[SyvaZoAxisHelper.ToAxisIdx(schemeAxis)];
         }
 
         public bool IsTuneMode(string schemeAxis)
@@ -140,7 +140,7 @@ namespace DrawControl.Modes.General
         {
             // The mode is stored before the notifications, so listeners that call GetMode see the
             // new value.
-            _Modes[(int)SyvaZoAxisHelper.ToAxisIdx(schemeAxis)] = mode;
+            _Modes[SyvaZoAxisHelper.ToAxisIdx(schemeAxis)] = mode;
             WatchWindowsDataMngr.Instance.ChangeMode(schemeAxis, mode);
             DCModeChanged?.Invoke(mode, schemeAxis);
         }

@@ -566,7 +566,7 @@ public partial class PropertiesBlockWnd : StyledWindow, INotifyPropertyChanged {
         // Root pages have no ParentH.ParentH and skip the check; otherwise the name must be unique
         // in the parent diagram, excluding this block itself.
         if (ParentH.ParentH != null && ItemsNameManager.DoesItemNameExist(ParentName, ParentH.ParentH.DiagramM, this.ParentH as BaseBlock)) {
-            this.L_Error.Content = (object)Local.Format(Local.DesignMain_NameAlreadyTaken, ParentName);
+            this.L_Error.Content = Local.Format(Local.DesignMain_NameAlreadyTaken, ParentName);
             return false;
         }
         return true;

@@ -118,7 +118,7 @@ namespace DrawControl.Watch.Models
 
             // SchemeAxis is mapped to an axis index to select that axis's status entry; a
             // WrongConfigForDCC scheme state hides the reading.
-            if (IsConnected && DCStatuses.StatusLeds[(int)SyvaZo.Services.SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].SchemeCurrentState == SchemeState.WrongConfigForDCC)
+            if (IsConnected && DCStatuses.StatusLeds[SyvaZo.Services.SyvaZoAxisHelper.ToAxisIdx(SchemeAxis)].SchemeCurrentState == SchemeState.WrongConfigForDCC)
             {
                 ValueStr = "N/A";
                 return;
