@@ -94,8 +94,7 @@ namespace DrawControl
             {
                 Type = "From"
             };
-            var block = new Blocks.FromBlock(adata, structData);
-            return block;
+            return new Blocks.FromBlock(adata, structData);
         }
 
         /// <summary>
@@ -108,8 +107,7 @@ namespace DrawControl
             {
                 Type = "To"
             };
-            var block = new Blocks.ToBlock(adata, structData);
-            return block;
+            return new Blocks.ToBlock(adata, structData);
         }
 
         /// <summary>
@@ -120,15 +118,13 @@ namespace DrawControl
         public static Blocks.Ports.Blocks.SubsystemInputPortBlock CreateSubsystemInPortBlock()
         {
             var structData = CreateStructureData("SInPort", "In", Colors.Blue);
-            var block = new Blocks.Ports.Blocks.SubsystemInputPortBlock(null, structData);
-            return block;
+            return new Blocks.Ports.Blocks.SubsystemInputPortBlock(null, structData);
         }
 
         public static IncludesBlock CreateIncludesBlock()
         {
             var structData = CreateStructureData("Includes", "Includes", Colors.DarkGray);
-            var block = new IncludesBlock(null, structData);
-            return block;
+            return new IncludesBlock(null, structData);
         }
 
         /// <summary>
@@ -138,8 +134,7 @@ namespace DrawControl
         public static Blocks.Ports.Blocks.SignalPortBlock CreateStateMachineSignalPortBlock()
         {
             var structData = CreateStructureData("SignalPort", "SignalIn", Colors.Red);
-            var block = new Blocks.Ports.Blocks.SignalPortBlock(null, structData);
-            return block;
+            return new Blocks.Ports.Blocks.SignalPortBlock(null, structData);
         }
 
         /// <summary>
@@ -148,15 +143,13 @@ namespace DrawControl
         public static Blocks.Ports.Blocks.SubsystemOutputPortBlock CreateSubsystemOutPortBlock()
         {
             var structData = CreateStructureData("SOutPort", "Out", Colors.Green);
-            var block = new Blocks.Ports.Blocks.SubsystemOutputPortBlock(null, structData);
-            return block;
+            return new Blocks.Ports.Blocks.SubsystemOutputPortBlock(null, structData);
         }
         
         public static Blocks.Ports.Blocks.StateVariablePortBlock CreateStateMachineStateVariablePortBlock()
         {
             var structData = CreateStructureData("StateVar", "StateVar", Colors.Blue);
-            var block = new Blocks.Ports.Blocks.StateVariablePortBlock(null, structData);
-            return block;
+            return new Blocks.Ports.Blocks.StateVariablePortBlock(null, structData);
         }
 
         /// <summary>
@@ -166,8 +159,7 @@ namespace DrawControl
         public static Blocks.Ports.Blocks.SignalOutPortBlock CreateStateMachineSignalOutPortBlock()
         {
             var structData = CreateStructureData("SignalOut", "SignalOut", Colors.DarkRed);
-            var block = new Blocks.Ports.Blocks.SignalOutPortBlock(null, structData);
-            return block;
+            return new Blocks.Ports.Blocks.SignalOutPortBlock(null, structData);
         }
 
         /// <summary>
@@ -183,8 +175,7 @@ namespace DrawControl
                 _SubCreated = true;
 
             var structData = CreateStructureData("Subsystem", "Subsystem", Colors.Transparent);
-            var block = new SubsystemBlock(null, structData, "A");
-            return block;
+            return new SubsystemBlock(null, structData, "A");
         }
 
         /// <summary>
@@ -204,8 +195,7 @@ namespace DrawControl
             {
                 Type = "StateMachine"
             };
-            var block = new Blocks.StateMachine.StateMachineBlock(null, adata, structData, "A");
-            return block;
+            return new Blocks.StateMachine.StateMachineBlock(null, adata, structData, "A");
         }
         
         public static Blocks.ExpressionBlock CreateExpressionBlock()
@@ -235,8 +225,7 @@ namespace DrawControl
                     }
                 }
             };
-            var block = new Blocks.ExpressionBlock(adata, structData);
-            return block;
+            return new Blocks.ExpressionBlock(adata, structData);
         }
 
         /// <summary>
@@ -251,8 +240,7 @@ namespace DrawControl
                 Type = "Function",
                 ParamsData = new ParamsDataContainer()
             };
-            var block = new FunctionBlock(adata, structData);
-            return block;
+            return new FunctionBlock(adata, structData);
         }
         /// <summary>
         /// Built like the port blocks, from null and the structure data only, in cornsilk. It may
@@ -261,8 +249,7 @@ namespace DrawControl
         public static GlobalsBlock CreateGlobalsBlockBlock()
         {
             var structData = CreateStructureData("Globals", "Globals", Colors.Cornsilk);
-            var block = new GlobalsBlock(null, structData);
-            return block;
+            return new GlobalsBlock(null, structData);
         }
         /// <summary>
         /// Once-only. The ActionData carries only its Type and no ParamsData, so no default
@@ -280,8 +267,7 @@ namespace DrawControl
             {
                 Type = "Sum",
             };
-            var block = new Blocks.SumBlock(adata, structData);
-            return block;
+            return new Blocks.SumBlock(adata, structData);
         }
 
         /// <summary>
@@ -295,8 +281,7 @@ namespace DrawControl
             {
                 Type = "State",
             };
-            var block = new StateBlock(adata, structData);
-            return block;
+            return new StateBlock(adata, structData);
         }
 
         /// <summary>
@@ -328,8 +313,7 @@ namespace DrawControl
                     }
                 }
             };
-            var block = new Blocks.FunctionsBlock(adata, structData);
-            return block;
+            return new Blocks.FunctionsBlock(adata, structData);
         }
 
         
@@ -450,8 +434,7 @@ namespace DrawControl
             
             // The block gets the ActionData holding the full coefficient list above, together with
             // the structure data named "z-Filter".
-            var block = new Blocks.ZFilterBlock(adata, structData);
-            return block;
+            return new Blocks.ZFilterBlock(adata, structData);
         }
 
 
@@ -644,8 +627,7 @@ namespace DrawControl
             
             // The ActionData passed here carries all 26 default entries in the order listed, with
             // the tilde set first and the descending plain set last.
-            var block = new Blocks.SFilterBlock(adata, structData);
-            return block;
+            return new Blocks.SFilterBlock(adata, structData);
         }
 
         /// <summary>

@@ -192,8 +192,7 @@ namespace DrawControl.BlockDialogWindows
 
             // Joined with a newline between each: "a", "b", "c" give "a\nb\nc", so validation and
             // analysis see the three functions as one text.
-            string combinedCode = idleCode + "\n" + runCode + "\n" + stateUpdateCode;
-            return combinedCode;
+            return idleCode + "\n" + runCode + "\n" + stateUpdateCode;
         }
 
         protected override void StartDownloadingParams()

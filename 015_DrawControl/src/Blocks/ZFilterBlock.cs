@@ -165,8 +165,7 @@ namespace DrawControl.Blocks
         #region MindFusion Overrides
         public override DiagramItem Clone(bool clipboard)
         {
-            ZFilterBlock clone = new ZFilterBlock(this);
-            return clone;
+            return new ZFilterBlock(this);
         }
 
         /// <summary>

@@ -116,8 +116,7 @@ namespace DrawControl.Blocks.Subsystem
             XmlDocument xmldoc = new XmlDocument();
             xmldoc.Load(file);
             XmlPersistContext context = new XmlPersistContext(new SubsystemDiagramM(), xmldoc);
-            var subsystem = new SubsystemBlock(xmldoc.DocumentElement, context);
-            return subsystem;
+            return new SubsystemBlock(xmldoc.DocumentElement, context);
         }
 
         /// <summary>

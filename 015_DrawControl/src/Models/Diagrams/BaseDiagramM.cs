@@ -389,8 +389,7 @@ namespace DrawControl.Models.Diagrams
         /// </summary>
         public List<T> GetFilteredBlocksOfType<T>(Func<T, bool> predicate, bool selectionOnly = false) where T : DiagramNode
         {
-            var blocks = GetAllBlocksOfType<T>(false).Where(predicate).ToList();
-            return blocks;
+            return GetAllBlocksOfType<T>(false).Where(predicate).ToList();
         }
 
         /// <summary>

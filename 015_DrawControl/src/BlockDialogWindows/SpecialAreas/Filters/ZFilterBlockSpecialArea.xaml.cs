@@ -182,8 +182,7 @@ namespace DrawControl.BlockDialogWindows.SpecialAreas.Filters
                 calcParams.Add(d); ;
             }
 
-            var bres = BiQuadHelper.CalculateBodeParams(calcParams, finalGap);
-            return bres;
+            return BiQuadHelper.CalculateBodeParams(calcParams, finalGap);
         }
 
 
