@@ -94,7 +94,7 @@ namespace DrawControl
         /// Fixed three slots, filled on first use by CreateLazyWatchWnd; loops over this array skip
         /// slots that are still null.
         /// </summary>
-        private DrawWatchWnd[] _WatchWndsArr = new DrawWatchWnd[3];
+        private DrawWatchWnd[] _WatchWndsArr = new DrawWatchWnd[WatchWindowsDataMngr.NumOfWatchWindows];
         /// <summary>
         /// True only while the constructor runs, so SetSchemeAxis skips the offline combo-box
         /// redirect during startup.

@@ -221,7 +221,7 @@ namespace DrawControl.Blocks
         private static double CalculateOutputParamsSum(List<ParamData> blockParams)
         {
             double sum = 0d;
-            for (int paramIdx = 3, inputParamIdx = 0; paramIdx < CoeffStartIdx + ZFilInputParamsCount; paramIdx++, inputParamIdx++)
+            for (int paramIdx = CoeffStartIdx, inputParamIdx = 0; paramIdx < CoeffStartIdx + ZFilInputParamsCount; paramIdx++, inputParamIdx++)
             {
                 if (_PutInputParams[inputParamIdx])
                 {

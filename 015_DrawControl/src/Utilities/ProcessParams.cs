@@ -24,7 +24,7 @@ namespace DrawControl.Utilities
         /// Eight carriage returns mark the end of the line list; the length equals LineLen, so the
         /// marker fits the line format.
         /// </summary>
-        static readonly string Terminator = new string('\r', 8);
+        static readonly string Terminator = new string('\r', LineLen);
         private const int LineLen = 8;
         public DCCtoC_Params DCCtoC_params { get; }
         public DCCtoC_Result DCCtoC_result { get; }
@@ -88,9 +88,9 @@ namespace DrawControl.Utilities
             string newValue_18 = rawData.ToString();
 
             BinDlLines = new List<string>();
-            for (int i = 0; i < newValue_18.Length; i += 8)
+            for (int i = 0; i < newValue_18.Length; i += LineLen)
             {
-                string getLine = newValue_18.Substring(i, 8);
+                string getLine = newValue_18.Substring(i, LineLen);
 
                 // A data line equal to Terminator would read as the end of the list, so such
                 // content is rejected.
