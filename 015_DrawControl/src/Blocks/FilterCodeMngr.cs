@@ -88,7 +88,7 @@ namespace DrawControl.Blocks
                 // With enabled input coefficients 0.2 and 0.3 and output coefficient −0.5, the
                 // denominator is 1 − 0.5 = 0.5 and the line becomes _Out1 = _In1 * 1.0; a
                 // denominator of exactly 0 gives the constant 0.0 instead.
-                sb.AppendLine(denominatorSum != 0 ? "_In1 * " + (CalculateOutputParamsSum(blockParams) / denominatorSum).ToHumanDisplay() + ";" : "0.0;");
+                sb.AppendLine(denominatorSum != 0 ? "_In1 * " + (CalculateInputParamsSum(blockParams) / denominatorSum).ToHumanDisplay() + ";" : "0.0;");
                 InsertIdleInputMemoryLines(sb, false);
                 InsertIdleOutputMemoryLines(sb, false, denominatorSum == 0);
             }
@@ -215,10 +215,10 @@ namespace DrawControl.Blocks
         }
 
         /// <summary>
-        /// Despite its name, this sums the enabled coefficients at list indices 3 to 8, which is
+        /// Sums the enabled coefficients at list indices 3 to 8, which is
         /// the numerator of the efficient idle gain.
         /// </summary>
-        private static double CalculateOutputParamsSum(List<ParamData> blockParams)
+        private static double CalculateInputParamsSum(List<ParamData> blockParams)
         {
             double sum = 0d;
             for (int paramIdx = CoeffStartIdx, inputParamIdx = 0; paramIdx < CoeffStartIdx + ZFilInputParamsCount; paramIdx++, inputParamIdx++)

@@ -60,15 +60,15 @@ namespace DrawControl.Utilities
             // four, locates a third record whose offset 16 holds the execution address and whose
             // offset 20, times four, gives the payload start.
             int info_XAddr = BitConverter.ToInt32(binData, 152);
-            int value_15 = BitConverter.ToInt32(binData, info_XAddr + 8) * 4;
-            DestExecAddress = BitConverter.ToInt32(binData, value_15 + 16);
+            int thirdRecordAddr = BitConverter.ToInt32(binData, info_XAddr + 8) * 4;
+            DestExecAddress = BitConverter.ToInt32(binData, thirdRecordAddr + 16);
 
-            int value_16 = BitConverter.ToInt32(binData, value_15 + 20) * 4;
-            int value_17 = binData.Length - value_16;
+            int payloadStart = BitConverter.ToInt32(binData, thirdRecordAddr + 20) * 4;
+            int payloadLen = binData.Length - payloadStart;
 
             // Everything from the payload start to the end of the file is copied.
-            BinRawData = new byte[value_17];
-            Array.Copy(binData, value_16, BinRawData, 0, value_17);
+            BinRawData = new byte[payloadLen];
+            Array.Copy(binData, payloadStart, BinRawData, 0, payloadLen);
 
             StringBuilder rawData = new();
 
@@ -85,12 +85,12 @@ namespace DrawControl.Utilities
             while (rawData.Length % LineLen > 0)
                 rawData.Append('\0');
 
-            string newValue_18 = rawData.ToString();
+            string paddedData = rawData.ToString();
 
             BinDlLines = new List<string>();
-            for (int i = 0; i < newValue_18.Length; i += LineLen)
+            for (int i = 0; i < paddedData.Length; i += LineLen)
             {
-                string getLine = newValue_18.Substring(i, LineLen);
+                string getLine = paddedData.Substring(i, LineLen);
 
                 // A data line equal to Terminator would read as the end of the list, so such
                 // content is rejected.
