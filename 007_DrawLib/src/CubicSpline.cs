@@ -220,17 +220,17 @@ namespace DrawLib
                 A[n - 2][n - 1] = 0;
             }
 
-            double[][] oneDimensionalArrayToTwoDimensionalArray;
-            oneDimensionalArrayToTwoDimensionalArray = new double[f.Length][];
+            double[][] transposedA;
+            transposedA = new double[f.Length][];
             for (int i = 0; i < n; i++)
             {
-                oneDimensionalArrayToTwoDimensionalArray[i] = new double[n];
+                transposedA[i] = new double[n];
             }
             for (int i = 0; i < n; i++)
             {
                 for (int j = 0; j < n; j++)
                 {
-                    oneDimensionalArrayToTwoDimensionalArray[j][i] = A[i][j];
+                    transposedA[j][i] = A[i][j];
                 }
             }
 
@@ -251,7 +251,7 @@ namespace DrawLib
                     double sum = 0;
                     for (int k = 0; k < n; k++)
                     {
-                        sum = sum + oneDimensionalArrayToTwoDimensionalArray[k][i] * A[j][k];
+                        sum = sum + transposedA[k][i] * A[j][k];
                     }
                     matrixAInverseA[j,i] = sum;
                 }
@@ -276,7 +276,7 @@ namespace DrawLib
                     double sum = 0;
                     for (int k = 0; k < n; k++)
                     {
-                        sum = sum + inverseOfMatrix[k, i] * oneDimensionalArrayToTwoDimensionalArray[j][k];
+                        sum = sum + inverseOfMatrix[k, i] * transposedA[j][k];
 
                     }
                     transposeOfAMatrix[j, i] = sum;

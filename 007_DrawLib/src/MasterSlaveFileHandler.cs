@@ -20,8 +20,8 @@ namespace DrawLib
 
         const string SplineTypeIdxStr = "SplineTypeIdx";
         const string LeftSlopeStr = "LeftSlope";
-        const string RightSlopeIdxStr = "RightSlope";
-        const string MasterGapIdxStr = "MasterGap";
+        const string RightSlopeStr = "RightSlope";
+        const string MasterGapStr = "MasterGap";
 
         public static void ReadMasterSlaveFile(
             string filePath, SimpleTable simpleTable_MasterSlave, ref List<double> master, ref List<double> slave,
@@ -74,14 +74,14 @@ namespace DrawLib
                         continue;
                     }
 
-                    if (splitted[0] == RightSlopeIdxStr)
+                    if (splitted[0] == RightSlopeStr)
                     {
                         rightSlope = splitted[1];
                         line = reader.ReadLine();
                         continue;
                     }
 
-                    if (splitted[0] == MasterGapIdxStr)
+                    if (splitted[0] == MasterGapStr)
                     {
                         masterGap = splitted[1];
                         line = reader.ReadLine();
@@ -192,8 +192,8 @@ namespace DrawLib
                 // Doubles are formatted with the invariant culture so the decimal separator is
                 // always a dot.
                 writer.WriteLine($"{LeftSlopeStr}," + leftSlope.ToString(CultureInfo.InvariantCulture));
-                writer.WriteLine($"{RightSlopeIdxStr}," + rightSlope.ToString(CultureInfo.InvariantCulture));
-                writer.WriteLine($"{MasterGapIdxStr},{masterGap}");
+                writer.WriteLine($"{RightSlopeStr}," + rightSlope.ToString(CultureInfo.InvariantCulture));
+                writer.WriteLine($"{MasterGapStr},{masterGap}");
 
                 writer.Close();
             }
