@@ -407,7 +407,7 @@ namespace ConfigurationLib
             IsEnabled = false;
             var cmds = _WizardParams.Select(d => Axis + d).ToList();
             if (CHECKB_SaveToFlash.IsChecked == true)
-                cmds.Add("ASave"); //Don't localize!
+                cmds.Add(Axis + "Save"); //Don't localize!
             if (IdentityContainer.IsCiMaster)
                 _SendParamsMaster.Send(cmds);
             else
@@ -448,7 +448,7 @@ namespace ConfigurationLib
 
             Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => { IsEnabled = true; }));
 
-            // A non-empty state means the send was aborted, so the queued ASave never ran.
+            // A non-empty state means the send was aborted, so the queued Save never ran.
             if (!String.IsNullOrEmpty(state))
             {
                 ModalDialogHandler.Instance.Force(ToolStr, "Failed writing Motor parameter: " + state +
