@@ -172,8 +172,9 @@ namespace ConfigurationLib
 
 		void GotControlMode(object sender, SyvaZoEventArgs e)
 		{
+			int.TryParse(e.MsgReceived, out int controlMode);
 			this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action( ()
-				=> _ControlModeSITB.Value = _ControlModeSITB.Value.SetBit(3, CHECKB_ControlMode_bit3.IsChecked == true)
+				=> _ControlModeSITB.Value = controlMode.SetBit(3, CHECKB_ControlMode_bit3.IsChecked == true)
 				));
 			_DataControlsSync.StartDownloading(Axis, true);
 		}
