@@ -82,12 +82,13 @@ namespace ConfigurationLib
 
 
             // The reply comes off the UI thread, so it is marshalled back through the Dispatcher.
-            // A non-numeric reply makes int.Parse throw inside the dispatched action.
+            // A non-numeric reply becomes 0, as in an upload.
             _GetCurrRefOffsetMaster.ServiceEndedEvent += (_, e) =>
             {
                 Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                 {
-                    SITB_CurrRefOffsetMaster.Value = int.Parse(e.MsgReceived);
+                    int.TryParse(e.MsgReceived, out int offset);
+                    SITB_CurrRefOffsetMaster.Value = offset;
                     SITB_CurrRefOffsetMaster.SetNormalForeground();
                 }));
             };
@@ -253,9 +254,9 @@ namespace ConfigurationLib
             // hidden for the other mode would otherwise still be downloaded.
             _CurrCmdSrc.DontDownload = CBOX_OperationMode.SelectedIndex != 1;
             _ForceCmdSrc.DontDownload = CBOX_OperationMode.SelectedIndex != 4;
-            // AAmpFullScale is written only for amplifier type 2, although the panel is also shown
-            // for type 5; LAmpFullScale is written only for type 4.
-            _AAmpFullScale.DontDownload = CBOX_AmplifierType.SelectedIndex != 2;
+            // AAmpFullScale is written only for amplifier types 2 and 5, the types that show its
+            // panel; LAmpFullScale is written only for type 4.
+            _AAmpFullScale.DontDownload = CBOX_AmplifierType.SelectedIndex != 2 && CBOX_AmplifierType.SelectedIndex != 5;
             _LinearAmpFullScale.DontDownload = CBOX_AmplifierType.SelectedIndex != 4;
 
             // The master and offset values are written only when current mode uses source index 3;
