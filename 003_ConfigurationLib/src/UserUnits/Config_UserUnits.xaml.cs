@@ -180,14 +180,15 @@ namespace ConfigurationLib.UserUnits
             }
             finally
             {
-                // The exclusive access is released and Save is sent on every path, including
-                // failure.
+                // The exclusive access is released on every path, including failure. Save is sent
+                // only when exclusive access was taken, since nothing is written without it.
                 _ExComms.End(CommAPIWrapper.Instance, _ => { });
-                _SendSave.SendMessage("A", "Save");
+                if (string.IsNullOrEmpty(state))
+                    _SendSave.SendMessage("A", "Save");
 
-                // "Partial" is reported only when a TrySetUnitsSync call returned an error, not
-                // when exclusive access failed.
-                bool partial = err != UUErrors.None;
+                // "Partial" is reported when a TrySetUnitsSync call returned an error or when
+                // exclusive access failed.
+                bool partial = err != UUErrors.None || !string.IsNullOrEmpty(state);
                 ModalDialogHandler.Instance.Show(ToolNameL, Local.Format(Local.UserUnitsDataDownloaded, partial ? Local.PartiallyDownloaded : ""), partial ? EDialogTheme.Accept : EDialogTheme.Ok);
             }
         }
