@@ -199,9 +199,6 @@ namespace PCSuite
             var filePath = BrowseDlgHelper.GetFileSave("Tester setup file|*.atf", TestStartDir);
             if (string.IsNullOrEmpty(filePath))
                 return;
-            // The path is recorded before writing, so the box, the last-file setting and Save's
-            // enablement already use it.
-            FileSavedLoaded(filePath);
             SaveFile(filePath);
         }
         private bool IsCanDiscard()
