@@ -230,9 +230,6 @@ namespace PCSuite
             {
                 return;
             }
-            // The path is recorded and the change flags are cleared before writing. If SaveFile
-            // then fails, the text box still shows the new path.
-            FileSavedLoaded(filePath);
             SaveFile(filePath);
         }
 
