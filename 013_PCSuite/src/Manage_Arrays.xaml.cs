@@ -282,6 +282,8 @@ namespace PCSuite
                         foreach (var param in results)
                             file.WriteLine(param.MsgSent + "=" + param.MsgReceived);
                     }
+                    else
+                        throw new Exception(ext + Local.FileTypeNotSupported);
 
                     ModalDialogHandler.Instance.Show(ToolNameL, Local.ManageArrays_Info_UploadCompleted, EDialogTheme.Info);
                 }
