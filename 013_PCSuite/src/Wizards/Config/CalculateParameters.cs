@@ -280,13 +280,13 @@ namespace PCSuite.Wizards.Config
             if (_Motor.SDTB_Power.Visibility == Visibility.Visible && _Motor.SITB_NominalVoltage.Visibility == Visibility.Visible)
             {
                 // (the value can be empty - in that case use the fallback value)
-                double pwrCurrent = _Motor.SDTB_Power.Value / _Motor.SITB_NominalVoltage.Value * 1000; // *1000 since V is in kV
-                // Power 2 and voltage 48 give 2/48·1000 ≈ 41.67; with a peak of 100 the cap is 50,
-                // so ContCL becomes 42 after rounding. Above the cap, or with either field hidden,
-                // the 0.5 fallback stays.
+                double pwrCurrent = _Motor.SDTB_Power.Value / _Motor.SITB_NominalVoltage.Value;
+                // Power 200 and voltage 48 give 200/48 ≈ 4.167; with a peak of 15 the cap is 7.5,
+                // so ContCL becomes 4.167. Above the cap, or with either field hidden, the 0.5
+                // fallback stays.
                 if (pwrCurrent <= 0.5 * peakCurrent) // 0.5 is fallback
                 {
-                    contCurrent = (int) Math.Round(pwrCurrent);
+                    contCurrent = pwrCurrent;
                     _Report.Add("// Continuous current set according to motor power capability");
                     wasCalculated = true;
                 }
