@@ -12,6 +12,7 @@ using DrawControl.BlocksLibrary;
 using QualaTix;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using static DrawControl.Utilities.DCCtoC_Result;
@@ -263,32 +264,33 @@ namespace DrawControl.Utilities
 			sb.AppendLine("// Controller Sample Time and Frequency constants");
 			// The sample time is the reciprocal of the rate, e.g. 1000 samples per second gives
 			// 0.001. The per-sample time updates below add this value.
-			sb.AppendLine($"#define {DCCtoC_Defines.SampleTime}\t\t\t\t\t{1.0 / p.SAMPLES_PER_SECOND}");
+			sb.AppendLine($"#define {DCCtoC_Defines.SampleTime}\t\t\t\t\t{(1.0 / p.SAMPLES_PER_SECOND).ToString(CultureInfo.InvariantCulture)}");
 			// F1 prints the rate with one decimal, e.g. 1000 becomes "1000.0".
-			sb.AppendLine($"#define {DCCtoC_Defines.SampleFrequency}\t\t\t{p.SAMPLES_PER_SECOND:F1}");
+			sb.AppendLine($"#define {DCCtoC_Defines.SampleFrequency}\t\t\t{p.SAMPLES_PER_SECOND.ToString("F1", CultureInfo.InvariantCulture)}");
 
 
 			// Extra defines come from whatever the scheme processing placed in res.CustomDefines,
 			// each with its double value.
 			foreach (KeyValuePair<string, double> item in res.CustomDefines)
-				sb.AppendLine($"#define {item.Key}\t\t\t\t{item.Value}");
+				sb.AppendLine($"#define {item.Key}\t\t\t\t{item.Value.ToString(CultureInfo.InvariantCulture)}");
 
 			// A blank line ends the timing defines.
 			sb.AppendLine();
 			// The signal constants below are computed in C# and written as literals.
 			sb.AppendLine("// Signals definitions constants");
-			// Math.PI is written with the default double formatting of the running framework.
-			sb.AppendLine($"#define PI \t\t\t\t\t\t\t{Math.PI}");
+			// Math.PI is written with the default double formatting of the running framework, in the
+			// invariant culture so that every literal has a '.' decimal point.
+			sb.AppendLine($"#define PI \t\t\t\t\t\t\t{Math.PI.ToString(CultureInfo.InvariantCulture)}");
 			// TWOPI is computed here, not in C.
-			sb.AppendLine($"#define TWOPI\t\t\t\t\t\t{Math.PI * 2}");
+			sb.AppendLine($"#define TWOPI\t\t\t\t\t\t{(Math.PI * 2).ToString(CultureInfo.InvariantCulture)}");
 			// The reciprocals are computed here, so generated code can multiply instead of divide.
-			sb.AppendLine($"#define ONEDIV360\t\t\t\t\t{1.0 / 360.0}");
+			sb.AppendLine($"#define ONEDIV360\t\t\t\t\t{(1.0 / 360.0).ToString(CultureInfo.InvariantCulture)}");
 			// Same approach: the value is pre-computed as a double.
-			sb.AppendLine($"#define ONEDIV180\t\t\t\t\t{1.0 / 180.0}");
+			sb.AppendLine($"#define ONEDIV180\t\t\t\t\t{(1.0 / 180.0).ToString(CultureInfo.InvariantCulture)}");
 			// Same approach for 100.
-			sb.AppendLine($"#define ONEDIV100\t\t\t\t\t{1.0 / 100.0}");
+			sb.AppendLine($"#define ONEDIV100\t\t\t\t\t{(1.0 / 100.0).ToString(CultureInfo.InvariantCulture)}");
 			// Same approach for the RAND max divisor.
-			sb.AppendLine($"#define ONEDIVRANDMAX\t\t\t\t{1.0 / 2147483647.0}");
+			sb.AppendLine($"#define ONEDIVRANDMAX\t\t\t\t{(1.0 / 2147483647.0).ToString(CultureInfo.InvariantCulture)}");
 			// A blank line comes before the scheme index defines.
 			sb.AppendLine();
 			// One index define per scheme, including unused ones. Generated code indexes
