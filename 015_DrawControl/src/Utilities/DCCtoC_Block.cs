@@ -10,6 +10,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -386,12 +387,12 @@ namespace DrawControl.Utilities
                     return (pair.Value.Replace(code, DCCtoC_Defines.DEF_SCHEME(schemeIdx)));
                 case GapD:
                     // "F1" turns gap 4 into "4.0", so the C code gets a floating literal.
-                    return (pair.Value.Replace(code, Data.SData.ImpliedProperties.ActualGap.ToString("F1")));
+                    return (pair.Value.Replace(code, Data.SData.ImpliedProperties.ActualGap.ToString("F1", CultureInfo.InvariantCulture)));
                 case OneDivGapD:
                     // Gap 4 gives "0.25".
-                    return (pair.Value.Replace(code, (1.0 / Data.SData.ImpliedProperties.ActualGap).ToString()));
+                    return (pair.Value.Replace(code, (1.0 / Data.SData.ImpliedProperties.ActualGap).ToString(CultureInfo.InvariantCulture)));
                 case OffsetD:
-                    return (pair.Value.Replace(code, Data.SData.ImpliedProperties.ActualOffset.ToString("F1")));
+                    return (pair.Value.Replace(code, Data.SData.ImpliedProperties.ActualOffset.ToString("F1", CultureInfo.InvariantCulture)));
                 case SampleCounterD:
                     {
                         string val = pair.Value.Replace(code, "gldSampleCounter");
@@ -1094,7 +1095,7 @@ namespace DrawControl.Utilities
         private string ParamValStr()
         {
             // Whole values keep a decimal point: 5 becomes "5.0", while 2.5 stays "2.5".
-            return ParamVal % 1 == 0 ? ParamVal.ToString("0.0") : ParamVal.ToString();
+            return ParamVal % 1 == 0 ? ParamVal.ToString("0.0", CultureInfo.InvariantCulture) : ParamVal.ToString(CultureInfo.InvariantCulture);
         }
         #endregion
 
