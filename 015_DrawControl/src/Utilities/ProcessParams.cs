@@ -105,7 +105,7 @@ namespace DrawControl.Utilities
 
         public void ValidateBIN_File()
         {
-            if (BinDataLenBytes > DCCtoC_params.MAX_BIN_SIZE_BYTES)
+            if (DCCtoC_params != null && BinDataLenBytes > DCCtoC_params.MAX_BIN_SIZE_BYTES)
                 throw new Exception(Local.Format(Local.ProcessParams_BINSizeExceeded, NumbersHelper.ToDisplayIntStr(BinDataLenBytes), NumbersHelper.ToDisplayIntStr(DCCtoC_params.MAX_BIN_SIZE_BYTES)));
         }
 
