@@ -198,7 +198,8 @@ namespace DrawControl.Utilities
 
             // Copying the list keeps DCCtoC_result unchanged when the backup is appended; the
             // backup goes last so DrawIdle is restored only after all draw parameters are written.
-            List<string> cmds = new List<string>(_PP.DCCtoC_result.DrawParamsToDL);
+            // Files picked by hand carry no DCCtoC_result, so only the backup is sent for them.
+            List<string> cmds = new List<string>(_PP.DCCtoC_result?.DrawParamsToDL ?? new List<string>());
             cmds.AddRange(_PP.DrawIdleBackup);
 
             _SendPostParams.Send(cmds);
