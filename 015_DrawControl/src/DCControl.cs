@@ -1749,7 +1749,7 @@ namespace DrawControl
                 // The "ss" format gives the seconds part of the elapsed time as two digits, for
                 // example 12.4 seconds becomes "12".
                 var elapsed = (DateTime.Now - _OperTime).ToString("ss");
-                CTRL_InfoRegion.AddItem(Local.Format(Local.DCControl_SuccessfulDownload, elapsed, _PP.DCCtoC_result.CHashStr), DCInfoRegion.LogItemType.Status);
+                CTRL_InfoRegion.AddItem(Local.Format(Local.DCControl_SuccessfulDownload, elapsed, _PP.DCCtoC_result?.CHashStr), DCInfoRegion.LogItemType.Status);
                 ReadDBFile();
             }
             else
