@@ -44,7 +44,6 @@ namespace DrawControl.BlockDialogWindows
         public SignalOutPortBlockDialogWnd(SignalOutPortBlock block, BasePortData portData, Models.Diagrams.StateMachineDiagramM diagramM)
         {
             InitializeComponent();
-            DataContext         = this;
             OriginalPortData    = portData;
             TempPortData        = portData.Clone();
             TempSData           = new StructureData(block.SData);
@@ -60,6 +59,9 @@ namespace DrawControl.BlockDialogWindows
 
             GlobalVariablesNames                = diagramM.GetAllGlobalsVariables();
             SelectedGlobalVariable              = block.SignalParameterName;
+            // Set last: these properties raise no change notice, so the bindings must read them
+            // only after they are filled.
+            DataContext                         = this;
             SetupWindow();
         }
 
