@@ -39,13 +39,14 @@ namespace DrawControl.BlockDialogWindows
         public PortBlockDialogWindow(BasePortBlock block, BasePortData portData, Models.Diagrams.BaseDiagramM diagramM)
         {
             InitializeComponent();
-            // Lets XAML bindings such as TempSData.Name resolve against this window.
-            DataContext         = this;
             OriginalPortData    = portData;
             TempPortData        = portData.Clone();
             TempSData           = new StructureData(block.SData);
             Block               = block;
             DiagramM            = diagramM;
+            // Lets XAML bindings such as TempSData.Name resolve against this window. Set after
+            // TempSData, which raises no change notice, so the bindings read it filled.
+            DataContext         = this;
 
             // Applies the current mode once, then follows later changes. The handler is removed on
             // Closing so the singleton DCModeManager no longer holds or updates a closed window.
