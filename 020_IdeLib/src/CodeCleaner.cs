@@ -512,10 +512,11 @@ namespace IdeLib
                             break;
                         }
 
-                        if (op == '|' && i - 1 >= 0 && resultSB[i - 1] != op && i + 1 < resultSB.Length &&
-                            resultSB[i + 1] != op)
+                        // '|=' and '||' are spaced as two-character operators; for example, 'a||b'
+                        // becomes 'a || b'.
+                        if (op == '|' && i - 1 >= 0 && resultSB[i - 1] != op)
                         {
-                            AddSpaces(resultSB, true, true, 1, ref i);
+                            AddSpaces(resultSB, true, true, hasEqual || (i + 1 < resultSB.Length && resultSB[i + 1] == op) ? 2 : 1, ref i);
                             break;
                         }
 
