@@ -1,9 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using DrawControl.BlocksLibrary;
+using DrawControl.Modes.General;
 using DrawControl.Utilities;
+using SyvaZo;
+using SyvaZo.Services;
 using Xunit;
 
 namespace Tests.DrawControlTests
@@ -73,6 +78,8 @@ namespace Tests.DrawControlTests
                 Assert.Equal(0x20000100, pp.StructAddress);
                 Assert.Equal(13, pp.BinDataLenBytes);
                 Assert.Equal(new List<string> { "ABCDEFGH", "IJKLM\0\0\0", new string('\r', 8) }, pp.BinDlLines);
+                // Hand-picked files carry no compile limits, so the download's size check passes them.
+                pp.ValidateBIN_File();
 
                 // A payload line equal to the terminator would end the download early.
                 File.WriteAllBytes(bin, BinFile(Encoding.ASCII.GetBytes(new string('\r', 8))));
@@ -86,6 +93,37 @@ namespace Tests.DrawControlTests
             {
                 File.Delete(bin);
                 File.Delete(map);
+            }
+        }
+
+        [Fact]
+        public void GeneratedDefinesKeepAPointDecimalUnderACommaLocale()
+        {
+            string db = Path.Combine(Path.GetTempPath(), "draw_" + Guid.NewGuid() + ".db");
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                using (var s = typeof(CommAPI).Assembly.GetManifestResourceStream("SyvaZo.Data.SyvaZoParams.db"))
+                using (var f = File.Create(db))
+                    s.CopyTo(f);
+                var messages = new ControllerMessagesContainer();
+                Assert.Equal("", messages.InitContainerFromFile(db));
+                DCModeManager.Instance.SetOfflineMessagesContainer(messages);
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var p = new DCCtoC_Params("draw.adcs", new List<DCCtoC_Scheme>(), true)
+                {
+                    Controller = "Offline", FwVer = "1.0", Libraries = new LibrariesHolder(),
+                    StateMachinesData = new DCCtoC_StateMachinesData { IncludesBlocksHeaders = new List<string>() }
+                };
+
+                string code = DCCtoC.Convert(p).CCode;
+                Assert.Contains("#define ONEDIV100\t\t\t\t\t0.01", code);
+                Assert.DoesNotContain(code.Split('\n'), l => l.StartsWith("#define") && l.Contains(','));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                File.Delete(db);
             }
         }
 

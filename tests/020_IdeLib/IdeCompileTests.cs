@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using IdeLib;
 using SyvaZo;
 using SyvaZo.InternalServices;
@@ -149,6 +150,16 @@ namespace Tests.IdeLib
         {
             var res = CompileTemplate();
             Assert.NotEqual("", ProjectFileHandler.GenerateC_Header(Path.Combine(_Dir, "missing", "dir"), "demo", res));
+        }
+
+        [Fact]
+        public void CleanerKeepsTwoCharacterPipeOperatorsWhole()
+        {
+            // CleanCode first reads FileData, whose statics need WinForms, so its operator pass is run directly.
+            var cleaner = Activator.CreateInstance(typeof(ProjectFileHandler).Assembly.GetType("IdeLib.CodeCleaner"));
+            var addSpaces = cleaner.GetType().GetMethod("AddSpacesToOperators", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal("AOutPort[1] |= 4 ", addSpaces.Invoke(cleaner, new object[] { "AOutPort[1]|=4" }));
+            Assert.Equal("if(AIn[1] || AIn[2]) ", addSpaces.Invoke(cleaner, new object[] { "if(AIn[1]||AIn[2])" }));
         }
 
         [Fact]
