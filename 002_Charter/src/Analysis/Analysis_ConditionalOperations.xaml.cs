@@ -152,10 +152,9 @@ namespace Charter.Analysis
             ChartLine vector1 = Analysis_Base.VSI_FromCBox(CBOX_FirstVector)?.Line;
             ChartLine vector2 = CBOX_ConditionalOperation1.SelectedIndex > 0 ? Analysis_Base.VSI_FromCBox(CBOX_SecondVector)?.Line : vector1;
 
-            // Unparsable text leaves the constant at 0. The math constant is parsed as int, so
-            // "2.5" becomes 0, not 2.
+            // Unparsable text leaves the constant at 0.
             double.TryParse(TBOX_Constant.Text, out double constant);
-            int.TryParse(TBOX_MathConstant.Text, out int mathConstant);
+            double.TryParse(TBOX_MathConstant.Text, out double mathConstant);
 
             List<double> newData = new List<double>();
             if (vector1 == null || vector2 == null)
@@ -176,7 +175,7 @@ namespace Charter.Analysis
         /// so with both comparisons set, the second tests that 0/1 against the constant. Example: 5
         /// &gt; 3 gives 1, then 1 &gt;= 2 gives 0, then Add 10 gives 10.
         /// </summary>
-        private double Calculate(double firstItem, double secondItem, double constant, int mathConstant)
+        private double Calculate(double firstItem, double secondItem, double constant, double mathConstant)
         {
             double result = firstItem;
 
@@ -255,13 +254,13 @@ namespace Charter.Analysis
                     case "Bitwise OR":
                         // The bitwise steps drop the fraction before combining, e.g. 6.7 OR 1
                         // gives 7.
-                        result = (int)(uint)result | mathConstant;
+                        result = (int)(uint)result | (int)mathConstant;
                         break;
                     case "Bitwise AND":
-                        result = (int)(uint)result & mathConstant;
+                        result = (int)(uint)result & (int)mathConstant;
                         break;
                     case "Bitwise XOR":
-                        result = (int)(uint)result ^ mathConstant;
+                        result = (int)(uint)result ^ (int)mathConstant;
                         break;
                 }
             }
@@ -372,8 +371,7 @@ namespace Charter.Analysis
 
         private void TBOX_Constant_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            // Only the first character of the input is checked. '-' and '.' pass here, but the
-            // math constant is parsed as int, so a value such as "2.5" ends up as 0.
+            // Only the first character of the input is checked. '-' and '.' pass here.
             char enteredChar = e.Text.ToCharArray()[0];
             // Allow only numbers
             if (!((enteredChar >= '0' && enteredChar <= '9') ||
