@@ -72,7 +72,17 @@ namespace Charter
 
         public int RecSysID { get; private set; }
 
-        public List<RecParamHeader> Params { get; } = new List<RecParamHeader>();
+        public List<RecParamHeader> Params { get; private set; } = new List<RecParamHeader>();
+
+        /// <summary>
+        /// A copy with its own Params list, so clearing one header's parameters leaves the other's.
+        /// </summary>
+        internal DataRecHeader Copy()
+        {
+            var copy = (DataRecHeader)MemberwiseClone();
+            copy.Params = new List<RecParamHeader>(Params);
+            return copy;
+        }
 
 
         /// <summary>
