@@ -14,8 +14,9 @@ namespace Charter
         public GraphData() { }
 
         /// <summary>
-        /// Builds new lists of copied lines and charts, so clearing or disposing one set leaves the
-        /// other's lists intact. Throws if the other set's Lines or Charts is null.
+        /// Builds new lists of copied lines and charts and a copy of the header, so clearing or
+        /// disposing one set leaves the other's lists intact. Throws if the other set's Lines or
+        /// Charts is null.
         /// </summary>
         public GraphData(GraphData other)
         {
@@ -31,7 +32,7 @@ namespace Charter
                 Charts.Add(new ChartData(chart));
             }
 
-            RecHeader = other.RecHeader;
+            RecHeader = other.RecHeader?.Copy();
             About = other.About;
         }
 
