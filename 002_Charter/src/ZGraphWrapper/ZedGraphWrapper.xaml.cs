@@ -27,7 +27,7 @@ namespace Charter.ZGraphWrapper
     private bool _IsSimulatingZoom;
     private bool _IsSimulatingMouseEvent;
     private const string DefaultFF = "Courier New";
-    private TextObj _NicholsBwLabel;
+    private readonly List<TextObj> _NicholsBwLabels = new List<TextObj>();
     private TextObj _HiddenLinesObj;
     private Markers _MarkerV;
     private Markers _MarkerH;
@@ -485,11 +485,11 @@ namespace Charter.ZGraphWrapper
           Label = { IsVisible = false }
         });
 
-        // Only the last label is kept in _NicholsBwLabel, so ClearGraphObjects removes only that
-        // one.
-        _NicholsBwLabel = GetTextObj("BW", Color.SteelBlue);
-        _NicholsBwLabel.Location = new Location(x, y, CoordType.AxisXYScale);
-        _ZedGraphControl.GraphPane.GraphObjList.Add(_NicholsBwLabel);
+        // Every curve's label is kept in _NicholsBwLabels, so ClearGraphObjects removes them all.
+        var bwLabel = GetTextObj("BW", Color.SteelBlue);
+        bwLabel.Location = new Location(x, y, CoordType.AxisXYScale);
+        _ZedGraphControl.GraphPane.GraphObjList.Add(bwLabel);
+        _NicholsBwLabels.Add(bwLabel);
       }
 
       _ZedGraphControl.GraphPane.CurveList.AddRange(lines);
@@ -1000,11 +1000,10 @@ namespace Charter.ZGraphWrapper
     {
       ClearMathematicsTexts();
 
-      if (_NicholsBwLabel != null)
-      {
-        _ZedGraphControl.GraphPane.GraphObjList.Remove(_NicholsBwLabel);
-        _NicholsBwLabel = null;
-      }
+      foreach (var bwLabel in _NicholsBwLabels)
+        _ZedGraphControl.GraphPane.GraphObjList.Remove(bwLabel);
+
+      _NicholsBwLabels.Clear();
 
       if (_HiddenLinesObj != null)
         SetHiddentLinesLabel(false);
