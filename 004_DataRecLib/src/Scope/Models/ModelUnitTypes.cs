@@ -610,7 +610,7 @@ namespace DataRecLib.Scope.Models
 
 			// The value named current is taken from the sample before the newest, so the checks
 			// below compare the older sample (current) with the newer one (previous).
-			var before = DataScope[ScopePoints - 2];
+			var before = ScopePoints > 1 ? DataScope[ScopePoints - 2] : null;
 
 			if (before == null)
 				return false;
