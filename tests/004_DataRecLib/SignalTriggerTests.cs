@@ -59,6 +59,12 @@ namespace Tests.DataRecLib
         }
 
         [Fact]
+        public void AnEdgeOnTheFirstSample_HasNoOlderSample_AndDoesNotFire()
+        {
+            Assert.False(Fires(TriggerTypes.RaisingEdge, 5, 0, -1, 6));     // trigger position 0 checks the first sample
+        }
+
+        [Fact]
         public void AnEdgeAboveTheIntRange_LooksAtTheOlderSampleAsLong()
         {
             var longParam = MessageData.Parse("Counter\t334\tlong\tA\t0\t-9223372036854775808\t9223372036854775807\t0");
