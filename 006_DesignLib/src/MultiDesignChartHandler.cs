@@ -267,7 +267,7 @@ namespace DesignLib
                         break;
 
                     case DesignCostCalculator.ControlParamsFmMethods.Mean:
-                        PerformanceValues[] meanVals = CtrlParamsDisplay.Worst;
+                        PerformanceValues[] meanVals = CtrlParamsDisplay.Mean;
 
                         for (int j = 0; j < 6; j++)
                         {
