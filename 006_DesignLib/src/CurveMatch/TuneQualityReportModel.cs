@@ -56,7 +56,7 @@ namespace DesignLib.CurveMatch
 
         public void ShowDetailsDlg()
         {
-            _QualityDlg.InitAndShowChart();
+            _QualityDlg?.InitAndShowChart();
         }
 
         #region Wrapper for Client
