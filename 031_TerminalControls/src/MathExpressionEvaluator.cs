@@ -2633,7 +2633,7 @@ namespace TerminalControls
         private static void ValidateExpression(string expression)
         {
             // Regex for unclosed binary literals (0b followed by digits)
-            System.Text.RegularExpressions.Regex binaryPattern = new System.Text.RegularExpressions.Regex(@"0[bB]([0-9]+)", 
+            System.Text.RegularExpressions.Regex binaryPattern = new System.Text.RegularExpressions.Regex(@"(?<![0-9A-Za-z])0[bB]([0-9]+)", 
                 System.Text.RegularExpressions.RegexOptions.Compiled);
             System.Text.RegularExpressions.Match binaryMatch = binaryPattern.Match(expression);
             if (binaryMatch.Success)
