@@ -31,6 +31,12 @@ namespace Tests.Terminal
         }
 
         [Fact]
+        public void HexLiteralHoldingZeroB_IsNotTakenForABinaryLiteral()
+        {
+            Assert.Equal(0x10B5, Eval("0x10B5"));
+        }
+
+        [Fact]
         public void PureMathLine_IsAnsweredWithoutTheController_AndBecomesAns()
         {
             Assert.Equal("Result is positive infinity (overflow)", MathExpressionEvaluator.EvaluateWithResult("1/0").ErrorMessage);
