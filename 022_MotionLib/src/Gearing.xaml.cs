@@ -202,10 +202,6 @@ namespace MotionLib
 
         public void Connect(string axis)
         {
-            // Runs RefreshAll right away, so the drive is queried before the support flags below
-            // are computed.
-            Axis = axis;
-
             _GearMasterSup =
                 CommAPIWrapper.IdentityContainer.GearMasterProfiler &&
                 CommAPIWrapper.MessagesContainer.GetDataFromMnemonic("GearMaster") != null;
@@ -228,6 +224,8 @@ namespace MotionLib
             // Registers the command list only after the DontUpload and DontDownload flags above
             // have been set for this drive.
             _DataControlsSync.InitCommands(_Commands);
+            // Must come after InitCommands, because setting Axis starts the refresh and upload.
+            Axis = axis;
         }
 
         public void AppendSnapshotParams(SnapshotParams p)
