@@ -220,26 +220,22 @@ namespace MotionLib.CNC.Segments
 
             if (SelectedCornerTypeIdx == 1)
             {
-                // A valid nonzero acceleration skips the range check. A zero value is tested
-                // against the controller's Accel limits, and it passes when no such entry exists
-                // or the range includes zero.
-                if (SFTB_CornerAxisAccel.IsValid == false || SFTB_CornerAxisAccel.LongValue == 0)
+                // A valid acceleration, zero included, is tested against the controller's Accel
+                // limits, and it passes when no such entry exists.
+                if (SFTB_CornerAxisAccel.IsValid == false)
                 {
-                    if (SFTB_CornerAxisAccel.IsValid == false)
+                    IsValid = false;
+                    return QualaTix.Local.Seg_CornerParams_AxisAccelInvalid;
+                }
+
+                SyvaZo.Services.MessageData md = SyvaZo.CommAPIWrapper.MessagesContainer.GetDataFromMnemonic("Accel");
+                if (md != null)
+                    if (SFTB_CornerAxisAccel.LongValue < md.MinValue || SFTB_CornerAxisAccel.LongValue > md.MaxValue)
                     {
                         IsValid = false;
-                        return QualaTix.Local.Seg_CornerParams_AxisAccelInvalid;
+                        return QualaTix.Local.Format(QualaTix.Local.Seg_CornerParams_AxisAccelRange, md.MinValueStr,
+                            md.MaxValueStr);
                     }
-
-                    SyvaZo.Services.MessageData md = SyvaZo.CommAPIWrapper.MessagesContainer.GetDataFromMnemonic("Accel");
-                    if (md != null)
-                        if (SFTB_CornerAxisAccel.LongValue < md.MinValue || SFTB_CornerAxisAccel.LongValue > md.MaxValue)
-                        {
-                            IsValid = false;
-                            return QualaTix.Local.Format(QualaTix.Local.Seg_CornerParams_AxisAccelRange, md.MinValueStr,
-                                md.MaxValueStr);
-                        }
-                }
             }
 
             if (SFTB_CornerMinAngle.IsValid == false)
