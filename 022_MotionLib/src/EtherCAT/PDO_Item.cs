@@ -19,6 +19,10 @@ namespace MotionLib.EtherCAT
         public string Name { get; set; }
         public uint Index { get; }
         public List<GeneralComms.EC_ObjectDef> PDO_Map { get; } = new List<GeneralComms.EC_ObjectDef>();
+        /// <summary>
+        /// The bit length of each PDO_Map entry, in the same order, from its mapping word.
+        /// </summary>
+        public List<int> PDO_BitLengths { get; } = new List<int>();
 
         public PDO_Item(string name, uint index)
         {
@@ -40,6 +44,7 @@ namespace MotionLib.EtherCAT
             // The map is cleared before the reads start, so it stays empty until
             // GotMappedItemsValues runs, and stays empty if a read fails.
             PDO_Map.Clear();
+            PDO_BitLengths.Clear();
             // Subindex 0 of the entry holds the number of mapped objects; the read chain goes from
             // here to GotNumOfMappedItems.
             _GetNumOfMappedItems.ReadObject(new EC_ObjectDef(Index, 0x0));
@@ -70,10 +75,12 @@ namespace MotionLib.EtherCAT
             foreach (var item in items)
             {
                 var val = item.Val;
-                // Each mapping word packs object index in bits 16-31 and subindex in bits 8-15.
-                // For example, 0x60640020 maps index 0x6064, subindex 0x00.
+                // Each mapping word packs object index in bits 16-31, subindex in bits 8-15 and
+                // bit length in bits 0-7. For example, 0x60640020 maps index 0x6064, subindex
+                // 0x00, 32 bits.
                 uint subindex = (uint)((val & 0x0000FF00) >> 8);
                 uint index1 = (uint)((val & 0xFFFF0000) >> 16);
+                PDO_BitLengths.Add(val & 0xFF);
 
                 reads.Add(new EC_ObjectDef(index1, (byte)subindex));
             }
