@@ -121,7 +121,7 @@ namespace MotionLib.EtherCAT
                     string s = def.Sub == 0 ? "" : String.Format("/{0}", def.Sub);
                     // The PDO name appears only on the first row of each group. The rows are
                     // anonymous objects, which is why the list holds object.
-                    list.Add(new { Name = (i == 0 ? item.Name : ""), Number = String.Format("0x{0:X}h{1}", def.Obj, s), Descr = (tb == null ? "NA" : tb.GetDescription(def.Obj, def.Sub)), Size = def.Val });
+                    list.Add(new { Name = (i == 0 ? item.Name : ""), Number = String.Format("0x{0:X}h{1}", def.Obj, s), Descr = (tb == null ? "NA" : tb.GetDescription(def.Obj, def.Sub)), Size = item.PDO_BitLengths[i] });
                 }
             }
             return list;
