@@ -1382,8 +1382,8 @@ namespace PCSuite.Wizards
             if (saveToFlash)
             {
                 // Added last, so the flash save happens only after all writes and the filter
-                // recalculation; it is sent without the axis prefix.
-                dlParams.Add("ASave");
+                // recalculation.
+                dlParams.Add(Axis + "Save");
             }
 
             return dlParams;
