@@ -85,6 +85,7 @@ namespace Tests.DesignLib
         }
     }
 
+    [Collection("design cost weights")]
     public class DesignCostCalculatorTests
     {
         [Fact]
@@ -101,6 +102,7 @@ namespace Tests.DesignLib
         }
     }
 
+    [Collection("design cost weights")]
     public class ControllerCalculatorTests
     {
         static Controller Ctrlr(string unstableDueTo, double pm)
