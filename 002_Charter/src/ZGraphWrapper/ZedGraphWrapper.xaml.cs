@@ -445,8 +445,8 @@ namespace Charter.ZGraphWrapper
 
     /// <summary>
     /// On a Nichols plot, BW is a point on each design curve found by interpolating phase and gain
-    /// at BwFreq. A curve is skipped if its matching Frequency, Gain and Phase lines are not all
-    /// found exactly once; more than one match makes SingleOrDefault throw.
+    /// at BwFreq. A curve is skipped if its Frequency, Gain and Phase lines, titled as the curve with
+    /// the axis type for "Nichols", are not all found.
     /// </summary>
     private void SetExtendedDataForNichols(ChartDataExt chartDataExt)
     {
@@ -464,11 +464,11 @@ namespace Charter.ZGraphWrapper
           continue;
 
         var designData = GraphsHandler.Instance["Design_Nichols"];
-        var freqLine = designData.Lines.SingleOrDefault(d => d.Title.Contains($"{dName}_{ChartLine.AxisTypes.Frequency}_{lIdx}"));
+        var freqLine = designData.Lines.SingleOrDefault(d => d.Title == $"{dName}_{ChartLine.AxisTypes.Frequency}_{lIdx}");
 
-        var gainLine = designData.Lines.SingleOrDefault(d => d.Title.Contains($"{dName}_{ChartLine.AxisTypes.Gain}_{lIdx}"));
+        var gainLine = designData.Lines.SingleOrDefault(d => d.Title == $"{dName}_{ChartLine.AxisTypes.Gain}_{lIdx}");
 
-        var phaseLine = designData.Lines.SingleOrDefault(d => d.Title.Contains($"{dName}_{ChartLine.AxisTypes.Phase}_{lIdx}"));
+        var phaseLine = designData.Lines.SingleOrDefault(d => d.Title == $"{dName}_{ChartLine.AxisTypes.Phase}_{lIdx}");
 
         if (freqLine == null || gainLine == null || phaseLine == null)
           continue;
