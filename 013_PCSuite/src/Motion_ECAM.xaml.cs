@@ -3,7 +3,7 @@
  * CC_Main and stores the chosen tab in settings. Connect goes ahead only when the device message
  * set has "ECAMTableNum". It then hands the axis to _ECAM_Main and enables that panel and the
  * editor button, and Disconnect turns them off again. The editor button opens a modal Draw window
- * for the axis stored by Connect. The host supplies the recorder chart and the status panel, which
+ * for the current axis. The host supplies the recorder chart and the status panel, which
  * the page places into content holders.
  */
 using SyvaZo;
@@ -114,11 +114,11 @@ namespace PCSuite
         }
 
         /// <summary>
-        /// Only _ECAM_Main's axis follows here; _Axis, which is used for the editor window, keeps
-        /// the value from Connect.
+        /// _ECAM_Main and _Axis, which is used for the editor window, both follow the new axis.
         /// </summary>
         public void AxisChanged(string axis)
         {
+            _Axis = axis;
             _ECAM_Main.Axis = axis;
         }
         
