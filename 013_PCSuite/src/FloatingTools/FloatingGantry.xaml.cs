@@ -188,6 +188,7 @@ namespace PCSuite.FloatingTools
 
             EnableThis(false);
             _PIV_Handler.Axis = GAxis;
+            Tuning_PIVControl.RefreshGantryStatuses(_PIV_Handler, _StatusHandler, _TBOX_GantryOn, GAxis);
 
             if (GantryAxes.IsLinear(GAxis))
                 TAB_PIV.RenameButton(YTuningStr, LTuningStr, Local.Format(Local.Tab_LTuningStr, MainToolType.ToolNameByType(MainToolType.Types.Gantry)));
