@@ -136,7 +136,7 @@ namespace DrawControl.BlockDialogWindows
             TempPriority = link.Priority;
 
             // params communication manager
-            _ParamsCommMngr = new ParamsCommunicationMngr(TempAData,
+            _ParamsCommMngr = new ParamsCommunicationMngr(tempLink.AData,
                 Link.AData, DiagramM);
 
             // After an upload the grid is rebuilt so it shows the values read from the device.
@@ -216,7 +216,8 @@ namespace DrawControl.BlockDialogWindows
         }
 
         /// <summary>
-        /// Text is set from the new name so the diagram shows it. UpdateCCode runs after Code and
+        /// Text is set from the new name so the diagram shows it. The link takes the copied link's
+        /// parameter count and the values InputsValid has checked. UpdateCCode runs after Code and
         /// Condition are assigned so it uses the new expressions, and the labels are refreshed
         /// last.
         /// </summary>
@@ -227,6 +228,13 @@ namespace DrawControl.BlockDialogWindows
             Link.SData.Color = TempSData.Color;
             Link.Priority = TempPriority;
             ((DiagramItem)Link).Text = Link.SData.Name;
+
+            var tempParams = _ParamsCtrl.TempItem.AData.ParamsData.Parameters;
+            Link.SetNewNumOfParams(tempParams.Count);
+            for (int i = 0; i < tempParams.Count; i++)
+            {
+                Link.AData.ParamsData.Parameters[i].Value = tempParams[i].Value;
+            }
 
             Link.Code = EditCodeM.Expression;
             Link.Condition = EditConditionM.Expression;
