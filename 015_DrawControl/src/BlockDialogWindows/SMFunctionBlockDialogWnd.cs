@@ -158,6 +158,13 @@ namespace DrawControl.BlockDialogWindows
             if(Block is FunctionBlock fb)
             {
                 fb.FunctionCode = _SpecialArea.EditFuncM.Expression;
+                // The block takes the grid copy's parameter count and its checked values.
+                var tempParams = _ParamsCtrl.TempItem.AData.ParamsData.Parameters;
+                fb.SetNewNumOfParams(tempParams.Count);
+                for (int i = 0; i < tempParams.Count; i++)
+                {
+                    fb.AData.ParamsData.Parameters[i].Value = tempParams[i].Value;
+                }
             }
         }
 
