@@ -41,7 +41,7 @@ namespace DrawControl.Find
             }
         }
 
-        private List<Tuple<IHierarchical, NormalBlock>> GetBlocksByTypeOption(FindTypeOptions typeOption, List<Tuple<IHierarchical, NormalBlock>> blockTuples)
+        protected List<Tuple<IHierarchical, NormalBlock>> GetBlocksByTypeOption(FindTypeOptions typeOption, List<Tuple<IHierarchical, NormalBlock>> blockTuples)
         {
             switch (typeOption)
             {
