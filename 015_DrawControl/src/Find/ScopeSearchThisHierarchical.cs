@@ -1,12 +1,13 @@
 /*
- * Searches only the blocks below the current page of the current scheme, using the list-based
- * filters from ScopeSearchBase. Every result records the current page as its HItem, with that
- * page's SchemeAxis, so a double-click always returns to this page.
+ * Searches only the blocks on and below the current page of the current scheme, using the
+ * (parent, block) filters from ScopeSearchBase. Every result records the page that holds its block
+ * as its HItem, with the current page's SchemeAxis, so a double-click opens that page.
  */
 using DrawControl.Blocks;
 using DrawControl.Find.Models;
 using DrawControl.Interfaces;
 using DrawControl.Models;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using DrawControl.Enums;
@@ -31,7 +32,7 @@ namespace DrawControl.Find
 
             IHierarchical currentHItem = DiagramControl.CurrentDiagramTree.CurrentHItem;
             // Materialised once, and both search branches filter this same list.
-            List<NormalBlock> allBlocks = currentHItem.GetAllDescendantItemsOfType<NormalBlock>().ToList();
+            List<Tuple<IHierarchical, NormalBlock>> allBlocks = currentHItem.GetAllDescendantDiagramsM().SelectMany(d => d.GetAllBlocksOfTypeWithParent<NormalBlock>()).ToList();
 
             //Фильтрация блоков в соответствии с FilterOption
             switch (findConfig.FindOption)
@@ -46,29 +47,28 @@ namespace DrawControl.Find
             return findResults;
         }
 
-        private IEnumerable<FindResultM> FindByText(FindConfigContainer findConfig, IHierarchical currentHItem, List<NormalBlock> allNormalBlocks)
+        private IEnumerable<FindResultM> FindByText(FindConfigContainer findConfig, IHierarchical currentHItem, List<Tuple<IHierarchical, NormalBlock>> allNormalBlocks)
         {
             var foundedBlocks = GetBlocksByTextOption(findConfig, allNormalBlocks);
-            foreach (var block in foundedBlocks)
+            foreach (var blockTuple in foundedBlocks)
             {
-                // Unlike the tree-wide scopes, this records the current page rather than a parent
-                // found for each block.
-                yield return new FindResultM { SchemeAxis = currentHItem.SchemeAxis, Block = block, HItem = currentHItem };
+                // Like the tree-wide scopes, this records the page that holds each block.
+                yield return new FindResultM { SchemeAxis = currentHItem.SchemeAxis, Block = blockTuple.Item2, HItem = blockTuple.Item1 };
             }
         }
 
-        private IEnumerable<FindResultM> FindByBlockType(FindConfigContainer findConfig, IHierarchical currentHItem, List<NormalBlock> allNormalBlocks)
+        private IEnumerable<FindResultM> FindByBlockType(FindConfigContainer findConfig, IHierarchical currentHItem, List<Tuple<IHierarchical, NormalBlock>> allNormalBlocks)
         {
             // Same two-step match as FindByBlockTypeInScheme: the exact type first, then the
             // library option.
-            var foundedBlocks = allNormalBlocks.Where(nb => nb.AData.Type == findConfig.BlockType).ToList();
+            var foundedBlocks = allNormalBlocks.Where(nb => nb.Item2.AData.Type == findConfig.BlockType).ToList();
 
             // Фильтрация блоков в соответствии с TypeOption (BuiltIn/UserDefined/All)
             foundedBlocks = GetBlocksByTypeOption(findConfig.TypeOption, foundedBlocks);
 
-            foreach (var block in foundedBlocks)
+            foreach (var blockTuple in foundedBlocks)
             {
-                yield return new FindResultM { SchemeAxis = currentHItem.SchemeAxis, Block = block, HItem = currentHItem };
+                yield return new FindResultM { SchemeAxis = currentHItem.SchemeAxis, Block = blockTuple.Item2, HItem = blockTuple.Item1 };
             }
         }
     }
