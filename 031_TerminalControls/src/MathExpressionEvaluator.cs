@@ -1010,14 +1010,15 @@ namespace TerminalControls
         /// </summary>
         public static string SubstituteParameterValue(string expression, string parameter, string value)
         {
-            // Replaces every occurrence of parameter, matched case-insensitively as literal text
-            // after Regex.Escape and with no word-boundary check, so an index after the name stays
-            // in place. A blank expression or parameter returns the expression unchanged.
+            // Replaces every occurrence of parameter as a whole name, matched case-insensitively as
+            // literal text after Regex.Escape, so letters inside other names and function names
+            // stay and an index after the name stays in place. A blank expression or parameter
+            // returns the expression unchanged.
             if (string.IsNullOrWhiteSpace(expression) || string.IsNullOrWhiteSpace(parameter))
                 return expression;
 
             // Use regex to replace the parameter (plus its index if present) with the value
-            string pattern = Regex.Escape(parameter);
+            string pattern = @"(?<![A-Za-z0-9])" + Regex.Escape(parameter) + @"(?![A-Za-z0-9])";
             return Regex.Replace(expression, pattern, value, RegexOptions.IgnoreCase);
         }
 
@@ -1596,6 +1597,17 @@ namespace TerminalControls
 
                 // Build MOD() call: left MOD(left, right) right
                 int leftStart = percentPos - leftOp.Length;
+                // A product or quotient before the '%' is its left operand, so '10*3%4' is
+                // 'MOD(10*3,4)', which is 2, and '10*-3%4' is 'MOD(10*-3,4)', which is -2.
+                int opPos;
+                string prevOp;
+                while ((opPos = leftStart - (leftStart > 1 && result[leftStart - 1] == '-' ? 2 : 1)) > 0 &&
+                       (result[opPos] == '*' || result[opPos] == '/') &&
+                       !string.IsNullOrEmpty(prevOp = ExtractLeftOperand(result, opPos)))
+                {
+                    leftStart = opPos - prevOp.Length;
+                    leftOp = result.Substring(leftStart, percentPos - leftStart);
+                }
                 // For '7%3', percentPos 1 gives leftStart 0 and rightEnd 1 + 1 + 1 = 3, so the
                 // whole text becomes 'MOD(7,3)'.
                 int rightEnd = percentPos + 1 + rightOp.Length;
