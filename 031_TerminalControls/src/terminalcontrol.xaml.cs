@@ -408,6 +408,11 @@ namespace TerminalControls
                     SetText(" Error: " + ex.Message);
                 }
                 SetText(SepLineKey);
+                // A shortcut goes on with its next command, as after a reply.
+                if (_UserShortcutCommands != null)
+                {
+                    SendNexUserShortcutCmd();
+                }
                 return;
             }
 
