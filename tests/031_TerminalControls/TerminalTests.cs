@@ -23,6 +23,8 @@ namespace Tests.Terminal
             Assert.Equal(10, Eval("2^8"));
             Assert.Equal(1024, Eval("2**10"));
             Assert.Equal(1, Eval("7%3"));
+            Assert.Equal(2, Eval("10*3%4"));
+            Assert.Equal(-2, Eval("10*-3%4"));
             Assert.Equal(5, Eval("MAX(1,5,3)"));
             Assert.Equal(3.33, Eval("ROUND(10/3,2)"), 10);
             Assert.Equal(Math.Sqrt(Math.PI * 2), Eval("SQRT(PI*2)"), 10);
@@ -34,6 +36,12 @@ namespace Tests.Terminal
         public void HexLiteralHoldingZeroB_IsNotTakenForABinaryLiteral()
         {
             Assert.Equal(0x10B5, Eval("0x10B5"));
+        }
+
+        [Fact]
+        public void SubstituteParameterValue_ReplacesTheWholeNameOnly()
+        {
+            Assert.Equal("MAX(2,1)+2", MathExpressionEvaluator.SubstituteParameterValue("MAX(A,1)+A", "A", "2"));
         }
 
         [Fact]
