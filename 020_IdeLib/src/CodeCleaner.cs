@@ -134,19 +134,22 @@ namespace IdeLib
                 // A closing keyword pops its level before the line is written. For example, after
                 // 'if(x)' at level 0 the body gets one tab and 'end' gets none.
                 indentation = UpdateIndentationByFlowEnd(RemoveSpaces(trimmedLine), indentation, fileName);
-                // Operator spacing first strips every space from the code part, so the keyword
-                // pass that follows sees the compact form. For example, 'if(a==b)' becomes 'if(a
-                // == b)' and then 'if (a == b)'.
+                // Operator spacing first strips every space outside string literals from the code
+                // part, so the keyword pass that follows sees the compact form. For example,
+                // 'if(a==b)' becomes 'if(a == b)' and then 'if (a == b)'.
                 trimmedLine = AddSpacesToOperators(trimmedLine);
                 trimmedLine = AddSpaceBeforeConditionIfNeeded(trimmedLine);
 
                 int commentStartIndex = trimmedLine.IndexOf("/*");
                 if (commentStartIndex >= 0)
                 {
-                    _InMultiLineComment = true;
+                    // A comment closed on this line, as in 'if (x) /* check */', leaves the next
+                    // line as code; the code before it opens its block as on any other line.
+                    _InMultiLineComment = trimmedLine.IndexOf("*/", commentStartIndex + 2) < 0;
                     indentedCodeBuilder.Append(
                         indentation + trimmedLine.Substring(0, commentStartIndex).TrimStart(FileData.Trim));
                     AppendFixedLine(indentedCodeBuilder, trimmedLine.Substring(commentStartIndex), isLastLine);
+                    HandleIndentKeywords(trimmedLine);
                 }
                 else
                 {
@@ -183,9 +186,9 @@ namespace IdeLib
                     HandleMultiLineCommentLine(trimmedLine);
                     continue;
                 }
-                // The keyword test uses the space-stripped line, while the end and break tests
-                // below use the trimmed line with its inner spaces.
-                var key = GetMatchingIndentKeyword(trimmedLine);
+                // The keyword, end and break tests match whole words on the trimmed line, so a
+                // name such as 'formula' or 'endPos' opens and closes nothing.
+                var key = GetMatchingIndentKeyword(t);
                 if (key != "")
                 {
                     // Else and elseif continue the open block rather than opening a new one, so
@@ -198,9 +201,9 @@ namespace IdeLib
                     continue;
                 }
 
-                // Any line starting with 'end' closes the innermost block; this covers end,
-                // endofmain, endoftask and endoffunc.
-                if (t.StartsWith("end"))
+                // A line starting with the word end, endofmain, endoftask or endoffunc closes the
+                // innermost block.
+                if (GetMatchingEndKeyword(t).StartsWith("end"))
                 {
                     if (lineStack.Count == 0)
                     {
@@ -211,7 +214,7 @@ namespace IdeLib
                     _ = _IndentStack.Pop();
                     _ = lineStack.Pop();
                 }
-                else if (t.StartsWith("break"))
+                else if (GetMatchingEndKeyword(t) == "break")
                 {
                     // Stack enumeration runs from the top, so this finds the nearest for, while,
                     // case or default entry. A break under a loop closes nothing, while a break
@@ -289,24 +292,24 @@ namespace IdeLib
         }
 
         /// <summary>
-        /// Matches by prefix on the line with all whitespace removed, so 'while (x)' and 'while(x)'
-        /// both give 'while'. Returns an empty string when no keyword matches.
+        /// Matches a whole word at the start of the line, so 'while (x)' and 'while(x)' both give
+        /// 'while', while 'formula = 1' gives nothing. Returns an empty string when no keyword
+        /// matches.
         /// </summary>
         public static string GetMatchingIndentKeyword(string trimmedLine)
         {
             if (trimmedLine == "default") { return "default"; }
-            var trimmedLineWithoutSpaces = RemoveSpaces(trimmedLine);
-            return StartKeywords.FirstOrDefault(keyword => trimmedLineWithoutSpaces.StartsWith(keyword)) ??
+            return StartKeywords.FirstOrDefault(keyword => Regex.IsMatch(trimmedLine, "^" + keyword + @"\b")) ??
             string.Empty;
         }
 
         /// <summary>
-        /// Matches by prefix on the line as given. HashSet order picks between overlapping prefixes
-        /// such as end and endofmain, but callers only distinguish 'break' from the other closers.
+        /// Matches a whole word at the start of the line as given, so 'endofmain' gives endofmain
+        /// and 'endPos = 1' gives nothing. Callers only distinguish 'break' from the other closers.
         /// </summary>
         public static string GetMatchingEndKeyword(string trimmedLine)
         {
-            return EndKeywords.FirstOrDefault(keyword => trimmedLine.StartsWith(keyword)) ?? "";
+            return EndKeywords.FirstOrDefault(keyword => Regex.IsMatch(trimmedLine, "^" + keyword + @"\b")) ?? "";
         }
 
         private bool IsConsecutiveBlankLines(bool isBlankLine)
@@ -426,7 +429,7 @@ namespace IdeLib
                 return trimmedLine;
             }
 
-            if (trimmedLine.StartsWith("elseif"))
+            if (Regex.IsMatch(trimmedLine, @"^elseif\b"))
             {
                 return "else if " + trimmedLine.Substring(6);
             }
@@ -448,8 +451,9 @@ namespace IdeLib
                         }
                     }
 
-                    // For example, 'while(x)' becomes 'while (x)' and 'case1:' becomes 'case 1:'.
-                    if (trimmedLine[len] == '(' || s == "case")
+                    // For example, 'while(x)' becomes 'while (x)' and 'case1:' becomes 'case 1:', while
+                    // a statement such as 'caseCount = 1' is no case label and stays as is.
+                    if (trimmedLine[len] == '(' || s == "case" && Regex.IsMatch(trimmedLine, @"^case\w+:?\s*(//|/\*|$)"))
                     {
                         return trimmedLine.Substring(0, len) + " " + trimmedLine.Substring(len);
                     }
@@ -462,9 +466,10 @@ namespace IdeLib
         }
 
         /// <summary>
-        /// Strips all whitespace from the part before '//' and walks it once, inserting spaces.
-        /// After each handled operator it moves i past the operator, so the operator's second
-        /// character is not spaced again. The comment is re-attached after a single space.
+        /// Strips all whitespace outside string literals from the part before the comment and walks
+        /// it once, inserting spaces and passing over literals. After each handled operator it
+        /// moves i past the operator, so the operator's second character is not spaced again. The
+        /// comment is re-attached after a single space.
         /// </summary>
         private string AddSpacesToOperators(string trimmedLine)
         {
@@ -485,7 +490,14 @@ namespace IdeLib
             for (int i = 0; i < resultSB.Length; i++)
             {
                 var currentCharacter = resultSB[i];
-                if (IsSeparator(currentCharacter))
+                if (currentCharacter == '"')
+                {
+                    // A string literal is kept as written: i moves to its closing quote, or to the
+                    // end when it has none.
+                    var closingQuote = resultSB.ToString().IndexOf('"', i + 1);
+                    i = closingQuote < 0 ? resultSB.Length : closingQuote;
+                }
+                else if (IsSeparator(currentCharacter))
                 {
                     // A comma or semicolon gets a space after it. The loop then skips both the
                     // inserted space and the character that follows.
@@ -730,14 +742,25 @@ namespace IdeLib
 
         private string GetTrimmedLineWithoutCommentAndSpaces(string trimmedLine)
         {
-            return RemoveSpaces(GetTrimmedLineWithoutComment(trimmedLine));
+            // String literals keep their whitespace.
+            return Regex.Replace(GetTrimmedLineWithoutComment(trimmedLine), @"(""[^""]*""?)|\s", m => m.Groups[1].Value);
+        }
+
+        /// <summary>
+        /// The index of the first '//' or '/*' outside a string literal, or -1 when the line has
+        /// no comment.
+        /// </summary>
+        private static int GetCommentIndex(string trimmedLine)
+        {
+            var codeLength = Regex.Match(trimmedLine, @"^(""[^""]*""?|/(?![/*])|[^""/])*").Length;
+            return codeLength < trimmedLine.Length ? codeLength : -1;
         }
 
         private string GetCommentFromTrimmedLine(string trimmedLine)
         {
-            // Returns everything from the first '//' onwards, or an empty string when the line has
-            // none.
-            var index = trimmedLine.IndexOf("//");
+            // Returns everything from the comment's start onwards, or an empty string when the
+            // line has none.
+            var index = GetCommentIndex(trimmedLine);
             if (index == -1)
                 return "";
             return trimmedLine.Substring(index);
@@ -745,7 +768,7 @@ namespace IdeLib
 
         private string GetTrimmedLineWithoutComment(string trimmedLine)
         {
-            var index = trimmedLine.IndexOf("//");
+            var index = GetCommentIndex(trimmedLine);
             if (index == -1)
                 return trimmedLine;
             return trimmedLine.Substring(0, index);
