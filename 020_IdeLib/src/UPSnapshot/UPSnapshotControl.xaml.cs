@@ -66,6 +66,9 @@ namespace IdeLib.UPSnapshot
                 Config.TargetThreadNum = value;
                 Data.TargetThreadNum = value;
                 _TargetThreadNum = value;
+                // The shown snapshot is the old thread's, so the first poll of the new thread's
+                // block fetches that thread's snapshot as a first one.
+                Data.IsSnapshotHappend = false;
                 // Axis stays null until the first Connect. While connected, a thread change re-reads
                 // that thread's configuration and moves the status poll to its block.
                 if (Axis != null && IsConnected)
