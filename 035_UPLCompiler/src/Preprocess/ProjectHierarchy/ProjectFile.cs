@@ -585,11 +585,11 @@ namespace UPLCompiler.Preprocess.ProjectHierarchy
             var jumpStarts = new Stack<int>();
             foreach (var line in Lines)
             {
-                if (Consts.FlowStartKeywords.Any(d => line.LineText.StartsWith(d)))
+                if (Consts.FlowStartKeywords.Any(d => Regex.IsMatch(line.LineText, "^" + d + @"\b")))
                 {
                     jumpStarts.Push(line.LineNumber);
                 }
-                else if (line.LineText.StartsWith("end"))
+                else if (Regex.IsMatch(line.LineText, @"^end\b"))
                 {
                     if (jumpStarts.Count == 0)
                     {
