@@ -163,6 +163,33 @@ namespace Tests.IdeLib
         }
 
         [Fact]
+        public void CleanerKeepsStringLiteralsAndTrailingBlockCommentsAsWritten()
+        {
+            var cleaner = Activator.CreateInstance(typeof(ProjectFileHandler).Assembly.GetType("IdeLib.CodeCleaner"));
+            var addSpaces = cleaner.GetType().GetMethod("AddSpacesToOperators", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal("AOut[1] = 1 /* set  the-out */", addSpaces.Invoke(cleaner, new object[] { "AOut[1]=1 /* set  the-out */" }));
+            Assert.Equal("printf(\"pos=%l  a-b\", APos) ", addSpaces.Invoke(cleaner, new object[] { "printf(\"pos=%l  a-b\",APos)" }));
+        }
+
+        [Fact]
+        public void CleanerTakesNamesBeginningWithAKeywordForNames()
+        {
+            var cleanerType = typeof(ProjectFileHandler).Assembly.GetType("IdeLib.CodeCleaner");
+            string Indent(string line) => (string)cleanerType.GetMethod("GetMatchingIndentKeyword").Invoke(null, new object[] { line });
+            string End(string line) => (string)cleanerType.GetMethod("GetMatchingEndKeyword").Invoke(null, new object[] { line });
+            Assert.Equal("", Indent("formula = 1"));
+            Assert.Equal("for", Indent("for (i = 0; i < 3; i++)"));
+            Assert.Equal("", End("endPos = 3"));
+            Assert.Equal("end", End("end"));
+
+            // the keyword pass sees the compact line: a case label gets its space back, a statement does not
+            var cleaner = Activator.CreateInstance(cleanerType);
+            var addSpace = cleanerType.GetMethod("AddSpaceBeforeConditionIfNeeded", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal("case 1 ", addSpace.Invoke(cleaner, new object[] { "case1 " }));
+            Assert.Equal("caseCount = 1 ", addSpace.Invoke(cleaner, new object[] { "caseCount = 1 " }));
+        }
+
+        [Fact]
         public void CompareMatchesTheControllersProgInfoOnlyForTheSameProgram()
         {
             var compiled = CompileTemplate();

@@ -252,6 +252,14 @@ namespace Tests.UplCompiler
         }
 
         [Fact]
+        public void NamesBeginningWithAFlowKeywordAreVariables()
+        {
+            var files = WriteProject(("a.pup2", new[] { "main([10,30],[5,20],[800,1000])", "#definevar formula", "#definevar endPos", "endPos = 2", "formula = 1", "endofmain" }));
+            var res = UplRunner.PreprocessAndCompile(_Dir, files, "a.cup2", "a.cupb2");
+            Assert.Equal(new[] { "AGenData[801]=2", "AGenData[800]=1", "AProgHaltThis" }, res.Body);
+        }
+
+        [Fact]
         public void ConsecutiveUsesOfAMultiLineDefineAreBothExpanded()
         {
             var files = WriteProject(("a.pup2", new[] { "main([10,30],[5,20],[800,1000])", "#define INIT APos = 1; AVel = 2", "INIT", "INIT", "endofmain" }));
