@@ -153,20 +153,14 @@ namespace Tests.IdeLib
         }
 
         [Fact]
-        public void CleanerKeepsTwoCharacterPipeOperatorsWhole()
+        public void CleanerKeepsPipeOperatorsLiteralsAndBlockCommentsWhole()
         {
             // CleanCode first reads FileData, whose statics need WinForms, so its operator pass is run directly.
             var cleaner = Activator.CreateInstance(typeof(ProjectFileHandler).Assembly.GetType("IdeLib.CodeCleaner"));
             var addSpaces = cleaner.GetType().GetMethod("AddSpacesToOperators", BindingFlags.NonPublic | BindingFlags.Instance);
             Assert.Equal("AOutPort[1] |= 4 ", addSpaces.Invoke(cleaner, new object[] { "AOutPort[1]|=4" }));
             Assert.Equal("if(AIn[1] || AIn[2]) ", addSpaces.Invoke(cleaner, new object[] { "if(AIn[1]||AIn[2])" }));
-        }
-
-        [Fact]
-        public void CleanerKeepsStringLiteralsAndTrailingBlockCommentsAsWritten()
-        {
-            var cleaner = Activator.CreateInstance(typeof(ProjectFileHandler).Assembly.GetType("IdeLib.CodeCleaner"));
-            var addSpaces = cleaner.GetType().GetMethod("AddSpacesToOperators", BindingFlags.NonPublic | BindingFlags.Instance);
+            // string literals and a trailing block comment are kept as written
             Assert.Equal("AOut[1] = 1 /* set  the-out */", addSpaces.Invoke(cleaner, new object[] { "AOut[1]=1 /* set  the-out */" }));
             Assert.Equal("printf(\"pos=%l  a-b\", APos) ", addSpaces.Invoke(cleaner, new object[] { "printf(\"pos=%l  a-b\",APos)" }));
         }
