@@ -172,9 +172,10 @@ namespace PCSuite.Wizards
         private void PageCompletenessChanged(int pageIdx, bool isComplete)
         {
             IsDataChanged = true;
-            // The page index from the helper must match this list's order; the null check lets
-            // events arrive before a derived class has built the list.
-            if (PagesList != null) PagesList[pageIdx].IsComplete = isComplete;
+            // Every wizard alive receives every page's event, so an index past this list (another
+            // wizard's page) is skipped; the null check lets events arrive before a derived class
+            // has built the list.
+            if (PagesList != null && pageIdx < PagesList.Count) PagesList[pageIdx].IsComplete = isComplete;
         }
 
         #endregion // private methods
