@@ -135,8 +135,9 @@ namespace TuningLib.Phasing
         private void UpdateMotorLearnSta(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
             string text = TBOX_MotorLearnSta.Text;
-            // Learn stays disabled while the status reads "1" or "2".
-            BTN_Learn.IsEnabled = ((text != "1") && (text != "2"));
+            // Learn stays disabled while the status is 1 or 2; the status handler shows their descriptions.
+            var info = SyvaZo.Services.ParamInfo.ParametersInfoDB.Instance;
+            BTN_Learn.IsEnabled = ((text != info.TryResolveValue("MotorLearnSta", 1).Get(false)) && (text != info.TryResolveValue("MotorLearnSta", 2).Get(false)));
         }
 
         private void CBOX_MotorLearnMod_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
