@@ -201,8 +201,11 @@ namespace PCSuite
 
         internal void StartSnapshotOperation()
         {
-            TBLOCK_Message.Text = "...";
-            Cursor = Cursors.Wait;
+            Dispatcher.Invoke(() =>
+            {
+                TBLOCK_Message.Text = "...";
+                Cursor = Cursors.Wait;
+            });
         }
 
         internal void CompleteSnapshotOperation(string msg)
