@@ -209,8 +209,9 @@ namespace PCSuite
             };
 
             wnd.Connect(_Axis);
-            // Blocks until the editor window is closed.
+            // Blocks until the editor window is closed; Disconnect then saves its spline settings.
             wnd.ShowDialog();
+            wnd.Disconnect();
         }
 
         private void EnableConnectedControl(bool isEnabled)
