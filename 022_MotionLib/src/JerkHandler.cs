@@ -26,7 +26,8 @@ namespace MotionLib
         internal MsgToControlArgs       JerkMode { get { return _JerkWnd.JerkMode; } }
         //----------
         const int MaxJerkVal = 9;
-        private readonly JerkSetupWnd _JerkWnd = new JerkSetupWnd();
+        // Built on the UI thread: the first use can come from a controller reply (IsDownloadSmooth).
+        private readonly JerkSetupWnd _JerkWnd = Application.Current.Dispatcher.Invoke(() => new JerkSetupWnd());
 
         private JerkHandler() { }
 
