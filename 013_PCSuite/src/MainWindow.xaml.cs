@@ -658,6 +658,8 @@ namespace PCSuite
                 fw.ForceClose();
             }
             HistoryWindowHandler.Instance.ForceClose();
+            // The motion pages' jerk dialog only hides when closed; left open it keeps the program running.
+            MotionLib.JerkHandler.Instance.ForceClose();
             PreventPcSleep.CloseHandle();
             if (SettingsHandler.Instance.GetBoolSettingsDataSetDefaultOnFail(CommonStrings.S_IsCloseSyvaZoServerOnAppExit, true))
             {
