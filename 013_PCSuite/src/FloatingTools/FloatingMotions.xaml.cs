@@ -3,8 +3,8 @@
  * keeps the window disabled while a refresh or apply is in flight. Connect wires the status
  * control, the axis combo box and the motion control to an axis. Apply and Refresh set the busy
  * flag, and DoneAndEnable clears it when the motion control reports an upload, a download or an
- * error. Deactivation covers the controls with a notice that only DoneAndEnable removes. Closing
- * hides the window until ForceClose.
+ * error. Deactivation covers the controls with a notice that DoneAndEnable, or the return from
+ * the jerk dialog, removes. Closing hides the window until ForceClose.
  */
 using System;
 using System.ComponentModel;
@@ -14,6 +14,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using GeneralServices;
 using GeneralServices.Interfaces;
+using MotionLib;
 using MotionLib.MultiAxes;
 using QualaTix;
 using PCSuiteCommons;
@@ -39,6 +40,10 @@ namespace PCSuite.FloatingTools
         /// Lets the Closing handler allow a real close; set only by ForceClose.
         /// </summary>
         private bool _RealClose;
+        /// <summary>
+        /// Set while the jerk dialog is open, so the activation it hands back does not refresh.
+        /// </summary>
+        private bool _HandlingJerk;
 
         private readonly FloatingAxis _FloatingAxis;
 
@@ -86,8 +91,9 @@ namespace PCSuite.FloatingTools
 
             this.Deactivated += (s, e) =>
             {
-                // Losing focus shows the disabled notice and hides the panel; they come back only
-                // through DoneAndEnable, that is after the next upload, download or error.
+                // Losing focus shows the disabled notice and hides the panel; they come back through
+                // DoneAndEnable, that is after the next upload, download or error, or when the jerk
+                // dialog returns focus.
                 CTRL_Disabled.Visibility = Visibility.Visible;
                 SP_CTRL.Visibility = Visibility.Hidden;
                 this.IsEnabled = false;
@@ -99,6 +105,11 @@ namespace PCSuite.FloatingTools
             // SelectionChanged, so the motion control is put into PTP or jog mode before the
             // window is shown.
             CBOX_TypeCombo.SelectedIndex = SettingsHandler.Instance.GetIntSettingsDataSetDefaultOnFail("FloatingMotions_TypeIdx");
+
+            // A refresh when the jerk dialog closes would overwrite the jerk values just edited in
+            // it before they are applied.
+            JerkHandler.Instance.PreShowDlg += () => _HandlingJerk = true;
+            JerkHandler.Instance.PostShowDlg += () => _HandlingJerk = false;
 
             // events
             MotionsControl.UploadEndedEvent += DoneAndEnable;
@@ -252,8 +263,17 @@ namespace PCSuite.FloatingTools
 
         private void FloatingMotionsWindow_OnActivated(object sender, EventArgs e)
         {
-            // always refresh when opening
-            Refresh();
+            // always refresh when opening; the jerk dialog's return only uncovers the controls
+            if (!_HandlingJerk)
+            {
+                Refresh();
+            }
+            else
+            {
+                this.CTRL_Disabled.Visibility = Visibility.Hidden;
+                this.SP_CTRL.Visibility = Visibility.Visible;
+                this.IsEnabled = true;
+            }
         }
 
         private void BTN_RefreshAll_OnClick(object sender, RoutedEventArgs e)
