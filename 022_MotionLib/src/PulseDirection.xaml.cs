@@ -90,6 +90,8 @@ namespace MotionLib
                                                                                            "Pulse/Direction input filter factor. Range of 1/64 to 1, with resolution of 1/64. Smaller values are slower filter";
             LBL_PdFiltUnits.Visibility = isAccurate100 ? Visibility.Visible : Visibility.Collapsed;
 
+            // Before the list is built: it decides whether the jerk entries join the common ones.
+            CTRL_MotionsCommon.RefreshSmoothData();
             _Commands.Clear();
             _Commands.Add(_MotionModeArgs);
             _Commands.Add(factorOrNum);
@@ -117,7 +119,6 @@ namespace MotionLib
 
             // Lists must be complete before InitCommands, and Axis is set last because setting it
             // starts a refresh.
-            CTRL_MotionsCommon.RefreshSmoothData();
             _DataControlsSync.InitCommands(_Commands);
             Axis = axis;
         }
